@@ -1,0 +1,10 @@
+namespace ZalviRen.AnswerControls
+{
+    /// <summary>
+    /// Base for device configs; holds no members.
+    /// </summary>
+    public abstract class AbstractAnswerConfig
+    {
+
+    }
+}

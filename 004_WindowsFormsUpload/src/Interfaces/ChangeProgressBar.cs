@@ -1,0 +1,4 @@
+namespace WindowsFormsUpload.Interfaces
+{
+    public delegate void ChangeProgressBar(string total, double value);
+}

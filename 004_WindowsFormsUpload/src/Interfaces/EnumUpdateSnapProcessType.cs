@@ -1,0 +1,8 @@
+namespace WindowsFormsUpload.Interfaces
+{
+    public enum EnumUpdateSnapProcessType
+    {
+        UpdateSnapCount = 0,
+        UpdateSnapIndex = 1
+    }
+}

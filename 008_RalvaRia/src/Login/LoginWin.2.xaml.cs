@@ -1,0 +1,95 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+using Lierda.WPFHelper;
+
+using RalvaRia.ObvoTor;
+using RalvaRia.ObteRix;
+using RalvaRia.RequestDao;
+using RalvaRia.ServerInterface;
+
+using RalvaRia.Main;
+using System.Windows.Controls.Primitives;
+using RalvaRia.WpfCustomControlLib;
+
+namespace RalvaRia.Login {
+    /// <summary>
+    /// LoginWin.xaml 的交互逻辑
+    /// </summary>
+    public partial class LoginWin : Window {
+
+        //获取用户信息
+        private bool GetUserInfo() {
+            // Returns true only when the server reports the user as signed in. Any exception, such
+            // as a network, parse or missing-key error, is logged and returns false.
+            try {
+                string url = SystemConfigInfo.s_server + "service/appinfo";
+                HttpParamsModel model = new HttpParamsModel();
+                model.Outtimer = 15000;
+                model.Url = url;
+                model.Method = "POST";
+                string webResult = WebUtil.HttpWebRequestAPI(model);
+                // Success is judged by an empty error message, not by the response text.
+                if (model.Errormsg.Trim().Equals("")) {
+                    var jo = Newtonsoft.Json.Linq.JObject.Parse(webResult);
+                    // The value is compared as text, so only an exact lowercase "true" counts as
+                    // signed in.
+                    if (jo["islogin"].ToString() == "true") {
+                        // The userinfo value is parsed again from its text, so it can arrive as a
+                        // nested object or as a string holding JSON.
+                        var joAppInfo = Newtonsoft.Json.Linq.JObject.Parse(jo["userinfo"].ToString());
+
+                        // Each field is written only when present. Absent fields keep whatever
+                        // value the session already held.
+                        if (joAppInfo.Property("person_id") != null) {
+                            UserInfo.s_person_id = joAppInfo["person_id"].ToString();
+                        }
+                        if (joAppInfo.Property("person_name") != null) {
+                            UserInfo.s_person_name = joAppInfo["person_name"].ToString();
+                        }
+                        if (joAppInfo.Property("login_name") != null) {
+                            UserInfo.s_login_name = joAppInfo["login_name"].ToString();
+                        } else {
+                            // The login name falls back to the person id. Person id is read first
+                            // so this uses the value just received.
+                            UserInfo.s_login_name = UserInfo.s_person_id;
+                        }
+                        if (joAppInfo.Property("identity_id") != null) {
+                            UserInfo.s_identity_id = joAppInfo["identity_id"].ToString();
+                        }
+                        if (joAppInfo.Property("bureau_id") != null) {
+                            UserInfo.s_bureau_id = joAppInfo["bureau_id"].ToString();
+                        }
+                        if (joAppInfo.Property("school_name") != null) {
+                            UserInfo.s_school_name = joAppInfo["school_name"].ToString();
+                        }
+                        if (joAppInfo.Property("avatar_fileid") != null) {
+                            UserInfo.s_avatar_fileid = joAppInfo["avatar_fileid"].ToString();
+                        }
+
+                        return true;
+                    } else {
+                        // The whole response is logged to show why sign-in was refused.
+                        InfoLog.write("单点登录-登陆失败" + jo, true);
+                        return false;
+                    }
+                } else {
+                    InfoLog.write("单点登录-登陆失败" + model.Errormsg, true);
+                    return false;
+                }
+            } catch (Exception exp) {
+                InfoLog.write("单点登录-genUserInfo异常" + exp.Message, true);
+                return false;
+            }
+
+        }   //获取用户信息
+
+
+        //从WEB的第3方按钮启动登录
+        public void DologinFromWeb(string signature) {
+
+        }   //从WEB的第3方按钮启动登录
+
+    }
+}

@@ -1,0 +1,22 @@
+using System.Windows;
+using RalvaRia.SyreMex.Data;
+using RalvaRia.SyreMex.Manager.GroupSend;
+using RalvaRia.SyreMex.Manager.GroupSend.DbUtil;
+
+namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
+{
+    /// <summary>
+    /// Plain holder for one group's answer statistics. Nothing in this class computes Accuracy or
+    /// AverageTime; whoever fills it must keep them consistent with the counts.
+    /// </summary>
+    class GroupScoreInfo
+    {
+        public int AnswerStuNum;
+        public int RightAnswerStuNum;
+        public double RightAnswerTimeTotal;
+        public double Accuracy;
+        public double AverageTime;
+        public GroupInfo m_groupInfo;
+
+    }
+}

@@ -1,0 +1,619 @@
+using CefSharp;
+using Newtonsoft.Json.Linq;
+using System;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+using ToolBrowser.CommanForm;
+using ToolBrowser.ObvoTor;
+using ToolBrowser.ObteRix;
+using ToolBrowser.UpLoadAndDownLoad;
+namespace ToolBrowser.Hander
+{
+	public class PLWJsEvent
+	{
+		public delegate void DDownFinsh(LorreLix.MutThreadDownLoadFile.DownMsg msg);
+
+		public delegate void DPreView(string info, string type, string title, string resID);
+
+		public delegate void PptInsertReasourceDelete(string parambase64);
+
+		public delegate void TlwSubjectPreViewDelete(string url, string imgurl, string ResTitel);
+
+		public delegate void dViewFile(string jsonvalue);
+
+		public BaseForm plw;
+
+		public string strViewType = "1";
+
+		public string strdownProce = "-1";
+
+		public const long WS_CHILD = 1073741824L;
+
+		public const int GWL_STYLE = -16;
+
+		private dViewFile viewFileHandler;
+
+		private bool bPPTOpen;
+
+		private readonly object downInfoLock = new object();
+
+		public DDownFinsh DownFinsh;
+
+		private object obj = new object();
+
+		private bool bProce;
+
+		public string GetViewType()
+		{
+			return strViewType;
+		}
+
+		public string GetDownProce()
+		{
+			lock (obj)
+			{
+				return strdownProce;
+			}
+		}
+
+		public void ExitDown()
+		{
+			bPPTOpen = false;
+			DSDownLoad.ExitDownLoad();
+		}
+
+		public event dViewFile ViewFileEvent
+		{
+			add
+			{
+				dViewFile dViewFile = viewFileHandler;
+				dViewFile dViewFile2;
+				do
+				{
+					dViewFile2 = dViewFile;
+					dViewFile value2 = (dViewFile)Delegate.Combine(dViewFile2, value);
+					dViewFile = Interlocked.CompareExchange(ref viewFileHandler, value2, dViewFile2);
+				}
+				while (dViewFile != dViewFile2);
+			}
+			remove
+			{
+				dViewFile dViewFile = viewFileHandler;
+				dViewFile dViewFile2;
+				do
+				{
+					dViewFile2 = dViewFile;
+					dViewFile value2 = (dViewFile)Delegate.Remove(dViewFile2, value);
+					dViewFile = Interlocked.CompareExchange(ref viewFileHandler, value2, dViewFile2);
+				}
+				while (dViewFile != dViewFile2);
+			}
+		}
+
+		public void ViewFile(string jsonvalue)
+		{
+		    viewFileHandler?.BeginInvoke(jsonvalue, null, null);
+		}
+
+		public void DownInfo(string type, string Base64Info, string Base64ResTitel)
+		{
+			try
+			{
+				lock (downInfoLock)
+				{
+					if (!bPPTOpen)
+					{
+						bPPTOpen = true;
+						InfoLog.write("DownInfo 下载文件资源：" + type + "  " + Base64Info + "  " + Base64ResTitel, useLog: true);
+						string text = StaticFunctionHelper.Base64ToStr(Base64Info);
+						string text2 = StaticFunctionHelper.Base64ToStr(Base64ResTitel);
+						if (type.Equals("imgset") || type.Equals("ppt"))
+						{
+							JObject jObject = new JObject();
+							jObject.Add("method", "dsapp.downresult");
+							jObject.Add("url", "");
+							jObject.Add("appendparam", "");
+							JArray jArray = new JArray();
+							JObject jObject2 = new JObject();
+							jObject2.Add("path", text);
+							jObject2.Add("title", text2);
+							jObject2.Add("folderpath", "");
+							jObject2.Add("appendparam", "");
+							jArray.Add(jObject2);
+							jObject.Add("result", jArray);
+							string str = jObject.ToString();
+							StaticFunctionHelper.SendMsg("dsapp.downresult", str);
+							bPPTOpen = false;
+						}
+						else
+						{
+							DownFile(text, text2, type);
+						}
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				bPPTOpen = false;
+				InfoLog.write("download error" + ex.Message, useLog: true);
+			}
+		}
+
+		public void DownFile(string FileName, string strResTitel, string restype, string appendparam = "")
+		{
+			try
+			{
+				Thread thread = new Thread((ThreadStart)delegate
+				{
+					string str = FileName.Substring(0, 2);
+					string path = SystemConfigInfo.s_MaterialPath + "\\" + str;
+					string text = path + "\\" + FileName;
+					try
+					{
+						if (!IsUnderFolder(SystemConfigInfo.s_MaterialPath + "\\", text))
+						{
+							InfoLog.write("DowonFileError invalid file name:" + FileName, useLog: true);
+							bPPTOpen = false;
+							return;
+						}
+						if (!Directory.Exists(path))
+						{
+							Directory.CreateDirectory(path);
+						}
+						if (File.Exists(text) && (text.LastIndexOf(".ppt") != -1 || text.LastIndexOf(".psd") != -1 || text.LastIndexOf(".3ds") != -1) && !File.Exists(text + ".dst"))
+						{
+							try
+							{
+								File.Delete(text);
+							}
+							catch (Exception ex)
+							{
+								InfoLog.write("Down File readOldfileError" + ex.Message + "FilePath:" + text, useLog: true);
+								bPPTOpen = false;
+							}
+						}
+                        
+						if (File.Exists(text) && !File.Exists(text + ".dst") && (!text.Contains(".ppt") || text.LastIndexOf(".3ds") != -1))
+						{
+							lock (obj)
+							{
+								strdownProce = "100";
+							}
+							LorreLix.MutThreadDownLoadFile.DownMsg downMsg = new LorreLix.MutThreadDownLoadFile.DownMsg();
+							downMsg.size = 100L;
+							downMsg.tag = text;
+							downMsg.strfilename = strResTitel;
+							downMsg.strResType = restype;
+							downMsg.AppendParam = appendparam;
+							NotifyProce(downMsg);
+							return;
+						}
+					}
+					catch (Exception ex2)
+					{
+						InfoLog.write("DowonFileError" + ex2.Message, useLog: true);
+						InfoLog.write("DowonFileError" + ex2.Message, useLog: true);
+						return;
+					}
+					string guid = Guid.NewGuid().ToString();
+					DateTime st = DateTime.Now;
+					string strServerPath = "";
+					strServerPath = ((!SystemConfigInfo.s_isCloud) ? (SystemConfigInfo.s_server + SystemConfigInfo.s_mzresource_path + SystemConfigInfo.s_resource_path + "/" + str + "/" + FileName) : (SystemConfigInfo.s_oss_down_url + "/" + SystemConfigInfo.s_resource_path + "/" + str + "/" + FileName));
+					InfoLog.write("Down File 下载  " + strServerPath, useLog: true);
+					LorreLix.MutThreadDownLoadFile.DownloadProgressListener downloadProgressListener = new LorreLix.MutThreadDownLoadFile.DownloadProgressListener();
+					downloadProgressListener.doSendMsg = NotifyProce;
+					lock (obj)
+					{
+						strdownProce = "-1";
+					}
+					bProce = false;
+					string text2 = DSDownLoad.StartDown(strServerPath, text, 4, "", guid, st, downloadProgressListener, strResTitel, restype, appendparam);
+					if (!string.IsNullOrEmpty(text2))
+					{
+						StaticFunctionHelper.MyMessageBox(text2, plw);
+						strdownProce = "-2";
+						bPPTOpen = false;
+					}
+				});
+				thread.Start();
+			}
+			catch (Exception ex)
+			{
+				InfoLog.write("download   InitializeError" + ex.Message, useLog: true);
+			}
+		}
+
+		private static bool IsUnderFolder(string folder, string path)
+		{
+			string fullFolder = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+			return Path.GetFullPath(path).StartsWith(fullFolder, StringComparison.OrdinalIgnoreCase);
+		}
+
+		private void NotifyProce(LorreLix.MutThreadDownLoadFile.DownMsg msg)
+		{
+			try
+			{
+				lock (obj)
+				{
+					if (!bProce)
+					{
+						strdownProce = msg.size.ToString();
+						if (strdownProce == "100")
+						{
+							bProce = true;
+						}
+					}
+				}
+				if (Convert.ToInt16(msg.size) == 100)
+				{
+					DownFinsh(msg);
+					bPPTOpen = false;
+				}
+			}
+			catch (Exception ex)
+			{
+				InfoLog.write("notifyProce error" + ex.Message, useLog: true);
+			}
+		}
+
+		public void FindComputerInfo(IJavascriptCallback javascriptCallback)
+		{
+			Task.Factory.StartNew(async delegate
+			{
+				using (javascriptCallback)
+				{
+					await javascriptCallback.ExecuteAsync(strdownProce);
+				}
+			});
+		}
+
+		public void FunView(string type, string Base64Info, string Base64ResTitel, string resID)
+		{
+			try
+			{
+				string base64Info = Base64Info;
+				string text = StaticFunctionHelper.Base64ToStr(Base64ResTitel);
+				string text2 = StaticFunctionHelper.Base64ToStr(resID);
+				InfoLog.write("FunView 资源浏览：" + type + "  标题 " + text + "  " + text2, useLog: true);
+				if (strViewType == "1")
+				{
+					if (type.Equals("imgset") || type.Equals("ppt"))
+					{
+						string str = StaticFunctionHelper.Base64ToStr(base64Info);
+						StartView(str, type, text, text2);
+					}
+					else
+					{
+						StartView(base64Info, type, text, text2);
+					}
+				}
+				else if (PreViewEvent != null)
+				{
+					if (type.Equals("imgset") || type.Equals("ppt"))
+					{
+						string arg = StaticFunctionHelper.Base64ToStr(base64Info);
+						PreViewEvent(arg, type, text, text2);
+					}
+					else
+					{
+						PreViewEvent(base64Info, type, text, text2);
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				InfoLog.write("FunView errorLog" + ex.Message, useLog: true);
+			}
+		}
+
+		private void StartView(string info, string type, string title, string resID, string imgPath = "")
+		{
+			try
+			{
+				plw.Invoke((Action)delegate
+				{
+					PerViewForm lesson;
+					if (type.Equals("imgset") || type.Equals("ppt"))
+					{
+						lesson = new PerViewForm();
+						lesson.strURL = info;
+					}
+					else
+					{
+						lesson = new PerViewForm();
+						lesson.strURL = StaticParam.strPreViewURL;
+						lesson.strJS = "ds.preview('" + info + "');";
+					}
+					lesson.strTitle = title;
+					lesson.strDowninfo = resID;
+					lesson.strType = type;
+					lesson.OwnerWindow = plw;
+					lesson.strImgPath = imgPath;
+					lesson.Show();
+				});
+			}
+			catch (Exception ex)
+			{
+				InfoLog.write("StartView errorLog" + ex.Message, useLog: true);
+			}
+		}
+
+		public void Evredor3DShow(string type, string titleEncode, string linkUrlEncode, string imgpath)
+		{
+			if (type.Equals("2D"))
+			{
+				if (strViewType == "1")
+				{
+					plw.BeginInvoke((Action)delegate
+					{
+						((SubjectToolForm)plw).OpenEditSubjectToolAPI(linkUrlEncode, "", titleEncode, "3dxml", imgpath);
+					});
+				}
+				return;
+			}
+			if (!type.Equals("3D"))
+			{
+				return;
+			}
+			try
+			{
+				JObject jObject = new JObject();
+				jObject.Add("method", "dsapp.aftercreatetools");
+				jObject.Add("url", "");
+				jObject.Add("appendparam", "");
+				JArray jArray = new JArray();
+				JObject jObject2 = new JObject();
+				jObject2.Add("path", linkUrlEncode);
+				jObject2.Add("folderpath", imgpath);
+				jObject2.Add("restype", "3dxml");
+				jObject2.Add("title", titleEncode);
+				jObject2.Add("appendparam", "");
+				jArray.Add(jObject2);
+				jObject.Add("result", jArray);
+				string str = jObject.ToString();
+				StaticFunctionHelper.SendMsg("dsapp.downresult", str);
+			}
+			catch (Exception ex)
+			{
+				InfoLog.write("3d webbrower error" + ex.Message, useLog: true);
+			}
+		}
+
+		public void Html5View(string type, string titleEncode, string linkUrlEncode)
+		{
+		}
+
+		public void DwsView(string type, string Base64Info, string Base64ResTitel, string guid, string URL)
+		{
+			try
+			{
+				string text = type;
+				string text2 = Base64Info;
+				string str = StaticFunctionHelper.Base64ToStr(text2);
+				string text3 = StaticFunctionHelper.Base64ToStr(Base64ResTitel);
+				string text4 = guid + "\n" + URL;
+				if (text.Equals("css"))
+				{
+					InfoLog.write("DwsView 下载MicDwonCss：" + text + "  " + str + "  " + text3 + "  " + text4, useLog: true);
+					DownFile(str, text3, type, text4);
+				}
+				else if (text.Equals("jsoncourse"))
+				{
+					InfoLog.write("DwsView 下载MicDwonCss：" + text + "  " + str + "  " + text3 + "  " + text4, useLog: true);
+					DownFile(str, text3, type, text4);
+				}
+				else
+				{
+					string text5 = StaticFunctionHelper.Base64ToStr(guid);
+					string str2 = StaticFunctionHelper.Base64ToStr(URL) + "/#/normal/resources/" + text5 + "/preview?match=yes";
+					if (strViewType == "1")
+					{
+						StartView(text2, type, text3, str2);
+					}
+					else if (strViewType == "2")
+					{
+						PreViewEvent(text2, type, text3, str2);
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				InfoLog.write("DwsView erorLog" + ex.Message, useLog: true);
+			}
+		}
+
+		public void SubjectTools(string url, string imgurl, string ResTitel)
+		{
+			try
+			{
+				InfoLog.write("SubjectTools URL：" + url + "  标题 " + ResTitel + "  缩略图：" + imgurl, useLog: true);
+				string strJS = StaticFunctionHelper.Base64ToStr(url);
+				string text = StaticFunctionHelper.Base64ToStr(imgurl);
+				string text2 = StaticFunctionHelper.Base64ToStr(ResTitel);
+				InfoLog.write("SubjectTools解码URL URL：" + strJS + "  标题 " + text2 + "  缩略图：" + text, useLog: true);
+			}
+			catch (Exception ex)
+			{
+				InfoLog.write("SubjectTools errorLog" + ex.Message, useLog: true);
+			}
+		}
+		
+		public event DPreView PreViewEvent;
+
+		public event TlwSubjectPreViewDelete TlwSubjectPreViewEvent;
+
+		public void SubjectToolsPreview(string url, string imgurl, string ResTitel)
+		{
+			try
+			{
+				InfoLog.write("SubjectToos特惠Preview URL：" + url + "  标题 " + ResTitel, useLog: true);
+				string strJS = StaticFunctionHelper.Base64ToStr(url);
+				string checksum = ResTitel;
+				StaticFunctionHelper.Base64ToStr(imgurl);
+				string text = StaticFunctionHelper.Base64ToStr(checksum);
+				InfoLog.write("解码URL SubjectToos特惠Preview：" + strJS + "  标题 " + text, useLog: true);
+				if (strViewType.Equals("2"))
+				{
+					TlwSubjectPreViewEvent(url, imgurl, ResTitel);
+				}
+			}
+			catch (Exception ex)
+			{
+				InfoLog.write("SubjectTools errorLog" + ex.Message, useLog: true);
+			}
+		}
+
+		public void SubjectToolsPreviewWindow(string web_json)
+		{
+		}
+
+		public void SubToolsOption(string thumbUrl, string toolUrl, string restype, string title, string info, string optionType)
+		{
+			string strImgfile = StaticFunctionHelper.Base64ToStr(thumbUrl);
+			string strJS = StaticFunctionHelper.Base64ToStr(toolUrl);
+			string title2 = StaticFunctionHelper.Base64ToStr(title);
+			if (strViewType.Equals("1"))
+			{
+				DownThumb(strImgfile, strJS, restype, title2, info, optionType);
+			}
+			else
+			{
+				if (PreViewEvent == null)
+				{
+					return;
+				}
+				if (restype.Equals("swf", StringComparison.OrdinalIgnoreCase))
+				{
+					PreViewEvent(info, restype, title2, toolUrl);
+				}
+				else
+				{
+					PreViewEvent(strJS, restype, title2, toolUrl);
+				}
+			}
+		}
+
+		private void DownThumb(string thumbUrl, string toolUrl, string type, string title, string info, string optionType)
+		{
+			try
+			{
+				string text = thumbUrl.Substring(thumbUrl.LastIndexOf("/") + 1);
+				string text2 = SystemConfigInfo.s_MaterialPath + "\\tools\\";
+				string text3 = text2 + text;
+				if (!IsUnderFolder(text2, text3))
+				{
+					InfoLog.write("SubjectToosFileError invalid thumb name:" + text, useLog: true);
+					return;
+				}
+				try
+				{
+					if (!Directory.Exists(text2))
+					{
+						Directory.CreateDirectory(text2);
+					}
+					if (File.Exists(text3))
+					{
+						strViewType = "1";
+						SWFAnd3DOption(info, type, title, toolUrl, text3, optionType);
+						return;
+					}
+				}
+				catch (Exception ex)
+				{
+					InfoLog.write("SubjectToosDownoladThumb Folder error:" + ex.Message, useLog: true);
+					InfoLog.write("SubjectToosFileError" + ex.Message, useLog: true);
+				}
+
+				string guid = Guid.NewGuid().ToString();
+				DateTime st = DateTime.Now;
+				string strServerPath = "";
+				strServerPath = thumbUrl;
+
+				InfoLog.write("Down File 下载  " + strServerPath, useLog: true);
+				LorreLix.MutThreadDownLoadFile.DownloadProgressListener downloadProgressListener = new LorreLix.MutThreadDownLoadFile.DownloadProgressListener();
+				downloadProgressListener.doSendMsg = NotifyProce;
+				string text4 = DSDownLoad.StartDown(strServerPath, text3, 4, "", guid, st, downloadProgressListener, title, type, "");
+				if (!string.IsNullOrEmpty(text4))
+				{
+					StaticFunctionHelper.MyMessageBox(text4, plw);
+					return;
+				}
+				SWFAnd3DOption(info, type, title, toolUrl, text3, optionType);
+			}
+			catch (Exception ex2)
+			{
+				InfoLog.write("Subjcet Tools DowonError" + ex2.Message, useLog: true);
+			}
+		}
+
+		private void SWFAnd3DOption(string info, string restype, string title, string toolUrl, string imgfile, string optionType)
+		{
+			if (restype.Equals("swf"))
+			{
+				if (optionType.Equals("2D"))
+				{
+					StartView(info, restype, title, toolUrl, imgfile);
+				}
+				else if (optionType.Equals("3D"))
+				{
+					JObject jObject = new JObject();
+					jObject.Add("method", "dsapp.downresult");
+					jObject.Add("url", "");
+					jObject.Add("appendparam", "");
+					JArray jArray = new JArray();
+					JObject jObject2 = new JObject();
+					jObject2.Add("path", toolUrl);
+					jObject2.Add("folderpath", imgfile);
+					jObject2.Add("restype", restype);
+					jObject2.Add("title", "");
+					jObject2.Add("appendparam", "");
+					jArray.Add(jObject2);
+					jObject.Add("result", jArray);
+					string str = jObject.ToString();
+					StaticFunctionHelper.SendMsg("dsapp.downresult", str);
+				}
+			}
+			else if (restype.Equals("3dxml"))
+			{
+				strViewType = "1";
+				Evredor3DShow(optionType, title, toolUrl, imgfile);
+			}
+		}
+
+		public string IsShowPrece(string filiGUID, string resType)
+		{
+			string result = "1";
+			if (resType.Equals("ppt") || resType.Equals("psd") || resType.Equals("3ds"))
+			{
+				result = "1";
+			}
+			else
+			{
+				string str = filiGUID.Substring(0, 2);
+				string text = SystemConfigInfo.s_MaterialPath + "\\" + str + "\\" + filiGUID;
+				string path = text + ".dst";
+				if (File.Exists(text) && File.Exists(path))
+				{
+					result = "1";
+				}
+				else if (!File.Exists(text))
+				{
+					result = "1";
+				}
+				else if (File.Exists(text) && !File.Exists(path))
+				{
+					result = "0";
+				}
+			}
+			return result;
+		}
+
+		public event PptInsertReasourceDelete pptInsertReasourceEvent;
+
+		public void PptInsertReasource(string parambase64)
+		{
+			pptInsertReasourceEvent(parambase64);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace ToolBrowser.UDPHandler.UDPProtocol
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    class UDPCommands
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SolroTo
+{
+    public class Class1
+    {
+    }
+}
