@@ -1,0 +1,191 @@
+// Stand-in for the platform web API and the object storage that the programs call. It is not the
+// real server: it is written from the callers in this repo and does the work they expect
+// (cookie check, HMAC-SHA1 signatures with its own key, object bytes stored under a folder).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+
+namespace PlatformServer
+{
+    /// <summary>Marks a static method void M(Exchange ex) as the handler of METHOD PATH.
+    /// A path ending in "*" is a prefix; the longest matching prefix wins, "/*" catches the rest.</summary>
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    public class RouteAttribute : Attribute
+    {
+        public string Method { get; }
+        public string Path { get; }
+        public RouteAttribute(string method, string path) { Method = method; Path = path; }
+    }
+
+    public class Server
+    {
+        public int Port { get; }
+        public string StorageDir { get; }
+        /// <summary>Bucket named by getOssInfo. "127" makes http://{bucket}.{host}/ with host
+        /// "0.0.1:PORT" (the ossServer argument "127.0.0.1:PORT" minus its first label) land here.</summary>
+        public string Bucket { get; set; } = "127";
+        public string AccessKeyId { get; set; } = "stub-access-key";
+        public TextWriter Log { get; set; }
+        readonly byte[] secret = Guid.NewGuid().ToByteArray();
+        readonly HttpListener listener = new HttpListener();
+        readonly List<KeyValuePair<RouteAttribute, MethodInfo>> routes;
+
+        public Server(int port, string storageDir)
+        {
+            Port = port;
+            StorageDir = Path.GetFullPath(storageDir);
+            Directory.CreateDirectory(StorageDir);
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            routes = typeof(Server).Assembly.GetTypes()
+                .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                .SelectMany(m => m.GetCustomAttributes<RouteAttribute>().Select(a => new KeyValuePair<RouteAttribute, MethodInfo>(a, m)))
+                .ToList();
+        }
+
+        public string BaseUrl { get { return "http://127.0.0.1:" + Port + "/"; } }
+
+        public void Start()
+        {
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext ctx;
+                    try { ctx = listener.GetContext(); } catch { break; }
+                    ThreadPool.QueueUserWorkItem(_ => Handle(ctx));
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Stop()
+        {
+            listener.Stop();
+            listener.Close();
+        }
+
+        /// <summary>Base64 HMAC-SHA1 of text with this server's own key.</summary>
+        public string Sign(string text)
+        {
+            using (var h = new HMACSHA1(secret))
+                return Convert.ToBase64String(h.ComputeHash(Encoding.UTF8.GetBytes(text)));
+        }
+
+        MethodInfo Find(string method, string path)
+        {
+            MethodInfo best = null;
+            int bestLen = -1;
+            foreach (var r in routes)
+            {
+                if (!string.Equals(r.Key.Method, method, StringComparison.OrdinalIgnoreCase)) continue;
+                string p = r.Key.Path;
+                if (string.Equals(p, path, StringComparison.OrdinalIgnoreCase)) return r.Value;
+                if (p.EndsWith("*") && path.StartsWith(p.Substring(0, p.Length - 1), StringComparison.OrdinalIgnoreCase) && p.Length > bestLen)
+                {
+                    best = r.Value;
+                    bestLen = p.Length;
+                }
+            }
+            return best;
+        }
+
+        void Handle(HttpListenerContext ctx)
+        {
+            var ex = new Exchange(this, ctx);
+            try
+            {
+                MethodInfo m = Find(ctx.Request.HttpMethod, ctx.Request.Url.AbsolutePath);
+                if (m == null) ex.Reply(404, "no route");
+                else m.Invoke(null, new object[] { ex });
+            }
+            catch (Exception e)
+            {
+                try { ex.Reply(500, (e.InnerException ?? e).Message); } catch { }
+            }
+            Log?.WriteLine(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery + " -> " + ctx.Response.StatusCode);
+        }
+
+        public static void Main(string[] args)
+        {
+            if (args.Length != 2)
+            {
+                Console.WriteLine("usage: PlatformServer.exe port storageDir");
+                Environment.Exit(2);
+            }
+            var s = new Server(int.Parse(args[0]), args[1]) { Log = Console.Out };
+            s.Start();
+            Console.WriteLine("PlatformServer listening on " + s.BaseUrl + ", storage " + s.StorageDir);
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+
+    /// <summary>One request and its response, handed to a route.</summary>
+    public class Exchange
+    {
+        public Server Server { get; }
+        public HttpListenerRequest Request { get; }
+        public HttpListenerResponse Response { get; }
+        byte[] body;
+
+        public Exchange(Server server, HttpListenerContext ctx)
+        {
+            Server = server;
+            Request = ctx.Request;
+            Response = ctx.Response;
+        }
+
+        public byte[] Body
+        {
+            get
+            {
+                if (body == null)
+                {
+                    var ms = new MemoryStream();
+                    Request.InputStream.CopyTo(ms);
+                    body = ms.ToArray();
+                }
+                return body;
+            }
+        }
+
+        public string BodyText { get { return Encoding.UTF8.GetString(Body); } }
+
+        /// <summary>True when the Cookie header carries non-empty person_id, identity_id and token.</summary>
+        public bool CookieOk()
+        {
+            var c = Cookie();
+            return new[] { "person_id", "identity_id", "token" }.All(k => c.ContainsKey(k) && c[k] != "");
+        }
+
+        public Dictionary<string, string> Cookie()
+        {
+            var d = new Dictionary<string, string>();
+            foreach (string part in (Request.Headers["Cookie"] ?? "").Split(';'))
+            {
+                int i = part.IndexOf('=');
+                if (i > 0) d[part.Substring(0, i).Trim()] = part.Substring(i + 1).Trim();
+            }
+            return d;
+        }
+
+        public void Reply(int status, string text, string contentType = "text/plain; charset=utf-8")
+        {
+            Reply(status, Encoding.UTF8.GetBytes(text ?? ""), contentType);
+        }
+
+        public void Reply(int status, byte[] data, string contentType)
+        {
+            Response.StatusCode = status;
+            Response.ContentType = contentType;
+            Response.ContentLength64 = data.Length;
+            Response.OutputStream.Write(data, 0, data.Length);
+            Response.OutputStream.Close();
+        }
+    }
+}
