@@ -51,6 +51,15 @@ namespace ObviBex
         public delegate void SendLoginMsgToSysDelegate(string type, string user, string name, string core);
 
         /// <summary>
+        /// Status passed as text with SendLoginStateMessage for a teacher: T0 logout, T1 login.
+        /// </summary>
+        public enum StatusEnum
+        {
+            T0,
+            T1
+        }
+
+        /// <summary>
         /// 编码枚举
         /// </summary>
         public enum CodeEnum

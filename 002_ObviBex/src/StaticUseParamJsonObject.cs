@@ -579,7 +579,7 @@ namespace ObviBex
         /// 询问是否为理想盒子
         /// </summary>
         /// <returns></returns>
-        public static String StaticAskIsUseDsIdealBox()
+        public static String StaticAskIsUseEvreDorBox()
         {
             JObject obj = new JObject
             {

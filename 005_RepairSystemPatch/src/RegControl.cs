@@ -45,8 +45,9 @@ namespace RepairSystemPatch
                         for (int i = 0; i < versions.Length; i++)
                         {
                             // This is a substring test against the CurVer default value, and the
-                            // versions are tried in ascending order.
-                            if (s.Contains(versions[i]))
+                            // versions are tried in ascending order. CurVer holds e.g.
+                            // "Word.Application.16", so ".0" is appended to match "16.0".
+                            if ((s + ".0").Contains(versions[i]))
                             {
                                 try
                                 {

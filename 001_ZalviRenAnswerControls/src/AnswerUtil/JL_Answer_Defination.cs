@@ -52,7 +52,12 @@ namespace ZalviRen.AnswerControls.AnswerUtil
         /// <summary>
         /// 纸笔判定
         /// </summary>
-        JL_MODE_PAPER = 3
+        JL_MODE_PAPER = 3,
+        /// <summary>
+        /// Name the main program uses for its clicker questions, every keypad answering: the
+        /// multi-answer mode.
+        /// </summary>
+        MulToSingel = JL_MODE_MULTI
     }
 
 

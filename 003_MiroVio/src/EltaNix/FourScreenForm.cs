@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using MiroVio.FourScreens;
 using MiroVio.Properties;
-using MiroVio.Tools.ScreenEventTool;
+using static MiroVio.Tools.ScreenEventTool;
 
 namespace MiroVio.EltaNix
 {

@@ -1,5 +1,5 @@
 using MiroVio.OneScreen;
-using MiroVio.Tools.ScreenEventTool;
+using static MiroVio.Tools.ScreenEventTool;
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;

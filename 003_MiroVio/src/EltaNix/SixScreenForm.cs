@@ -1,6 +1,6 @@
 using MiroVio.Properties;
 using MiroVio.SixScreens;
-using MiroVio.Tools.ScreenEventTool;
+using static MiroVio.Tools.ScreenEventTool;
 
 using System;
 using System.Drawing;

@@ -4,8 +4,8 @@ namespace Microsoft.Office.Core
 {
   /// <summary>
   /// Specifies a tristate value, which represents true, false, or preset conditions that indicate that the property has been set to all, mixed, or none.
+  /// Built once as a library type (not type-embedded), so no TypeIdentifier.
   /// </summary>
-  [TypeIdentifier("2df8d04c-5bfa-101b-bde5-00aa0044de52", "Microsoft.Office.Core.MsoTriState")]
   public enum MsoTriState
   {
     /// <summary>True.</summary>

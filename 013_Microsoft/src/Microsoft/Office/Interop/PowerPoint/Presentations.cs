@@ -9,11 +9,10 @@ namespace Microsoft.Office.Interop.PowerPoint
 {
 
     /// <summary>
-    /// A type-embedded COM interface: calls go through dispatch IDs, so DispId and Guid must match
-    /// the installed PowerPoint type library.
+    /// A COM interface: calls go through dispatch IDs, so DispId and Guid must match the installed
+    /// PowerPoint type library. Built once as a library type (not type-embedded), so no TypeIdentifier.
     /// </summary>
     [ComImport]
-  [TypeIdentifier]
   [Guid("91493462-5A91-11CF-8700-00AA0060263B")]
   [DefaultMember("Item")]
   public interface Presentations : Collection, IEnumerable

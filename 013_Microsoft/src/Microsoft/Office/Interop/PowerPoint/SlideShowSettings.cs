@@ -6,9 +6,9 @@ namespace Microsoft.Office.Interop.PowerPoint
 {
     /// <summary>
     /// Run is bound by DispId 2008; changing it would call a different member on the COM object.
+    /// Built once as a library type (not type-embedded), so no TypeIdentifier.
     /// </summary>
     [ComImport]
-  [TypeIdentifier]
   [Guid("9149345A-5A91-11CF-8700-00AA0060263B")]
   public interface SlideShowSettings
   {

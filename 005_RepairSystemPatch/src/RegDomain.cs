@@ -1,0 +1,12 @@
+namespace RepairSystemPatch
+{
+    /// <summary>
+    /// The registry hive RegisterHelper reads from.
+    /// </summary>
+    public enum RegDomain
+    {
+        ClassesRoot,
+        CurrentUser,
+        LocalMachine
+    }
+}

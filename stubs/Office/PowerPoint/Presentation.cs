@@ -1,0 +1,21 @@
+// Stand-in for the PowerPoint interop's Presentation object; not the real Office interop library.
+// It stands for a file opened by the stand-in host and holds only the path it was opened from.
+namespace Microsoft.Office.Interop.PowerPoint
+{
+    public partial class Presentation
+    {
+        /// <summary>Full path of the file this presentation was opened from.</summary>
+        internal readonly string path;
+
+        internal Presentation(string path)
+        {
+            this.path = path;
+        }
+
+        /// <summary>The slide show settings of this presentation; Run starts the show.</summary>
+        public SlideShowSettings SlideShowSettings
+        {
+            get { return new SlideShowSettingsStandIn(this); }
+        }
+    }
+}
