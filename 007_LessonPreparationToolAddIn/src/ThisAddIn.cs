@@ -1438,7 +1438,7 @@ namespace LessonPreparationToolAddIn
                     {
                         InfoLog.write("InitialUiFromCRM=" + ex.Message, true);
                     }
-                    IntPtr hwid = Application.HWND;
+                    IntPtr hwid = (IntPtr)Application.HWND;
                     if (!flag)//老教材
                     {
                         foreach (ProductList product in product_list)
@@ -1613,7 +1613,7 @@ namespace LessonPreparationToolAddIn
             try
             {
                 InfoLog.write("进入菜单初始化定时器->TheOut", true);
-                IntPtr hwid = Application.HWND;
+                IntPtr hwid = (IntPtr)Application.HWND;
                 // The timer is switched off before the rerun, so an AutoReset tick cannot start a
                 // second rerun while this one is still running.
                 initial_t.Enabled = false;

@@ -148,6 +148,9 @@ namespace ViewDwsTool
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             //尝试删除临时文件
+            // Only an unpacked copy is temporary: a movie that was not wrapped plays from the
+            // user's own file (realpath == resource_path), and that file and its folder stay.
+            if (ShockWaveUserControl.realpath != resource_path)
             try
             {
                 if (System.IO.File.Exists(ShockWaveUserControl.realpath))

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 using System.Windows;
-using WindowsFormsUpload.Utils.DeleUtils;
+using static WindowsFormsUpload.Utils.DeleUtils;
 
 namespace WindowsFormsUpload.Entities
 {

@@ -117,7 +117,10 @@ namespace WindowsFormsUpload.Interfaces
 
         public CalvaLin(string host = "",string ossActionBaseURI = "")
         {
-            if (Globals.Globals.obsPath != "")
+            // The storage host passed by the caller (the platform's storage address) comes first.
+            if (host != "")
+                Host = host;
+            else if (Globals.Globals.obsPath != "")
                 Host = Globals.Globals.obsPath;
 
             if (Globals.Globals.GlobalIP != "")
@@ -516,6 +519,7 @@ namespace WindowsFormsUpload.Interfaces
                 wc.KeepAlive = false;
                 wc.Method = "POST";
                 wc.ContentType = contentType;
+                wc.ContentLength = 0; // the POST has no body; stated so that Mono sends Content-Length as .NET does
 
                 string policy_header = string.Format("POST\n{0}\n{1}\n", "", contentType);
                 string policy_foot = string.Format("\n/{0}/{1}?uploads", OBSBucketName, targetObject);

@@ -1,5 +1,4 @@
 using System.CodeDom;
-using LessonPreparationToolAddIn.net;
 namespace LessonPreparationToolAddIn.Model
 {
     /// <summary>

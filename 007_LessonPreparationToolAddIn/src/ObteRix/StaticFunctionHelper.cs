@@ -85,7 +85,7 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       bool result = false;                                                                          //43
       try                                                                                           //44
       {                                                                                             //45
-        Process[] processesByName = Process.GetProcessesByName("WindowsFormsUpload");               //46
+        Process[] processesByName = Process.GetProcessesByName("CefDSWeb");                        //46
         if (processesByName.Length != 0)                                                            //47
         {                                                                                           //48
           result = true;                                                                            //49
@@ -1015,7 +1015,7 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       // The message body is encoded the same way as the browser arguments: UTF-8 to Base64, then
       // GZip, then Base64 again. The receiver has to undo these steps in reverse order.
       string text = GZipCompressString(strTobase64(msg));                                           //1049
-      LessonPreparationToolAddIn.UDPHandler.UDPProtocol.RalbeRexData.DSMSG dsmsg = default(LessonPreparationToolAddIn.UDPHandler.UDPProtocol.RalbeRexData.DSMSG); //1050
+      LessonPreparationToolAddIn.UDPHandler.UDPProtocol.DsUdpData.DSMSG dsmsg = default(LessonPreparationToolAddIn.UDPHandler.UDPProtocol.DsUdpData.DSMSG); //1050
       dsmsg.COMMAND = cmd;                                                                          //1055
       // A fresh GUID is generated for each message, so two messages with the same command and body
       // still get different identifiers.
@@ -1024,7 +1024,7 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       // The target endpoint is read from StaticParam at send time, not captured when the add-in
       // starts.
       dsmsg.TARGETPORT = StaticParam.IEndPoint;                                                     //1058
-      RalbeRexSend.m_RalbeRexSend.SendMessage(dsmsg);                                                     //1059
+      DsUdpSend.m_DsUdpSend.SendMessage(dsmsg);                                                          //1059
     }                                                                                               //1060
 
     [MethodImpl(MethodImplOptions.NoInlining)]                                                      //1062
@@ -1091,5 +1091,11 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
         return false;                                                                               //1105
       }                                                                                             //1106
     }                                                                                               //1107
+
+    /// <summary>The time as a number: seconds since 1970-01-01 UTC (the signed login's timestamp and nonce).</summary>
+    public static string ToNumberStringDate(DateTime time)
+    {
+      return ((long)(time.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds).ToString();
+    }
   }                                                                                                 //1108
 }                                                                                                   //1109

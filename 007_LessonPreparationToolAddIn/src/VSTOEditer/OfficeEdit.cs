@@ -9,11 +9,9 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Reflection;
-using LessonPreparationToolAddIn.VSTOEditer.WPSUtil;
 using LessonPreparationToolAddIn.ObvoTor;
 using LessonPreparationToolAddIn.ObteRix;
 using LessonPreparationToolAddIn.DataDownloader.HelpClass;
-using LessonPreparationToolAddIn.DataDownloader.Editer;
 
 namespace LessonPreparationToolAddIn.VSTOEditer
 {

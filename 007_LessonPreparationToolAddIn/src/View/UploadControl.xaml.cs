@@ -16,7 +16,6 @@ using System.IO;
 using Newtonsoft.Json.Linq;
 using RalvaRia.UpLoadAndDownLoad;
 using LessonPreparationToolAddIn.ServerInterface;
-using LessonPreparationToolAddIn.Interface;
 using Microsoft.Office.Interop.PowerPoint;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;

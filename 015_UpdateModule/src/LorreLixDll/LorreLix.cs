@@ -152,6 +152,62 @@ namespace LorreLixDll
 
 
         /// <summary>
+        /// Queues a downloader the caller built and returns at once.
+        /// </summary>
+        public string StartDown(FileDownloader loader)
+        {
+            string strResult = "";
+            try
+            {
+                lock (_oLock)
+                {
+                    iWorkItemsGroup.QueueWorkItem(_DWorkItemCallback, loader);
+                }
+            }
+            catch (Exception ex)
+            {
+                UpdateModule.InfoLog.write("StartDown 异常 Exception:" + ex.Message, true);
+                strResult = ex.Message;
+            }
+            return strResult;
+        }
+
+        /// <summary>
+        /// Queues a download described by paramModel and returns at once.
+        /// </summary>
+        public string StartDown(LessonPreparationToolAddIn.MultiThreadDownLoadFile.DownParamModel paramModel)
+        {
+            string strResult = "";
+            FileDownloader myinfo = null;
+            string errmsg = "";
+            try
+            {
+                lock (_oLock)
+                {
+                    iuii++;
+                    if (myinfo == null)
+                    {
+                        FileDownloader.LoopFlag = true;
+                        myinfo = new FileDownloader(paramModel, ref errmsg);
+                        if (!string.IsNullOrEmpty(errmsg))
+                        {
+                            return errmsg;
+                        }
+                        UpdateModule.InfoLog.write("其他线程:" + iuii, true);
+                        myinfo.data.Clear();
+                    }
+                    iWorkItemsGroup.QueueWorkItem(_DWorkItemCallback, myinfo);
+                }
+            }
+            catch (Exception ex)
+            {
+                UpdateModule.InfoLog.write("StartDown 异常 Exception:" + ex.Message, true);
+                strResult = ex.Message;
+            }
+            return strResult;
+        }
+
+        /// <summary>
         /// 获取下载任务进度
         /// </summary>
         /// <param name="GUID"></param>

@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json;
 
-namespace UpdateModule
+namespace LorreLix
 {
     public class DSDownLoad
     {

@@ -17,7 +17,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         public SlideShowWindow Run()
         {
             Console.WriteLine("PowerPoint stand-in: slide show started for " + presentation.path);
-            return new SlideShowWindow(presentation);
+            return presentation.BeginSlideShow();
         }
     }
 }

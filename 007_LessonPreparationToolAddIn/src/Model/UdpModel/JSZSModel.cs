@@ -1,9 +1,7 @@
 using LessonPreparationToolAddIn.Enumeration;
-using LessonPreparationToolAddIn.Tools;
 using Microsoft.Office.Interop.PowerPoint;
 using Core = Microsoft.Office.Core;
 using System.Windows;
-using LessonPreparationToolAddIn.Socket;
 
 namespace LessonPreparationToolAddIn.Model.UdpModel
 {

@@ -1,6 +1,4 @@
 using LessonPreparationToolAddIn.Enumeration;
-using LessonPreparationToolAddIn.Socket.JsModel;
-using LessonPreparationToolAddIn.Tools;
 using System.Runtime.Serialization;
 
 namespace LessonPreparationToolAddIn.Model.UdpModel

@@ -1,4 +1,3 @@
-using LessonPreparationToolAddIn.Tools;
 
 namespace LessonPreparationToolAddIn.Model.UdpModel
 {

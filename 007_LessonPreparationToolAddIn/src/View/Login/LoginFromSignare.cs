@@ -2,7 +2,6 @@ using LessonPreparationToolAddIn.ObvoTor;
 using LessonPreparationToolAddIn.ObteRix;
 using LessonPreparationToolAddIn.Model.Login;
 using LessonPreparationToolAddIn.ServerInterface;
-using LessonPreparationToolAddIn.View.Main.Menu;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -107,13 +107,13 @@ namespace LessonPreparationToolAddIn.View.Login
                     XmlDocument xmlDocument = new XmlDocument();
                     xmlDocument.Load(SystemConfigInfo.s_ConfigXmlPath);
                     XmlElement root = xmlDocument.DocumentElement;
-                    root.SetAttribute("innet_protocol", innet_serverObj.protocol);
-                    root.SetAttribute("innet_serverIp", innet_serverObj.loginip);
-                    root.SetAttribute("innet_serverPort", innet_serverObj.loginport);
-                    root.SetAttribute("outnet_protocol", outnet_serverObj.protocol);
-                    root.SetAttribute("outnet_serverIp", outnet_serverObj.loginip);
-                    root.SetAttribute("outnet_serverPort", outnet_serverObj.loginport);
-                    root.SetAttribute("IsSchool", "false");
+                    root.SetAttribute("user_address_prococol_53_3_0", innet_serverObj.protocol);
+                    root.SetAttribute("user_addresss_ip_53_3_0", innet_serverObj.loginip);
+                    root.SetAttribute("user_addresss_port_53_3_0", innet_serverObj.loginport);
+                    root.SetAttribute("user_address_prococol_24_3_0", outnet_serverObj.protocol);
+                    root.SetAttribute("user_addresss_ip_24_3_0", outnet_serverObj.loginip);
+                    root.SetAttribute("user_addresss_port_24_3_0", outnet_serverObj.loginport);
+                    root.SetAttribute("isSchool", "false");
                     SystemConfigInfo.s_innet_server = innet_serverObj.protocol + innet_serverObj.loginip + (innet_serverObj.loginport == "" ? "" : ":" + innet_serverObj.loginport);
                     SystemConfigInfo.s_outnet_server = outnet_serverObj.protocol + outnet_serverObj.loginip + (outnet_serverObj.loginport == "" ? "" : ":" + outnet_serverObj.loginport);
                     // The file is saved before reachability is tested, so the addresses are kept
@@ -285,14 +285,14 @@ namespace LessonPreparationToolAddIn.View.Login
                     XmlDocument xmlDocument = new XmlDocument();
                     xmlDocument.Load(SystemConfigInfo.s_ConfigXmlPath);
                     XmlElement documentElement = xmlDocument.DocumentElement;
-                    string attribute = documentElement.GetAttribute("innet_protocol");
-                    string attribute2 = documentElement.GetAttribute("innet_serverIp");
-                    string attribute3 = documentElement.GetAttribute("innet_serverPort");
-                    string attribute4 = documentElement.GetAttribute("outnet_protocol");
-                    string attribute5 = documentElement.GetAttribute("outnet_serverIp");
-                    string attribute6 = documentElement.GetAttribute("outnet_serverPort");
-                    string attribute7 = documentElement.GetAttribute("IsCloud");
-                    string attribute8 = documentElement.GetAttribute("IsSchool");
+                    string attribute = documentElement.GetAttribute("user_address_prococol_53_3_0");
+                    string attribute2 = documentElement.GetAttribute("user_addresss_ip_53_3_0");
+                    string attribute3 = documentElement.GetAttribute("user_addresss_port_53_3_0");
+                    string attribute4 = documentElement.GetAttribute("user_address_prococol_24_3_0");
+                    string attribute5 = documentElement.GetAttribute("user_addresss_ip_24_3_0");
+                    string attribute6 = documentElement.GetAttribute("user_addresss_port_24_3_0");
+                    string attribute7 = documentElement.GetAttribute("isCloud");
+                    string attribute8 = documentElement.GetAttribute("isSchool");
                     string text = "";
                     // An address is shown only when both protocol and host are stored. Port is
                     // optional, and a half-filled entry shows as an empty box.
@@ -366,8 +366,8 @@ namespace LessonPreparationToolAddIn.View.Login
                         XmlDocument xmlDocument = new XmlDocument();
                         xmlDocument.Load(SystemConfigInfo.s_ConfigXmlPath);
                         // bool.ToString gives "True" or "False", so it is lowercased to match the
-                        // "false" literal written for IsSchool.
-                        xmlDocument.DocumentElement.SetAttribute("IsCloud", SystemConfigInfo.s_isCloud.ToString().ToLower());
+                        // "false" literal written for isSchool.
+                        xmlDocument.DocumentElement.SetAttribute("isCloud", SystemConfigInfo.s_isCloud.ToString().ToLower());
                         xmlDocument.Save(SystemConfigInfo.s_ConfigXmlPath);
                     }
                     else

@@ -1,8 +1,6 @@
 namespace LessonPreparationToolAddIn.View.WpfView
 {
     using RalvaRia.UpLoadAndDownLoad;
-    using DSUpload.DSRichGridControl;
-    using DSUpload.DSRichGridControl.DSBaseDataControl;
     using LessonPreparationToolAddIn.ObvoTor;
     using LessonPreparationToolAddIn.ObteRix;
     using LessonPreparationToolAddIn.Enumeration;
@@ -16,8 +14,6 @@ namespace LessonPreparationToolAddIn.View.WpfView
     using System.Threading;
     using System.Windows;
     using System.Windows.Controls;
-    using Util;
-    using Util.SerializeUtil;
     using WindowsFormsUpload.Interface;
     using WindowsFormsUpload.Interfaces;
     using WindowsFormsUpload.Utils;

@@ -220,6 +220,9 @@ namespace LorreLix.MutThreadDownLoadFile
                                     {
                                         //将buff中的byte写入
                                         fs.Write(buff, 0, (int)size);
+                                        // Flushed before counting: FileDownloader ends the download once the count
+                                        // reaches the file size, which must mean the bytes are in the file.
+                                        fs.Flush();
 
                                         // append adds to the shared total under a lock. downLength
                                         // is read by the monitor thread without one.

@@ -68,7 +68,7 @@ namespace LorreLix.MutThreadDownLoadFile
         private object _oLock = new object();
 
         /// <summary>
-        /// The text is written to path+th_id first and then copied over path, so cfgFile is always
+        /// The text is written to path+th_id first and then moved over path, so cfgFile is always
         /// replaced by a complete file. Example: "a.zip.cfg" with th_id 1 uses "a.zip.cfg1", which
         /// DeleteFiles also removes. Errors are swallowed, so a failed write loses only that
         /// snapshot.
@@ -91,7 +91,9 @@ namespace LorreLix.MutThreadDownLoadFile
                         fs.Close();
                     }
 
-                    File.Copy(path + th_id, path, true);
+                    // Replace/Move rename the whole file into place; a copy over path let a segment
+                    // thread read it half written.
+                    if (File.Exists(path)) File.Replace(path + th_id, path, null); else File.Move(path + th_id, path);
 
                 }
 
@@ -193,7 +195,12 @@ namespace LorreLix.MutThreadDownLoadFile
         ///// <summary>
         ///// 文件保存的路径
         ///// </summary>
-        private string saveFile;
+        public string saveFile;
+
+        /// <summary>
+        /// Set by a caller to stop this one download; its progress is kept in cfgFile for a later resume.
+        /// </summary>
+        public bool bExitDown = false;
 
         /// <summary>
         /// 整个文件的大小
@@ -275,6 +282,45 @@ namespace LorreLix.MutThreadDownLoadFile
             {
                 Console.WriteLine( x.Message);
                 UpdateModule.InfoLog.write("无法连接下载地址:"+ x.Message, true);
+            }
+        }
+
+        public FileDownloader()
+        {
+        }
+
+        public FileDownloader(LessonPreparationToolAddIn.MultiThreadDownLoadFile.DownParamModel paramModel, ref string err)
+        {
+            try
+            {
+                this.downloadUrl = paramModel.Downurl;
+                DirectoryInfo theFolder = new DirectoryInfo(paramModel.Savepath.Substring(0, paramModel.Savepath.LastIndexOf(@"\")));
+                if (!theFolder.Exists)
+                {
+                    theFolder.Create();
+                }
+                threads = new DownloadThread[paramModel.Threadnum];
+                this.listener = paramModel.Listener;
+                this.fileName = paramModel.Filename;
+                string strInfo = "";
+                fileSize = getDownLength(downloadUrl, ref strInfo);
+                if (fileSize <= 0)
+                {
+                    err = strInfo;
+                    return;
+                }
+                if (Uri.UnescapeDataString(Path.GetFileName(downloadUrl)).Length == 0)
+                {
+                    throw new Exception("下载路径中的文件名不正常。");
+                }
+                saveFile = paramModel.Savepath;
+                cfgFile = paramModel.Savepath + ".cfg";
+                block = (fileSize % threads.Length) == 0 ? fileSize / threads.Length : fileSize / threads.Length + 1;
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+                UpdateModule.InfoLog.write("MultiDownloadthread初始化构造方法异常：" + e.Message, true);
             }
         }
 
@@ -372,9 +418,8 @@ namespace LorreLix.MutThreadDownLoadFile
                          threads[i] = new DownloadThread(this, downloadUrl, saveFile, block,
                             data[i + 1], i + 1, Cookiemsg);
                         threads[i].cfgFile = this.cfgFile.Trim();
-                         threads[i].ThreadRun(); UpdateModule.InfoLog.write("开始下载,GUID:"+ downGUID + ",URL:"+downloadUrl, true);
-
                         threads[i].thread_block = s;
+                         threads[i].ThreadRun(); UpdateModule.InfoLog.write("开始下载,GUID:"+ downGUID + ",URL:"+downloadUrl, true);
                     }
                     else
                     {
@@ -395,7 +440,7 @@ namespace LorreLix.MutThreadDownLoadFile
                     for (int i = 0; i < threads.Length; i++)
                     {
 
-                        if (threads[i] != null && !threads[i].isFinish() && LoopFlag)
+                        if (threads[i] != null && !threads[i].isFinish() && LoopFlag && !bExitDown)
                         {
                             notFinish = true;
 
@@ -495,7 +540,7 @@ namespace LorreLix.MutThreadDownLoadFile
 
                 // After a stop, the last progress line is written again so the next run can resume
                 // from it.
-                if (!LoopFlag && !lastProgress.Equals(""))
+                if ((!LoopFlag || bExitDown) && !lastProgress.Equals(""))
                 {
                     lastProgress = lastProgress.Substring(0, lastProgress.Length - 1);
                     CFGWrite(this.cfgFile, lastProgress, 1);

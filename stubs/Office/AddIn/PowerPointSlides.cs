@@ -1,0 +1,251 @@
+// Stand-in for the PowerPoint slide and shape members 007's add-in calls
+// (Microsoft.Office.Interop.PowerPoint: Slides, Slide, Shapes, Shape, ShapeRange, SlideRange,
+// action settings, customer data). Not the real Office interop library: plain objects that keep
+// what the add-in adds and sets; nothing is drawn and no OLE/ActiveX control is created.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using Microsoft.Office.Core;
+
+namespace Microsoft.Office.Interop.PowerPoint
+{
+    public enum PpSlideLayout { ppLayoutTitle = 1, ppLayoutText = 2, ppLayoutBlank = 12 }
+
+    public enum PpMouseActivation { ppMouseClick = 1, ppMouseOver = 2 }
+
+    public enum PpActionType { ppActionNone = 0, ppActionHyperlink = 7, ppActionNamedSlideShow = 10 }
+
+    public class Slides : IEnumerable
+    {
+        private readonly Presentation presentation;
+        private readonly List<Slide> slides = new List<Slide>();
+
+        internal Slides(Presentation presentation) { this.presentation = presentation; }
+
+        public int Count { get { return slides.Count; } }
+
+        /// <summary>1-based.</summary>
+        public Slide this[object index] { get { return slides[Convert.ToInt32(index) - 1]; } }
+
+        public Slide Add(int Index, PpSlideLayout Layout)
+        {
+            Slide slide = new Slide(this);
+            slides.Insert(Index - 1, slide);
+            return slide;
+        }
+
+        internal int IndexOf(Slide slide) { return slides.IndexOf(slide) + 1; }
+
+        internal Presentation Presentation { get { return presentation; } }
+
+        public IEnumerator GetEnumerator() { return slides.GetEnumerator(); }
+    }
+
+    public class Slide
+    {
+        private readonly Slides owner;
+
+        internal Slide(Slides owner)
+        {
+            this.owner = owner;
+            Shapes = new Shapes(this);
+        }
+
+        public Shapes Shapes { get; }
+        public int SlideIndex { get { return owner.IndexOf(this); } }
+        public int SlideNumber { get { return SlideIndex; } }
+        public CustomerData CustomerData { get; } = new CustomerData();
+
+        public void Select()
+        {
+            Selection sel = new Selection(owner.Presentation);
+            sel.SlideRange = new SlideRange { this };
+            owner.Presentation.Windows[1].Select(sel);
+        }
+
+        internal Presentation Presentation { get { return owner.Presentation; } }
+    }
+
+    public class SlideRange : List<Slide>
+    {
+        /// <summary>1-based.</summary>
+        public new Slide this[int index] { get { return base[index - 1]; } }
+        public Shapes Shapes { get { return base[0].Shapes; } }
+        public int SlideIndex { get { return base[0].SlideIndex; } }
+        public int SlideNumber { get { return base[0].SlideNumber; } }
+    }
+
+    public class Shapes : IEnumerable
+    {
+        private readonly Slide slide;
+        private readonly List<Shape> shapes = new List<Shape>();
+
+        internal Shapes(Slide slide) { this.slide = slide; }
+
+        public int Count { get { return shapes.Count; } }
+
+        /// <summary>1-based.</summary>
+        public Shape this[object index] { get { return shapes[Convert.ToInt32(index) - 1]; } }
+
+        private Shape Add(MsoShapeType type, float left, float top, float width, float height)
+        {
+            Shape s = new Shape(this, type) { Left = left, Top = top, Width = width, Height = height };
+            s.Name = type + " " + (shapes.Count + 1);
+            shapes.Add(s);
+            return s;
+        }
+
+        internal void Remove(Shape shape) { shapes.Remove(shape); }
+        internal Slide Slide { get { return slide; } }
+
+        public Shape AddPicture(string FileName, MsoTriState LinkToFile, MsoTriState SaveWithDocument, float Left, float Top, float Width = -1, float Height = -1)
+        {
+            if (!System.IO.File.Exists(FileName)) throw new COMException("PowerPoint stand-in: no picture " + FileName);
+            return Add(MsoShapeType.msoPicture, Left, Top, Width, Height);
+        }
+
+        public Shape AddOLEObject(float Left = 0, float Top = 0, float Width = -1, float Height = -1, string ClassName = "", string FileName = "", MsoTriState DisplayAsIcon = MsoTriState.msoFalse, string IconFileName = "", int IconIndex = 0, string IconLabel = "", MsoTriState Link = MsoTriState.msoFalse)
+        {
+            Shape s = Add(MsoShapeType.msoOLEControlObject, Left, Top, Width, Height);
+            s.OLEFormat.ProgID = ClassName;
+            return s;
+        }
+
+        public Shape AddMediaObject(string FileName, float Left = 0, float Top = 0, float Width = -1, float Height = -1)
+        {
+            return Add(MsoShapeType.msoMedia, Left, Top, Width, Height);
+        }
+
+        public Shape AddMediaObject2(string FileName, MsoTriState LinkToFile = MsoTriState.msoFalse, MsoTriState SaveWithDocument = MsoTriState.msoTrue, float Left = 0, float Top = 0, float Width = -1, float Height = -1)
+        {
+            return Add(MsoShapeType.msoMedia, Left, Top, Width, Height);
+        }
+
+        public Shape AddTextbox(MsoTextOrientation Orientation, float Left, float Top, float Width, float Height)
+        {
+            return Add(MsoShapeType.msoTextBox, Left, Top, Width, Height);
+        }
+
+        public IEnumerator GetEnumerator() { return shapes.GetEnumerator(); }
+    }
+
+    public class Shape
+    {
+        private readonly Shapes owner;
+
+        internal Shape(Shapes owner, MsoShapeType type)
+        {
+            this.owner = owner;
+            Type = type;
+            Name = "";
+            Title = "";
+            AlternativeText = "";
+        }
+
+        public string Name { get; set; }
+        public string Title { get; set; }
+        public string AlternativeText { get; set; }
+        public MsoShapeType Type { get; }
+        public MsoAutoShapeType AutoShapeType { get; set; } = MsoAutoShapeType.msoShapeNotPrimitive;
+        public float Left { get; set; }
+        public float Top { get; set; }
+        public float Width { get; set; }
+        public float Height { get; set; }
+        public ActionSettings ActionSettings { get; } = new ActionSettings();
+        public CustomerData CustomerData { get; } = new CustomerData();
+        public OLEFormat OLEFormat { get; } = new OLEFormat();
+        public TextFrame TextFrame { get; } = new TextFrame();
+
+        public void Delete() { owner.Remove(this); }
+
+        public void Select(MsoTriState Replace = MsoTriState.msoTrue)
+        {
+            Selection sel = new Selection(owner.Slide.Presentation);
+            sel.Type = PpSelectionType.ppSelectionShapes;
+            sel.SlideRange = new SlideRange { owner.Slide };
+            sel.ShapeRange = new ShapeRange { this };
+            owner.Slide.Presentation.Windows[1].Select(sel);
+        }
+    }
+
+    /// <summary>Selected shapes; the single-shape members read the first.</summary>
+    public class ShapeRange : List<Shape>
+    {
+        /// <summary>1-based.</summary>
+        public new Shape this[int index] { get { return base[index - 1]; } }
+        public string Name { get { return base[0].Name; } set { base[0].Name = value; } }
+        public string Title { get { return base[0].Title; } set { base[0].Title = value; } }
+        public string AlternativeText { get { return base[0].AlternativeText; } set { base[0].AlternativeText = value; } }
+        public MsoShapeType Type { get { return base[0].Type; } }
+        public ActionSettings ActionSettings { get { return base[0].ActionSettings; } }
+        public OLEFormat OLEFormat { get { return base[0].OLEFormat; } }
+    }
+
+    public class ActionSettings
+    {
+        private readonly Dictionary<PpMouseActivation, ActionSetting> settings = new Dictionary<PpMouseActivation, ActionSetting>();
+
+        public ActionSetting this[PpMouseActivation index]
+        {
+            get
+            {
+                if (!settings.ContainsKey(index)) settings[index] = new ActionSetting();
+                return settings[index];
+            }
+        }
+    }
+
+    public class ActionSetting
+    {
+        public PpActionType Action { get; set; }
+        public Hyperlink Hyperlink { get; } = new Hyperlink();
+    }
+
+    public class Hyperlink
+    {
+        public string Address { get; set; } = "";
+        public string SubAddress { get; set; } = "";
+        public string ScreenTip { get; set; } = "";
+    }
+
+    /// <summary>No OLE/ActiveX control is created: Object is a plain object, so setting a control's
+    /// property on it fails as it does where the control is not installed.</summary>
+    public class OLEFormat
+    {
+        public string ProgID { get; set; }
+        public object Object { get; } = new object();
+    }
+
+    public class TextFrame
+    {
+        public TextRange TextRange { get; } = new TextRange();
+    }
+
+    public class TextRange
+    {
+        public string Text { get; set; } = "";
+        public Font Font { get; } = new Font();
+    }
+
+    public class Font
+    {
+        public float Size { get; set; } = 18;
+        public ColorFormat Color { get; } = new ColorFormat();
+    }
+
+    public class ColorFormat
+    {
+        public int RGB { get; set; }
+    }
+
+    /// <summary>XML parts kept with a presentation, slide or shape.</summary>
+    public class CustomerData
+    {
+        private readonly CustomXMLParts parts = new CustomXMLParts();
+
+        public int Count { get { return parts.Count; } }
+        public CustomXMLPart Add() { return parts.Add(); }
+        public CustomXMLPart this[string Id] { get { return parts.SelectByID(Id); } }
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using System.Text;
+using Xunit;
+
+namespace EditerDwsTool.Tests
+{
+    public class EditerDwsToolTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "editdws-" + Guid.NewGuid().ToString("N"));
+
+        public EditerDwsToolTests()
+        {
+            Directory.CreateDirectory(dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void SetMovie_PlaysUnpackedSwdCopyWithSerialAsFlashVars()
+        {
+            var packed = new MemoryStream();
+            packed.Write(Encoding.ASCII.GetBytes("swd:\0"), 0, 5);
+            packed.Write(BitConverter.GetBytes(3), 0, 4);
+            packed.Write(BitConverter.GetBytes(6), 0, 4);
+            byte[] content = Encoding.ASCII.GetBytes("123456courseware" + "-tail-");
+            packed.Write(content, 0, content.Length);
+            File.WriteAllBytes(Path.Combine(dir, "lesson.dws"), packed.ToArray());
+            string temp = Environment.GetEnvironmentVariable("TEMP"), cwd = Environment.CurrentDirectory;
+            Environment.SetEnvironmentVariable("TEMP", Path.Combine(dir, "temp"));
+            Environment.CurrentDirectory = dir; // a bare name: the code splits the path on '\\'
+            try
+            {
+                using (var control = new ShockWaveUserControl { OwnerWindow = new System.Windows.Window() })
+                {
+                    control.SetMovie(SourceType.DWS, "lesson.dws", "serial=42");
+
+                    string movie = control.axShockwaveFlash1.Movie;
+                    Assert.NotEqual("lesson.dws", movie);
+                    Assert.Equal("456123courseware", File.ReadAllText(movie));
+                    Assert.Equal("serial=42", control.axShockwaveFlash1.FlashVars);
+                }
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+                Environment.SetEnvironmentVariable("TEMP", temp);
+            }
+        }
+    }
+}

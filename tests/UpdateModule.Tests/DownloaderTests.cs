@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using LorreLix.MutThreadDownLoadFile;
+using Xunit;
+
+namespace UpdateModule.Tests
+{
+    public class DownloaderTests : IDisposable
+    {
+        private readonly byte[] _content = new byte[3 * 1024 * 1024 + 123];
+        private readonly HttpListener _server = new HttpListener();
+        private readonly List<string> _ranges = new List<string>();
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "UpdateModuleTests-" + Guid.NewGuid().ToString("N"));
+        private readonly string _url;
+
+        public DownloaderTests()
+        {
+            new Random(15).NextBytes(_content);
+            Directory.CreateDirectory(_dir);
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            _url = "http://127.0.0.1:" + port + "/SysUpdate/update.zip";
+            _server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            _server.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        // A file server answering GET with the whole body, or with "Range: bytes=a-b" with that slice.
+        private void Serve()
+        {
+            while (_server.IsListening)
+            {
+                HttpListenerContext ctx;
+                try { ctx = _server.GetContext(); } catch { return; }
+                ThreadPool.QueueUserWorkItem(_ =>
+                {
+                    try
+                    {
+                        string range = ctx.Request.Headers["Range"];
+                        long from = 0, to = _content.Length - 1;
+                        if (range != null)
+                        {
+                            lock (_ranges) _ranges.Add(range);
+                            string[] ends = range.Substring("bytes=".Length).Split('-');
+                            from = long.Parse(ends[0]);
+                            to = Math.Min(long.Parse(ends[1]), to);
+                            ctx.Response.StatusCode = 206;
+                        }
+                        ctx.Response.ContentLength64 = to - from + 1;
+                        ctx.Response.OutputStream.Write(_content, (int)from, (int)(to - from + 1));
+                        ctx.Response.Close();
+                    }
+                    catch { ctx.Response.Abort(); }
+                });
+            }
+        }
+
+        private string StartDown(string savePath, List<long> progress)
+        {
+            var listener = new DownloadProgressListener();
+            listener.doSendMsg = msg => { lock (progress) progress.Add(msg.size); };
+            // As MainWindow.StartDownload does through DSDownLoad: 4 threads, returns after the download.
+            return new LorreLixDll.LorreLix(1).StartDown(_url, savePath, 4, "", Guid.NewGuid().ToString(), DateTime.Now, listener, "", "", "");
+        }
+
+        [Fact]
+        public void DownloadsWithSeveralThreadsAndReportsProgress()
+        {
+            // The downloader makes the folder before the last backslash, as on Windows.
+            string savePath = _dir + "\\update.zip";
+            var progress = new List<long>();
+
+            string err = StartDown(savePath, progress);
+
+            Assert.Equal("", err);
+            Assert.Equal(_content, File.ReadAllBytes(savePath));
+            Assert.Equal(4, _ranges.Distinct().Count());
+            Assert.Equal(100, progress.Last());
+            Assert.False(File.Exists(savePath + ".cfg"));
+        }
+
+        [Fact]
+        public void ResumesFromCfgFile()
+        {
+            string savePath = _dir + "\\update.zip";
+            long block = (_content.Length + 3) / 4;
+            long done = 3 * block + 1000;
+            // An earlier run stopped with segments 1-3 complete and 1000 bytes of segment 4.
+            using (var fs = new FileStream(savePath, FileMode.Create))
+                fs.Write(_content, 0, (int)done);
+            File.WriteAllText(savePath + ".cfg", "1:" + block + ";2:" + block + ";3:" + block + ";4:1000");
+            var progress = new List<long>();
+
+            string err = StartDown(savePath, progress);
+
+            Assert.Equal("", err);
+            Assert.Equal(_content, File.ReadAllBytes(savePath));
+            Assert.Equal(new[] { "bytes=" + done + "-" + (_content.Length - 1) }, _ranges.ToArray());
+            Assert.Equal(100, progress.Last());
+        }
+
+        public void Dispose()
+        {
+            _server.Close();
+            try { Directory.Delete(_dir, true); } catch { }
+        }
+    }
+}

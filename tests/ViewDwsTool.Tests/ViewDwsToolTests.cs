@@ -1,0 +1,136 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using SharpCompress.Compressors.LZMA;
+using Xunit;
+
+namespace ViewDwsTool.Tests
+{
+    public class ViewDwsToolTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "viewdws-" + Guid.NewGuid().ToString("N"));
+
+        public ViewDwsToolTests()
+        {
+            Directory.CreateDirectory(dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        // SWF body after the 8-byte header: RECT (Nbits = 16: 0..w*20, 0..h*20 twips), frame rate, frame count.
+        private static byte[] Body(int w, int h)
+        {
+            long[] values = { 0, w * 20, 0, h * 20 };
+            var bits = new StringBuilder(Convert.ToString(16, 2).PadLeft(5, '0'));
+            foreach (long v in values)
+                bits.Append(Convert.ToString(v, 2).PadLeft(16, '0'));
+            while (bits.Length % 8 != 0)
+                bits.Append('0');
+            var body = new MemoryStream();
+            for (int i = 0; i < bits.Length; i += 8)
+                body.WriteByte(Convert.ToByte(bits.ToString(i, 8), 2));
+            body.Write(new byte[] { 0, 24, 1, 0 }, 0, 4);
+            return body.ToArray();
+        }
+
+        private string WriteSwf(string name, string signature, byte[] body)
+        {
+            var file = new MemoryStream();
+            file.Write(Encoding.ASCII.GetBytes(signature), 0, 3);
+            file.WriteByte(10);
+            file.Write(BitConverter.GetBytes(8 + body.Length), 0, 4);
+            if (signature == "CWS")
+                body = Zlib(body);
+            if (signature == "ZWS")
+                body = Lzma(body);
+            file.Write(body, 0, body.Length);
+            string path = Path.Combine(dir, name);
+            File.WriteAllBytes(path, file.ToArray());
+            return path;
+        }
+
+        private static byte[] Zlib(byte[] data)
+        {
+            var output = new MemoryStream();
+            output.Write(new byte[] { 0x78, 0x9C }, 0, 2);
+            using (var deflate = new DeflateStream(output, CompressionMode.Compress, true))
+                deflate.Write(data, 0, data.Length);
+            return output.ToArray(); // the Adler-32 trailer is not read by FlashInfo
+        }
+
+        // ZWS: compressed length, the 5 LZMA property bytes, then the LZMA data.
+        private static byte[] Lzma(byte[] data)
+        {
+            var packed = new MemoryStream();
+            byte[] properties;
+            using (var lzma = new LzmaStream(new LzmaEncoderProperties(), false, packed))
+            {
+                lzma.Write(data, 0, data.Length);
+                properties = lzma.Properties;
+            }
+            byte[] compressed = packed.ToArray();
+            return BitConverter.GetBytes(compressed.Length).Concat(properties).Concat(compressed).ToArray();
+        }
+
+        [Fact]
+        public void FlashInfo_ReadsStageSizeOfPlainZlibAndLzmaMovies()
+        {
+            var plain = new FlashInfo(WriteSwf("plain.swf", "FWS", Body(550, 400)));
+            var compressed = new FlashInfo(WriteSwf("packed.swf", "CWS", Body(1024, 768)));
+            var lzma = new FlashInfo(WriteSwf("lzma.swf", "ZWS", Body(640, 480)));
+
+            Assert.Equal(new[] { 550, 400 }, new[] { plain.Width, plain.Height });
+            Assert.Equal(new[] { 1024, 768 }, new[] { compressed.Width, compressed.Height });
+            Assert.Equal(new[] { 640, 480 }, new[] { lzma.Width, lzma.Height });
+        }
+
+        [Fact]
+        public void GetRealRes_UnpacksViewDFileIntoTempCopy()
+        {
+            byte[] first = Encoding.ASCII.GetBytes("AAAA"), second = Encoding.ASCII.GetBytes("BBBB");
+            byte[] rest = Encoding.ASCII.GetBytes("rest of movie"), trailer = Encoding.ASCII.GetBytes("trailer!");
+            var packed = new MemoryStream();
+            packed.Write(Encoding.ASCII.GetBytes("ViewD"), 0, 5);
+            packed.Write(BitConverter.GetBytes(first.Length), 0, 4);
+            packed.Write(BitConverter.GetBytes(trailer.Length), 0, 4);
+            foreach (byte[] part in new[] { first, second, rest, trailer })
+                packed.Write(part, 0, part.Length);
+            File.WriteAllBytes(Path.Combine(dir, "lesson.dws"), packed.ToArray());
+            string temp = Environment.GetEnvironmentVariable("TEMP"), cwd = Environment.CurrentDirectory;
+            Environment.SetEnvironmentVariable("TEMP", Path.Combine(dir, "temp"));
+            Environment.CurrentDirectory = dir; // a bare name: the code splits the path on '\\'
+            try
+            {
+                string realPath = "";
+                Assert.True(ShockWaveUserControl.getRealRes("lesson.dws", ref realPath));
+                Assert.EndsWith("lesson.dws", realPath);
+                Assert.Equal("BBBBAAAArest of movie", File.ReadAllText(realPath));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+                Environment.SetEnvironmentVariable("TEMP", temp);
+            }
+        }
+
+        [Fact]
+        public void SetMovie_SizesWindowFromSwfHeader()
+        {
+            string swf = WriteSwf("stage.swf", "FWS", Body(800, 600));
+            var window = new System.Windows.Window();
+            using (var control = new ShockWaveUserControl { OwnerWindow = window })
+            {
+                control.SetMovie(SourceType.SWF, swf, "");
+
+                Assert.Equal(swf, control.axShockwaveFlash1.Movie);
+                Assert.Equal(800, window.Width);
+                Assert.Equal(600 + (int)(26 / ShockWaveUserControl.s_scale), window.Height);
+            }
+        }
+    }
+}
