@@ -10,7 +10,6 @@ using Lierda.WPFHelper;
 using System.Net.Http;
 using System.Web;
 using RalvaRia.Entities;
-using CefSharp.SchemeHandler;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
 

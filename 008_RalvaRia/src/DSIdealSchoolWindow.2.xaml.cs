@@ -3,9 +3,6 @@ using System;
 using System.Windows;
 using RalvaRia.CalteLor;
 using RalvaRia.ObteRix;
-using RalvaRia.WindowControl;
-using DSPlatLib;
-using DSPlatLib.NotCommon;
 using MahApps.Metro.Controls;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
@@ -18,33 +15,15 @@ using System.Windows.Forms.Integration;
 using System.Net.Sockets;
 using System.Management;
 using System.Windows.Input.StylusPlugIns;
-using RalvaRia.MqttManage;
-using M2Mqtt.Messages;
-using RalvaRia.DSModules.DSStudentMange;
-using RalvaRia.DSModules.DSManageCount;
 using LiveCharts.Defaults;
 using LiveCharts;
-using RalvaRia.DSModules.DSManageCount.Details;
 using System.Windows.Resources;
-using Lierda.WPFHelper.CommonControl.Others;
 using System.Windows.Controls.Primitives;
-using DSPlatLib.HttpManage;
 using System.Windows.Threading;
-using RalvaRia.DSModules.DSStudentMange.AssignClassMange;
-using RalvaRia.DSRequest;
-using RalvaRia.DSHttp;
-using RalvaRia.DSHttp.DSHttpRequestApi.DSAssingClass;
-using RalvaRia.ObteRix.DSShowService;
-using RalvaRia.DSTeacher;
-using RalvaRia.DSStudent;
 using QRCoder;
 using System.Drawing.Imaging;
-using RalvaRia.DSModules.verifyStatus;
-using DSPlatLib.NotCommon.ImageManage;
-using RalvaRia.DSPrint;
 using System.Web;
 using log4net.Repository.Hierarchy;
-using DSPlatLib.NotCommon.UDList;
 using Microsoft.Win32;
 
 namespace RalvaRia
@@ -52,7 +31,7 @@ namespace RalvaRia
     /// <summary>
     /// DSIdealSchoolWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class DSIdealSchoolWindow : Window, IUdpParamAnalysis
+    public partial class EvreDorSchoolWindow : Window, IUdpParamAnalysis // DSIdealSchoolWindow: the same window under its older name (joined)
     {
         private sealed partial class UploadContext
         {

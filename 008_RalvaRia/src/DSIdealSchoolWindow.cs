@@ -1,5 +1,4 @@
 using CefSharp;
-using RalvaRia.DSCommon;
 using RalvaRia.CalteLor;
 using RalvaRia.CalteLor.DsCommModel;
 using RalvaRia.PelleMex;
@@ -17,7 +16,7 @@ using System.Windows.Threading;
 
 namespace RalvaRia
 {
-    public partial class DSIdealSchoolWindow : Window, IUdpParamAnalysis
+    public partial class EvreDorSchoolWindow : Window, IUdpParamAnalysis // DSIdealSchoolWindow: the same window under its older name (joined)
     {
         /// <summary>
         /// Opens the requested deck in the lesson-preparation window, or replays it there if that
@@ -246,8 +245,8 @@ namespace RalvaRia
         /// variant clears model and s_lock in its finally block, so every request must set them
         /// again first.
         /// </summary>
-        private static StartJsUploadModel s_webmodel = new StartJsUploadModel();
-        private static bool s_lock = false;
+        // s_webmodel (a StaticWebModel, whose model field these variants use) and s_lock are declared
+        // once, in EvreDorSchoolWindow.xaml.cs, for the joined window.
         private bool TestDataIsEnd = false;
         private static readonly object obj = new object();
 

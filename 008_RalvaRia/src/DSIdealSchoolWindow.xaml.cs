@@ -25,7 +25,7 @@ namespace RalvaRia
 
     using RalvaRia.SyreMex.Tool.NetTools;
 
-    public partial class DSIdealSchoolWindow : RalvaRia.CalteLor.IUdpParamAnalysis
+    public partial class EvreDorSchoolWindow : RalvaRia.CalteLor.IUdpParamAnalysis // DSIdealSchoolWindow: the same window under its older name (joined)
     {
         /// <summary>
         /// 让外边窗体切换账户

@@ -1,17 +1,8 @@
 using CefSharp;
-using DSAnswerTool;
 using RalvaRia.CalteLor;
-using RalvaRia.DSHelper;
-using RalvaRia.DSHttpReuqest;
-using RalvaRia.DSMessage;
-using RalvaRia.DSModel;
-using RalvaRia.DSScreen;
-using RalvaRia.DSScreen.NewScreen;
 using RalvaRia.SyreMex.Windows;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
-using RalvaRia.ObteRix.MD5;
-using RalvaRia.ObteRix.Xml;
 using RalvaRia.Enumeration;
 using RalvaRia.WindowsAPI;
 using System;

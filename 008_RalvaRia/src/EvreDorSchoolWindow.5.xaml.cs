@@ -23,7 +23,6 @@ using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
 using System.Diagnostics.Eventing.Reader;
 using RalvaRia.PelleMex.DSPLWindow;
-using RalvaRia.DSCustomWindow;
 using RalvaRia.SyreMex.Windows;
 using CefSharp;
 using RalvaRia.Entities;
@@ -32,11 +31,6 @@ using LorreLix.MutThreadDownLoadFile;
 using MahApps.Metro.Controls;
 using LorreLix;
 using RalvaRia.PelleMex.DSPreLessonAssistant;
-using DSUpload;
-using RalvaRia.ScreenRecord;
-using BE.Windows.Forms;
-using DSMQTTService;
-using RalvaRia.Exception;
 using System.Net.NetworkInformation;
 using Microsoft.Office.Interop.PowerPoint;
 using System.Security.Cryptography;
@@ -45,8 +39,6 @@ using System.Windows.Media.TextFormatting;
 using System.Windows.Interop;
 using DsScreenRecord;
 using NewScreenTool;
-using NewScreenTool.Model;
-using NewScreenTool.CefSharp;
 #endregion
 
 namespace RalvaRia

@@ -25,64 +25,31 @@ using System.Linq;
 
 using WinForms = System.Windows.Forms;
 
-using RalvaRia.DSDataBase.SqliteHelper;
-using RalvaRia.DSDownloadResource;
-using RalvaRia.DSDrag;
-using RalvaRia.DSHD;
-using RalvaRia.DSPackage;
 using RalvaRia.PelleMex.DSPLMain;
 using RalvaRia.PelleMex.DSPLPPT;
 using RalvaRia.ObvoTor;
-using RalvaRia.DSTongJi;
 using RalvaRia.ObteRix;
-using RalvaRia.ObteRix.WebConfigHelper;
-using RalvaRia.PelleMex.DSPLUtil;
 
-using RalvaRia.DSPLSyncServer;
-using LierdAPI;
 using ZalviRen;
-using msLedStream;
 using RalvaRia.Enumeration;
-using ObviBex.Config;
-using Microsoft.Practices.EnterpriseLibrary.Data.Instrumentation;
 using System.Windows.Automation;
-using RalvaRia.DSScreen;
-using RalvaRia.DSRemote3_5Mobile;
 using System.Drawing.Imaging;
-using RalvaRia.PelleMex.DSPLHelper;
 using RalvaRia.WindowsAPI;
 using Microsoft.Office.Interop.PowerPoint;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using CefSharp;
-using DS_VERSION = RalvaRia.PelleMex.DSPLClient.DS_VERSION;
 using Microsoft.Office.Core;
 using System.IO.MemoryMappedFiles;
-using RalvaRia.PelleMex.DSPLMenu;
-using RalvaRia.PelleMex.DSPLSuiJiDianMing;
-using RalvaRia.PelleMex.DSPLSuiJiHuDong;
-using Button = RalvaRia.PelleMex.DSPLMenu.Button;
-using RalvaRia.PelleMex.DSPLiveClass;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using Image = System.Windows.Controls.Image;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 using Path = System.IO.Path;
-using RalvaRia.PelleMex.DSPLVote;
-using RalvaRia.PelleMex.DSPLBlackScreen;
-using RalvaRia.DSPrepareIesson.DSPLResource;
 using System.Windows.Interop;
-using static RalvaRia.PelleMex.DSPLPPT.WinAnimation;
-using RalvaRia.PelleMex.DSPLWordTrans;
 
 
 using RalvaRia.PelleMex.DSPLWindow;
-using RalvaRia.PelleMex.DSPLHandDrawWin;
-using RalvaRia.PelleMex.DSPLMain.PaintingBoard;
-using RalvaRia.PelleMex.DSPLAutoPlay;
 using System.Net.Http;
-using RalvaRia.PelleMex.DSPLMm3.DSPLWordToHandDraw;
-using RalvaRia.PelleMex.DSPLRenderShortcutKey;
-using RalvaRia.WordDict;
 
 namespace RalvaRia
 {

@@ -1,14 +1,5 @@
-using RalvaRia.DSBaseStation.DSWhiteBoard.Common;
-using RalvaRia.PelleMex.DSPLExam.DSBlackboardUserControl;
-using RalvaRia.PelleMex.DSPLExam.DSExamView;
-using RalvaRia.PelleMex.DSPLExam.DSGraffitiPenButtonUserControl;
-using RalvaRia.PelleMex.DSPLExam.DSImgClassifyButtonUserControl;
-using RalvaRia.PelleMex.DSPLExam.DSListeningSelectButtonUserControl;
-using RalvaRia.PelleMex.DSPLExam.DSSpeechButtonUserControl;
 using RalvaRia.PelleMex.DSPLPPT;
-using RalvaRia.PelleMex.DSPLPPT.Common.Models;
 using RalvaRia.PelleMex.DSPLWindow;
-using RalvaRia.PelleMex.VolumeButton;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
 using RalvaRia.Enumeration;

@@ -1,15 +1,8 @@
-using RalvaRia.DSCommonControlHelper;
 using RalvaRia.CalteLor;
-using RalvaRia.DSEnumeration;
 using RalvaRia.PelleMex.DSPLMain;
-using RalvaRia.PelleMex.DSPLModalities;
-using RalvaRia.PelleMex.DSPLModalities_Control;
-using RalvaRia.PelleMex.DSPLMovie;
 using RalvaRia.PelleMex.DSPLPPT;
-using RalvaRia.PelleMex.DSPLPPT.PPTControl;
 using RalvaRia.PelleMex.DSPLWindow;
 using RalvaRia.ObvoTor;
-using RalvaRia.DSUserControl;
 using RalvaRia.ObteRix;
 using RalvaRia.WindowsAPI;
 using Microsoft.Office.Interop.PowerPoint;

@@ -12,7 +12,6 @@ using System.Security.Cryptography;
 using RalvaRia.CalteLor;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
-using RalvaRia.UpAndDownload;
 using RalvaRia.VSTOEditer;
 using RalvaRia.PelleMex.DSPLMain;
 
@@ -21,10 +20,8 @@ using WindowsFormsUpload.Interfaces;
 using RalvaRia.Enumeration;
 using System.Diagnostics;
 using Newtonsoft.Json;
-using DsCommonJS.Entries;
 using System.Windows.Interop;
 using WindowsFormsUpload.Interface;
-using WindowsFormsCommon.UploadAndDownLoad;
 using CefSharp;
 using Pri.LongPath;
 

@@ -1,5 +1,4 @@
 using log4net;
-using LWPPTCOMLib;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -9,51 +8,27 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
-using RalvaRia.DSAlbum;
 using RalvaRia.CalteLor;
-using RalvaRia.DSEnums.GlobalEnum;
 using RalvaRia.PelleMex.DSPLPPT;
 using RalvaRia.SyreMex.Windows;
-using RalvaRia.ObvoTorTask.StaticClasses;
-using RalvaRia.ObvoTorTask.StaticTask;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
-using RalvaRia.DSWindows.DSWin;
 using RalvaRia.Enumeration;
-using RalvaRia.GuardTeach.GuardOperate;
-using RalvaRia.HandWriting;
-using RalvaRia.JSEntity;
 using RalvaRia.Login;
-using RalvaRia.ScreenLock.Helper;
 using RalvaRia.WindowsAPI;
-using EndActionLib.Model.Response;
-using HandoWriting;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using Newtonsoft.Json;
-using RalvaRia.FloatingClass;
 using System.Windows.Media.Animation;
-using RalvaRia.DsAnswer;
-using EndActionLib.Model;
-using EndActionLib.Command.ClassVote;
 
 using Application = Microsoft.Office.Interop.PowerPoint.Application;
-using RalvaRia.DSWindows;
 using RalvaRia.PelleMex.DSPLWindow;
 using ObviBex;
 using System.Windows.Input.StylusPlugIns;
 using System.Windows.Controls.Primitives;
 using System.Windows.Shell;
 using System.Windows.Interop;
-using RalvaRia.ConfigModel;
-using RalvaRia.HttpSocket.Server.Entity;
-using RalvaRia.HttpSocket.Server;
-using RalvaRia.HttpSocket.Analyze;
-using RalvaRia.HttpSocketExtend.Bridge;
-using DsPosture.SimplePasture.Http;
 using System.Windows.Media.Imaging;
-using DsPosture.SimplePasture.Config;
-using DsPosture.SimplePasture.Enumeration;
 
 namespace RalvaRia
 {

@@ -1,7 +1,5 @@
 using RalvaRia.CalteLor;
 using RalvaRia.ObvoTor;
-using RalvaRia.Entity;
-using RalvaRia.DSNetwork;
 using System;
 using System.Data;
 using System.Text;
@@ -9,57 +7,33 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using RalvaRia.Interface;
 using RalvaRia.PelleMex.DSPLMain;
-using RalvaRia.DSTool;
 using System.Threading;
 using RalvaRia.ObteRix;
 using RalvaRia.PelleMex.DSPLPPT;
-using RalvaRia.PelleMex.DSPLCEF;
 using RalvaRia.PelleMex.DSPLWindow;
-using RalvaRia.PelleMex.DSPLWPS;
-using RalvaRia.DSNetwork.CreateCourseForm;
 using RalvaRia.WindowsAPI;
 using RalvaRia.Enumeration;
 using System.Windows.Threading;
 using System.Windows.Interop;
-using RalvaRia.Business;
 using System.Runtime.InteropServices;
 using System.Windows.Controls.Primitives;
 using System.Diagnostics;
-using RalvaRia.DSSourceMaterial;
-using RalvaRia.DSNetwork.UploadClasses.SZ;
-using RalvaRia.DSTool.ToolLibaries;
-using RalvaRia.Business.VSTOIdealSchool;
-using RalvaRia.DSTool.AuthorizationAlgrithm;
 using RalvaRia.VSTOEditer;
-using RalvaRia.DSMindMap;
 using ICSharpCode.SharpZipLib.Zip;
 using Lierda.WPFHelper;
 using System.Runtime.CompilerServices;
 using System.Windows.Media.Effects;
-using RalvaRia.DSMsgCenterService;
 using log4net;
-using RalvaRia.CalteLor.DSTopics;
-using RalvaRia.DSNetwork.DSSubjectTool;
-using RalvaRia.DSTool.QuartzScheduler;
-using RalvaRia.CalteLor.MiroVio;
 using NewScreenTool;
 using System.Net;
 using System.Net.Sockets;
-using RalvaRia.PelleMex.DSPLCEF.DSPLCEFDrawBoard;
-using RalvaRia.PelleMex.DSPLCEF.DSPLCEFScreenController;
-using RalvaRia.PelleMex.DSPLMain.DSMinWindow;
 using System.Web.Configuration;
-using RalvaRia.DSFlashMind;
 using System.Windows.Media.Media3D;
 using System.Windows.Shell;
-using RalvaRia.DSNetwork.DSCdnOnline;
-using RalvaRia.DSNetwork.DSQuestionnaire;
 using System.Xml.Serialization;
 using System.Net.Http;
 using Newtonsoft.Json;
-using RalvaRia.DSTool.MQTT;
 using ICSharpCode.SharpZipLib.Core;
 using AxShockwaveFlashObjects;
 namespace RalvaRia
@@ -73,28 +47,22 @@ namespace RalvaRia
         public static ReaderXML xml_education_config;
 
         #region  变量
+        // The static fields this piece also declared (type, cur_type, tab, aTimer, loker, set_win, wd_handle,
+        // set_handle, max_flag, open_wd, open_course, open_edit, proc, lock_obj) are the ones of
+        // PelleMexWindow.xaml.cs, which keeps them with their full types.
 
-        private static ControlType type = ControlType.PPT;
 
-        private static ControlType cur_type = ControlType.ALL;
 
         private static ControlType prev_type;
 
-        private static PelleMexWindow tab = null;
-
-        private static System.Timers.Timer aTimer = new System.Timers.Timer();
 
 
-        private static object loker = new object();
+
 
         //工具栏
-        private static SetWindow set_win = null;
 
-        private static IntPtr wd_handle = new IntPtr();
 
-        private static IntPtr set_handle = new IntPtr();
 
-        static int max_flag = 0;
 
         public System.Windows.Input.ICommand bCommand { get; set; }
 
@@ -110,15 +78,10 @@ namespace RalvaRia
 
         private static ScreenHelper wd;
 
-        public static  Window open_wd = null;
 
-        public static Window open_course = null;
 
-        public static Window open_edit = null;
 
-        public static Process proc = null;
 
-        public static bool lock_obj = true;
         #endregion
 
         private void CreateSetWindow()

@@ -27,20 +27,15 @@ using log4net;
 using Newtonsoft.Json.Linq;
 using CefSharp;
 using Microsoft.Win32;
-using RalvaRia.DSLessonPackUpload;
-using DSUpload;
 using SolroTo;
 using RalvaRia.SyreMex.Data;
-using SmartThreadPoolTool;
 
-using SmartThreadPoolTool.SmartThreadPool.Interface;
 using System.Windows.Shell;
 using RalvaRia.CalteLor.Hander;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using CefSharp.WinForms;
 
 using RalvaRia.SyreMex.Tool.NetTools;
-using RalvaRia.DSWinDowns;
 using System.Windows.Interop;
 using MahApps.Metro.Controls;
 using log4net.Plugin;

@@ -6,12 +6,9 @@ using Lierda.WPFHelper;
 
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
-using RalvaRia.RequestDao;
 using RalvaRia.ServerInterface;
 
-using RalvaRia.Main;
 using System.Windows.Controls.Primitives;
-using RalvaRia.WpfCustomControlLib;
 
 namespace RalvaRia.Login {
     /// <summary>

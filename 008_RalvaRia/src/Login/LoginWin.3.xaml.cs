@@ -11,8 +11,6 @@ using RalvaRia.ObteRix;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using MahApps.Metro.Controls;
-using MahApps.Metro.Behaviours;
-using RalvaRia.DSPublicDialog;
 using RalvaRia.ServerInterface;
 namespace RalvaRia.Login
 {

@@ -1,16 +1,11 @@
 using ZalviRen;
-using DSBeeSysTestHelper;
-using RalvaRia.RightFunctions;
 using RalvaRia.ServerInterface;
 using RalvaRia.Login.CustomUserControl;
 using RalvaRia.ObteRix;
 using RalvaRia.Properties;
-using RalvaRia.DSShareWindow;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.ObvoTor;
-using RalvaRia.DSSystemSettings;
-using RalvaRia.DSUpdateSCWindow;
 using log4net.Config;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -26,7 +21,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Xml;
-using RalvaRia.MQTT;
 
 namespace RalvaRia.Login
 {

@@ -3,12 +3,10 @@
 namespace RalvaRia.Login
 {
     using RalvaRia.SyreMex.Data;
-    using RalvaRia.SyreMex.WinInvoke;
     using RalvaRia.ObvoTor;
     using RalvaRia.ObteRix;
     using RalvaRia.Login.CustomUserControl;
     using RalvaRia.ServerInterface;
-    using RalvaRia.UserControls;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using System;

@@ -14,25 +14,16 @@ using System.Xml.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RalvaRia.Entities;
-using RalvaRia.UCQuyeryAttenc;
-using RalvaRia.EventArg;
-using RalvaRia.UCMainContainer;
 using RalvaRia.ServerInterface;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.ObteRix;
 using RalvaRia.ObvoTor;
-using RalvaRia.DSFileSelect;
-using RalvaRia.UpdateProcess;
-using RalvaRia.DSSystem;
 using MahApps.Metro.Controls;
-using RalvaRia.Log;
 using RalvaRia.Login.CustomUserControl;
 using ObviBex;
 using System.Windows.Interop;
 using System.Windows.Forms.Integration;
 using NewScreenTool;
-using DSScreenRecord.Main;
-using DSScreenRecord.RecordedParam;
 using System.Collections.Concurrent;
 using System.Web.UI;
 
@@ -449,7 +440,7 @@ namespace RalvaRia.Login
         /// <summary>
         /// 获取验证码(UCD)
         /// </summary>
-        private void RefreshCaptcha()
+        private void RefreshCaptchaImage() // named apart from the RefreshCaptcha delegate of LoginWin.cs
         {
             GetCaptcha();
         }

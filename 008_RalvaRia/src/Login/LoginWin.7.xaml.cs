@@ -2,9 +2,7 @@ namespace RalvaRia.Login {
     using RalvaRia.SyreMex.Windows;
     using RalvaRia.ObvoTor;
     using RalvaRia.ServerInterface;
-    using RalvaRia.SystemSetting.ViewModel;
     using MahApps.Metro.Controls;
-    using MahApps.Metro.Controls.Dialogs;
     using Newtonsoft.Json.Linq;
     using System;
     using System.Diagnostics;

@@ -22,14 +22,7 @@ namespace RalvaRia.Login
 
         }
 
-        private struct LastPersonInfo
-        {
-            public string person_name;
-            public string person_id;
-            public string login_name;
-            public string photo;
-            public string photo_guid;
-        }
+        // LastPersonInfo (the same five fields) is declared once, in LoginWin.4.xaml.cs.
 
         /// <summary>
         /// Callback used to request a new captcha image.

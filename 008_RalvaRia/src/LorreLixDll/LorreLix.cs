@@ -4,7 +4,6 @@ using RalvaRia;
 using LorreLix.MutThreadDownLoadFile;
 using Amib.Threading;
 using RalvaRia.ObteRix;
-using RalvaRia.MultiThreadDownLoadFile;
 
 
 namespace LorreLixDll

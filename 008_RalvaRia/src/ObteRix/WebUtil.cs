@@ -1,13 +1,7 @@
-using DsUtil;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.ObvoTor;
-using RalvaRia.DSStruct;
-using RalvaRia.DSUserControl.DSUserProfile;
 using RalvaRia.ServerInterface;
-using FileNameApi;
-using Lierda.WPFHelper.GeneralHelper.Common;
 using Microsoft.Win32;
-using MSXML2;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -30,7 +24,8 @@ using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Imaging;
-using static RalvaRia.ObvoTor.StaticFunctionHelper;
+using static RalvaRia.ObteRix.StaticFunctionHelper;
+using MSXML2;
 
 namespace RalvaRia.ObteRix
 {

@@ -1,5 +1,4 @@
 using LorreLix.MutThreadDownLoadFile;
-using RalvaRia.MultiThreadDownLoadFile;
 using RalvaRia.UpLoadAndDownLoad;
 using System;
 
@@ -77,7 +76,7 @@ namespace RalvaRia.UpLoadAndDownLoad
         /// </summary>
         /// <param name="parammodel"></param>
         /// <returns></returns>
-        public static string StartDown(RalvaRia.MultiThreadDownLoadFile.DownParamModel parammodel)
+        public static string StartDown(DownParamModel parammodel)
         {
             if (downfile == null)
             {

@@ -1,5 +1,4 @@
 using RalvaRia.CalteLio.Tools;
-using RalvaRia.CalteLio.Windows;
 using System;
 using System.Runtime.InteropServices;
 using System.Collections.ObjectModel;
@@ -19,8 +18,6 @@ using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.ObteRix;
 using System.Windows.Interop;
-using H264Decoder;
-using RalvaRia.SyreMex.Common;
 
 namespace RalvaRia.CalteLio.ShowWindows
 {

@@ -8,9 +8,9 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Windows.Ink;
 using RalvaRia.CalteLio.ShowWindows;
-using RalvaRia.CalteLio.TeachWindows;
 using RalvaRia.ObteRix;
 using System.IO;
+using RalvaRia.CalteLio.Tools;
 
 namespace RalvaRia.CalteLio.ShowWindows
 {

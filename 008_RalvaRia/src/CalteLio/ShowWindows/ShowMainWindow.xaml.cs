@@ -19,6 +19,7 @@ namespace RalvaRia.CalteLio.ShowWindows
     using RalvaRia.SyreMex.Data;
     using RalvaRia.ObteRix;
     using RalvaRia.CalteLio.Tools.NetTools;
+using RalvaRia.CalteLio.Tools;
     using global::CalteLio.Tools.NetTools;
     using global::CalteLio.Tools.OtherTools;
 

@@ -1,5 +1,4 @@
 using RalvaRia.ObvoTor;
-using Lierda.DSDecompressor;
 using System.Security;
 
 namespace RalvaRia.CalteLor.DsCommModel

@@ -1,4 +1,3 @@
-using RalvaRia.Entity.DsWorkBench;
 using RalvaRia.Enumeration;
 using System;
 using System.Runtime.Serialization;

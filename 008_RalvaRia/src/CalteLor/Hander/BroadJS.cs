@@ -1,7 +1,5 @@
 using RalvaRia.SyreMex.Data;
 using RalvaRia.ObteRix;
-using RalvaRia.SyreMex.Controller;
-using RalvaRia.DSCommunication.ClientMQTT;
 
 namespace RalvaRia.CalteLor.Hander
 {

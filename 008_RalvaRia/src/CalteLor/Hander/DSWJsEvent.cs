@@ -1,4 +1,3 @@
-using CSUtil;
 using System;
 using System.Collections.Generic;
 using System.Linq;

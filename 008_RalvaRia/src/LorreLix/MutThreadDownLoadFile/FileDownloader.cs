@@ -1,10 +1,7 @@
-using RalvaRia.MultiThreadDownLoadFile;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RalvaRia.CutPic;
 using System.IO;
-using RalvaRia.DataAccess;
 using RalvaRia.ObteRix;
 using System.Net;
 

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using RalvaRia.CalteLor;
 using System.Windows.Forms;
-using RalvaRia.DSGlobalWindow;
 using RalvaRia.ObteRix;
 
 namespace RalvaRia.PelleMex.DSPLWindow

@@ -16,21 +16,12 @@ using System.Windows.Controls.Primitives;
 using RalvaRia.ObteRix;
 using RalvaRia.ObvoTor;
 using RalvaRia.Enumeration;
-using RalvaRia.DSClassStruct;
-using RalvaRia.Interface.DSPL;
 using RalvaRia.VSTOEditer;
-using RalvaRia.DSScreenPlatForm;
 using RalvaRia.PelleMex;
-using RalvaRia.DSResourceLessons;
-using RalvaRia.GlowWindow;
 
 using RalvaRia.UpLoadAndDownLoad;
 using RalvaRia.WindowsAPI;
-using RalvaRia.DSQuestion.WebInterface;
-using RalvaRia.DSQuestion.JsonHelper;
-using RalvaRia.DSMainWindow;
 using RalvaRia.CalteLor;
-using RalvaRia.DSClassStruct.ConnectInfo;
 using System.Windows.Input;
 
 namespace RalvaRia.PelleMex.DSPLWindow

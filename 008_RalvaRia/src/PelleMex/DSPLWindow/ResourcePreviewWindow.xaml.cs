@@ -1,4 +1,3 @@
-using DSCore.PPTCore.VstoAddin;
 using RalvaRia.CalteLor;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
@@ -12,12 +11,10 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Shapes;
 using RalvaRia.Enumeration;
-using VSTOLib.Commands;
 using System.Windows.Forms.Design;
 using File = System.IO.File;
 using Shape = Microsoft.Office.Interop.PowerPoint.Shape;
 using Shapes = Microsoft.Office.Interop.PowerPoint.Shapes;
-using DSConvestr2;
 
 namespace RalvaRia.PelleMex.DSPLWindow
 {

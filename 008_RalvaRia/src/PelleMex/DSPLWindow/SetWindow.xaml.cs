@@ -1,4 +1,3 @@
-using DSCore.PPTCore.VstoAddin;
 using RalvaRia.VSTOEditer;
 
 using Microsoft.Office.Interop.PowerPoint;
@@ -7,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using VSTOLib.Ribbon;
 
 
 using System.Windows.Interop;

@@ -4,7 +4,6 @@ using RalvaRia.PelleMex.DSPLPPT;
 using RalvaRia.SyreMex.Windows;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
-using RalvaRia.ObteRix.GetServiceMessage;
 using RalvaRia.Enumeration;
 using RalvaRia.VSTOEditer;
 using Microsoft.Office.Core;

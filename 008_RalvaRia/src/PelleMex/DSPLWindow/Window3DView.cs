@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Forms;
-using RalvaRia.PelleMex.DSPLClass;
 using System.ComponentModel;
 using RalvaRia.CalteLor;
 using RalvaRia.ObvoTor;
@@ -14,18 +13,9 @@ using System.Windows.Threading;
 using RalvaRia.ObteRix;
 using CefSharp;
 using System.Timers;
-using RalvaRia.ObteRix.ProjectSet;
-using RalvaRia.DSNet;
-using RalvaRia.ObvoTor.DSEnum;
-using CefSharp.Internals;
-using RalvaRia.DSNoteMy;
-using RalvaRia.ObteRix.ApplicationState;
-using RalvaRia.PelleMex.DSPLConst;
-using RalvaRia.ObvoTor.DSSave;
 using Newtonsoft.Json;
 
 using RalvaRia.PelleMex.DSPLWindow;
-using RalvaRia.CalteLor.DSImagePickersControl;
 
 namespace RalvaRia.PelleMex.DSPLWindow
 {

@@ -1,5 +1,5 @@
 using System;
-using DsUdpData;
+using static RalvaRia.PelleMex.DSPreLessonAssistant.DsUdpData;
 using System.Windows.Threading;
 using System.Windows;
 using System.Threading;

@@ -959,34 +959,6 @@ namespace RalvaRia.SyreMex.Data
         #endregion
     }
 
-	public class DataStatisticsItem
-	{
-		public DataStatisticsItem()
-		{
-			// Attribute values per student, starting empty.
-			m_StuAttribute = new Dictionary<StudentAttribute, int>();
-		}
-
-		public string Stu_Name { get; set; }
-		public string Stu_User { get; set; }
-		public string Stu_Person_Id { get; set; }
-        public bool isOnline { get; set; }
-        public string AvatarFileLocalPath { get; set; }
-        //对应学生的属性字典表（key：属性类型，value：属性值）
-        public Dictionary<StudentAttribute, int> m_StuAttribute { get; set; }
-
-	}
-
-    public class DataStatisticsGroupItem
-    {
-        public DataStatisticsGroupItem()
-        {
-            // Starts empty so members can be added right away.
-            GroupStu_List = new List<DataStatisticsItem>();
-        }
-
-        public string Group_Name { get; set; }
-        public string Group_ID { get; set; }
-        public List<DataStatisticsItem> GroupStu_List { get; set; }
-    }
+    // DataStatisticsItem and DataStatisticsGroupItem are built once, from StudentInfo.cs (the fuller
+    // copies, with IsChanged and the counters); this copy's m_StuAttribute was read nowhere.
 }

@@ -1,6 +1,4 @@
 using System;
-using RalvaRia.DSBll;
-using RalvaRia.DSNotifyMsg;
 using System.Web;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.ObvoTor;

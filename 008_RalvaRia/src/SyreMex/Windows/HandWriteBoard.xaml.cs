@@ -1,5 +1,4 @@
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.ToolClass;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Windows.UserControls;
 using RalvaRia.ObvoTor;

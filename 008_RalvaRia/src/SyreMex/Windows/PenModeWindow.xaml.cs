@@ -8,13 +8,10 @@ using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 
 using RalvaRia.SyreMex.Windows.UserControls;
-using RalvaRia.SyreMex.Windows.Interface;
 using System.Diagnostics;
 using System.Windows.Threading;
 
 using RalvaRia.SyreMex.Tool.CommonTools;
-using Common.Visual;
-using RalvaRia.ZenmeMex.Types;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.ObteRix;
 

@@ -1,15 +1,12 @@
 using ZalviRen;
-using RalvaRia.DSPointAPI.Tool;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Windows.UserControls;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
-using RalvaRia.DSWebSocket.App;
 using RalvaRia.ServerInterface;
 using RalvaRia.UpLoadAndDownLoad;
-using DsUploadSZ.FileUpSZ;
 using VelvaRix.Interfaces;
 using Lierda.WPFHelper;
 using Newtonsoft.Json;
@@ -29,7 +26,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using static RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow.UploadPicClass;
-using static RalvaRia.SyreMex.Windows.UserControls.InteractPersonalFIles;
 
 namespace RalvaRia.SyreMex.Windows
 {

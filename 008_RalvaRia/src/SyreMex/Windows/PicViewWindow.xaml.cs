@@ -8,9 +8,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using RalvaRia.ObteRix;
-using RalvaRia.SyreMex.Tool.CommonFunc;
 using RalvaRia.SyreMex.Tool.CommonTools;
-using RalvaRia.SyreMex.UserControls;
 
 namespace RalvaRia.SyreMex.Windows
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using RalvaRia.SyreMex.UserControls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
@@ -11,7 +10,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
-using ZalviRen.DataPackage;
 using ZalviRen;
 
 namespace RalvaRia.SyreMex.Windows

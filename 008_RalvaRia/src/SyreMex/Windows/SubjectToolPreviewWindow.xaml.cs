@@ -353,27 +353,27 @@ namespace RalvaRia.SyreMex.Windows
                                 // b records whether any open tab hosts a PowerPoint control.
                                 // Without one, or with no presentations at all, a new visible
                                 // presentation is created so there is a target slide.
-                                foreach (var items in PelleMex.DSPLWindow.PelleMexWindow.tab.list_Control)
+                                foreach (var items in PelleMexWindow.tab.list_Control)
                                 {
                                     if (items is PelleMex.DSPLPPT.PPTUserControl)
                                     {
                                         b = true;
                                     }
                                 }
-                                if (PelleMex.DSPLWindow.PelleMexWindow.tab.pptApp.Presentations.Count == 0 || !b)
+                                if (PelleMexWindow.tab.pptApp.Presentations.Count == 0 || !b)
                                 {
-                                    PelleMex.DSPLWindow.PelleMexWindow.tab.pptApp.Presentations.Add(Microsoft.Office.Core.MsoTriState.msoTrue);
+                                    PelleMexWindow.tab.pptApp.Presentations.Add(Microsoft.Office.Core.MsoTriState.msoTrue);
                                 }
                                 Microsoft.Office.Interop.PowerPoint.Presentation pres = null;
                                 // The presentation of the current PPT tab takes priority.
                                 // Otherwise PowerPoint's active presentation is used.
-                                if (PelleMex.DSPLWindow.PelleMexWindow.tab.cur_control is PelleMex.DSPLPPT.PPTUserControl)
+                                if (PelleMexWindow.tab.cur_control is PelleMex.DSPLPPT.PPTUserControl)
                                 {
-                                    pres = (PelleMex.DSPLWindow.PelleMexWindow.tab.cur_control as PelleMex.DSPLPPT.PPTUserControl).Pres;
+                                    pres = (PelleMexWindow.tab.cur_control as PelleMex.DSPLPPT.PPTUserControl).Pres;
                                 }
                                 else
                                 {
-                                    pres = PelleMex.DSPLWindow.PelleMexWindow.tab.pptApp.ActivePresentation;
+                                    pres = PelleMexWindow.tab.pptApp.ActivePresentation;
                                 }
                                 // An empty presentation gets a title slide first, so there is a
                                 // slide to place the picture on.

@@ -9,7 +9,6 @@ using RalvaRia.SyreMex.Tool.NetTools;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.PelleMex.DSPLWindow;
 using RalvaRia.ObteRix;
-using Eloam.defaulttheme;
 using System.Drawing;
 using System.Reflection.Emit;
 using System.Windows.Input;
@@ -17,14 +16,12 @@ using System.Windows.Forms;
 using System.Windows.Threading;
 using ObviBex;
 using NewScreenTool;
-using NewScreenTool.WPFHelper;
-using RalvaRia.DraraTiaRes;
 using static System.Net.Mime.MediaTypeNames;
 using Image = System.Windows.Controls.Image;
 using Cursors = System.Windows.Input.Cursors;
 using Point = System.Windows.Point;
 using FontStyle = System.Drawing.FontStyle;
-using RalvaRia.SyreMex.Win.PublicScreen;
+using static RalvaRia.SyreMex.Windows.SysInfoDescribe;
 
 namespace RalvaRia.SyreMex.Windows
 {
@@ -33,17 +30,8 @@ namespace RalvaRia.SyreMex.Windows
     /// </summary>
     public partial class TeachingMainWindows : Window
     {
-        private SolidColorBrush m_transparent;
-        private SolidColorBrush m_InteractionBtnMouseDownGray;
-
-        public byte m_collectpicstate = 0;
-        private byte m_sharepicstate = 0;
-        public string CurrntFun {  get; set; }
-        private bool flag=false;
-        /// <summary>
-        /// 放大镜默认的窗体
-        /// </summary>
-        MagnifierWindow magnifierWindow;
+        // m_transparent, m_InteractionBtnMouseDownGray, m_collectpicstate, m_sharepicstate, CurrntFun,
+        // flag and magnifierWindow (放大镜默认的窗体) are declared once, in TeachingMainWindows.xaml.cs.
 
         #region 教学主窗口-听讲认真控制
 

@@ -1,14 +1,7 @@
-using RalvaRia.CustomWindows;
-using RalvaRia.DSEntity;
-using RalvaRia.SyreMex.CustomWindows;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool;
-using RalvaRia.SyreMex.Tool.Actions;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Tool.NetTools;
-using RalvaRia.SyreMex.Tool.UITools;
-using RalvaRia.SyreMex.Tool.UploadFile;
-using RalvaRia.SyreMex.UserControls;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
 using Microsoft.Win32;
@@ -19,9 +12,7 @@ using System.Windows.Threading;
 using System.Threading;
 using CefSharp;
 using System.Windows.Controls.Primitives;
-using RalvaRia.SyreMex.Data.Generallyconfiguration;
 using DsScreenRecord;
-using RalvaRia.SyreMex.Tool.LongPressToolTool;
 
 namespace RalvaRia.SyreMex.Windows
 {

@@ -1,11 +1,7 @@
 using RalvaRia.PelleMex.DSPreLessonAssistant;
 using RalvaRia.SyreMex.Business.TestBusiness;
-using RalvaRia.SyreMex.Business.Video;
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.Login.Windows;
-using RalvaRia.SyreMex.Properties;
 using RalvaRia.SyreMex.Tool.CommonTools;
-using RalvaRia.SyreMex.Tool.HttpTools;
 using RalvaRia.SyreMex.Tool.NetTools;
 using RalvaRia.ObteRix;
 using MahApps.Metro.Controls;

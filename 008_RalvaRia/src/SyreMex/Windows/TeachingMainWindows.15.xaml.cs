@@ -1,33 +1,19 @@
 #region
 
 using CefSharp;
-using DsMQTT;
 using RalvaRia.SyreMex.Windows.UserControls;
 using System;
 using System.Diagnostics;
 using System.Windows.Media.Animation;
 using RalvaRia.ObteRix;
-using DsStudentAppServerMQTTMessageDataPackage.Class;
-using RalvaRia.StuAppRestfulApi;
-using Serializable;
-using DsResourcePackage.Class;
 using Lierda.WPFHelper;
-using WelnoRex.Generic.LoadFromDirectory;
 using System.Windows;
 using System.Windows.Controls;
-using DsCustomMessageBox;
-using DSIdeaSchoolDataProcessCenter.Class.WordProcess;
-using DSIdeaSchoolDataProcessCenter.Class.PPTProcess;
 using RalvaRia.SyreMex.Data;
-using RalvaRia.DSCloudAnchorClient.Windows;
-using RalvaRia.DsScreenShot;
-using RalvaRia.SyreMex.Windows.ScreenShotTeachingModeWindow;
 using Path = System.IO.Path;
-using DSClientBasic;
 using System.Windows.Input;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
-using static HttpRequestMethord.DsHttpWeb;
 using RalvaRia.PelleMex.DSPreLessonAssistant;
 
 #endregion

@@ -1,13 +1,8 @@
-using RalvaRia.SyreMex.CodeBehind;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Windows.UserControls;
-using RalvaRia.SyreMex.Windows.UserControls.TransitionImages;
 using RalvaRia.ObvoTor;
-using RalvaRia.DSTcpService;
-using RalvaRia.DSUpdDs;
 using RalvaRia.ObteRix;
-using RalvaRia.MultiThreadDownLoadFile;
 using RalvaRia.UpLoadAndDownLoad;
 using RalvaRia.WindowsAPI;
 using Lierda.WPFHelper;
@@ -23,12 +18,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
-using RalvaRia.SyreMex.Tool.CommonTools.CaptureScreenService;
-using RalvaRia.DSAdapter.AdapterProxy;
-using RalvaRia.ObvoTor.lecture;
-using RalvaRia.DSTcpService.model;
-using RalvaRia.OpenGLHelper;
-using RalvaRia.SyreMex.Tool.CommonTools.TongkongYZFileCompresser;
 
 namespace RalvaRia.SyreMex.Windows
 {

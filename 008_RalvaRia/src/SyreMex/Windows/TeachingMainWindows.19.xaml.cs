@@ -1,14 +1,6 @@
-using RalvaRia.Com.Lierda.WPFHelper;
-using RalvaRia.Data;
-using RalvaRia.DSConfigure;
-using RalvaRia.DSConfigure.Entitys;
-using RalvaRia.LorreLix.MutThreadDownLoadFile;
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.Entitys;
 using RalvaRia.SyreMex.Tool.CommonTools;
-using RalvaRia.SyreMex.UserControls;
 using RalvaRia.SyreMex.Windows.UserControls;
-using RalvaRia.DSSql.DSControl;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
 using RalvaRia.Enumeration;
@@ -23,13 +15,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
-using TeachingToolDll.ExcelHelper.Log;
 using ContextMenu = System.Windows.Controls.ContextMenu;
 using MenuItem = System.Windows.Controls.MenuItem;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using RalvaRia.ObvoTor.XmlOperator;
-using RalvaRia.Dass.EnumHelp;
 using RalvaRia.SyreMex.Tool;
 
 namespace RalvaRia.SyreMex.Windows

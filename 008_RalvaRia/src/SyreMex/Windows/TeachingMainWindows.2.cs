@@ -9,7 +9,6 @@ using System.Runtime.CompilerServices;
 
 using RalvaRia.SyreMex.Tool.CommonTools;
 
-using RalvaRia.DsCalendarWpf;
 using ObviBex;
 using ZalviRen;
 using RalvaRia.SyreMex.Data;
@@ -17,18 +16,12 @@ using RalvaRia.ObteRix;
 using RalvaRia.ObvoTor;
 using RalvaRia.SyreMex.Tool.NetTools;
 using System.Windows.Media.Animation;
-using RalvaRia.Download;
-using RalvaRia.SyreMex.Tool.HandwritingJudgment;
-using YLZH_DSAPP.DSFPage.DSFWindow;
-using RalvaRia.DSFPage.DSFWindow;
 using RalvaRia.PelleMex.DSPLWindow;
 using System.Drawing.Printing;
 using MahApps.Metro.Controls;
 using Newtonsoft.Json;
 using System.Timers;
-using RalvaRia.SyreMex.Windows.TeachingBody.Edit.ScreenBroadcast;
 using RalvaRia.SyreMex.Windows.InteractionWindow.ScreenBroadcast;
-using RalvaRia.SyreMex.Windows.ClassTest;
 
 
 namespace RalvaRia.SyreMex.Windows

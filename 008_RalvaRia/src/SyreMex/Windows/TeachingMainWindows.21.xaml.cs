@@ -251,17 +251,8 @@ namespace RalvaRia.SyreMex.Windows
             }
         }
 
-        /// <summary>
-        /// This layout matches the Win32 COPYDATASTRUCT used with WM_COPYDATA. lpData is marshalled
-        /// as an ANSI string, so characters outside the system code page are lost.
-        /// </summary>
-        public struct CopyDataStruct
-        {
-            public IntPtr dwData;
-            public int cbData;
-            [MarshalAs(UnmanagedType.LPStr)]
-            public string lpData;
-        }
+        // CopyDataStruct (the Win32 COPYDATASTRUCT of WM_COPYDATA; lpData is marshalled as an ANSI
+        // string) is declared once, with its sequential layout, in TeachingMainWindows.13.xaml.cs.
 
         public enum RecordingScreenTimerState
         {

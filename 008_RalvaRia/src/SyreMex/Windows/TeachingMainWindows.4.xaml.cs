@@ -7,24 +7,18 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.ComponentModel;
 using ObviBex;
-using RalvaRia.LorreLix;
 using System.Collections.Generic;
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.NotifyContnet;
 
 using System.Threading;
 using System.Windows.Threading;
 using RalvaRia.ObteRix;
 using System.Windows.Media;
-using RalvaRia.SyreMex.Network;
-using RalvaRia.DSGradeAnalyze.Window;
-using RalvaRia.DSTask.Window;
 using RalvaRia.SyreMex.Windows.UserControls;
 using RalvaRia.SyreMex.Tool;
-using RalvaRia.SyreMex.Window;
-using RalvaRia.DsCommon;
 using RalvaRia.ObvoTor;
 using System.Linq;
+using CommonTools = RalvaRia.SyreMex.Tool.CommonTools;
 namespace RalvaRia.SyreMex.Windows
 {
     /// <summary>

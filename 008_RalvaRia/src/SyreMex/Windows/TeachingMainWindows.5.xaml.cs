@@ -1,12 +1,6 @@
-using RalvaRia.DSGFStatus;
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.Interface;
-using RalvaRia.SyreMex.InteractioningControl;
-using RalvaRia.SyreMex.Module;
-using RalvaRia.SyreMex.Module.Integration;
 using RalvaRia.SyreMex.Tool;
 using RalvaRia.SyreMex.Tool.CommonTools;
-using RalvaRia.SyreMex.Tool.TeatchingTool;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
 using System;

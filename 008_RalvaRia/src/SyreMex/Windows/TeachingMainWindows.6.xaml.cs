@@ -1,7 +1,4 @@
-using RalvaRia.DSInterface;
-using RalvaRia.DSLogin.Windows;
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.Utility;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
 using MahApps.Metro.Controls;

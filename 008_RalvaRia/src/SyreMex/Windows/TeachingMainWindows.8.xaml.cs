@@ -1,17 +1,9 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using RalvaRia.DSConst.DSConstRemotelyVideoConfig;
-using RalvaRia.DSDefaultTeaching.TeachingRemindTime;
-using RalvaRia.DSServer;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool.CommonTools;
-using RalvaRia.SyreMex.Tool.CourseWare;
-using RalvaRia.SyreMex.Tool.Discussion;
-using RalvaRia.SyreMex.Tool.MQTTMessageReceive;
 using RalvaRia.SyreMex.Tool.NetTools;
-using RalvaRia.SyreMex.Tool.SpeechMemory;
-using RalvaRia.SyreMex.Windows.Handler;
 using RalvaRia.SyreMex.Windows.UserControls;
 using RalvaRia.ObteRix;
 using System.Windows.Controls.Primitives;
@@ -24,7 +16,6 @@ using LiveCharts.Wpf;
 using LiveCharts;
 using System.Runtime.CompilerServices;
 using RalvaRia.PelleMex.DSPreLessonAssistant;
-using static RalvaRia.DSConst.VideoConferenceConfig;
 
 namespace RalvaRia.SyreMex.Windows
 {

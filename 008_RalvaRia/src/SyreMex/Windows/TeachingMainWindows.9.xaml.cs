@@ -1,16 +1,8 @@
-using ZalviRen.Data;
 using RalvaRia.PelleMex.DSPreLessonAssistant;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Tool.NetTools;
 using RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest;
-using RalvaRia.SyreMex.Windows.NetWindow;
-using RalvaRia.SyreMex.Windows.ToolWindow.AnnotationWindow;
-using RalvaRia.SyreMex.Windows.ToolWindow.BackgroundWindow.HandWriteWindow;
-using RalvaRia.SyreMex.Windows.ToolWindow.CourseWindow.CourseForm;
-using RalvaRia.SyreMex.Windows.ToolWindow.CourseWindow.CourseWindows;
-using RalvaRia.SyreMex.Windows.ToolWindow.ToolListWindow;
-using RalvaRia.SyreMex.Windows.TopToolBarWindow;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
 using RalvaRia.Enumeration;
@@ -24,18 +16,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xml;
 using CalteLio.Tools.CommonTools;
-using RalvaRia.PelleMex.DataStatistics;
-using RalvaRia.SyreMex.Data.StatisticalInfo;
 using RalvaRia.SyreMex.Tool;
-using RalvaRia.SyreMex.UserControls.AnnotationUserControl;
-using RalvaRia.SyreMex.Windows.SubToolWindow.ScreenBrightnessWindow;
-using RalvaRia.SyreMex.Windows.SubToolWindow.SpotlightWindow;
-using RalvaRia.SyreMex.Windows.SubToolWindow.ToollConfigureWindow;
-using RalvaRia.SyreMex.Windows.ToolWindow.AnnotationWindow.TheThreePointToolWindow;
-using RalvaRia.SyreMex.Windows.ToolWindow.PaintWindow;
-using RalvaRia.ObteRix.JsonOrStr;
 using ObviBex;
-using DSUpload;
 
 namespace RalvaRia.SyreMex.Windows
 {

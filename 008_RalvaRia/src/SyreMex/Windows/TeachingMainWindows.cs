@@ -9,18 +9,13 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using MahApps.Metro.Controls;
 using RalvaRia.PelleMex.DSPreLessonAssistant;
-using RalvaRia.Utils;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.ObvoTor;
-using RalvaRia.DSUMEType;
 using RalvaRia.WindowsAPI;
-using RalvaRia.DSInfoManage.DraraTiaSource.DSNewSchoolResourceWindows;
-using RalvaRia.SyreMex.DialogBox;
 using RalvaRia.SyreMex.Windows.UserControls;
 using System.Windows.Interop;
 using RalvaRia.ObteRix;
-using RalvaRia.DSDirectPlayApplication.DSCoursewareApp;
 
 namespace RalvaRia.SyreMex.Windows
 {
@@ -29,35 +24,9 @@ namespace RalvaRia.SyreMex.Windows
     /// </summary>
     public partial class TeachingMainWindows : System.Windows.Window
     {
-        /// <summary>
-        /// 桌面的状态
-        /// </summary>
-        public bool IsDeskTop { get; set; }
-
-        /// <summary>
-        /// 教学的状态
-        /// </summary>
-        public TeachTypeEnum TeachCondition { get; set; }
-
-        /// <summary>
-        /// 选中设置状态的箭头
-        /// </summary>
-        private bool SetArrowSelected { get; set; }
-
-        /// <summary>
-        /// 当前的页数
-        /// </summary>
-        private int m_PageCurrent = 0;
-
-        /// <summary>
-        /// 背景的画刷选择器
-        /// </summary>
-        private SolidColorBrush m_SCB = null;
-
-        /// <summary>
-        /// swf快捷方式
-        /// </summary>
-        private List<MinMizeStruct> m_MinMizeStructList = null;
+        // IsDeskTop (桌面的状态), TeachCondition (教学的状态), m_PageCurrent (当前的页数), m_SCB (背景的画刷选择器)
+        // and m_MinMizeStructList (swf快捷方式) are declared once, with their full accessors, in
+        // TeachingMainWindows.xaml.cs; SetArrowSelected (选中设置状态的箭头) in TeachingMainWindows.15.xaml.cs.
 
 
         #region 桌面工具栏

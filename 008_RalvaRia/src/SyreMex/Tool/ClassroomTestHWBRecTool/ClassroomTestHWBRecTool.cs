@@ -3,7 +3,6 @@ using RalvaRia.ObteRix;
 using RalvaRia.ServerInterface;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest;
-using RalvaRia.Enums;
 using RalvaRia.UpLoadAndDownLoad;
 using RalvaRia.WindowsAPI;
 using Newtonsoft.Json;

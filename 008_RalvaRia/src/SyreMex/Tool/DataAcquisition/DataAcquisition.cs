@@ -1,7 +1,5 @@
-using RalvaRia.DSLog;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
-using RalvaRia.DSWindow;
 using System;
 using System.Collections.Concurrent;
 using System.IO;

@@ -1,14 +1,10 @@
 using Amib.Threading;
-using DSAnswer.Enums;
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.Interfaces;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
 using RalvaRia.ServerInterface;
-using ObviBex.Config;
-using ObviBex.Enum;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using HandWeiteBoardUnifiedInterface;
+using static RalvaRia.SyreMex.Tool.NetTools.HandWeiteBoardUnifiedInterface;
 using RalvaRia.SyreMex.Data;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

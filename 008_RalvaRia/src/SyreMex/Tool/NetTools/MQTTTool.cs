@@ -9,7 +9,6 @@ using System.Windows;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.ObvoTor;
 using System.Timers;
-using RalvaRia.SyreMex.Windows.Common;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
@@ -17,13 +16,11 @@ using RalvaRia.WindowsAPI;
 using System.Threading;
 using System.Collections.Concurrent;
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.Tool.SystemTools;
 using Lierda.WPFHelper;
 using RalvaRia.ObteRix;
 using Microsoft.Win32;
 using System.Management;
 using System.Net.NetworkInformation;
-using RalvaRia.SyreMex.Windows.TeachTools.ScreenOps;
 using ObviBex;
 
 namespace RalvaRia.SyreMex.Tool.NetTools

@@ -1,7 +1,5 @@
 #pragma warning disable CS0067, CS0219, CS0108, CS0109, CS0162
 using RalvaRia.SyreMex.Tool.CommonTools;
-using RalvaRia.SyreMex.Tool.RecordPDFTool;
-using RalvaRia.SyreMex.Tool.WrittenExamTool;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.ObteRix;
 using System;
@@ -11,10 +9,8 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using RalvaRia.DSPenDoDongle.src;
 using RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool;
-using HandWeiteBoardUnifiedInterface;
-using RalvaRia.ObteRix.InterFace;
+using static RalvaRia.SyreMex.Tool.NetTools.HandWeiteBoardUnifiedInterface;
 
 namespace RalvaRia.SyreMex.Tool.NetTools
 {

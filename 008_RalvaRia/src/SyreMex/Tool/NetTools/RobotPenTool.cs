@@ -1,7 +1,7 @@
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.ObteRix;
-using HandWeiteBoardUnifiedInterface;
+using static RalvaRia.SyreMex.Tool.NetTools.HandWeiteBoardUnifiedInterface;
 using System;
 using System.Collections.Generic;
 using System.Linq;

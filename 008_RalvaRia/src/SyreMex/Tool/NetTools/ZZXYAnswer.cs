@@ -11,7 +11,7 @@ using ZalviRen.AnswerControls;
 using ZalviRen.AnswerControls.AnswerInterface;
 using ZalviRen.AnswerControls.Config;
 using ZalviRen.AnswerControls.Entities;
-using HandWeiteBoardUnifiedInterface;
+using static RalvaRia.SyreMex.Tool.NetTools.HandWeiteBoardUnifiedInterface;
 
 namespace RalvaRia.SyreMex.Tool.NetTools
 {

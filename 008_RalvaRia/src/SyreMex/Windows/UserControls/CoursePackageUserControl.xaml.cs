@@ -1,16 +1,11 @@
 using System;
 using RalvaRia.ObteRix;
-using RalvaRia.SyreMex.Tool.Net;
-using RalvaRia.DSClassTeaching.Windows.ClassRoomTeaching.Buttons;
 using System.Windows;
 using System.Windows.Controls;
-using RalvaRia.DSClassTeaching.Windows.ClassRoomTeaching.ResModel;
 using System.Windows.Media;
 using Microsoft.Win32;
 using RalvaRia.SyreMex.Tool.CommonTools;
-using ClassroomRemastering.Windows.PolyMediaPlayer;
 using Newtonsoft.Json;
-using RalvaRia.DSClassTeaching.Windows.ClassRoomTeaching.Method;
 using System.ComponentModel;
 using System.Windows.Input;
 

@@ -1,4 +1,3 @@
-using RalvaRia.DSClassTeaching.Windows.ClassRoomTeaching.Method;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.ObteRix;
 using System;

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using RalvaRia.SyreMex.Windows.UserControls.ExamPictureUserControl;
 using Newtonsoft.Json.Linq;
-using telroLix.DsSys;
 using RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest;
 using log4net;
 using RalvaRia.SyreMex.Tool.CommonTools;

@@ -9,7 +9,6 @@ using System.Net;
 using System.Collections;
 using System.Windows.Ink;
 using RalvaRia.SyreMex.Tool.NetTools;
-using RalvaRia.SyreMex.Windows.WindowBase;
 using RalvaRia.ObteRix;
 using Newtonsoft.Json.Linq;
 using System.Windows.Media;

@@ -1,7 +1,5 @@
 using System.Windows;
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.Manager.GroupSend;
-using RalvaRia.SyreMex.Manager.GroupSend.DbUtil;
 
 namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
 {

@@ -1,4 +1,3 @@
-using RalvaRia.SyreMex.Windows.InteractionWindow.EvaluationWindow;
 using RalvaRia.SyreMex.Windows.UserControls;
 using System;
 using System.Collections.Generic;

@@ -9,11 +9,9 @@ using RalvaRia.ServerInterface;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.UpLoadAndDownLoad;
-using RalvaRia.SyreMex.Packets;
 using VelvaRix.Interfaces;
 using Newtonsoft.Json.Linq;
 using Amib.Threading;
-using RalvaRia.SyreMex.Interfaces;
 
 namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
 {

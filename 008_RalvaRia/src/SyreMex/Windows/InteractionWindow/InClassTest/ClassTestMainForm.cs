@@ -12,7 +12,6 @@ using RalvaRia.SyreMex.Tool.NetTools;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Data;
 //MessageBox才是win10App命名空间下的类
-using MessageBox = RalvaRia.SyreMex.Windows.MessageBox;
 using RalvaRia.SyreMex.Windows.InteractionWindow.GroupSend;
 
 namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest

@@ -1,17 +1,11 @@
 using RalvaRia.PelleMex.DSPLWindow;
-using RalvaRia.SyreMex.Button_new;
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.Messages;
 using RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Tool.NetTools;
 using RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion;
-using RalvaRia.SyreMex.Windows.InteractionWindow.InteractionMainView.MarkingQuestion;
-using RalvaRia.SyreMex.Windows.Message.MessageTool;
 using RalvaRia.SyreMex.Windows.UserControls;
 using RalvaRia.ObteRix;
-using LrDocSdk;
-using ManageClassInfo;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

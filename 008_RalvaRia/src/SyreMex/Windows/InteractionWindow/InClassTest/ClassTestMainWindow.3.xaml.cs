@@ -2,7 +2,6 @@ using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Tool.NetTools;
-using RalvaRia.SyreMex.Windows.PopupMessage;
 using RalvaRia.SyreMex.Windows.UserControls;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;

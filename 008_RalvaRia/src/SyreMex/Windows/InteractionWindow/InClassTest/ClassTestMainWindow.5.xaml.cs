@@ -1,8 +1,5 @@
-using RalvaRia.DSAnticheatTeaching.Data;
 using RalvaRia.CalteLor;
-using RalvaRia.DSHttpRequest;
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.View.Setting;
 using RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Tool.NetTools;
@@ -15,9 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Threading.Tasks;
-using RalvaRia.DSQuestionEditingTools.RequestDataInfo;
 using System.Collections.Generic;
-using RalvaRia.ViewModel;
 using System.ComponentModel;
 using CommonTools = RalvaRia.SyreMex.Tool.CommonTools;
 

@@ -1,19 +1,10 @@
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Tool.NetTools;
-using RalvaRia.SyreMex.Tool.NetTools.LessonAssistantTools;
-using RalvaRia.SyreMex.Windows.InteractionWindow.FastClassCloud;
 using RalvaRia.SyreMex.Windows.InteractionWindow.GroupSend;
-using RalvaRia.SyreMex.Windows.InteractionWindow.HandWrite;
 using RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion;
-using RalvaRia.SyreMex.Windows.InteractionWindow.QuestionSourceInteraction;
-using RalvaRia.SyreMex.Windows.InteractionWindow.ScreenLocking;
-using RalvaRia.SyreMex.Windows.InteractionWindow.VoteWindow;
 using RalvaRia.SyreMex.Windows.UserControls;
-using RalvaRia.SyreMex.Windows.UserControls.StuControls;
 using RalvaRia.ObteRix;
-using RalvaRia.NetTools;
-using DSUpload;
 using MahApps.Metro.Controls;
 using System;
 using System.Collections.Generic;
@@ -23,9 +14,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Threading;
-using WPFHelper;
 using Image = System.Drawing.Image;
-using RalvaRia.SyreMex.Windows.InteractionWindow.SelectStudent;
 using Newtonsoft.Json.Linq;
 
 namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest

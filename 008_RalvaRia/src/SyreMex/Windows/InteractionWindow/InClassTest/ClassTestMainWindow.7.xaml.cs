@@ -7,7 +7,6 @@ using RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion;
 using RalvaRia.SyreMex.Windows.UserControls;
 using RalvaRia.ObteRix;
 using MahApps.Metro.Controls;
-using MahApps.Metro.Controls.Dialogs;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -4,11 +4,10 @@ using RalvaRia;
 using RalvaRia.CalteLor;
 using RalvaRia.SyreMex;
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.Tool.CommonTools.ManageWindows;
+using static RalvaRia.SyreMex.Tool.CommonTools.ManageWindows;
 using RalvaRia.SyreMex.Windows.InteractionWindow;
 using RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest;
 using RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion;
-using RalvaRia.SyreMex.Windows.InteractionWindow.OneKeyClassRoom;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
 using RalvaRia.ServerInterface;
@@ -27,6 +26,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Threading;
+using RalvaRia.SyreMex.Tool.CommonTools;
 
 namespace  RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
 {

@@ -7,9 +7,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using ZalviRen;
 using RalvaRia.CalteLor;
-using RalvaRia.SyreMex.CEFResource;
 using RalvaRia.SyreMex.Tool.CommonTools;
-using RalvaRia.SyreMex.Windows.InteractionWindow.OnLineTest;
 using RalvaRia.ObteRix;
 using CefSharp;
 

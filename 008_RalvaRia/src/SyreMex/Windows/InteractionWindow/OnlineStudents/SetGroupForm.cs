@@ -1,5 +1,4 @@
 using RalvaRia.CalteLor;
-using RalvaRia.ValnoLioEvent.Events.LectureEvents.UIClient;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.ObvoTor;

@@ -6,17 +6,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using RalvaRia.DSPlugin;
-using RalvaRia.SyreMex.NetCom;
-using RalvaRia.SyreMex.Progect;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Tool.NetTools;
-using RalvaRia.SyreMex.Windows.Dialog.RightBottom;
-using RalvaRia.SyreMex.Windows.EditWindowItem.HotKey.viewHelper;
-using RalvaRia.SyreMex.Windows.InteractionWindow.ClassDetails;
-using RalvaRia.DSSiLiao.NetCom;
 using RalvaRia.ObteRix;
-using Mozilla.NUniversalCharDet.Prober;
 using System;
 using System.Windows;
 

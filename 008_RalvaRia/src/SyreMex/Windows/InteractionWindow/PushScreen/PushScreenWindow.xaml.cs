@@ -19,7 +19,6 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Threading;
 
-using MahApps.Metro.Controls.Dialogs;
 
 
 namespace RalvaRia.SyreMex.Windows.InteractionWindow.PushScreen

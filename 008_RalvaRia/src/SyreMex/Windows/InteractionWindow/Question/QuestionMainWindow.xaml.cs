@@ -2,7 +2,6 @@ using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Tool.NetTools;
 using RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow;
-using RalvaRia.SyreMex.Windows.InteractionWindow.RightClickWindow;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
 using RalvaRia.WindowsAPI;

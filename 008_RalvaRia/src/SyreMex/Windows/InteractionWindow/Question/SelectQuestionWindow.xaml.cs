@@ -8,9 +8,7 @@ using System.ComponentModel;
 using System.Windows.Controls;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
-using RalvaRia.DSCommonDef;
 using RalvaRia.PelleMex.DSPreLessonAssistant;
-using RalvaRia.DSCommonUtil;
 
 namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question
 {

@@ -1,5 +1,4 @@
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.DrawData;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Tool.NetTools;
 using RalvaRia.ObteRix;

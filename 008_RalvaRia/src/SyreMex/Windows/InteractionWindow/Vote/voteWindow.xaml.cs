@@ -16,7 +16,6 @@ using RalvaRia.SyreMex.Tool.CommonTools;
 using System.Windows.Threading;
 using RalvaRia.ObteRix;
 using System.Diagnostics;
-using RalvaRia.SyreMex.Windows.PartInterActionWindow;
 
 namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
 {

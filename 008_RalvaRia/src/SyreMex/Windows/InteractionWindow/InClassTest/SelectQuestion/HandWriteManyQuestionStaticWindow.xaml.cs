@@ -3,7 +3,6 @@ using RalvaRia.CalteLor;
 using RalvaRia.CalteLor.Hander;
 using RalvaRia.SyreMex.Tool;
 using RalvaRia.ObvoTor;
-using RalvaRia.ObvoTor.ConstDefine;
 using RalvaRia.ObteRix;
 using MahApps.Metro.Controls;
 using System;

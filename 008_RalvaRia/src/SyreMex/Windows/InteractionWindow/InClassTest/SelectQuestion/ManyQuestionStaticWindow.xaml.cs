@@ -8,7 +8,6 @@ using CefSharp;
 using RalvaRia.CalteLor.Hander;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
-using RalvaRia.ObvoTor.ConstDefine;
 
 namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion
 {

@@ -1,5 +1,4 @@
 using RalvaRia.SyreMex.Tool.CommonTools;
-using RalvaRia.SyreMex.Util;
 using RalvaRia.ObteRix;
 using System;
 using System.ComponentModel;

@@ -1,6 +1,6 @@
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Tool.NetTools;
-using RalvaRia.SyreMex.Windows.InteractionWindow.PaperPenClass.PaperPenClassSubQuestionWindow;
+using static RalvaRia.SyreMex.Windows.InteractionWindow.PaperPenClass.PaperPenClassSubQuestionWindow;
 using RalvaRia.SyreMex.Windows.UserControls;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;

@@ -12,29 +12,14 @@ using System.Windows.Media.Effects;
 
 using RalvaRia.CalteLor;
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.Model;
 using RalvaRia.SyreMex.Tool.CommonTools;
-using RalvaRia.SyreMex.Tool.HttpTools;
 using RalvaRia.SyreMex.Tool.NetTools;
-using RalvaRia.SyreMex.Tool.UploadTools;
-using RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.LoadingControl;
 using RalvaRia.SyreMex.Windows.UserControls;
 using RalvaRia.ObteRix;
-using RalvaRia.DSWindows.UserWindows;
 using MahApps.Metro.Controls;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using WinForms = System.Windows.Forms;
-using ZalviRen.Event;
-using RalvaRia.DSWindows;
-using RalvaRia.SyreMex.Windows.UserControls.Loading;
-using RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.QuestionOption;
-using RalvaRia.SyreMex.Windows.UserControls.QuestionEvaluat;
-using RalvaRia.SyreMex.QuestionPush.Model;
-using RalvaRia.SyreMex.Tool.DSThreadPoolManage;
-using RalvaRia.SyreMex.Tool.WebBrowserTools;
-using RalvaRia.SyreMex.Windows.InteractionPaperWindow;
-using RalvaRia.SyreMex.Tool.NetTools.HttpQuest;
 
 namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
 {

@@ -18,7 +18,6 @@ using RalvaRia.CalteLor;
 using RalvaRia.ObteRix;
 using CefSharp.WinForms;
 using CefSharp;
-using RobotPenNetDevice_CS;
 using RalvaRia.SyreMex.Windows.UserControls;
 
 namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion

@@ -1,5 +1,4 @@
 using System.Windows;
-using RalvaRia.DSCommonWindow;
 using System.Drawing.Imaging;
 using System;
 using RalvaRia.CalteLor;
@@ -7,17 +6,8 @@ using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Tool.NetTools;
 using System.Text.RegularExpressions;
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.Tool.ServiceTools;
-using RalvaRia.DSWindow.Tools;
-using RalvaRia.DSWindow;
 using RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest;
-using Lierda.WPFHelper.WPFHelper.Controls;
-using RalvaRia.Windows.ExaminationApproval;
-using RalvaRia.ClientNetWork;
-using RalvaRia.DSMagicPaint.Tool;
 using MahApps.Metro.Controls;
-using RalvaRia.SyreMex.Windows.MarkingCenter;
-using RalvaRia.HandWriteBoardLib;
 using RalvaRia.ObteRix;
 
 namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion

@@ -23,7 +23,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
     /// </summary>
     public partial class SubQuestionWindow : System.Windows.Window, System.Windows.Markup.IComponentConnector
     {
-        private double m_rowlength;
+        // m_rowlength is declared once, with its start value, in SubQuestionWindow.xaml.cs.
 
         /// <summary>
         /// EndAllAnswer_SubQuestion

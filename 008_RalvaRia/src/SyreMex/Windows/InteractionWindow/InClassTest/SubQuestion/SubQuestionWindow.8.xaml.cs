@@ -1,11 +1,8 @@
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.EnmuDefine;
-using RalvaRia.SyreMex.Global;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Tool.NetTools;
 using RalvaRia.SyreMex.Windows.UserControls;
 using RalvaRia.ObteRix;
-using RalvaRia.DSWhiteBoard;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Concurrent;

@@ -1,14 +1,10 @@
 using CefSharp;
 using ZalviRen;
 using RalvaRia.CalteLor;
-using RalvaRia.DSMqtt;
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.Plugin;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Tool.NetTools;
-using RalvaRia.SyreMex.Wave;
 using RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow;
-using RalvaRia.SyreMex.Windows.ScreenShot;
 using RalvaRia.SyreMex.Windows.UserControls;
 using RalvaRia.ObteRix;
 using Newtonsoft.Json;

@@ -4,12 +4,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using RalvaRia.ValnoLioEvent.Events.LectureEvents.SendCollectPicData;
 using RalvaRia.SyreMex.Data;
-using RalvaRia.SyreMex.Data.SchoolTeachingData;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Windows.InteractionWindow.GroupSend;
-using RalvaRia.SyreMex.Windows.MainWindow;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;
 

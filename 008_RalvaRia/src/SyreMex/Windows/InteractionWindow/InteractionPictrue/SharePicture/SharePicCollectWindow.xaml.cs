@@ -5,7 +5,6 @@ using RalvaRia.SyreMex.Windows.UserControls;
 using RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.SharePicture;
 using RalvaRia.SyreMex.Windows.InteractionWindow.GroupSend;
 using RalvaRia.ObteRix;
-using DSUpload;
 using Lierda.WPFHelper;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,15 +1,12 @@
 namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question.SelectQuestion
 {
     using RalvaRia.SyreMex.Data;
-    using RalvaRia.SyreMex.DMng;
     using RalvaRia.SyreMex.Tool.CommonTools;
     using RalvaRia.SyreMex.Tool.NetTools;
-    using RalvaRia.SyreMex.Windows.InteractionWindow.Answer;
     using RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow;
     using RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion.Pages;
     using RalvaRia.SyreMex.Windows.InteractionWindow.Vote;
     using RalvaRia.SyreMex.Windows.UserControls;
-    using DsConfirm;
     using MahApps.Metro.Controls;
     using Newtonsoft.Json.Linq;
     using System;

@@ -10,8 +10,6 @@ using Newtonsoft.Json.Linq;
 using RalvaRia;
 using RalvaRia.ObteRix;
 using RalvaRia.ObvoTor;
-using RalvaRia.ObvoTor.Tool;
-using RalvaRia.DSFileConvert;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool;
 using RalvaRia.SyreMex.Tool.CommonTools;

@@ -14,7 +14,6 @@ using Newtonsoft.Json.Linq;
 using RalvaRia.SyreMex.Data;
 using System.Windows.Media.Imaging;
 using RalvaRia.SyreMex.Tool.NetTools;
-using RalvaRia.DraraTiaRoom.Tool.DataHeplTool;
 using RalvaRia.ObteRix;
 using RalvaRia.ObvoTor;
 

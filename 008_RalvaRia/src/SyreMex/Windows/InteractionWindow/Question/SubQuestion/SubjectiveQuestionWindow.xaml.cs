@@ -1,15 +1,9 @@
-using DSAppraise.ClientSideAppraise;
-using DSAppraise.ClientSideAppraise.ClientSideClass;
-using DSCommon.DSJsonTools.JsonTools;
-using DSConvert.FileManage.DS;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Tool.NetTools;
 using RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow;
 using RalvaRia.SyreMex.Windows.InteractionWindow.GroupSend;
-using RalvaRia.SyreMex.Windows.InteractionWindow.Shell;
-using RalvaRia.SyreMex.Windows.OtherWindow;
 using RalvaRia.SyreMex.Windows.UserControls;
 using RalvaRia.ObvoTor;
 using RalvaRia.ObteRix;

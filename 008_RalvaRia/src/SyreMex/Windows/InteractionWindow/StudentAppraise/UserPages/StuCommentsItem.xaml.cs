@@ -1,4 +1,3 @@
-using RalvaRia.SyreMex.Bridge;
 using RalvaRia.ObteRix;
 using System;
 using System.IO;

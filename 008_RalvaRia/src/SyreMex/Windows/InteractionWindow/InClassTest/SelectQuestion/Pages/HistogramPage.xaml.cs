@@ -10,7 +10,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Drawing;
 using RalvaRia.SyreMex.Windows.InteractionWindow.Vote;
-using RalvaRia.SyreMex.Windows.ActualWindow.InClassTopic;
 using LiveCharts;
 using LiveCharts.Wpf;
 using LiveCharts.Defaults;

@@ -11,6 +11,7 @@ using System.Windows.Media;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Windows.UserControls;
+using CommonTools = RalvaRia.SyreMex.Tool.CommonTools;
 
 namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion.Pages
 {

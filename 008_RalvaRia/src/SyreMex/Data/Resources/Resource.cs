@@ -1,0 +1,9 @@
+namespace RalvaRia.SyreMex.Data.Resources
+{
+    /// <summary>The texts of the alert boxes (the resource texts are not in the repository: each holds its own name).</summary>
+    public static class Resource
+    {
+        public const string alert = "alert";
+        public const string ok = "ok";
+    }
+}

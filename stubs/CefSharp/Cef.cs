@@ -1,0 +1,44 @@
+// Stand-in for CefSharp's Cef/CefSettings (not the real library): keeps the settings it is given,
+// starts no Chromium.
+using System.Collections.Generic;
+
+namespace CefSharp
+{
+    public static partial class Cef
+    {
+        public static string ChromiumVersion { get { return "stand-in"; } }
+        public static string CefVersion { get { return "stand-in"; } }
+        public static string CefSharpVersion { get { return "stand-in"; } }
+        public static bool IsInitialized { get; private set; }
+
+        /// <summary>Only once per process, like the real one.</summary>
+        public static bool Initialize(CefSettings settings)
+        {
+            if (IsInitialized) return false;
+            IsInitialized = true;
+            return true;
+        }
+
+        public static void EnableHighDPISupport() { }
+    }
+
+    public static partial class CefSharpSettings
+    {
+        public static bool LegacyJavascriptBindingEnabled { get; set; }
+        public static bool SubprocessExitIfParentProcessClosed { get; set; }
+    }
+
+    public partial class CefSettings
+    {
+        public bool MultiThreadedMessageLoop { get; set; }
+        public bool ExternalMessagePump { get; set; }
+        public string CachePath { get; set; }
+        public bool PersistSessionCookies { get; set; }
+        public Dictionary<string, string> CefCommandLineArgs { get; } = new Dictionary<string, string>();
+    }
+
+    public partial class BindingOptions
+    {
+        public bool CamelCaseJavascriptNames { get; set; } = true;
+    }
+}

@@ -1,0 +1,67 @@
+// Stand-in for the CefSharp focus, keyboard and scheme-handler types the main program (008)
+// implements or calls (not the real library). Nothing calls the handlers; ResourceHandler only
+// wraps what it is given.
+using System.IO;
+using System.Net;
+
+namespace CefSharp
+{
+    public enum KeyType { RawKeyDown, KeyDown, KeyUp, Char }
+
+    [System.Flags]
+    public enum CefEventFlags { None = 0, ShiftDown = 2, ControlDown = 4, AltDown = 8 }
+
+    public enum CefFocusSource { FocusSourceNavigation, FocusSourceSystem }
+
+    public partial interface IFocusHandler
+    {
+        void OnGotFocus(IWebBrowser chromiumWebBrowser, IBrowser browser);
+        bool OnSetFocus(IWebBrowser chromiumWebBrowser, IBrowser browser, CefFocusSource source);
+        void OnTakeFocus(IWebBrowser chromiumWebBrowser, IBrowser browser, bool next);
+    }
+
+    public partial interface IKeyboardHandler
+    {
+        bool OnKeyEvent(IWebBrowser chromiumWebBrowser, IBrowser browser, KeyType type, int windowsKeyCode, int nativeKeyCode, CefEventFlags modifiers, bool isSystemKey);
+        bool OnPreKeyEvent(IWebBrowser chromiumWebBrowser, IBrowser browser, KeyType type, int windowsKeyCode, int nativeKeyCode, CefEventFlags modifiers, bool isSystemKey, ref bool isKeyboardShortcut);
+    }
+
+    public partial interface IResourceHandler { }
+
+    public partial interface ISchemeHandlerFactory
+    {
+        IResourceHandler Create(IBrowser browser, IFrame frame, string schemeName, IRequest request);
+    }
+
+    public partial class ResourceHandler : IResourceHandler
+    {
+        public Stream Stream { get; private set; }
+        public string MimeType { get; private set; }
+        public HttpStatusCode StatusCode { get; private set; } = HttpStatusCode.OK;
+        public string ErrorMessage { get; private set; }
+
+        public static IResourceHandler FromStream(Stream stream, string mimeType, bool autoDisposeStream)
+        {
+            return new ResourceHandler { Stream = stream, MimeType = mimeType };
+        }
+
+        public static IResourceHandler ForErrorMessage(string error, HttpStatusCode statusCode)
+        {
+            return new ResourceHandler { ErrorMessage = error, StatusCode = statusCode, MimeType = "text/html" };
+        }
+
+        public static string GetMimeType(string extension)
+        {
+            switch ((extension ?? "").TrimStart('.').ToLowerInvariant())
+            {
+                case "html": case "htm": return "text/html";
+                case "js": return "application/javascript";
+                case "css": return "text/css";
+                case "png": return "image/png";
+                case "jpg": case "jpeg": return "image/jpeg";
+                case "json": return "application/json";
+                default: return "application/octet-stream";
+            }
+        }
+    }
+}
