@@ -1,7 +1,7 @@
-// Stand-in for the OBS-style object storage (not the real service): every PUT/POST that no
+// Stand-in for the OBS/OSS-style object storage (not the real service): every PUT/POST that no
 // platform route takes is an object request. The bucket is the first label of the Host
 // (127.0.0.1 -> "127"), the key the path; bytes go to StorageDir/bucket/key. Each request must
-// carry "Authorization: OBS id:signature" that matches what getSignature issued for it.
+// carry "Authorization: OBS id:signature" (or "OSS id:signature") that matches what the platform issued for it.
 using System;
 using System.IO;
 using System.Linq;
@@ -88,17 +88,18 @@ namespace PlatformServer
         static bool Authorized(Exchange ex)
         {
             var r = ex.Request;
+            string scheme = (r.Headers["Authorization"] ?? "").Trim().StartsWith("OSS ") ? "OSS" : "OBS";
             var sb = new StringBuilder();
             sb.Append(r.HttpMethod).Append('\n').Append(r.Headers["Content-MD5"] ?? "").Append('\n')
               .Append(r.ContentType ?? "").Append('\n').Append(r.Headers["Date"] ?? "").Append('\n');
-            foreach (string h in r.Headers.AllKeys.Where(k => k.StartsWith("x-obs-", StringComparison.OrdinalIgnoreCase))
+            foreach (string h in r.Headers.AllKeys.Where(k => k.StartsWith("x-" + scheme.ToLowerInvariant() + "-", StringComparison.OrdinalIgnoreCase))
                          .OrderBy(k => k.ToLowerInvariant(), StringComparer.Ordinal))
                 sb.Append(h.ToLowerInvariant()).Append(':').Append(r.Headers[h].Trim()).Append('\n');
             sb.Append('/').Append(Bucket(ex)).Append('/').Append(Key(ex));
             var sub = r.Url.Query.TrimStart('?').Split('&')
                 .Where(p => SubResources.Contains(p.Split('=')[0])).OrderBy(p => p, StringComparer.Ordinal).ToList();
             if (sub.Count > 0) sb.Append('?').Append(string.Join("&", sub));
-            string expected = "OBS " + ex.Server.AccessKeyId + ":" + ex.Server.Sign(sb.ToString());
+            string expected = scheme + " " + ex.Server.AccessKeyId + ":" + ex.Server.Sign(sb.ToString());
             if ((r.Headers["Authorization"] ?? "").Trim() == expected) return true;
             ex.Reply(403, "SignatureDoesNotMatch");
             return false;

@@ -292,7 +292,7 @@ namespace WindowsFormsUpload.Interface
                 {
                     throw new Exception("读取流失败！"+url);
                 }
-                StreamReader sr = new StreamReader(stream, Encoding.GetEncoding(encoding));
+                StreamReader sr = new StreamReader(stream, Encoding.GetEncoding(string.IsNullOrEmpty(encoding) ? "utf-8" : encoding));
                 InfoLog.write("获取服务器信息==>设置StreamReader编码格式为utf-8", true);
                 retJson = sr.ReadToEnd();
                 InfoLog.write("获取服务器信息==>读取StreamReader信息结束", true);

@@ -135,14 +135,13 @@ namespace WindowsFormsUpload.Interfaces
                 byte[] bytes = new byte[bufferlen];
                 long totalbytes = 0;
                 int nbytes;
-                do
+                while (!UpLoadFile.bExitUpLoad && (nbytes = fStream.Read(bytes, 0, bufferlen)) > 0)
                 {
-                    nbytes = fStream.Read(bytes, 0, bufferlen);
                     send.Write(bytes, 0, nbytes);
                     totalbytes += nbytes;
-                    if (changeProcess != null && fStream.Length > 0)
+                    if (changeProcess != null)
                         changeProcess(targetObject, Math.Min(99.00, Math.Truncate(totalbytes * 10000.0 / fStream.Length) / 100));
-                } while (nbytes != 0 && !UpLoadFile.bExitUpLoad);
+                }
             }
             catch (Exception e)
             {

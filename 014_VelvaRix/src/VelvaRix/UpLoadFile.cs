@@ -84,6 +84,7 @@ namespace VelvaRix
                             tryCount++;
                             if (httpUpload.uploadLargeFileSZ(this.sourceFilePath, strCookie, GlobalIP, MD5, ChunkSize, CheckPoint, changeProgress1, ref errMsg))
                             {
+                                result = 0; // a retry that succeeds clears the failure of the earlier try
                                 break;
                             }
                             else

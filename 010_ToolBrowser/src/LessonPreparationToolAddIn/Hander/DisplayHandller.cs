@@ -1,7 +1,6 @@
 using CefSharp;
 using CefSharp.WinForms;
 using CefSharp.WinForms.Internals;
-using DSUpload;
 using ToolBrowser.ObteRix;
 using System;
 using System.Collections;

@@ -7,7 +7,6 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using DSCommon.DataModle;
-using DSIdealSchoolForCloud.WaitingForm;
 using ToolBrowser.DSUserControl;
 using CefSharp;
 using RalvaRia;
@@ -15,10 +14,8 @@ using RalvaRia.UpLoadAndDownLoad;
 using log4net;
 using log4net.Repository.Hierarchy;
 using Newtonsoft.Json.Linq;
-using ToolBrowser.DebugTrace;
 using ToolBrowser.ObvoTor;
 using ToolBrowser.ObteRix;
-using ToolBrowser.DSWForm;
 using ToolBrowser.Hander;
 using ToolBrowser.Modle;
 using WindowsFormsUpload;
@@ -499,7 +496,7 @@ namespace ToolBrowser.CommanForm
             {
                 wait.Close();
             }
-            DSUtil.StaticFunctionHelper.SendMsg(MessageDefine.ReleaseHtmlWindow, "");
+            StaticFunctionHelper.SendMsg(MessageDefine.ReleaseHtmlWindow, "");
             // The upload is stopped when the form closes, so closing during an upload abandons it
             // before the 100% step runs.
             DSFileUp.ExitUpload();

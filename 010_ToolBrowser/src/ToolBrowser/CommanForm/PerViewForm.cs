@@ -1,4 +1,3 @@
-using DSUpload;
 using System;
 using System.Drawing;
 using System.Linq;

@@ -115,7 +115,7 @@ namespace ToolBrowser.CommanForm
             this.Close();
         }
 
-        public void NotifyProce(MutThreadDownLoadFile.DownMsg msg)
+        public void NotifyProce(LorreLix.MutThreadDownLoadFile.DownMsg msg)
         {
             try
             {
@@ -217,7 +217,7 @@ namespace ToolBrowser.CommanForm
         /// Packs an animation through DSPackageExtractTools.exe, then uploads the resulting .dws
         /// file on a worker thread. This method returns before that upload finishes.
         /// </summary>
-        private void ShowDWS(string filePath, MutThreadDownLoadFile.DownMsg msg)
+        private void ShowDWS(string filePath, LorreLix.MutThreadDownLoadFile.DownMsg msg)
         {
             try
             {

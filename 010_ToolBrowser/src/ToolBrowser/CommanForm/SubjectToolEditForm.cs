@@ -207,7 +207,7 @@ namespace ToolBrowser.CommanForm
                 pngData = pngdata;
                 urlData = urldata;
                 string errMsg2 = "";
-                if (!DoUpload(tempPath, guid, ".xml", ref errMsg2))
+                if (!DoUpload(tempPath, guid, "xml", ref errMsg2))
                 {
                     this.Invoke(new Action(() =>
                     {
@@ -478,7 +478,7 @@ namespace ToolBrowser.CommanForm
             catch (Exception ex)
             {
             }
-            string strInitialJS = "javascript:initc2cparamsbycs(" + itempWidth + "," + itempHeigth + ",\"";
+            string strInitialJS = "javascript:initc2cparamsbycs(" + itempWidth + "," + itempHeigth + ",\"\")";
             cef_browser.EvaluateJavaScript(strInitialJS,
                resstr =>
                {

@@ -41,14 +41,14 @@ namespace ToolBrowser.DSUserControl
                 {
                     Dock = DockStyle.Fill,
                 };
-                web_browser.LifeSpanHandler = new Hander.LifeSpanHandler();
-                web_browser.LoadHandler = new Hander.LoadHandler();
+                web_browser.LifeSpanHandler = new RalvaRia.CalteLor.Hander.LifeSpanHandler();
+                web_browser.LoadHandler = new RalvaRia.CalteLor.Hander.LoadHandler();
                 web_browser.RequestHandler = new Hander.RequestHandler();
-                web_browser.DragHandler = new Hander.DragHandler();
+                web_browser.DragHandler = new RalvaRia.CalteLor.Hander.DragHandler();
                 web_browser.DisplayHandler = new LessonPreparationToolAddIn.Hander.DisplayHandller();
-                web_browser.JsDialogHandler = new Hander.JsDialogHandler();
+                web_browser.JsDialogHandler = new RalvaRia.CalteLor.Hander.JsDialogHandler();
                 web_browser.MenuHandler = new Hander.MenuHandler();
-                web_browser.DownloadHandler = new Hander.DownloadHandler();
+                web_browser.DownloadHandler = new RalvaRia.CalteLor.Hander.DownloadHandler();
                 web_browser.IsBrowserInitializedChanged +=Web_browser_IsBrowserInitializedChanged;
                 web_browser.FrameLoadEnd += Wb_FrameLoadEnd;
                 // JS objects must be registered before the browser is initialized, so this happens

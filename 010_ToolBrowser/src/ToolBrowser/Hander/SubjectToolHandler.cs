@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using System.Web;
-using DSUpload.ThirdLibs;
 using Newtonsoft.Json.Linq;
 using System.Runtime.CompilerServices;
 

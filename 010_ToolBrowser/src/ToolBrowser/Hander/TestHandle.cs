@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using System.Web;
 using Newtonsoft.Json.Linq;
-using DSUpload.ThirdLibs;
 using System.Runtime.CompilerServices;
 
 namespace ToolBrowser.Hander

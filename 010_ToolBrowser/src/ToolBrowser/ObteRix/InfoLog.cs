@@ -14,11 +14,11 @@ namespace ToolBrowser.ObteRix
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         public static string debugflag = "1";
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void write(string info, bool flag = true)
+        public static void write(string info, bool useLog = true)
         {
-            // With debugflag at its default "1", every call logs. Passing flag false suppresses
+            // With debugflag at its default "1", every call logs. Passing useLog false suppresses
             // output only after debugflag is changed.
-            if (debugflag.Equals("1") || flag)
+            if (debugflag.Equals("1") || useLog)
             {
                 log.Info(info);
             }

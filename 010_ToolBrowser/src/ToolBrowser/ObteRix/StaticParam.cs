@@ -21,6 +21,8 @@ namespace ToolBrowser.ObteRix
         /// A float literal is widened to double here; 1.0 converts exactly.
         /// </summary>
         public static double s_scale = 1.0f;
+        /// <summary>Storage folder of uploaded subject tools (SubjectToolEditForm), as HtmlToolForm names it.</summary>
+        public static string str_global_folder = "datafile/";
 
         static StaticParam()
         {

@@ -56,6 +56,8 @@ namespace ToolBrowser.ObvoTor
         public static string s_oss_down_url = "";
         public static string s_oss_url = "";
         public static string s_resource_path = "resource";
+        /// <summary>Path on the school server before s_resource_path (PLWJsEvent.DownFile).</summary>
+        public static string s_mzresource_path = "/";
         public static string s_mqttserver_address = "203.0.113.1";
         /// <summary>
         /// Path is fixed from Application.StartupPath when the type first initializes.

@@ -1,0 +1,299 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using CefSharp.WinForms;
+using DSCommon.DataModle;
+using Newtonsoft.Json.Linq;
+using ToolBrowser;
+using ToolBrowser.CommanForm;
+using ToolBrowser.Hander;
+using ToolBrowser.Modle;
+using ToolBrowser.ObteRix;
+using ToolBrowser.ObvoTor;
+using ToolBrowser.UDPHandler.UDPProtocol;
+using Xunit;
+
+namespace ToolBrowser.Tests
+{
+    /// <summary>The stub platform server, a temp folder, and the session Program.Main would hand over.</summary>
+    public class Session : IDisposable
+    {
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "toolbrowser-" + Guid.NewGuid().ToString("N"));
+        public readonly int Port;
+        public readonly PlatformServer.Server Server;
+        public readonly Form1 Main;
+        public const string Cookie = "person_id=1;identity_id=2;token=t1";
+
+        public Session()
+        {
+            Directory.CreateDirectory(Path.Combine(Dir, "material"));
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            Port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            Server = new PlatformServer.Server(Port, Path.Combine(Dir, "storage"));
+            Server.Start();
+            Environment.SetEnvironmentVariable("TEMP", Dir);
+            Environment.SetEnvironmentVariable("Temp", Dir);
+
+            var info = Info();
+            StaticParam.baseInfo = info;
+            StaticParam.str_cookie = info.m_cookie;
+            SystemConfigInfo.s_server = info.m_address;
+            SystemConfigInfo.s_prococol = info.m_prococol;
+            SystemConfigInfo.s_oss_url = info.m_oss_url;
+            SystemConfigInfo.s_bucket_name = info.m_bucket_name;
+            SystemConfigInfo.s_isCloud = info.m_isCloud;
+            SystemConfigInfo.s_MaterialPath = Path.Combine(Dir, "material");
+            DsUdpSend.m_DsUdpSend = new DsUdpSend();
+
+            Form1 main = null;
+            var ready = new ManualResetEvent(false);
+            var ui = new Thread(() => { main = new Form1(); main.HandleCreated += (s, e) => ready.Set(); Application.Run(main); });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            Assert.True(ready.WaitOne(20000));
+            Main = main;
+        }
+
+        public BaseInfo Info()
+        {
+            string server = "http://127.0.0.1:" + Port;
+            return new BaseInfo
+            {
+                m_address = server, m_cookie = Cookie, m_token = "t1", m_personid = "1", m_identityid = "2", m_personname = "teacher",
+                m_prococol = "http://", m_oss_url = server, m_bucket_name = "127", m_isCloud = false, m_oss_down_url = server,
+                m_accesskey_id = "stub-access-key", strPreViewURLALL = server + "/preview.html"
+            };
+        }
+
+        public void Dispose()
+        {
+            Main.BeginInvoke(new Action(() => Application.ExitThread()));
+            Server.Stop();
+            try { Directory.Delete(Dir, true); } catch (IOException) { }
+            foreach (string f in Directory.GetFiles(Path.GetTempPath()).Where(f => f.StartsWith(Dir + "\\")))
+                Process.Start("rm", "-f -- \"" + f + "\"").WaitForExit(5000);
+        }
+    }
+
+    public class ToolBrowserTests : IClassFixture<Session>
+    {
+        readonly Session session;
+        public ToolBrowserTests(Session session) { this.session = session; }
+
+        static string Encode(string text)
+        {
+            return StaticFunctionHelper.GZipCompressString(StaticFunctionHelper.strTobase64(text));
+        }
+
+        /// <summary>Waits for the report COMMAND on the add-in's port 38321; answers its decoded text.</summary>
+        static string Receive(UdpClient udp, string command, int seconds = 30)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (udp.Client.Poll((int)Math.Max(0, (end - DateTime.Now).TotalMilliseconds) * 1000, SelectMode.SelectRead))
+            {
+                var ep = new IPEndPoint(IPAddress.Any, 0);
+                string[] parts = Encoding.UTF8.GetString(udp.Receive(ref ep)).Split('$');
+                if (parts[0] == command)
+                    return StaticFunctionHelper.Base64ToStr(StaticFunctionHelper.GZipDecompressString(parts[2]));
+            }
+            throw new TimeoutException(command);
+        }
+
+        static UdpClient AddIn()
+        {
+            return new UdpClient(new IPEndPoint(IPAddress.Loopback, 38321));
+        }
+
+        /// <summary>Opens a form as the add-in's command does; answers the browser whose page sees NAME.</summary>
+        ChromiumWebBrowser Open(string command, string name, ParameterModel p = null)
+        {
+            p = p ?? new ParameterModel { url = "http://127.0.0.1:" + session.Port + "/page.html" };
+            if (command != null)
+                session.Main.Invoke(new Action(() => session.Main.OpenForm(command, p)));
+            for (int i = 0; i < 200; i++)
+            {
+                ChromiumWebBrowser found = null;
+                session.Main.Invoke(new Action(() =>
+                {
+                    foreach (BaseForm f in StaticParam.baseForms)
+                        foreach (var b in Browsers(f))
+                            if (b.JavascriptObjects.ContainsKey(name)) found = b;
+                }));
+                if (found != null) return found;
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException(name);
+        }
+
+        object OpenAndGetBridge(string command, string name)
+        {
+            return Open(command, name).JavascriptObjects[name];
+        }
+
+        static System.Collections.Generic.IEnumerable<ChromiumWebBrowser> Browsers(Control c)
+        {
+            if (c is ChromiumWebBrowser b) yield return b;
+            foreach (Control child in c.Controls)
+                foreach (var x in Browsers(child)) yield return x;
+        }
+
+        static string Png()
+        {
+            using (var bmp = new Bitmap(4, 4))
+            using (var ms = new MemoryStream())
+            {
+                bmp.Save(ms, ImageFormat.Png);
+                return Convert.ToBase64String(ms.ToArray());
+            }
+        }
+
+        [Fact]
+        public void HtmlToolInsertUploadsTheToolAndReportsItToTheAddIn()
+        {
+            using (var udp = AddIn())
+            {
+                var handler = (SubjectToolHandler)OpenAndGetBridge(Form1.NT_INFOID, "SubjectToolHandler");
+                handler.InsertToolFromJS("<tool>circle</tool>", Png(), "http://127.0.0.1/tool.html#1");
+
+                JToken item = JObject.Parse(Receive(udp, MessageDefine.InsertHtmlTool))["param"][0];
+                Assert.Equal("http://127.0.0.1/tool.html#1", (string)item["url"]);
+                // The preview PNG goes to TEMP; GDI+ saves it under its backslash name (no MONO_IOMAP there).
+                Assert.StartsWith(session.Dir + "\\", (string)item["datachecksum"]);
+                Assert.EndsWith(".png", (string)item["datachecksum"]);
+            }
+            string stored = Directory.GetFiles(Path.Combine(session.Dir, "storage", "cfg", "datafile"), "*.zip", SearchOption.AllDirectories).Single();
+            Assert.Equal("<tool>circle</tool>", File.ReadAllText(stored).Trim());
+        }
+
+        [Fact]
+        public void SubjectToolEditInsertUploadsRegistersAndReportsTheTool()
+        {
+            var material = (SourceMaterialForm)Open(Form1.XKHD_INFO, "pinfo").FindForm();
+            session.Main.BeginInvoke(new Action(() => material.OpenEditSubjectToolAPI("http://127.0.0.1:" + session.Port + "/edit.html", "", "Tool", "subjecttool")));
+            using (var udp = AddIn())
+            {
+                var control = (SubjectToolHandler)OpenAndGetBridge(null, "SubjectToolControl");
+                control.InsertToolFromJS("<tool>lever</tool>", "thumb.png", "http://127.0.0.1/lever.html");
+
+                JToken item = JObject.Parse(Receive(udp, MsgConst.MSG_ADD_SUBJECTMUTIABLE_TOOL))["items"][0];
+                string stored = Directory.GetFiles(Path.Combine(session.Dir, "storage", "cfg", "datafile"), "*.xml", SearchOption.AllDirectories).Single();
+                Assert.Equal("<tool>lever</tool>", File.ReadAllText(stored).Trim());
+                Assert.Matches("^[0-9A-F-]{36}\\.xml$", Path.GetFileName(stored));
+                // The id data_tran.ashx registered the file under: its name without ".xml".
+                Assert.StartsWith(Path.GetFileNameWithoutExtension(stored) + "\"", (string)item["resourcedata"]);
+                Assert.Equal("http://127.0.0.1/lever.html", (string)item["htmlUrl"]);
+            }
+        }
+
+        [Fact]
+        public void TeachToolInsertsTheExerciseThroughTheAddIn()
+        {
+            using (var udp = AddIn())
+            {
+                var teach = (TestHandle)OpenAndGetBridge(Form1.SK_INFOID, "TeachTool");
+                Assert.Equal("720*576", teach.GetWidthAndHight());
+                teach.InsertTestFromJS("http://127.0.0.1/question/1");
+
+                JObject msg = JObject.Parse(Receive(udp, "-6"));
+                Assert.Equal("questionInsert", (string)msg["opCode"]);
+                Assert.Equal("http://127.0.0.1/question/1", (string)msg["list"][0]["showUrl"]);
+            }
+        }
+
+        [Fact]
+        public void SlideToolLinkOpensTheTeacherDocumentViewerOnTheToolUrl()
+        {
+            var p = new ParameterModel { m_pro = Form1.ToolID, url = "http://127.0.0.1:" + session.Port + "/other.html" };
+            p.tool_Model.url = "http://127.0.0.1:" + session.Port + "/tool/7.html";
+            var browser = Open(Form1.ToolID, "GYCJSEvent", p);
+            Assert.Equal("教师文档浏览器", browser.FindForm().Text);
+            Assert.Equal(p.tool_Model.url, browser.Address);
+        }
+
+        [Fact]
+        public void PinfoDownloadFetchesTheFileAndReportsItToTheAddIn()
+        {
+            byte[] data = new byte[300000];
+            new Random(1).NextBytes(data);
+            Directory.CreateDirectory(Path.Combine(session.Dir, "storage", "resource", "ab"));
+            File.WriteAllBytes(Path.Combine(session.Dir, "storage", "resource", "ab", "ab12cd.png"), data);
+            using (var udp = AddIn())
+            {
+                var pinfo = (PLWJsEvent)OpenAndGetBridge(Form1.XKHD_INFO, "pinfo");
+                pinfo.DownInfo("png", StaticFunctionHelper.strTobase64("ab12cd.png"), StaticFunctionHelper.strTobase64("Picture"));
+
+                JToken file = JObject.Parse(Receive(udp, "SOURCEMATERIALCOMPLETIONRESULTSIMAGE"))["allfiles"][0];
+                Assert.Equal("Picture", (string)file["filename"]);
+                Assert.Equal(data, File.ReadAllBytes((string)file["file"]));
+            }
+        }
+
+        /// <summary>Runs CefDSWeb.exe (copied beside this assembly) under mono; its log lines go to output.</summary>
+        Process Start(string arg, StringBuilder output)
+        {
+            string exe = Path.Combine(Path.GetDirectoryName(new Uri(typeof(Form1).Assembly.CodeBase).LocalPath), "CefDSWeb.exe");
+            var psi = new ProcessStartInfo("mono", "\"" + exe + "\" \"" + arg + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
+            psi.EnvironmentVariables["TEMP"] = session.Dir;
+            var p = Process.Start(psi);
+            p.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            p.BeginOutputReadLine();
+            return p;
+        }
+
+        [Fact]
+        public void StartsWithTheSessionAndOpensTheFormTheAddInAsksFor()
+        {
+            using (var udp = AddIn())
+            using (var p = Start(Encode(StaticFunctionHelper.ObjectToJson(session.Info())), new StringBuilder()))
+            {
+                try
+                {
+                    string custom = Encode(StaticFunctionHelper.ObjectToJson(new ParameterModel { m_pro = Form1.SK_INFOID, url = "http://127.0.0.1:" + session.Port + "/test.html" }));
+                    byte[] cmd = Encoding.UTF8.GetBytes(Form1.SK_INFOID + "$" + Guid.NewGuid() + "$" + custom);
+                    string handle = null;
+                    using (var add = new UdpClient())
+                        for (int i = 0; i < 60 && handle == null; i++)
+                        {
+                            // Sent again until the program, still starting, listens on 38322.
+                            add.Send(cmd, cmd.Length, new IPEndPoint(IPAddress.Loopback, 38322));
+                            try { handle = Receive(udp, "-4", 1); } catch (TimeoutException) { }
+                        }
+                    Assert.True(long.Parse(handle) != 0);
+                    Assert.False(p.HasExited);
+                }
+                finally
+                {
+                    p.Kill();
+                    p.WaitForExit(10000);
+                }
+            }
+        }
+
+        [Fact]
+        public void MalformedArgumentEndsTheProgramWithoutAWindow()
+        {
+            var output = new StringBuilder();
+            using (var p = Start("not-an-encoded-session", output))
+            {
+                bool exited = p.WaitForExit(30000);
+                if (!exited) p.Kill();
+                Assert.True(exited);
+                p.WaitForExit();
+                Assert.Contains("Main异常", output.ToString());
+                Assert.DoesNotContain("Form1", output.ToString());
+            }
+        }
+    }
+}

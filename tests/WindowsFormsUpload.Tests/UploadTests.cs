@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using WindowsFormsUpload;
+using WindowsFormsUpload.Interface;
+using WindowsFormsUpload.Interfaces;
+using Xunit;
+
+// The library keeps its settings in statics (Globals, the cookie, the stop flag): one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace WindowsFormsUpload.Tests
+{
+    public class UploadTests : IDisposable
+    {
+        const string Cookie = "person_id=p1;identity_id=i1;token=t1";
+        readonly string dir = Path.Combine(Path.GetTempPath(), "wfu-" + Guid.NewGuid().ToString("N"));
+        readonly PlatformServer.Server server;
+        readonly string ip;
+        readonly List<double> progress = new List<double>();
+        readonly InitUpLoad up = new InitUpLoad(3);
+
+        public UploadTests()
+        {
+            Directory.CreateDirectory(dir);
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            server = new PlatformServer.Server(port, Path.Combine(dir, "storage"));
+            server.Start();
+            ip = "127.0.0.1:" + port;
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
+            Directory.Delete(dir, true);
+        }
+
+        string NewFile(int size)
+        {
+            string path = Path.Combine(dir, "src.bin");
+            File.WriteAllBytes(path, Enumerable.Range(0, size).Select(i => (byte)(i * 7)).ToArray());
+            return path;
+        }
+
+        void Progress(string total, double value)
+        {
+            lock (progress) progress.Add(value);
+        }
+
+        // Bucket "127" on the storage host "0.0.1:PORT" is http://127.0.0.1:PORT/{key}.
+        string Upload(string src, bool aliyun, bool obs, string signature = "", string time = "", ChangeProgressBar cb = null)
+        {
+            return up.StartUp(cb ?? Progress, "http://", "0.0.1:" + ip.Split(':')[1], ip, signature, time, "127", server.AccessKeyId,
+                Cookie, src, "res/ab/ab12.bin", aliyun, false, 3, obs);
+        }
+
+        string Stored(params string[] path)
+        {
+            return Path.Combine(new[] { dir, "storage" }.Concat(path).ToArray());
+        }
+
+        [Fact]
+        public void ObsUploadPutsTheFileWithProgress()
+        {
+            string src = NewFile(2500000);
+
+            Assert.Equal("", Upload(src, true, true));
+
+            Assert.Equal(File.ReadAllBytes(src), File.ReadAllBytes(Stored("127", "res", "ab", "ab12.bin")));
+            Assert.Equal(new double[] { 41.94, 83.88, 99, 100 }, progress);
+        }
+
+        [Fact]
+        public void ObsUploadOver50MBGoesInParts()
+        {
+            string src = Path.Combine(dir, "big.bin");
+            using (var fs = new FileStream(src, FileMode.Create))
+            {
+                fs.SetLength(50 * 1024 * 1024 + 3);
+                fs.Write(Encoding.ASCII.GetBytes("head"), 0, 4);
+                fs.Seek(-3, SeekOrigin.End);
+                fs.Write(Encoding.ASCII.GetBytes("end"), 0, 3);
+            }
+
+            Assert.Equal("", Upload(src, true, true));
+
+            using (var md5 = MD5.Create())
+                Assert.Equal(md5.ComputeHash(File.ReadAllBytes(src)), md5.ComputeHash(File.ReadAllBytes(Stored("127", "res", "ab", "ab12.bin"))));
+            Assert.Equal(new double[] { 16, 33, 50, 66, 83, 99, 100 }, progress);
+        }
+
+        [Fact]
+        public void AliyunUploadWithABatchSignatureFetchedByWebMessageEx()
+        {
+            string src = NewFile(300000);
+            string json = "{method:\"PUT\n\napplication/octet-stream\n\",signature_list:[{file_name:\"ab12.bin\",key:\"\n/127/res/ab/ab12.bin\"}]}";
+            string reply = "", err = "";
+            SignatureReturn signatures = null;
+
+            Assert.Equal(0, GetWebMessage.WebMessageEx("http://" + ip + "/evredor_yy/ypt/uploadres/batchGetSignature", Cookie, ref reply, ref err,
+                "POST", Convert.ToBase64String(Encoding.UTF8.GetBytes(json)), true, 10000, "utf-8", "sign_json"));
+            Assert.Equal(0, GetWebMessage.GetSignatureInfos(reply, ref signatures));
+            var s = signatures.SignatureList.Single();
+            Assert.Equal("", Upload(src, true, false, s.SignatureDetail, s.Date_Time));
+
+            Assert.Equal(File.ReadAllBytes(src), File.ReadAllBytes(Stored("127", "res", "ab", "ab12.bin")));
+            Assert.Equal(100, progress.Last());
+        }
+
+        [Fact]
+        public void SchoolServerUploadPostsTheFile()
+        {
+            string src = NewFile(10000);
+
+            Assert.Equal("", Upload(src, false, false));
+
+            Assert.Equal(File.ReadAllBytes(src), File.ReadAllBytes(Stored("cfg", "res", "ab", "ab12.bin")));
+            Assert.Equal(100, progress.Last());
+        }
+
+        [Fact]
+        public void ExitUploadStopsAnUploadMidway()
+        {
+            string src = NewFile(4000000);
+
+            string result = Upload(src, true, true, cb: (t, v) => { Progress(t, v); up.ExitUpload(); });
+
+            Assert.NotEqual("", result);
+            Assert.Single(progress);
+            string stored = Stored("127", "res", "ab", "ab12.bin");
+            Assert.NotEqual(4000000, File.Exists(stored) ? new FileInfo(stored).Length : 0);
+        }
+
+        [Fact]
+        public void StorageRefusesAForgedSignature()
+        {
+            string src = NewFile(1000);
+
+            string result = Upload(src, true, true, "Zm9yZ2Vk", DateTime.UtcNow.ToString("R"));
+
+            Assert.Contains("SignatureDoesNotMatch", result);
+            Assert.False(File.Exists(Stored("127", "res", "ab", "ab12.bin")));
+        }
+    }
+}
