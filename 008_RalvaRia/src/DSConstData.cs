@@ -7,7 +7,8 @@ namespace RalvaRia
         public const string Flag_StartToolApp = "Flag_StartToolApp";
         public const string Flag_FenPingControl = "Flag_FenPingControl";
         public const string Flag_IsFenping = "Flag_IsFenping";
-        public const string Flag_ALIVE_2003 = "Flag_ALIVE_2003";
+        /// <summary>The add-in's start-class command (its EvreDorCustom.开始上课 on 38320).</summary>
+        public const string Flag_ALIVE_2003 = "开始上课";
         public const string Flag_NotifyAlive = "Flag_NotifyAlive";
         public const string Flag_WordConfig = "Flag_WordConfig";
         public const string DS_WORD_HEIGHT = "DS_WORD_HEIGHT";

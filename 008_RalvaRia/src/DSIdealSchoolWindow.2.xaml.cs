@@ -35,6 +35,10 @@ namespace RalvaRia
     {
         private sealed partial class UploadContext
         {
+            public string text;
+
+            public EvreDorSchoolWindow xf;
+
             /// <summary>
             /// Uploads one request. It takes the path from text, tags the resource id and passes
             /// the base64 JSON of the metadata to BeginSchoolAPI. The shared state is always

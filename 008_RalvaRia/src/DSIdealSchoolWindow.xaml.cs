@@ -210,6 +210,8 @@ namespace RalvaRia
                 // Clearing the static instance on the UI thread means later code that reads
                 // s_Instance sees the window as gone.
                 DSIdealSchoolWindow.s_Instance = null;
+                // The page's exit or switch-user request.
+                HandleLoginTypeCommand(type);
             });
         }
         //此方法目前应该只用于账号在其他组件登录时回到登录窗体使用，理论上打开各种教学窗体时也应传false
@@ -218,9 +220,8 @@ namespace RalvaRia
         /// </summary>
         public void ChangeUser(bool needshowloginwin)
         {
-            this.Dispatcher.Invoke(DispatcherPriority.Normal, (ThreadStart)delegate ()
-            {
-            });
+            ao switchLogin = new ao { wr = this, needshowloginwin = needshowloginwin };
+            this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(switchLogin.SwitchLogin));
         }
 
         /// <summary>

@@ -1,8 +1,9 @@
 namespace RalvaRia
 {
-    /// <summary>Server interfaces polled by the main window (each constant holds its own name).</summary>
+    /// <summary>Server interfaces polled by the main window.</summary>
     public static partial class DSInterface
     {
-        public const string POLLING_POLLINGSERVER = "POLLING_POLLINGSERVER";
+        /// <summary>The single-device polling, relative to SystemConfigInfo.s_server (as the login paths are).</summary>
+        public const string POLLING_POLLINGSERVER = "service/polling";
     }
 }

@@ -435,7 +435,7 @@ namespace RalvaRia
             {
                 InfoLog.write("DsChangeSkinClient 启动异常!" + ex.Message, true);
             }
-            Dispatcher.Invoke(DispatcherPriority.Background, new ThreadStart(uw));
+            Dispatcher.Invoke(DispatcherPriority.Background, new ThreadStart(InitBroswer));
 
             try
             {
@@ -493,7 +493,7 @@ namespace RalvaRia
                 case DSConstData.Flag_FenPingControl:
                 //分屏
                 case DSConstData.Flag_IsFenping:
-                    Dispatcher.Invoke(new Action(uz));
+                    Dispatcher.Invoke(new Action(ActivateMode));
                     break;
                 case DSConstData.Flag_ALIVE_2003:
                     if (!SystemConfigInfo.m_bLoginSuccess) return;

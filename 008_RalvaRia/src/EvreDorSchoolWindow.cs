@@ -24,6 +24,10 @@ namespace RalvaRia
 	{
 		private sealed partial class ao
 		{
+			public EvreDorSchoolWindow wr;
+
+			public bool needshowloginwin;
+
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal void SwitchLogin()
 			{

@@ -69,15 +69,52 @@ namespace RalvaRia
                     if (!String.IsNullOrEmpty(RecvStr1))
                     {
 
+                        // A second start of the program forwards its argument here (App.Main):
+                        // a web link, a lesson file, a file to prepare, or a product switch.
+                        if (RecvStr1.StartsWith("real_web_comm:"))
+                        {
+                            if (s_lock)
+                            {
+                                InfoLog.write("lock");
+                                continue;
+                            }
+                            s_lock = true;
+                            Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => ProcessWebOpenCommand(RecvStr1)));
+                        }
+                        else if (RecvStr1.StartsWith("real_dsek"))
+                        {
+                            string dsek = RecvStr1.Substring("real_dsek".Length);
+                            Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() => PreLessonAssistantHandler.StartPreLessonAssistant1(dsek)));
+                        }
+                        else if (RecvStr1.StartsWith("real_args"))
+                        {
+                            // Any other argument of a second start goes to lesson preparation,
+                            // which opens the deck named after its "filename:" marker.
+                            string file = RecvStr1.Substring("real_args".Length);
+                            Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() => StartupWithPPT(file)));
+                        }
+                        else if (RecvStr1.Equals("real_dstrack"))
+                        {
+                            Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Threading.ThreadStart(ShowIdealSchoolUI));
+                        }
+                        else if (RecvStr1.Equals(StaticVariableEnum.s_DSTeach_EvreDor) || RecvStr1.Equals(StaticVariableEnum.s_DSTeach_DSTeach_DSTeach) || RecvStr1.Equals(StaticVariableEnum.s_DSTeach_Course))
+                        {
+                            // A class is started only when none runs and a teacher is signed in;
+                            // StartTeachingClass checks the teaching licence first.
+                            if (StaticVariableEnum.ctClassType == ClassType.ClassEND && SystemConfigInfo.m_bLoginSuccess)
+                            {
+                                StartTeachingClass();
+                            }
+                        }
                         // Only the show command must match exactly. Every other command is found
                         // with Contains, so branch order decides which one wins when a message
                         // contains more than one command string.
-                        if (RecvStr1.Equals(BaseParamModel.BT_SHOW))
+                        else if (RecvStr1.Equals(BaseParamModel.BT_SHOW))
                         {
                             InfoLog.write(BaseParamModel.BT_SHOW + " recieve show!");
                             // The listener runs off the UI thread, so all window work is queued on
                             // the Dispatcher instead of being done here.
-                            Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Threading.ThreadStart(bt_show));
+                            Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Threading.ThreadStart(ShowIdealSchoolUI));
 
 
                         }
@@ -394,6 +431,7 @@ namespace RalvaRia
             try
             {
                 WebUtil.m_EvredorSchoolWindow = this;
+                s_Instance = this;
                 InfoLog.write("EvreDorSchoolWindow   +2  " + "");
                 // Raising the per-host connection limit lets concurrent HTTP requests run in
                 // parallel instead of queuing behind the small default limit.
@@ -494,7 +532,7 @@ namespace RalvaRia
                                 }
                                 if (SystemConfigInfo.m_bIsXiNing == true)
                                 {
-                                    XiNingLogin();
+                                    CalleFenLogin();
                                 }
                                 else
                                 {
@@ -668,7 +706,9 @@ namespace RalvaRia
                     // Any "result" other than the exact string SUCCESS takes the first branch.
                     if (((JObject)JsonConvert.DeserializeObject(result))["result"].ToString() != "SUCCESS")
                     {
-
+                        // The account was signed in on another device: this one is logged out
+                        // and the login window comes back.
+                        ChangeUserFromOutSide(true, true);
                     }
                     else
                     {

@@ -6,6 +6,12 @@ namespace RalvaRia
     /// <summary>The marking (annotation) tool window the main window opens over the screen.</summary>
     public class MarkToolWindow : Window
     {
+        public EvreDorSchoolWindow OwnerWindow;
+
+        public System.IntPtr Handle
+        {
+            get { return new System.Windows.Interop.WindowInteropHelper(this).Handle; }
+        }
     }
 
     /// <summary>The floating menu of lesson preparation.</summary>
@@ -34,11 +40,30 @@ namespace RalvaRia
     /// <summary>Runs the lesson assistant that lesson preparation starts.</summary>
     public class PreLessonAssistantHelper
     {
+        /// <summary>Told whether the assistant started (PreLessonAssistantHandler.StartUpEventHandler).</summary>
+        public PelleMex.DSPreLessonAssistant.PreLessonAssistantHandler.StartUpEvent StartUpEventHandler;
+
+        /// <summary>Opens the assistant's UDP channel; its start-up answer goes to StartUpEventHandler.</summary>
+        public void Start()
+        {
+            if (StartUpEventHandler != null)
+            {
+                PelleMex.DSPreLessonAssistant.PreLessonAssistantHandler.StartUpEventHandler += StartUpEventHandler;
+            }
+            PelleMex.DSPreLessonAssistant.PreLessonAssistantHandler.InitUdp();
+        }
     }
 
     /// <summary>The HTTP actions of the main window's school data.</summary>
     public class HttpActions
     {
+        /// <summary>
+        /// Body detection (OPEN_OPEN_BODY_DETECTION): its module is not part of this program.
+        /// </summary>
+        public void PrimaryYearBodyDataAddAsync()
+        {
+            ObteRix.InfoLog.write("模块未安装:体态检测", true);
+        }
     }
 
     /// <summary>The school-language manager of the main window.</summary>
@@ -49,7 +74,19 @@ namespace RalvaRia
     /// <summary>The marking tool's background worker.</summary>
     public static class DSMarkTool
     {
-        public static System.ComponentModel.BackgroundWorker m_worker;
+        public static MarkToolWorker m_worker = new MarkToolWorker();
+    }
+
+    /// <summary>The marking tool's worker (url18 plays the video view).</summary>
+    public class MarkToolWorker : System.ComponentModel.BackgroundWorker
+    {
+        /// <summary>
+        /// The video view belongs to the marking tool's module, which is not part of this program.
+        /// </summary>
+        public void PlayVideoView(object sender, System.EventArgs e)
+        {
+            ObteRix.InfoLog.write("模块未安装:视频播放", true);
+        }
     }
 
     /// <summary>Window placement helpers of the main window.</summary>

@@ -464,7 +464,7 @@ namespace RalvaRia
             this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
             {
                 //先校验系统是否已经有已经打开的课件，如果有则给出提示，如果没有就创建新的课件
-                New_CourseWare(sender);
+                New_CourseWare();
             }));
         }
     }

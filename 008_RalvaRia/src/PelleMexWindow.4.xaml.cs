@@ -92,9 +92,9 @@ namespace RalvaRia
                         InfoLog.write("关闭保存ppt文件", true);
 
                         //关闭提示保存文件
-                        if (this.tab.cur_control is PPTUserControl)
+                        if (tab.cur_control is PPTUserControl)
                         {
-                            PPTUserControl cur_control = this.tab.cur_control as PPTUserControl;
+                            PPTUserControl cur_control = tab.cur_control as PPTUserControl;
                             if (cur_control != null)
                             {
                                 //获取需要保存的文件
@@ -328,7 +328,7 @@ namespace RalvaRia
                             GWL_STYLEls |= (uint)WS_EX_TOOLWINDOW;
                             GWL_STYLEls |= 0x00010000u;
                             GWL_STYLEls |= 0x00020000u;
-                            Win32APIS.SetWindowLong((IntPtr)tab.pptApp.HWND, GWL_STYLE, GWL_STYLEls);
+                            Win32APIS.SetWindowLong((IntPtr)tab.pptApp.HWND, GWL_STYLE, (int)GWL_STYLEls);
 
                             //强制垃圾回收
                             GC.Collect();

@@ -29,6 +29,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Shell;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
+using static RalvaRia.WindowsAPI.Win32APIS;
 
 namespace RalvaRia
 {
@@ -48,12 +49,12 @@ namespace RalvaRia
                 // guards HiddenPptInTaskWindow and VisiblePptInTaskWindow.
                 if (((int)ObvoTor.StaticVariableEnum.pptStartOREnd == 0))
                 {
-                    if (this.tab.pptApp != null && this.tab.pptApp.Presentations.Count > 0)
+                    if (tab.pptApp != null && tab.pptApp.Presentations.Count > 0)
                     {
                         // cur_control is cast with "as", so a control that is not a PPTUserControl
                         // leaves ppt null. The resulting exception is caught and logged by the
                         // inner catch.
-                        PPTUserControl ppt = this.tab.cur_control as PPTUserControl;
+                        PPTUserControl ppt = tab.cur_control as PPTUserControl;
                         try
                         {
                             pages = ppt.Pres.Slides.Count;
@@ -82,7 +83,7 @@ namespace RalvaRia
                 {                                       
                     try
                     {
-                        if (this.tab.cur_control != null)
+                        if (tab.cur_control != null)
                         {
                             // CommonUserControl picks the host. When it is true the host is the
                             // window of class "screenClass" and the slide surface is
@@ -101,12 +102,12 @@ namespace RalvaRia
                             }
                             SetWindowPos(zero, (IntPtr)(-1), 0, 0, 0, 0, 3);
 
-                            PPTUserControl ppt = this.tab.cur_control as PPTUserControl;
+                            PPTUserControl ppt = tab.cur_control as PPTUserControl;
                             if (ppt != null)
                             {
                                 // Activating a slide show clears isFirstActivePPT, whichever host
                                 // branch is then taken.
-                                this.tab.isFirstActivePPT = false;
+                                tab.isFirstActivePPT = false;
 
                                 // The escape grid and the timer are only shown in common mode when
                                 // the pointer is hidden. In the other mode the timer always
@@ -126,10 +127,10 @@ namespace RalvaRia
                                 // yet. Otherwise the show window is parented to this window.
                                 if (teach_mainwindow != null && ppt.Pres != null && appid == String.Empty)
                                 {
-                                    this.teach_mainwindow.navigationWidget.PptControl = this.tab;
+                                    this.teach_mainwindow.navigationWidget.PptControl = tab;
                                     this.teach_mainwindow.SetSlideViewButtonsEnabled(true);
                                     this.teach_mainwindow.SetCurrentSlideNum(ppt.Pres.SlideShowWindow.View.Slide.SlideIndex);
-                                    SetParent(ppt.Pres.SlideShowWindow.HWND, !flag ? this.teach_mainwindow.preparteLessonBtn.windHandle : this.clswindow.slideHandle);
+                                    SetParent((IntPtr)ppt.Pres.SlideShowWindow.HWND, !flag ? this.teach_mainwindow.preparteLessonBtn.windHandle : this.clswindow.slideHandle);
                                     // The show jumps to the remembered mCurrentIndex and then
                                     // advances once. The index the show lands on is therefore one
                                     // past mCurrentIndex.
@@ -142,7 +143,7 @@ namespace RalvaRia
                                 }
                                 else
                                 {
-                                    SetParent(ppt.Pres.SlideShowWindow.HWND, Handle);
+                                    SetParent((IntPtr)ppt.Pres.SlideShowWindow.HWND, Handle);
                                 }                               
                                 // The arrow pointer is set before Run, on both branches, for the
                                 // resumed show.
@@ -216,13 +217,13 @@ namespace RalvaRia
                         // to strTeachURLInit.
                         switch (appid)
                         {
-                            case DSAuthSess.onlineClassAppId:
+                            case DsAuthSess.onlineClassAppId:
                                 this.ShowPPTFromEvreDor(ObvoTor.StaticURL.strClassQualityRedirectURL + "diy_project/");
                                 break;
-                            case DSAuthSess.vBoardAppId:
+                            case DsAuthSess.vBoardAppId:
                                 this.ShowPPTFromEvreDor(ObvoTor.StaticURL.strVBoardUploadURL + "project/");
                                 break;
-                            case DSAuthSess.exctiveMeetingAppId:
+                            case DsAuthSess.exctiveMeetingAppId:
                                 this.ShowPPTFromEvreDor(ObvoTor.StaticURL.strExctiveMeetingURL + "project/diy_project/");
                                 break;
                             default:
@@ -235,13 +236,13 @@ namespace RalvaRia
                     {
                         switch (appid)
                         {
-                            case DSAuthSess.onlineClassAppId:
+                            case DsAuthSess.onlineClassAppId:
                                 this.ShowPPTFromEvreDor(ObvoTor.StaticURL.strClassQualityRedirectURL + "diy_project/");
                                 break;
-                            case DSAuthSess.vBoardAppId:
+                            case DsAuthSess.vBoardAppId:
                                 this.ShowPPTFromEvreDor(ObvoTor.StaticURL.strVBoardUploadURL + "project/");
                                 break;
-                            case DSAuthSess.exctiveMeetingAppId:
+                            case DsAuthSess.exctiveMeetingAppId:
                                 this.ShowPPTFromEvreDor(ObvoTor.StaticURL.strExctiveMeetingURL + "project/diy_project/");
                                 break;
                             default:
@@ -283,13 +284,13 @@ namespace RalvaRia
                         {
                             switch (appid)
                             {
-                                case DSAuthSess.onlineClassAppId:
+                                case DsAuthSess.onlineClassAppId:
                                     this.ShowPPTFromEvreDor(ObvoTor.StaticURL.strClassQualityRedirectURL + "diy_project/");
                                     break;
-                                case DSAuthSess.vBoardAppId:
+                                case DsAuthSess.vBoardAppId:
                                     this.ShowPPTFromEvreDor(ObvoTor.StaticURL.strVBoardUploadURL + "project/");
                                     break;
-                                case DSAuthSess.exctiveMeetingAppId:
+                                case DsAuthSess.exctiveMeetingAppId:
                                     this.ShowPPTFromEvreDor(ObvoTor.StaticURL.strExctiveMeetingURL + "project/diy_project/");
                                     break;
                                 default:
@@ -301,13 +302,13 @@ namespace RalvaRia
                         {
                             switch (appid)
                             {
-                                case DSAuthSess.onlineClassAppId:
+                                case DsAuthSess.onlineClassAppId:
                                     this.ShowPPTFromEvreDor(ObvoTor.StaticURL.strClassQualityRedirectURL + "diy_project/");
                                     break;
-                                case DSAuthSess.vBoardAppId:
+                                case DsAuthSess.vBoardAppId:
                                     this.ShowPPTFromEvreDor(ObvoTor.StaticURL.strVBoardUploadURL + "project/");
                                     break;
-                                case DSAuthSess.exctiveMeetingAppId:
+                                case DsAuthSess.exctiveMeetingAppId:
                                     this.ShowPPTFromEvreDor(ObvoTor.StaticURL.strExctiveMeetingURL + "project/diy_project/");
                                     break;
                                 default:
@@ -366,13 +367,13 @@ namespace RalvaRia
 
         public void HiddenPptInTaskWindow()
         {
-            if (this.tab != null && this.tab.cur_control != null)
+            if (tab != null && tab.cur_control != null)
             {
                 try
                 {
                     if ((int)ObvoTor.StaticVariableEnum.pptStartOREnd == 0)
                     {
-                        PPTUserControl unnamed = this.tab.cur_control as PPTUserControl;
+                        PPTUserControl unnamed = tab.cur_control as PPTUserControl;
                         {
                             // Both the slide show window and the first document window,
                             // Windows[1], are hidden. Windows is one-based.
@@ -389,13 +390,13 @@ namespace RalvaRia
 
         public void VisiblePptInTaskWindow(bool flag = true)
         {
-            if (this.tab != null && this.tab.cur_control != null)
+            if (tab != null && tab.cur_control != null)
             {
                 try
                 {
                     if ((int)ObvoTor.StaticVariableEnum.pptStartOREnd == 0)
                     {
-                        PPTUserControl unnamed = this.tab.cur_control as PPTUserControl;
+                        PPTUserControl unnamed = tab.cur_control as PPTUserControl;
                         {
                             ShowWindow((IntPtr)unnamed.Pres.SlideShowWindow.HWND, (uint)1);
                             ShowWindow((IntPtr)unnamed.Pres.Windows[1].HWND, (uint)1);
@@ -486,7 +487,7 @@ namespace RalvaRia
                     this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(delegate ()
                     {
                         this.ppt_broswer = null;
-                        this.tab.cur_control = null;
+                        tab.cur_control = null;
                         this.sp_broswer.Children.Clear();
                         this.ppt_broswer = new DSCEFControl();
                         DSPprep_ppt_broswer_Download ppt_broswer_Download = new DSPprep_ppt_broswer_Download(this.ppt_broswer);
@@ -510,14 +511,14 @@ namespace RalvaRia
                 this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(delegate ()
                 {
                     this.ppt_broswer = null;
-                    this.tab.cur_control = null;
+                    tab.cur_control = null;
                     this.sp_broswer.Children.Clear();
-                    if (this.tab != null)
+                    if (tab != null)
                     {
-                        this.tab.CloseALLControl();
+                        tab.CloseALLControl();
                         try
                         {
-                            this.tab.Clear();
+                            tab.Clear();
                         }
                         catch (Exception ex)
                         {
@@ -536,7 +537,7 @@ namespace RalvaRia
                     // here is logged and does not affect the page.
                     try
                     {
-                        this.tab.ClearTempDirectory();
+                        tab.ClearTempDirectory();
                     }
                     catch (Exception ex2)
                     {
@@ -555,13 +556,13 @@ namespace RalvaRia
         {
             try
             {
-                if (this.tab != null)
+                if (tab != null)
                 {
                     // Controls are closed first. Then every slide show window is handed back to
                     // the desktop with the style saved in pre_old_style. Errors for a single
                     // control are ignored so that the rest are still processed.
                     CloseALLControlFromOpenType();
-                    foreach (UserControl uc in this.tab.list_Control)
+                    foreach (UserControl uc in tab.list_Control)
                     {
                         if (uc is PPTUserControl)
                         {
@@ -570,7 +571,7 @@ namespace RalvaRia
                             {
                                 ShowWindow(ppt.Pres_HWND, (uint)1);
                                 SetParent(ppt.Pres_HWND, GetDesktopWindow());
-                                SetWindowLong(ppt.Pres_HWND, GWL_STYLE, (IntPtr)this.tab.pre_old_style);
+                                SetWindowLong(ppt.Pres_HWND, GWL_STYLE, (IntPtr)tab.pre_old_style);
                                 StaticFunctionHelper.ToChange(ppt.Pres_HWND, true);
                             }
                             catch
@@ -581,12 +582,12 @@ namespace RalvaRia
                     // program is shut down. The Presentations collection and the application
                     // object are released, and then a process whose name contains "wppt" is
                     // killed. Only the first match is killed.
-                    if (this.tab.list_Control.Count == 0)
+                    if (tab.list_Control.Count == 0)
                     {
                         try
                         {
                             GC.Collect();
-                            Marshal.FinalReleaseComObject(this.tab.pptApp.Presentations);
+                            Marshal.FinalReleaseComObject(tab.pptApp.Presentations);
 
                             bool bClearSelf = true;
                             int nRet = 0;
@@ -595,7 +596,7 @@ namespace RalvaRia
                                 // A failure of SendMessage on the application window is logged and
                                 // treated as a result of 0. The release and process search below
                                 // still run.
-                                nRet = SendMessage((int)this.tab.pptApp.HWND, 0x0010, 0, 0);
+                                nRet = SendMessage((int)tab.pptApp.HWND, 0x0010, 0, 0);
                             }
                             catch (Exception ex)
                             {
@@ -607,8 +608,8 @@ namespace RalvaRia
                                 bClearSelf = true;
                             }
 
-                            Marshal.ReleaseComObject(this.tab.pptApp);
-                            Marshal.FinalReleaseComObject(this.tab.pptApp);
+                            Marshal.ReleaseComObject(tab.pptApp);
+                            Marshal.FinalReleaseComObject(tab.pptApp);
 
                             // bClearSelf is already true at this point, so the process search
                             // always runs on this path, whatever open_close_flag holds.
@@ -650,9 +651,9 @@ namespace RalvaRia
                     }
                     else
                     {
-                        ShowWindow((IntPtr)this.tab.pptApp.HWND, (uint)1);
-                        SetParent((IntPtr)this.tab.pptApp.HWND, GetDesktopWindow());
-                        uint window_style = (uint)GetWindowLong((IntPtr)this.tab.pptApp.HWND, GWL_STYLE);
+                        ShowWindow((IntPtr)tab.pptApp.HWND, (uint)1);
+                        SetParent((IntPtr)tab.pptApp.HWND, GetDesktopWindow());
+                        uint window_style = (uint)GetWindowLong((IntPtr)tab.pptApp.HWND, GWL_STYLE);
                         window_style = (uint)(window_style | 0x00040000u);
                         window_style = (uint)(window_style | 0x80880000u);
                         window_style = (uint)(window_style | 0x00040000u);
@@ -661,10 +662,10 @@ namespace RalvaRia
                         window_style = (uint)(window_style | (uint)WS_EX_TOOLWINDOW);
                         window_style = (uint)(window_style | 0x00010000u);
                         window_style = (uint)(window_style | 0x00020000u);
-                        Win32APIS.SetWindowLong((IntPtr)this.tab.pptApp.HWND, GWL_STYLE, window_style);
-                        this.tab.RemoveEvents();
-                        Marshal.ReleaseComObject(this.tab.pptApp);
-                        Marshal.FinalReleaseComObject(this.tab.pptApp);
+                        Win32APIS.SetWindowLong((IntPtr)tab.pptApp.HWND, GWL_STYLE, (int)window_style);
+                        tab.RemoveEvents();
+                        Marshal.ReleaseComObject(tab.pptApp);
+                        Marshal.FinalReleaseComObject(tab.pptApp);
 
                     }
                 }
@@ -687,7 +688,7 @@ namespace RalvaRia
                 // OpenDSEKFile are raised on the UI thread and are not caught by this method.
                 this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (ThreadStart)delegate ()
                 {
-                    this.tab.CloseALLControl();
+                    tab.CloseALLControl();
                     this.OpenDSEKFile(path, appandstr);
                 });
             }
@@ -799,13 +800,13 @@ namespace RalvaRia
                 appid = Login.DsAuthSess.appId;
                 switch (appid)
                 {
-                    case DSAuthSess.onlineClassAppId:
+                    case DsAuthSess.onlineClassAppId:
                         this.ShowPPTFromEvreDor(ObvoTor.StaticURL.strClassQualityRedirectURL + "diy_project/");
                         break;
-                    case DSAuthSess.vBoardAppId:
+                    case DsAuthSess.vBoardAppId:
                         this.ShowPPTFromEvreDor(ObvoTor.StaticURL.strVBoardUploadURL + "project/");
                         break;
-                    case DSAuthSess.exctiveMeetingAppId:
+                    case DsAuthSess.exctiveMeetingAppId:
                         this.ShowPPTFromEvreDor(ObvoTor.StaticURL.strExctiveMeetingURL + "project/diy_project/");
                         break;
                     default:
@@ -988,7 +989,7 @@ namespace RalvaRia
                 // so its content is laid out again.
                 if (WindowState == WindowState.Maximized || WindowState == WindowState.Normal)
                 {
-                    this.tab.ParsingMessage("LocalOperate" + _cur_btn.ControlType, _cur_btn.Tag.ToString(), "", true, false);
+                    tab.ParsingMessage("LocalOperate" + _cur_btn.ControlType, _cur_btn.Tag.ToString(), "", true, false);
                     this.UpdateLayout();
                 }
             }
@@ -1086,7 +1087,7 @@ namespace RalvaRia
                                         teach_mainwindow.Minimize();
                                     });
                                 }
-                                else if (StateChanged == true)
+                                else if (m_bStateChanged == true)
                                 {
                                     if (this.WindowState == WindowState.Normal)
                                     {
@@ -1094,7 +1095,7 @@ namespace RalvaRia
                                         this.WindowState = WindowState.Minimized;
                                         obvoTorBase.g_strMainWindowSize = "normal";
                                         obvoTorBase.g_strClassState = "Over";
-                                        StateChanged = false;
+                                        m_bStateChanged = false;
                                         return;
                                     }
                                     else
@@ -1130,7 +1131,7 @@ namespace RalvaRia
                                 // Each image window from item_ImageSet gets the tool-window style
                                 // so it stays off the taskbar, and is then shown again. This loop
                                 // only runs on the paths that do not return early.
-                                foreach (DSControl.Image img in this.tab.item_ImageSet.Values)
+                                foreach (DSControl.Image img in tab.item_ImageSet.Values)
                                 {
                                     LessWin32APIS.SetWindowLong((IntPtr)img.HWND, -20, (LessWin32APIS.GetWindowLong((IntPtr)img.HWND, -20) | LessWin32APIS.WS_EX_TOOLWINDOW));
                                     LessWin32APIS.ShowWindowAsync(img.HWND, 3);

@@ -560,7 +560,7 @@ uint lParam); // second message parameter
                                         dp.ShowDialog();
                                         // Only Save opens the save-as dialog. Other choices fall
                                         // through to the forced Saved flag and the report below.
-                                        if (dp.Statesbtn == Enumeration.CloseSaveStates.Save) {
+                                        if (dp.Statesbtn == Enumeration.CloseStates.YES) {
                                             try {
                                                 if (tab != null) {
                                                     //标记文档已经保存过

@@ -1,9 +1,10 @@
 namespace RalvaRia
 {
-    /// <summary>Shared keys of the lesson preparation (each constant holds its own name).</summary>
+    /// <summary>Shared keys of the lesson preparation (each constant holds its own name), and
+    /// whether the teaching window is hosted by the program itself.</summary>
     public static partial class StaticVariable
     {
         public const string DSEReconnectHWND = "DSEReconnectHWND";
-        public const string isLocalApp = "isLocalApp";
+        public static bool isLocalApp;
     }
 }

@@ -184,6 +184,9 @@ namespace RalvaRia
             InfoLog.write("WelcomeWindow_ContentRendered", true);
             CheckPort();
 
+            // The registry gives the data, program and material folders and the path of
+            // LocalConfig.xml, which GetLocalConfig reads next.
+            GetRegedit();
             GetLocalConfig();
 
             InitCEF();
@@ -354,6 +357,11 @@ namespace RalvaRia
                         SystemConfigInfo.m_SharePicMaxNum = int.Parse(root.GetAttribute("sharepicmaxnum"));
                     }
 
+                    //MQTT服务端地址
+                    if (root.HasAttribute("mqttserver"))
+                    {
+                        SystemConfigInfo.s_mqttserver_address = root.GetAttribute("mqttserver");
+                    }
                     if (root.HasAttribute("areaid"))
                     {
                         SystemConfigInfo.m_areaId = root.GetAttribute("areaid");
@@ -1400,6 +1408,14 @@ namespace RalvaRia
         /// <summary>
         /// 关闭窗体
         /// </summary>
+        /// <summary>
+        /// Closes the start page (OPEN_CLASSROOM_PAGE).
+        /// </summary>
+        public void CloseWelcome()
+        {
+            this.Close();
+        }
+
         private void Window_Closed(object sender, EventArgs e)
         {
             StaticFunctionHelper.WriteIsSafeClose("2");

@@ -12,7 +12,7 @@ namespace CefSharp
         public static bool IsInitialized { get; private set; }
 
         /// <summary>Only once per process, like the real one.</summary>
-        public static bool Initialize(CefSettings settings)
+        public static bool Initialize(WinForms.CefSettings settings)
         {
             if (IsInitialized) return false;
             IsInitialized = true;
@@ -28,17 +28,21 @@ namespace CefSharp
         public static bool SubprocessExitIfParentProcessClosed { get; set; }
     }
 
+    public partial class BindingOptions
+    {
+        public bool CamelCaseJavascriptNames { get; set; } = true;
+    }
+}
+
+namespace CefSharp.WinForms
+{
+    // In CefSharp.WinForms, as in the real library (callers write CefSharp.WinForms.CefSettings).
     public partial class CefSettings
     {
         public bool MultiThreadedMessageLoop { get; set; }
         public bool ExternalMessagePump { get; set; }
         public string CachePath { get; set; }
         public bool PersistSessionCookies { get; set; }
-        public Dictionary<string, string> CefCommandLineArgs { get; } = new Dictionary<string, string>();
-    }
-
-    public partial class BindingOptions
-    {
-        public bool CamelCaseJavascriptNames { get; set; } = true;
+        public CommandLineArgDictionary CefCommandLineArgs { get; } = new CommandLineArgDictionary();
     }
 }

@@ -51,7 +51,7 @@ namespace RalvaRia.CalteLor
                     web_browser.DisplayHandler = new DisplayHandller();
                     web_browser.JsDialogHandler = new JsDialogHandler();
                     web_browser.MenuHandler = new MenuHandler();
-                    web_browser.DownloadHandler = new DownloadHandler();
+                    web_browser.DownloadHandler = DownloadHandler as IDownloadHandler ?? new DownloadHandler();
                     //加载事件
                     web_browser.FrameLoadStart += Web_browser_FrameLoadStart;
                     web_browser.IsBrowserInitializedChanged += Web_browser_IsBrowserInitializedChanged1;
@@ -69,6 +69,7 @@ namespace RalvaRia.CalteLor
                             }));
 
                         }
+                        LTLoadedComplete = true;
                         // Subscribers are called on the thread that raised FrameLoadEnd, not the
                         // UI thread.
                         if (OnLoadEnd != null)
@@ -497,6 +498,26 @@ namespace RalvaRia.CalteLor
                 web_browser.SetZoomLevel(value);
             }
         }
+        /// <summary>The download handler the owner gives the browser before it is created (the
+        /// browser keeps its own DownloadHandler when this is not an IDownloadHandler).</summary>
+        public object DownloadHandler { get; set; }
+
+        /// <summary>True once a page has finished loading; the owner clears it with ResetValue.</summary>
+        public bool LTLoadedComplete { get; set; }
+
+        /// <summary>Loads the page again from its start, for the next round.</summary>
+        public void ResetValue()
+        {
+            LTLoadedComplete = false;
+            ReLoad();
+        }
+
+        /// <summary>Passes a message (JSON with the function and its parameter) to the page.</summary>
+        public void JsExecute(string json)
+        {
+            ExecuteJavascript("NotifyFrameMessage(" + json + ")");
+        }
+
         protected override void OnRender(DrawingContext dc)
         {
             base.OnRender(dc);

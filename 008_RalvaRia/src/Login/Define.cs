@@ -1,8 +1,15 @@
 namespace RalvaRia.Login
 {
-    /// <summary>Login definitions (each constant holds its own name).</summary>
+    /// <summary>Login definitions.</summary>
     public static partial class Define
     {
-        public const string language_manager = "language_manager";
+        /// <summary>The login texts, by key name (the key itself: the texts are not in the repository).</summary>
+        public static readonly LanguageManager language_manager = new LanguageManager();
+    }
+
+    /// <summary>Looks up a login text by its key.</summary>
+    public class LanguageManager
+    {
+        public string GetString(string key) { return key; }
     }
 }

@@ -85,7 +85,9 @@ namespace RalvaRia.Login {
 
         //从WEB的第3方按钮启动登录
         public void DologinFromWeb(string signature) {
-
+            // The web link's token stands for the login: the token login runs with it directly.
+            UserInfo.s_token = signature;
+            DologinWithToken();
         }   //从WEB的第3方按钮启动登录
 
     }

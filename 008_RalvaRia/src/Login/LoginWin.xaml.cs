@@ -425,7 +425,7 @@ namespace RalvaRia.Login
             {
                 this.Dispatcher.Invoke(() =>
                 {
-                    
+                    ShowPwdOrNameEmptyTip();
                 });
                 return;
             }
@@ -433,7 +433,7 @@ namespace RalvaRia.Login
             {
                 this.Dispatcher.Invoke(() =>
                 {
-                    
+                    ShowPwdOrNameEmptyTip();
                 });
                 return;
             }
@@ -527,8 +527,14 @@ namespace RalvaRia.Login
                         }
                         this.Dispatcher.Invoke(new Action(() =>
                         {
-                           
-                            
+                            if (info != "")
+                            {
+                                SetTitleTipInfo(info);
+                            }
+                            else
+                            {
+                                ShowLoginFailTip();
+                            }
                         }));
                     }
                 }
@@ -539,7 +545,7 @@ namespace RalvaRia.Login
                     SetLoginingState(false);
                     this.Dispatcher.Invoke(new Action(() =>
                     {
-                        
+                        ShowNetConnectFailedTip();
                     }));
                 }
             }
@@ -570,7 +576,7 @@ namespace RalvaRia.Login
                     SetLoginingState(false);
                     this.Dispatcher.Invoke(new Action(() =>
                     {
-                        
+                        ShowLoginFailTip();
                     }));
                     return;
                 }
@@ -583,7 +589,7 @@ namespace RalvaRia.Login
                     {
                         this.Dispatcher.Invoke(new Action(() =>
                         {
-                            
+                            RunIsTeachering();
                         }));
                         return;
                     }
@@ -596,9 +602,12 @@ namespace RalvaRia.Login
                     TokenThread.IsBackground = true;
                     TokenThread.Start(false);
 
+                    m_bLogining = false;
+                    SetLoginingState(false);
+                    // The login is complete: the dialog closes as logged in.
                     this.Dispatcher.Invoke(new Action(() =>
                     {
-                        
+                        FinishLogin();
                     }));
                 }
                 else
@@ -607,7 +616,7 @@ namespace RalvaRia.Login
                     SetLoginingState(false);
                     this.Dispatcher.Invoke(new Action(() =>
                     {
-                       
+                        ShowUserOrPwdErrorTip();
                     }));
                 }
             }

@@ -32,6 +32,21 @@ namespace RalvaRia.ObteRix
     public class WebUtil
     {
         /// <summary>
+        /// The version file beside the program (Version.json).
+        /// </summary>
+        public class check_version_json
+        {
+            public class GetUpdateClass
+            {
+                public string Version { get; set; }
+                public string File { get; set; }
+                public string Note { get; set; }
+                public string Type { get; set; }
+                public string Url { get; set; }
+            }
+        }
+
+        /// <summary>
         /// Timeout in milliseconds shared by the MSXML status probe.
         /// </summary>
         public static int ltimeout = 10000;

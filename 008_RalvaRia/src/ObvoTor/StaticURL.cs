@@ -79,6 +79,14 @@ namespace RalvaRia.ObvoTor
         public static string strSelectQuestionURL = "";
         //小组分析
         public static string strGroupStudent = "";
+        //离线课堂: 板书页 (followed by the Base64 package server address) and 课程包页 (followed by the package id)
+        public static string url_BoradURL = "/web/handboard/index.html?server=";
+        public static string url_CoursePackageURL = "/web/coursepackage/index.html?packageid=";
+        //项目页的地址 (课堂质量, 电子白板上传, 行政会议, 教学): empty until the platform supplies them
+        public static string strClassQualityRedirectURL = "";
+        public static string strVBoardUploadURL = "";
+        public static string strExctiveMeetingURL = "";
+        public static string strTeachURLInit = "";
 
         /// <summary>
         /// 初始化URL
@@ -93,6 +101,8 @@ namespace RalvaRia.ObvoTor
                 {
                     // Rebuilt here because the field initializer ran before s_Path was set.
                     strLoadURL = SystemConfigInfo.s_Path + "/web/index.html";
+                    // The main window's browser opens the program's own web front page.
+                    strMainURL = strLoadURL;
                     // Paths are appended to s_server with plain concatenation, so s_server must
                     // already hold the scheme and host and the path must carry its leading slash.
                     strSubjectToolURL = SystemConfigInfo.s_server + s_url["web_subject_url"];
@@ -127,8 +137,8 @@ namespace RalvaRia.ObvoTor
                         // later changes to the fields do not reach it.
                         s_urlmodel = new WebURLModel();
                         s_urlmodel.StrLoadURL = strLoadURL;
-                        // strMainURL and strSCURL are not set in InitURL, so they carry whatever
-                        // value they held before.
+                        // strSCURL is not set in InitURL, so it carries whatever value it held
+                        // before.
                         s_urlmodel.StrMainURL = strMainURL;
                         s_urlmodel.StrSCURL = strSCURL;
                         s_urlmodel.StrSubjectToolURL = strSubjectToolURL;

@@ -105,8 +105,12 @@ namespace RalvaRia.ObvoTor
         /// </summary>
         public static int s_store_type = 3;
 
-        //MQTT服务端ip地址
-        public static string s_mqttserver_address = "http://172.16.41.69:8004/mmt/addr";
+        //MQTT服务端ip地址 (read from the "mqttserver" attribute of LocalConfig.xml, see WelcomeWindow.GetLocalConfig)
+        public static string s_mqttserver_address = "http://127.0.0.1:8004/mmt/addr";
+        /// <summary>
+        /// Host of the local MQTT broker ("MQTT Server.exe", started by WelcomeWindow.StartServers).
+        /// </summary>
+        public static string mqtt_ip = "127.0.0.1";
         //文件分享窗口，指定下载文件夹
         public static string s_showwindowdownpath = Application.StartupPath + "//FileShare";
         //是否连接交互检测程序服务器端
@@ -232,5 +236,54 @@ namespace RalvaRia.ObvoTor
         /// Build log text, empty until written.
         /// </summary>
         public static string s_strBuildLog = "";
+
+        /// <summary>
+        /// Sub-folder of s_showwindowdownpath the exported slide pictures go to.
+        /// </summary>
+        public static string s_pptpicdownkey = "pptpic";
+        /// <summary>
+        /// File name of the running program, sent as the current application to the updater.
+        /// </summary>
+        public static string SoftWareName = Path.GetFileName(Application.ExecutablePath);
+        /// <summary>
+        /// Instruction file the updater reads from m_sysupdatepath (as WelcomeWindow.StartUpdate writes it).
+        /// </summary>
+        public static string m_mainFile = "Update.ini";
+        /// <summary>
+        /// The XiNing sign-on is the third-party (CalleFen) login read from LocalConfig.xml.
+        /// </summary>
+        public static bool m_bIsXiNing { get { return m_bIsCalleFen; } }
+        /// <summary>
+        /// Path prefix of the public resources on s_server.
+        /// </summary>
+        public static string s_Resource_public = "/public";
+        /// <summary>
+        /// Address of the offline course-package server (the local file server).
+        /// </summary>
+        public static string s_url_Packageip = "http://127.0.0.1:8080";
+        /// <summary>
+        /// OSS signature service address; empty until the platform supplies it.
+        /// </summary>
+        public static string s_oss_min_signature_url = "";
+        /// <summary>
+        /// Login pages: requests to them carry no token headers.
+        /// </summary>
+        public static string GetSystemConfigInfo_Login_indh5 { get { return "oauth2.0/access_token"; } }
+        public static string GetSystemConfigInfo_Login_signIndh5 { get { return "/learningh5_web/login/"; } }
+
+        /// <summary>
+        /// The first open window of the given type, or null.
+        /// </summary>
+        public static System.Windows.Window findTargetWindow(Type type)
+        {
+            foreach (System.Windows.Window window in System.Windows.Application.Current.Windows)
+            {
+                if (window.GetType() == type)
+                {
+                    return window;
+                }
+            }
+            return null;
+        }
     }
 }

@@ -31,7 +31,7 @@ namespace RalvaRia.ServerInterface
         {
             this.url = "";
             this.errormsg = "";
-            this.method = "".GetType().Name;
+            this.method = "GET";
             this.content = "";
             this.outtimer = 15000;
             this.contentType = "application/json";

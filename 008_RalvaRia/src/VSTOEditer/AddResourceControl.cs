@@ -490,7 +490,7 @@ namespace RalvaRia.VSTOEditer
         /// slide. The title format depends on the type: DWS, SWF and HTML3D each get one, and other
         /// types get none.
         /// </summary>
-        public void AddinDWSImageHyperLinkAPI(string _path, string imagefile, SourceType _type, string _name, string _toolid, string _serializeid, Point pt = default(Point))
+        public void AddinDWSImageHyperLinkAPI(string _path, string imagefile, SourceType _type, string _name, string _toolid = "", string _serializeid = "", Point pt = default(Point))
         {
             try
             {
@@ -649,7 +649,7 @@ namespace RalvaRia.VSTOEditer
         /// This inserts a labelled icon chosen by file type, linked to _path, at the slide origin.
         /// Types with no branch below get no generated image.
         /// </summary>
-        public void AddinPngHyperLinkAPI(string _path, SourceType _type, string _name)
+        public void AddinPngHyperLinkAPI(string _path, SourceType _type, string _name = "")
         {
             try
             {

@@ -8,7 +8,7 @@ using System.Xml;
 
 namespace Microsoft.Office.Core
 {
-    public enum MsoShapeType { msoShapeTypeMixed = -2, msoAutoShape = 1, msoOLEControlObject = 12, msoPicture = 13, msoTextBox = 17, msoMedia = 16 }
+    public enum MsoShapeType { msoShapeTypeMixed = -2, msoAutoShape = 1, msoOLEControlObject = 12, msoPicture = 13, msoTextBox = 17, msoMedia = 16, msoPlaceholder = 14 }
 
     public enum MsoAutoShapeType { msoShapeMixed = -2, msoShapeNotPrimitive = 138, msoShapeRectangle = 1 }
 

@@ -137,6 +137,8 @@ namespace RalvaRia.CalteLor.DsCommModel
         private PPTOpenOREdit open_or_creat;
         [DataMember(Order = 12)]
         public string resource_id_int { get; set; }
+        /// <summary>The upload state of the resource ("3" uploaded, "-3" failed).</summary>
+        public string SourceState { get; set; }
         public string Gradeid
         {
             get

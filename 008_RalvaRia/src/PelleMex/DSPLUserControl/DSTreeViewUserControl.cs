@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using RalvaRia.PelleMex.DSPLUserControl.Model;
 
 namespace RalvaRia.PelleMex.DSPLUserControl
@@ -21,9 +23,16 @@ namespace RalvaRia.PelleMex.DSPLUserControl
         public DSTreeViewUserControl()
         {
             Content = m_tree;
+            // Each node is a check box showing Name and bound to IsChecked; its children are Children.
+            FrameworkElementFactory cb = new FrameworkElementFactory(typeof(CheckBox));
+            cb.SetBinding(ContentControl.ContentProperty, new Binding("Name"));
+            cb.SetBinding(ToggleButton.IsCheckedProperty, new Binding("IsChecked") { Mode = BindingMode.TwoWay });
+            m_tree.ItemTemplate = new HierarchicalDataTemplate { ItemsSource = new Binding("Children"), VisualTree = cb };
+            // Expanded reports the tree (the item is the OriginalSource); the check events report
+            // the check box, whose DataContext is its TreeModel.
             m_tree.AddHandler(TreeViewItem.ExpandedEvent, new RoutedEventHandler((s, e) => ExpandedEvent?.Invoke(s, e)));
-            m_tree.AddHandler(CheckBox.CheckedEvent, new RoutedEventHandler((s, e) => CheckedEvent?.Invoke(s, e)));
-            m_tree.AddHandler(CheckBox.UncheckedEvent, new RoutedEventHandler((s, e) => CheckedEvent?.Invoke(s, e)));
+            m_tree.AddHandler(CheckBox.CheckedEvent, new RoutedEventHandler((s, e) => CheckedEvent?.Invoke(e.OriginalSource, e)));
+            m_tree.AddHandler(CheckBox.UncheckedEvent, new RoutedEventHandler((s, e) => CheckedEvent?.Invoke(e.OriginalSource, e)));
             m_tree.SelectedItemChanged += (s, e) => ClickEvent?.Invoke(s, new RoutedEventArgs());
         }
 

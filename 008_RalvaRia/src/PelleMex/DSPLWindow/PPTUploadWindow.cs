@@ -382,6 +382,8 @@ namespace RalvaRia.PelleMex.DSPLWindow
                     });
                 #endregion
 
+                // The reply is read into obj here; the check below depends on it.
+                WindowsFormsUpload.Utils.SerializeUtils.Serialize(dataContent, typeof(SaveResType), ref obj, ref err);
                 #region 【 Parse JSON String 】
                 if (obj != null)
                 {
@@ -518,6 +520,14 @@ namespace RalvaRia.PelleMex.DSPLWindow
             strProperty.Append("&subject_id=" + this._currentSubject.SubjectId);
             strProperty.Append("&stage_id=" + _stage_id);
             string u = SystemConfigInfo.s_server + "/preparation/package";
+            // The package is created by a form POST; its reply is checked below.
+            dataContent = Interface.ServerInterfaceHelper.HttpWebRequestAPI(new ServerInterface.HttpParamsModel()
+            {
+                Method = "POST",
+                Url = u,
+                Content = strProperty.ToString(),
+                ContentType = "application/x-www-form-urlencoded"
+            });
             if (string.IsNullOrEmpty(dataContent))
             {
                 packageID = "";

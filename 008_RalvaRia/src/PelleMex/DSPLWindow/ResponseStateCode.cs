@@ -1,8 +1,9 @@
 namespace RalvaRia.PelleMex.DSPLWindow
 {
-    /// <summary>Response codes of the SWF preview window (each constant holds its own name).</summary>
+    /// <summary>Response codes of the SWF preview window's requests.</summary>
     public static partial class ResponseStateCode
     {
-        public const string Normal_Response = "Normal_Response";
+        /// <summary>The code WebUtil.get_assign and GetWebMessage.GetSignatureInfos return on success.</summary>
+        public const int Normal_Response = 3;
     }
 }

@@ -202,7 +202,8 @@ namespace RalvaRia.PelleMex.DSPLWindow
             // A fresh handler is registered as the JavaScript object SubjectToolUsed every time a
             // frame finishes loading, so page script can call back into this window.
             SubjectToolHandler SubjectToolcall = new SubjectToolHandler();
-            SubjectToolcall.OwnerWindow = this;
+            // SubjectToolHandler (shared with 010) keeps a WinForms owner, which this WPF window is
+            // not; the handler never reads it, so no owner is set.
             SubjectToolcall.addhandler += new SubjectToolHandler.AddToolEvent(Subjecttoolcall_addhandler);
             this.web_browser.RegJavascript("SubjectToolUsed", SubjectToolcall);
         }
@@ -1042,7 +1043,8 @@ namespace RalvaRia.PelleMex.DSPLWindow
                 {
                     if (sp.Type == MsoShapeType.msoOLEControlObject)
                     {
-                        if (((string)sp.OLEFormat.Object.Name).ToLower().Equals("garrirex_browser"))
+                        // OLEFormat.Object is late-bound (the control behind the shape), hence dynamic.
+                        if (((string)((dynamic)sp.OLEFormat.Object).Name).ToLower().Equals("garrirex_browser"))
                         {
                             hasEmbed = true;
                             break;
@@ -1064,7 +1066,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                         {
                             if (sp.Type == MsoShapeType.msoOLEControlObject)
                             {
-                                if (((string)sp.OLEFormat.Object.Name).ToLower().Equals("garrirex_browser"))
+                                if (((string)((dynamic)sp.OLEFormat.Object).Name).ToLower().Equals("garrirex_browser"))
                                 {
                                     existEmbed = true;
                                     break;

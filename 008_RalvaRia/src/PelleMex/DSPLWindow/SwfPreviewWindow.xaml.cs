@@ -287,7 +287,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                     InfoLog.write("Web请求授权失败,执行的URL为:", true);
                 }
                 if (GetWebMessage.GetSignatureInfos(responseFromServer,
-                   out signatureObj) != (int)ResponseStateCode.Normal_Response)
+                   ref signatureObj) != (int)ResponseStateCode.Normal_Response)
                 {
                     InfoLog.write("获取授权Json字符串序列化失败,,返回的授权信息为", true);
                 }
@@ -548,7 +548,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
 
             // This posts the JSON body with a 10,000 timeout argument. A nonzero return is treated
             // as a transport failure.
-            int ret = WindowsFormsUpload.Interface.GetWebMessage.WebMessageEx(sUrl, UserInfo.s_cookie_message, out sResponseJson, out errMsg,
+            int ret = WindowsFormsUpload.Interface.GetWebMessage.WebMessageEx(sUrl, UserInfo.s_cookie_message, ref sResponseJson, ref errMsg,
                 "20000", pParam, false, 10000, "application/json", string.Empty);
             if (ret != 0)
             {
@@ -560,7 +560,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                 InfoLog.write("InsertRes 2 :" + errMsg + "\r\n" + sUrl + "\r\n" + pParam + "\r\n" + sResponseJson, true);
 
             }
-            else if (WindowsFormsUpload.Utils.SerializeUtils.Serialize(sResponseJson.Trim(), typeof(InsertResourceResult), out dat, out errMsg) != 0)
+            else if (WindowsFormsUpload.Utils.SerializeUtils.Serialize(sResponseJson.Trim(), typeof(InsertResourceResult), ref dat, ref errMsg) != 0)
             {
                 InfoLog.write("InsertRes 3 :" + sUrl + "\r\n" + pParam + "\r\n" + sResponseJson, true);
             }

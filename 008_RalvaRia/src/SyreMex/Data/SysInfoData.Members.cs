@@ -15,7 +15,7 @@ namespace RalvaRia.SyreMex.Data
         public List<string> m_avc = new List<string>();
         public List<string> m_bit = new List<string>();
         public bool m_bIsTokenError;
-        public long m_Quality;
+        public int m_Quality;
         public string m_OfflineBuildpath = "";
         public string m_SelectCoursePath = "";
         public string m_xqID = "";
@@ -65,7 +65,7 @@ namespace RalvaRia.SyreMex.Data
         public int m_screenshotQuestionNum;
         public List<string> m_classTest_json = new List<string>();
         public List<string> m_selectQuestion_json = new List<string>();
-        public List<StudentInfo> m_BeenOnlineList = new List<StudentInfo>();
+        public List<string> m_BeenOnlineList = new List<string>();
         public int m_SpotlightNum;
         public int m_ClassroomStatisticNum;
         public int m_CalteLio_PicNum;
@@ -90,7 +90,7 @@ namespace RalvaRia.SyreMex.Data
         public string m_jsanswerhandwb = "";
         public int m_groupsetingnum;
         public string[] m_fastquestionarray = new string[0];
-        public bool m_bIsStudentAnswer;
+        public int m_bIsStudentAnswer;
         public bool m_bIsUHFClassRoom;
         public bool m_bIsSmartPenClassRoom;
         public bool m_bIsTeacherPenYiTaLBBClassRoom;
@@ -100,6 +100,12 @@ namespace RalvaRia.SyreMex.Data
         public string m_WrongAnswerStr = "";
         public string m_StudentAnswerStr = "";
         public string bhybaseurl = "";
+
+        /// <summary>The teacher of the class under way (the logged-in person); topics append it.</summary>
+        public static string m_currenttearchid
+        {
+            get { return RalvaRia.ObvoTor.UserInfo.s_person_id; }
+        }
         public string m_severaddress = "";
 
         // Message kinds, functions and topics shared by the interaction windows. Their values are
@@ -112,7 +118,6 @@ namespace RalvaRia.SyreMex.Data
         public const string ms_GroupTopic = "ms_GroupTopic";
         public const string function_ClassTest = "function_ClassTest";
         public const string t_information = "t_information";
-        public const string m_currenttearchid = "m_currenttearchid";
         public const string t_ContralControlRedrect = "t_ContralControlRedrect";
         public const string function_SelectQuestion = "function_SelectQuestion";
         public const string Start = "Start";
@@ -125,8 +130,9 @@ namespace RalvaRia.SyreMex.Data
         public const string Mqtt_topic_requestcomm = "Mqtt_topic_requestcomm";
         public const string Mqtt_topic_requestraise = "Mqtt_topic_requestraise";
         public const string Mqtt_topic_requestanswer = "Mqtt_topic_requestanswer";
-        public const string CancelLike = "CancelLike";
-        public const string Like = "Like";
+        // The like act of a student's like message, as ExplainWindow reads the same message: "0" cancels, "like" likes.
+        public const string CancelLike = "0";
+        public const string Like = "like";
         public const string Can_like = "Can_like";
         public const string Question_Subjective = "Question_Subjective";
     }

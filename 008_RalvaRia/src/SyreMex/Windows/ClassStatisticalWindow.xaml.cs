@@ -194,6 +194,36 @@ namespace RalvaRia.SyreMex.Windows
             }
         }
 
+        /// <summary>
+        /// The class report the export writes: the statistics text the teaching window last built
+        /// (SendStatisticalInfo), with the copied upload files' new names (CopyFileToTempDir).
+        /// </summary>
+        public string GetTimeChartData()
+        {
+            TeachingMainWindows main = RalvaRia.SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_mainwindow;
+            return main == null ? "" : main.StatictisData;
+        }
+
+        /// <summary>
+        /// Writes the class report into the chosen folder as a sheet Excel opens (tab-separated
+        /// .xls): one row per report field, arrays and objects as their JSON text.
+        /// </summary>
+        public void ExportExcel(string exportFilePath)
+        {
+            string data = GetTimeChartData();
+            System.Text.StringBuilder sheet = new System.Text.StringBuilder();
+            if (!string.IsNullOrEmpty(data))
+            {
+                foreach (Newtonsoft.Json.Linq.JProperty field in Newtonsoft.Json.Linq.JObject.Parse(data).Properties())
+                {
+                    string value = field.Value.Type == Newtonsoft.Json.Linq.JTokenType.String ? field.Value.ToString() : field.Value.ToString(Newtonsoft.Json.Formatting.None);
+                    sheet.Append(field.Name).Append('\t').Append(value.Replace('\t', ' ').Replace("\r", " ").Replace("\n", " ")).Append("\r\n");
+                }
+            }
+            string fileName = UserInfo.s_person_name + "_" + SysInfoData.m_staticsysinfodata.m_currentclassname + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".xls";
+            System.IO.File.WriteAllText(System.IO.Path.Combine(exportFilePath, fileName), sheet.ToString(), System.Text.Encoding.Unicode);
+        }
+
         #endregion 方法
 
         #region 公开变量

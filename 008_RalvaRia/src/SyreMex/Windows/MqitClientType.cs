@@ -1,8 +1,13 @@
 namespace RalvaRia.SyreMex.Windows
 {
-    /// <summary>The kinds of student device a message is meant for.</summary>
-    public enum MqitClientType
+    /// <summary>
+    /// The kinds of student device a message is meant for: each is the MQTT topic those devices
+    /// listen on (MQTTTool.SendMsgToTopic takes the topic as a string).
+    /// </summary>
+    public static class MqitClientType
     {
-        AllClient, PadClient, SETopBoxClient
+        public const string AllClient = "AllClient";
+        public const string PadClient = "PadClient";
+        public const string SETopBoxClient = "SETopBoxClient";
     }
 }

@@ -31,6 +31,8 @@ namespace RalvaRia.SyreMex.Windows
     public partial class SelectClassWindow : Window
     {
         bool m_bSure;
+        /// <summary>Set when the teacher left the picker to sign in again (the cloud picker has no such button, so it stays false).</summary>
+        public bool m_bSwitchLogin = false;
         public bool Sure { get { return m_bSure; } set { m_bSure = value; } }
         private List<string> m_stageidlist;
         private string m_current_selectclass;

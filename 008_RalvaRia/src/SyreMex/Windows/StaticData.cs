@@ -1,11 +1,17 @@
+using RalvaRia.SyreMex.Data;
+
 namespace RalvaRia.SyreMex.Windows
 {
-    /// <summary>Shared teaching state keys (each constant holds its own name).</summary>
+    /// <summary>Shared teaching state of the teaching window.</summary>
     public static partial class StaticData
     {
         public static partial class TeachingCondition
         {
-            public const string Normal = "Normal";
+            /// <summary>
+            /// The normal teaching state: the whiteboard, where the teaching window owns the tool
+            /// windows (TeachingMainWindows.TeachCondition).
+            /// </summary>
+            public const TeachTypeEnum Normal = TeachTypeEnum.WhiteBoard;
         }
     }
 }

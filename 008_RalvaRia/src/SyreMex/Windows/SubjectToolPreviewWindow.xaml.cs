@@ -154,7 +154,7 @@ namespace RalvaRia.SyreMex.Windows
             try
             {
                 string xmldata = control.GetXmlData("Data");
-                string login_type = Enumeration.MLPTBTypeCode.MLPTB_STUDENT;
+                string login_type = Enumeration.MLPTBTypeCode.MLPTB_STUDENT.ToString();
                 XmlDocument xdoc = new XmlDocument();
                 XmlDocument innerxdoc = new XmlDocument();
                 xdoc.LoadXml(xmldata);
@@ -181,11 +181,11 @@ namespace RalvaRia.SyreMex.Windows
                 // value keeps the student default set above.
                 if (result.Equals(true.ToString().ToLower()))
                 {
-                    login_type = Enumeration.MLPTBTypeCode.MLPTB_STUDENT;
+                    login_type = Enumeration.MLPTBTypeCode.MLPTB_STUDENT.ToString();
                 }
                 else if (result.Equals(false.ToString().ToLower()))
                 {
-                    login_type = Enumeration.MLPTBTypeCode.MLPTB_TEACHER;
+                    login_type = Enumeration.MLPTBTypeCode.MLPTB_TEACHER.ToString();
                 }
                 // Encoding.Default is the machine's ANSI code page, so these Base64 bytes depend
                 // on the system locale. The file itself is written as UTF-8 below.

@@ -101,7 +101,7 @@ namespace RalvaRia.SyreMex.Windows
                 CloseThreeToolGrid();
                 // A non-zero m_broadcastmark means this screen is a forwarding or live end. Any
                 // other non-zero value shows an alert with an empty message.
-                if (DsUseParam.m_staticuseparam.m_broadcastmark != 0)
+                if (DsUseParam.m_staticuseparam.m_broadcastmark != "0")
                 {
                     string showstr = "";
                     if (DsUseParam.m_staticuseparam.m_broadcastmark == ClientScreenBroadcastParam.is_from_return)
@@ -123,7 +123,7 @@ namespace RalvaRia.SyreMex.Windows
                 }
 
                 // A class id of 0 means no class is in progress.
-                if (SysInfoData.m_staticsysinfodata.m_currentclassid == 0)
+                if (SysInfoData.m_staticsysinfodata.m_currentclassid == "0")
                 {
                     DsAlertWindow alert = new DsAlertWindow("提示", "该功能仅在课堂模式下可用！", "确定");
                     ManageWindows.m_staticmanagewindows.m_alertwindow = alert;
@@ -177,9 +177,9 @@ namespace RalvaRia.SyreMex.Windows
         {
             try
             {
-                if (DsUseParam.m_staticuseparam.m_broadcastmark != 0)
+                if (DsUseParam.m_staticuseparam.m_broadcastmark != "0")
                 {
-                    DsAlertWindow alert = new DsAlertWindow("提示", "该功能无法在“" + DsUseParam.m_staticuseparam.m_broadcastquality + "”中使用！", "确定");
+                    DsAlertWindow alert = new DsAlertWindow("提示", "该功能无法在“" + DsUseParam.m_staticuseparam.m_broadcastname + "”中使用！", "确定");
                     ManageWindows.m_staticmanagewindows.m_alertwindow = alert;
                     alert.ShowDialog();
                     return;
@@ -507,6 +507,8 @@ namespace RalvaRia.SyreMex.Windows
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ExportClassStatisticData(string exportFilePath, object sender)
         {
+            // The export waits for the statistics window, so the report request asks for it.
+            m_bNeedShowStatisticWindow = true;
             SendStatisticalInfo(null, null);
             // The export runs off the UI thread so the wait loop does not block the window it is
             // waiting for.

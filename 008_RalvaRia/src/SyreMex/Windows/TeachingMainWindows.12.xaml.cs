@@ -9,6 +9,7 @@ using AxShockwaveFlashObjects;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using static RalvaRia.SyreMex.Tool.NetTools.HandWriteBoardTool;
+using RalvaRia.SyreMex.Tool.NetTools;
 using RalvaRia.SyreMex.Windows.UserControls;
 using RalvaRia.ObteRix;
 

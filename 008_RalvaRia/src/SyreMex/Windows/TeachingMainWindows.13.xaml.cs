@@ -191,7 +191,7 @@ namespace RalvaRia.SyreMex.Windows
                     // same type stay in the tray.
                     for (int i = 0; i < m_MinToolStackPanel.Children.Count; i++)
                     {
-                        if (((MinToolItem)m_MinToolStackPanel.Children[i]).type == miniMizeWindowType)
+                        if (((MinToolItem)m_MinToolStackPanel.Children[i]).m_minMizeEnum == miniMizeWindowType)
                         {
                             m_MinToolStackPanel.Children.RemoveAt(i);
                             if (m_MinToolStackPanel.Children.Count % 10 == 0 && m_MinToolStackPanel.Children.Count >= 10)

@@ -349,7 +349,7 @@ namespace RalvaRia.SyreMex.Windows
 						Dispatcher.Invoke(() =>
 						{
 							MessageBox.Show(Properties.Resources.BrushHintStr, Properties.Resources.TipStr, MessageBoxButton.OK, MessageBoxImage.Information);
-							SendTestToDevice();
+							SendTestToDevice(classtestinfo);
 						});
 						return;
 					}

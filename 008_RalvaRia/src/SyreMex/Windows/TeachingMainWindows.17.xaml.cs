@@ -54,17 +54,17 @@ namespace RalvaRia.SyreMex.Windows
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void BringWindowToFront()
         {
-            if (RalvaRia.SyreMex.Windows.TeachingMainWindows.m_index >= 3)
+            if (this.m_index >= 3)
             {
                 this.temptimer.Stop();
-                RalvaRia.SyreMex.Windows.TeachingMainWindows.m_index = 0;
+                this.m_index = 0;
             }
             else
             {
                 this.Topmost = false;
                 this.Topmost = true;
                 RalvaRia.WindowsAPI.Win32APIS.SetFocus(this.Handle);
-                RalvaRia.SyreMex.Windows.TeachingMainWindows.m_index++;
+                this.m_index++;
             }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

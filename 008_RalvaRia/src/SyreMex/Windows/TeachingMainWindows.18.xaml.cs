@@ -332,7 +332,7 @@ namespace RalvaRia.SyreMex.Windows
 				// The timer state is set to End before recording stops, so it is already final
 				// when StopRecScreen runs.
 				m_RecordingScreenstate = RecordingScreenTimerState.End;
-				ManageWindows.m_staticmanagewindows.m_RecordingScreenWindow.StopRecScreen(IsOpenWindow: false);
+				ManageWindows.m_staticmanagewindows.m_RecordingScreenWindow.StopRecScreen(false);
 			}
 		}
 

@@ -125,7 +125,7 @@ namespace RalvaRia.SyreMex.Windows
                         {
                             String saveFile = SysInfoData.m_staticsysinfodata.m_OfflineLocalHostpath + strurl;
                             string TempPath = SystemConfigInfo.s_MaterialPath + @"\DownLoad\TempWarm" + Guid.NewGuid().ToString();
-                            string usaveFile = TempPath + @"\" + Path.GetFileName(saveFile);
+                            string usaveFile = TempPath + @"\" + System.IO.Path.GetFileName(saveFile);
                             try
                             {
                                 if (!Directory.Exists(TempPath))
@@ -317,8 +317,8 @@ namespace RalvaRia.SyreMex.Windows
 
         private static bool IsPathInsideFolder(string baseFolder, string path)
         {
-            string root = Path.GetFullPath(baseFolder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
-            return Path.GetFullPath(path).StartsWith(root, StringComparison.OrdinalIgnoreCase);
+            string root = System.IO.Path.GetFullPath(baseFolder).TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
+            return System.IO.Path.GetFullPath(path).StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
 
         /**工具条用打开资源管理器或是已经下载的文件*/

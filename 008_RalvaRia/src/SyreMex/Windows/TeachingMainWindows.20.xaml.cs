@@ -472,7 +472,7 @@ namespace RalvaRia.SyreMex.Windows
 			}
 		}
 
-		private sealed class ClassTestAlertScope
+		private sealed partial class ClassTestAlertScope
 		{
 			public TeachingMainWindows owner;
 

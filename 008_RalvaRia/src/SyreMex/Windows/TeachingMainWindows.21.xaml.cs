@@ -240,7 +240,7 @@ namespace RalvaRia.SyreMex.Windows
                     // on another thread.
                     if (ZipHelper.ZipDirectory(SysInfoData.m_staticsysinfodata.m_temppath, exportFilePath + "" + fileName + "") && sender != null)
                     {
-                        aqe.Dispatcher.Invoke(new Action(TeachingMainWindows.eo.aoh.apt));
+                        aqe.Dispatcher.Invoke(new Action(TeachingMainWindows.LambdaCache.Instance.ShowAlert));
                     }
                 }
                 catch (Exception e)

@@ -303,7 +303,7 @@ namespace RalvaRia.SyreMex.Windows
             try
             {
                 // A class id of -1001 ignores slide changes, and no ink is saved or restored.
-                if (Data.SysInfoData.m_staticsysinfodata.m_currentclassid == -1001)
+                if (Data.SysInfoData.m_staticsysinfodata.m_currentclassid == "-1001")
                     return;
                 // Only an actual page change does work. A repeated event for the same slide leaves
                 // the canvas as it is.
@@ -403,7 +403,7 @@ namespace RalvaRia.SyreMex.Windows
             {
                 // With class id -1001, ending the slideshow leaves the pen panel and slide ink as
                 // they are.
-                if (Data.SysInfoData.m_staticsysinfodata.m_currentclassid == -1001)
+                if (Data.SysInfoData.m_staticsysinfodata.m_currentclassid == "-1001")
                     return;
                 this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (ThreadStart)delegate
                 {
@@ -566,7 +566,7 @@ namespace RalvaRia.SyreMex.Windows
             try
             {
                 // With class id -1001 the window closes without confirmation.
-                if (ObviBex.DsUseParam.m_staticuseparam.m_classid != -1001)
+                if (ObviBex.DsUseParam.m_staticuseparam.m_classid != "-1001")
                 {
                     string content = "";
                     if (SystemConfigInfo.s_IsOffline)

@@ -117,7 +117,7 @@ namespace RalvaRia.SyreMex.Windows
 
 		public static readonly System.Windows.DependencyProperty IsVisbleProperty;
 
-		private bool flag;
+		public bool flag;
 
 		private bool flag1;
 
@@ -159,7 +159,7 @@ namespace RalvaRia.SyreMex.Windows
 
 		public bool m_IsStartRecordingScreen;
 
-		public RecordingScreenTimerState m_RecordingScreenstate = RecordingScreenTimerState.m_stop;
+		public RecordingScreenTimerState m_RecordingScreenstate = RecordingScreenTimerState.End;
 
 		public System.TimeSpan m_timeSpan;
 
@@ -460,7 +460,7 @@ namespace RalvaRia.SyreMex.Windows
 			}
 			catch (Exception ex)
 			{
-				InfoLog.write(vJiGl01UUJfXfNWas3.DyyVDbaRvM1YfIq9il.KX0HrYNeb(104194) + ex.Message, IsDebug: true);
+				InfoLog.write(vJiGl01UUJfXfNWas3.DyyVDbaRvM1YfIq9il.KX0HrYNeb(104194) + ex.Message, true);
 			}
 		}
 
@@ -492,7 +492,7 @@ namespace RalvaRia.SyreMex.Windows
 			}
 			catch (Exception ex)
 			{
-				InfoLog.write(vJiGl01UUJfXfNWas3.DyyVDbaRvM1YfIq9il.KX0HrYNeb(104226) + ex.Message + vJiGl01UUJfXfNWas3.DyyVDbaRvM1YfIq9il.KX0HrYNeb(20374) + ex.StackTrace, IsDebug: true);
+				InfoLog.write(vJiGl01UUJfXfNWas3.DyyVDbaRvM1YfIq9il.KX0HrYNeb(104226) + ex.Message + vJiGl01UUJfXfNWas3.DyyVDbaRvM1YfIq9il.KX0HrYNeb(20374) + ex.StackTrace, true);
 			}
 		}
 
@@ -527,7 +527,7 @@ namespace RalvaRia.SyreMex.Windows
 			}
 			catch (Exception ex)
 			{
-				InfoLog.write(vJiGl01UUJfXfNWas3.DyyVDbaRvM1YfIq9il.KX0HrYNeb(104290) + ex.Message, IsDebug: true);
+				InfoLog.write(vJiGl01UUJfXfNWas3.DyyVDbaRvM1YfIq9il.KX0HrYNeb(104290) + ex.Message, true);
 			}
 		}
 	}

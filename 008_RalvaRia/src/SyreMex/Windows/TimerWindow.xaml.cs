@@ -1856,6 +1856,15 @@ namespace RalvaRia.SyreMex.Windows
             StartOrPauseTimer();
 
         }
+
+        /// <summary>Stops a running count (a new test page has come up); a stopped one stays as it is.</summary>
+        public void StopIT()
+        {
+            if (m_istimerstart)
+            {
+                StartOrPauseTimer();
+            }
+        }
         public void ResetMinState()
         {
             // Undoes the compact bar without hiding the window.

@@ -1,8 +1,12 @@
 namespace RalvaRia.SyreMex.Windows
 {
-    /// <summary>The course panels of the teaching window.</summary>
-    public enum WindowType
+    /// <summary>The course panels of the teaching window (the type string a preview request names).</summary>
+    public static class WindowType
     {
-        TASK, GUIDANCE, PLAY, COURSE, CASE
+        public const string TASK = "TASK";
+        public const string GUIDANCE = "GUIDANCE";
+        public const string PLAY = "PLAY";
+        public const string COURSE = "COURSE";
+        public const string CASE = "CASE";
     }
 }

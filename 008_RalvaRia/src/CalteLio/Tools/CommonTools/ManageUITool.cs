@@ -1,5 +1,6 @@
 using RalvaRia;
 using RalvaRia.CalteLio.ShowWindows;
+using RalvaRia.CalteLio.Tools;
 using RalvaRia.ObteRix;
 using System;
 

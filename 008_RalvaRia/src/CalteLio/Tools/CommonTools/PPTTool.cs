@@ -81,6 +81,47 @@ namespace CalteLio.Tools.CommonTools
             Console.WriteLine("SlideShowBegin");
         }
 
+        /// <summary>
+        /// Takes the presentation open in the teaching window's PowerPoint (PPTManager) and runs its
+        /// slideshow unless one is already running. False when there is no PowerPoint or no
+        /// presentation, or the show cannot start.
+        /// </summary>
+        public bool StartShowPPT()
+        {
+            try
+            {
+                this.m_pptApplication = RalvaRia.SyreMex.Tool.CommonTools.PPTManager.m_staticpptmanager.m_pptapp;
+                if (this.m_pptApplication == null)
+                {
+                    return false;
+                }
+                this.m_pptApplication.SlideShowBegin -= M_pptApplication_SlideShowBegin;
+                this.m_pptApplication.SlideShowNextSlide -= M_pptApplication_SlideShowNextSlide;
+                this.m_pptApplication.SlideShowEnd -= M_pptApplication_SlideShowEnd;
+                this.m_pptApplication.SlideShowBegin += M_pptApplication_SlideShowBegin;
+                this.m_pptApplication.SlideShowNextSlide += M_pptApplication_SlideShowNextSlide;
+                this.m_pptApplication.SlideShowEnd += M_pptApplication_SlideShowEnd;
+                this.m_presentation = this.m_pptApplication.ActivePresentation;
+                this.m_sliders = this.m_presentation.Slides;
+                this.m_slidercount = this.m_sliders.Count;
+                try
+                {
+                    // Throws when no show is running.
+                    this.m_slide = this.m_presentation.SlideShowWindow.View.Slide;
+                }
+                catch (Exception)
+                {
+                    this.m_presentation.SlideShowSettings.Run();
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                InfoLog.write("StartShowPPT异常:" + ex.Message, true);
+                return false;
+            }
+        }
+
         public void NextPage()
         {
             try

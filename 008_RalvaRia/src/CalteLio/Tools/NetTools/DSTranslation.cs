@@ -1,6 +1,6 @@
 namespace RalvaRia.CalteLio.Tools.NetTools
 {
-    /// <summary>Keys, topics and log texts of the mobile-hub MQTT client. The original values are not in the repository: each constant holds its own name, so sender and receiver agree.</summary>
+    /// <summary>Keys, topics and log texts of the mobile-hub MQTT client. The original values are not in the repository: each constant holds its own name, so sender and receiver agree; except the plain texts (digits, empty, line breaks), the projection modes, which are the modes TcpServerTool routes ("dw…" to the show window, "dsk" to the broadcast window, "inclass…" to the class-live window), and the cast program started after "screenshot" is ended.</summary>
     public static partial class DSTranslation
     {
         public const string LoginHub_KEY = "LoginHub_KEY";
@@ -8,11 +8,11 @@ namespace RalvaRia.CalteLio.Tools.NetTools
         public const string HUB_CONNECT_SUCCESS_TOPIC = "HUB_CONNECT_SUCCESS_TOPIC";
         public const string MQTTCLIENT_START = "MQTTCLIENT_START";
         public const string MQTTCLIENT_EXCEPTION = "MQTTCLIENT_EXCEPTION";
-        public const string ENTER_ENTER = "ENTER_ENTER";
+        public const string ENTER_ENTER = "\r\n";
         public const string MQTTCLIENT_RESTART_START = "MQTTCLIENT_RESTART_START";
         public const string MQTTCLIENT_RESTART_EXCEPTION = "MQTTCLIENT_RESTART_EXCEPTION";
         public const string MQTTCLIENT_RESTART_CLOSECLIENT_EXCEPTION = "MQTTCLIENT_RESTART_CLOSECLIENT_EXCEPTION";
-        public const string NEW_LINE = "NEW_LINE";
+        public const string NEW_LINE = "\r\n";
         public const string MSG_HAD_UNSUBSCRIBED = "MSG_HAD_UNSUBSCRIBED";
         public const string SUBSCRIBE_OK = "SUBSCRIBE_OK";
         public const string MQTT_RECEIVED_MSG = "MQTT_RECEIVED_MSG";
@@ -21,14 +21,14 @@ namespace RalvaRia.CalteLio.Tools.NetTools
         public const string CASTSUCCESS_FVALUE_KEY = "CASTSUCCESS_FVALUE_KEY";
         public const string TYPE_CLASSLIVE_SHOWBIGPICTURE_LOCATION_KEY = "TYPE_CLASSLIVE_SHOWBIGPICTURE_LOCATION_KEY";
         public const string TYPE_CASTFAIL = "TYPE_CASTFAIL";
-        public const string STRING_ZERO = "STRING_ZERO";
+        public const string STRING_ZERO = "0";
         public const string TYPE_CLASSSTART = "TYPE_CLASSSTART";
         public const string TEACHER_MSGACT_KEY = "TEACHER_MSGACT_KEY";
         public const string COUNT_DOWN = "COUNT_DOWN";
         public const string RANDOM_SELECT_SELECTTYPE_KEY = "RANDOM_SELECT_SELECTTYPE_KEY";
         public const string COUNT_DOWN_KEY = "COUNT_DOWN_KEY";
         public const string TYPE_CLASSSTART_CONTENT_KEY = "TYPE_CLASSSTART_CONTENT_KEY";
-        public const string EMPTY_STRING = "EMPTY_STRING";
+        public const string EMPTY_STRING = "";
         public const string COUNT_UP_KEY = "COUNT_UP_KEY";
         public const string COUNT_UP = "COUNT_UP";
         public const string TYPE_CLASSSTART_FULLSCREEN = "TYPE_CLASSSTART_FULLSCREEN";
@@ -51,20 +51,20 @@ namespace RalvaRia.CalteLio.Tools.NetTools
         public const string TYPE_LOSTCONNECT = "TYPE_LOSTCONNECT";
         public const string TYPE_CLOSE_SHOWWINDOW = "TYPE_CLOSE_SHOWWINDOW";
         public const string CLOSE_TYPE_KEY = "CLOSE_TYPE_KEY";
-        public const string STRING_TWO = "STRING_TWO";
-        public const string SCREENSUCC = "SCREENSUCC";
+        public const string STRING_TWO = "2";
+        public const string SCREENSUCC = "inclassrecording";
         public const string HUB_SEND_CLIENT_ID = "HUB_SEND_CLIENT_ID";
         public const string MSGBODY_USERID_KEY = "MSGBODY_USERID_KEY";
         public const string HUB_CLIENT_LOGIN = "HUB_CLIENT_LOGIN";
-        public const string STRING_ONE = "STRING_ONE";
+        public const string STRING_ONE = "1";
         public const string HUB_CLIENT_LOGIN_EXCEPTION = "HUB_CLIENT_LOGIN_EXCEPTION";
         public const string TYPE_BROADCAST_RECORD = "TYPE_BROADCAST_RECORD";
         public const string USER_ID = "USER_ID";
-        public const string SCREENRECORD = "SCREENRECORD";
+        public const string SCREENRECORD = "inclassrecording";
         public const string TYPE_STARTBROADCAST_FULLSCREEN = "TYPE_STARTBROADCAST_FULLSCREEN";
         public const string TYPE_STARTBROADCAST_PPT = "TYPE_STARTBROADCAST_PPT";
-        public const string PPT = "PPT";
-        public const string CAST_F5_EXECUTION_PATH = "CAST_F5_EXECUTION_PATH";
+        public const string PPT = "dsk";
+        public const string CAST_F5_EXECUTION_PATH = "\\screenshot.exe";
         public const string F5_EXCEPTION = "F5_EXCEPTION";
         public const string TYPE_STOPBROADCAST_PPT = "TYPE_STOPBROADCAST_PPT";
         public const string CASCADE_EXECUTION_CLOSE_EXCEPTION = "CASCADE_EXECUTION_CLOSE_EXCEPTION";
@@ -79,18 +79,18 @@ namespace RalvaRia.CalteLio.Tools.NetTools
         public const string TYPE_PPT_PREVIOUS = "TYPE_PPT_PREVIOUS";
         public const string TYPE_SHOWWINDOW_CONNECT = "TYPE_SHOWWINDOW_CONNECT";
         public const string SHOWWINDOW_USER_ID = "SHOWWINDOW_USER_ID";
-        public const string SHOWWINDOW = "SHOWWINDOW";
+        public const string SHOWWINDOW = "dwppt";
         public const string TYPE_SHOWWINDOW_DISCONNECT = "TYPE_SHOWWINDOW_DISCONNECT";
         public const string TYPE_CLASSVIDEO_CANNOTCLICK = "TYPE_CLASSVIDEO_CANNOTCLICK";
         public const string TYPE_SHOWWINDOW_SHOW = "TYPE_SHOWWINDOW_SHOW";
-        public const string TYPE_IMATE = "TYPE_IMATE";
+        public const string TYPE_IMATE = "dwslideshow";
         public const string TYPE_CLASSLIVE_OPEN = "TYPE_CLASSLIVE_OPEN";
-        public const string CASTRECORD = "CASTRECORD";
+        public const string CASTRECORD = "inclasslive";
         public const string TYPE_CLASSLIVE_CLOSE = "TYPE_CLASSLIVE_CLOSE";
         public const string TYPE_CLASSLIVE_PREVIOUS = "TYPE_CLASSLIVE_PREVIOUS";
         public const string TYPE_CLASSLIVE_NEXT = "TYPE_CLASSLIVE_NEXT";
         public const string TYPE_CLASSLIVE_OPENMAGIFIER = "TYPE_CLASSLIVE_OPENMAGIFIER";
-        public const string MAGNIFIER = "MAGNIFIER";
+        public const string MAGNIFIER = "dwppt";
         public const string TYPE_CLASSLIVE_CLOSEMAGIFIER = "TYPE_CLASSLIVE_CLOSEMAGIFIER";
         public const string TYPE_SHOWITEM_SCALE = "TYPE_SHOWITEM_SCALE";
         public const string TYPE_SHOWITEM_PLAYVIDEO = "TYPE_SHOWITEM_PLAYVIDEO";

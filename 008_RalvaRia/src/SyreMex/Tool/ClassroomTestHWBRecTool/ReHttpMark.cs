@@ -1,8 +1,8 @@
 namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
 {
-    /// <summary>Response marks of the handwriting recognition upload (each constant holds its own name).</summary>
+    /// <summary>Result codes of the signature request and its parsing (GetWebMessage.GetSignatureInfos: 0 = parsed, 1 = empty, 4 = bad reply).</summary>
     public static partial class ReHttpMark
     {
-        public const string http_com_success = "http_com_success";
+        public const int http_com_success = 0;
     }
 }

@@ -44,7 +44,7 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
     /// hides them in bulk and routes student online-status and full-screen picture events to
     /// whichever of them is visible.
     /// </summary>
-    internal class ManageWindows
+    internal partial class ManageWindows
     {
         /// <summary>
         /// Layout matches the Win32 POINT structure filled in by GetCursorPos, so the field order

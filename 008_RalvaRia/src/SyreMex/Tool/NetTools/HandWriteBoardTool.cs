@@ -30,6 +30,11 @@ namespace RalvaRia.SyreMex.Tool.NetTools
         public PenDoPenTool m_PenDoPenTool = null;
         public ZZXYAnswer m_ZZXYAnswer = null;
         /// <summary>
+        /// Set while a swipe (card) answer round is under way; the teaching window clears it once
+        /// a quiz starts.
+        /// </summary>
+        public bool IsSwipeClick = false;
+        /// <summary>
         /// Used in place of a real board when there is no class, so calls on the interface still
         /// have an object to act on.
         /// </summary>
@@ -184,6 +189,19 @@ namespace RalvaRia.SyreMex.Tool.NetTools
                 InfoLog.write("HandWriteBoardTool----StartAnswer" + ex.Message, true);
             }
         }
+        /// <summary>
+        /// Starts the subjective round on the board of one picked student (by login name); a student
+        /// with no board (no MAC) is skipped.
+        /// </summary>
+        public void UploadStudentAccounts(string account)
+        {
+            StudentInfo stu = SysInfoData.m_staticsysinfodata.m_allstulist.Find(item => item.Login_Name == account);
+            if (stu != null && !string.IsNullOrEmpty(stu.Mac))
+            {
+                StartAnswer(PaperPenAnswerTypeEnum.SubjectiveQuestions, stu.Mac);
+            }
+        }
+
         /// <summary>
         /// 现在教师端主观题加载页面
         /// </summary>

@@ -871,5 +871,50 @@ namespace RalvaRia.SyreMex.Tool.NetTools
 
             return groupsendstr;
         }
+
+        /// <summary>
+        /// 发送网络测试地址 (the page the robots, pads and set-top boxes open)
+        /// </summary>
+        public string InternetTestToRobotRequire(string url)
+        {
+            JObject jo = new JObject()
+            {
+                ["type"] = "internettest",
+                ["url"] = url,
+                ["opts"] = "",
+                ["restore_flag"] = ""
+            };
+            return jo.ToString();
+        }
+
+        /// <summary>
+        /// 发送题目类型
+        /// </summary>
+        public string ShowQuestionType(int type, string opts)
+        {
+            JObject jo = new JObject()
+            {
+                ["type"] = type.ToString(),
+                ["opts"] = opts,
+                ["restore_flag"] = ""
+            };
+            return jo.ToString();
+        }
+
+        /// <summary>
+        /// 课堂统计结果的主题 (a class id narrows it to that class; null sends to all)
+        /// </summary>
+        public string SendStatisticsURL(string classid)
+        {
+            return "/topic/dtalk/statistics/result" + (string.IsNullOrEmpty(classid) ? "" : "/" + classid);
+        }
+
+        /// <summary>
+        /// 汇总统计结果的主题
+        /// </summary>
+        public string SendErAssembleURL()
+        {
+            return "/topic/dtalk/assemble/result";
+        }
     }
 }

@@ -25,7 +25,7 @@ using ObviBex;
 
 namespace RalvaRia.SyreMex.Tool.NetTools
 {
-    class MQTTTool
+    partial class MQTTTool
     {
         public static MQTTTool m_staticmqtttool = new MQTTTool();
         public MqttClient m_mqttclient;
@@ -171,6 +171,7 @@ namespace RalvaRia.SyreMex.Tool.NetTools
                 string json = Encoding.UTF8.GetString(e.Message);// e.Message为字节数组
                 string opercommand = JObject.Parse(json)["opercommand"].ToString();
                 JObject jobjresult = JObject.Parse(json);
+                detail = jobjresult;
 
                 DSUtil.InfoLog.write($@"接收到的json数据===>{json}", true);
 

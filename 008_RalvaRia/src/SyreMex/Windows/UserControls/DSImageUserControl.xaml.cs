@@ -133,5 +133,36 @@ namespace RalvaRia.SyreMex.Windows.UserControls
         {
             imageItems.ItemsSource = null;
         }
+
+        /// <summary>Lets the thumbnails go when the teaching window drops its thumbnail strip.</summary>
+        public void Release()
+        {
+            DisposePic();
+        }
+
+        /// <summary>A picture added to the presentation joins the tiles.</summary>
+        public void InputFileMessageEvent(string filePath)
+        {
+            Dispatcher.Invoke(() =>
+            {
+                List<ImageModel> list = new List<ImageModel>((imageItems.ItemsSource as IEnumerable<ImageModel>) ?? new List<ImageModel>());
+                ImageModel image = new ImageModel();
+                image.Id = System.IO.Path.GetFileNameWithoutExtension(filePath);
+                image.Filepath = StaticFunctionHelper.GetBitmapImageFromPath(filePath);
+                list.Add(image);
+                imageItems.ItemsSource = list;
+            });
+        }
+
+        /// <summary>A picture taken from the presentation leaves the tiles.</summary>
+        public void UnInputFileMessageEvent(string filePath)
+        {
+            Dispatcher.Invoke(() =>
+            {
+                List<ImageModel> list = new List<ImageModel>((imageItems.ItemsSource as IEnumerable<ImageModel>) ?? new List<ImageModel>());
+                list.RemoveAll(image => image.Id == System.IO.Path.GetFileNameWithoutExtension(filePath));
+                imageItems.ItemsSource = list;
+            });
+        }
     }
 }

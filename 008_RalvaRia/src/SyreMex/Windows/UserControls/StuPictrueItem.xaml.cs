@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -179,6 +180,7 @@ namespace RalvaRia.SyreMex.Windows.UserControls
         public StuPictrueItem()
         {
             InitializeComponent();
+            Sp_chioce.Children.Add(Check);
             m_picname = "";
             m_MAC = "";
             _uploadTime = "";
@@ -375,6 +377,134 @@ namespace RalvaRia.SyreMex.Windows.UserControls
             // Loaded can fire more than once when the tile is re-parented, so listeners may be
             // called again.
             this.EVENT_PicLoadedCompleteHandler?.Invoke();
+        }
+
+        /// <summary>The pictures a student handed in for this tile and the one shown.</summary>
+        public class ItemPicture
+        {
+            public List<string> pictureArry;
+            public int currentindex;
+        }
+
+        public class StuPictureInfo
+        {
+            public ItemPicture m_itempicture = new ItemPicture();
+        }
+
+        public StuPictureInfo PictureInfo = new StuPictureInfo();
+
+        /// <summary>Id of the student's latest picture on the server.</summary>
+        public string m_pictureid;
+
+        /// <summary>Seconds the student took to answer.</summary>
+        public double picturetime;
+
+        /// <summary>Address of the student's device.</summary>
+        public string m_ip;
+
+        /// <summary>Whether the tile takes part in the current random pick.</summary>
+        public bool m_num;
+
+        /// <summary>The right/wrong mark of a choice answer, under the chosen option.</summary>
+        public readonly AnswerCheckMark Check = new AnswerCheckMark { HorizontalAlignment = HorizontalAlignment.Center };
+
+        /// <summary>The option the student chose (choice questions).</summary>
+        public string ChoiceSelect
+        {
+            get { return m_choicetext.Text; }
+            set { m_choicetext.Text = value; }
+        }
+
+        /// <summary>The pen tiles are looked up by the pen's MAC under this name.</summary>
+        public string m_name
+        {
+            get { return m_MAC; }
+            set { m_MAC = value; }
+        }
+
+        /// <summary>
+        /// Adds a handed-in picture (local path or address) and shows it; time is the answer time
+        /// in seconds.
+        /// </summary>
+        public void AddPhoto(string itemId, string path, bool show, double time = 0)
+        {
+            try
+            {
+                if (PictureInfo.m_itempicture.pictureArry == null)
+                {
+                    PictureInfo.m_itempicture.pictureArry = new List<string>();
+                }
+                PictureInfo.m_itempicture.pictureArry.Add(path);
+                m_picname = itemId;
+                if (time > 0)
+                {
+                    picturetime = time;
+                }
+                if (show)
+                {
+                    PictureInfo.m_itempicture.currentindex = PictureInfo.m_itempicture.pictureArry.Count - 1;
+                    ShowPhoto(path);
+                }
+            }
+            catch (Exception ex)
+            {
+                InfoLog.write("StuPictrueItem--AddPhoto:" + ex.Message, true);
+            }
+        }
+
+        private void ShowPhoto(string path)
+        {
+            if (File.Exists(path))
+            {
+                Picture = StaticFunctionHelper.GetBitmapImageFromPath(path);
+            }
+            else
+            {
+                Picture = new BitmapImage(new Uri(path));
+            }
+        }
+
+        /// <summary>
+        /// Turns to the previous (0) or next (1) picture of this tile; false when there is none that way.
+        /// </summary>
+        public bool TurnPage(int dicrect)
+        {
+            List<string> list = PictureInfo.m_itempicture.pictureArry;
+            if (list == null)
+            {
+                return false;
+            }
+            int index = PictureInfo.m_itempicture.currentindex + (dicrect == 0 ? -1 : 1);
+            if (index < 0 || index >= list.Count)
+            {
+                return false;
+            }
+            PictureInfo.m_itempicture.currentindex = index;
+            ShowPhoto(list[index]);
+            return true;
+        }
+
+        /// <summary>Hides the tile and fades it in after delay milliseconds (the staggered reveal).</summary>
+        public void StartTimerAnimation(int delay)
+        {
+            this.Opacity = 0;
+            DispatcherTimer timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(Math.Max(delay, 1)) };
+            timer.Tick += (s, e) =>
+            {
+                timer.Stop();
+                this.BeginAnimation(OpacityProperty, new System.Windows.Media.Animation.DoubleAnimation(0, 1, TimeSpan.FromMilliseconds(500)));
+            };
+            timer.Start();
+        }
+    }
+
+    /// <summary>The right/wrong mark of a choice answer tile.</summary>
+    public class AnswerCheckMark : TextBlock
+    {
+        public void CheckResult(bool right)
+        {
+            Text = right ? "\u2714" : "\u2718";
+            Foreground = right ? System.Windows.Media.Brushes.Green : System.Windows.Media.Brushes.Red;
         }
     }
 }

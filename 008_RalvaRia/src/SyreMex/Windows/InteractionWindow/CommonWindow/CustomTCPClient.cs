@@ -63,13 +63,12 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                     // Take blocks until a message is queued, so setting Flag to false only stops
                     // the loop after one more message arrives.
                     string strJson = data_collection.Take();
-                    // The header length is the string's UTF-16 character count, not its UTF-8 byte
-                    // count, so a message with non-ASCII text announces fewer bytes than the body
-                    // actually sent.
-                    string len = strJson.Length.ToString();
+                    // The header length is the body's UTF-8 byte count, which is what the readers
+                    // (ExplainTogether) take from the stream after the header.
+                    string len = Encoding.UTF8.GetByteCount(strJson).ToString();
                     byte[] bytelen = Encoding.UTF8.GetBytes(len);
                     // Frame layout is 0x04, then the byte count of the decimal length text, then
-                    // that text, then the UTF-8 body. For a 250-character message this gives 04 03
+                    // that text, then the UTF-8 body. For a 250-byte body this gives 04 03
                     // '2' '5' '0' followed by the body.
                     var b = new byte[2];
                     b[0] = 0x04;

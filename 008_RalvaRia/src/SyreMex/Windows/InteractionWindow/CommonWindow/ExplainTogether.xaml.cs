@@ -260,7 +260,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                 //先设置图片位置
                 string picpath = SystemConfigInfo.s_showwindowdownpath + picname;
                 //加载图片
-                this.m_pic = WebUtil.WebpToImage(picpath);
+                this.m_pic = WebUtil.WebpToImage(picpath) as BitmapImage;
                 //循环读取图片中的元数据，webp文件无法用imagereader来读取出旋转方向
                 IEnumerable directories = MetadataExtractor.ImageMetadataReader.ReadMetadata(picpath);
                 //循环遍历

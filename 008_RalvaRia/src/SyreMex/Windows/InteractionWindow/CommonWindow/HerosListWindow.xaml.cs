@@ -388,7 +388,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                 }
                 // The animation plays over Grid_Animation, which spans the whole window and
                 // ignores hit testing.
-                ManageWindows.m_staticmanagewindows.m_AppraiseMainWindow.SetAnimation("like", Grid_Animation, control);
+                ManageWindows.m_staticmanagewindows.m_AppraiseMainWindow.SetAnimation("like", Grid_Animation, control, "Bottom");
                 string str = control.Tag.ToString();
                 string id = GetUserOrGroupId(str);
                 // m_type tells the appraisal window whether ids are groups (2) or students (1). It
@@ -437,7 +437,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                 }
                 // Same Tag-to-id resolution and m_type rule as OnGiveALike, but the warning path
                 // is used.
-                ManageWindows.m_staticmanagewindows.m_AppraiseMainWindow.SetAnimation("warn", Grid_Animation, control);
+                ManageWindows.m_staticmanagewindows.m_AppraiseMainWindow.SetAnimation("warn", Grid_Animation, control, "Top");
                 string str = control.Tag.ToString();
                 string id = GetUserOrGroupId(str);
                 if (m_isGroupSend)

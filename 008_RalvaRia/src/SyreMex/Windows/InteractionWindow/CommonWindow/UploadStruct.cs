@@ -14,6 +14,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
         public JArray m_picList;
         public string theonly_flag;
         public string upload_time;
+        /// <summary>The page key and message of a question whose pictures wait to be uploaded.</summary>
+        public string pagenum;
+        public string subjson;
         public UploadStruct()
         {
             upload_person = string.Empty;

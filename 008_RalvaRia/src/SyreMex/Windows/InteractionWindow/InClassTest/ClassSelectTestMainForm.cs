@@ -332,9 +332,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                 // never shows a running state after leaving.
                 ResetData();    ///重置数据
                 //清除当前互动状态
-                MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currentclassid, JsonTool.m_staticjsontool.SendCloseQuestionRequire());
+                MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_staticsysinfodata.m_currentclassid, JsonTool.m_staticjsontool.SendCloseQuestionRequire());
                 MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currenttearchid, JsonTool.m_staticjsontool.SendCloseQuestionRequire());
-                MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_currentclassid, JsonTool.m_staticjsontool.SendCloseQuestionRequire());
+                MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_staticsysinfodata.m_currentclassid, JsonTool.m_staticjsontool.SendCloseQuestionRequire());
                 // Retained messages are cleared after the three close messages, so students who
                 // reconnect do not receive the old question.
                 MQTTTool.m_staticmqtttool.ClearRestoreMessage();        ///清除消息
@@ -689,7 +689,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                         SysInfoData.m_staticsysinfodata.m_listencarefully = "0";
                         MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_studentHands + SysInfoData.m_currenttearchid, JsonTool.m_staticjsontool.SendListencarefullyToTea());
                         MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currenttearchid, JsonTool.m_staticjsontool.SendListencarefullyToTea());
-                        MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currentclassid, JsonTool.m_staticjsontool.SendListencarefullyToClass());
+                        MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_staticsysinfodata.m_currentclassid, JsonTool.m_staticjsontool.SendListencarefullyToClass());
 
                         CommonTools.ManageWindows.m_staticmanagewindows.m_mainwindow.RefreshListencareState();
 
@@ -714,7 +714,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                             {
                                 MQTTTool.m_staticmqtttool.SendMsgToTopic(groupid, str);
                             }
-                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_currentclassid, str);
+                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_staticsysinfodata.m_currentclassid, str);
                             MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currenttearchid, str);
                         }
                         else if (m_sendType == 0)   ///全班发送
@@ -722,8 +722,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                             // Class-wide send passes null for the group id list; the group flag is
                             // false because m_sendType is 0 here.
                             str = JsonTool.m_staticjsontool.SendQuestionRequire("", 0, 0, 0, 3, "", 1, m_classtestinfo_json, 20, "", "", "", null, m_sendType == 1, m_GroupIdJarr, null, false, null, m_classtestinfo_select_json, false);
-                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currentclassid, str);
-                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_currentclassid, str);
+                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_staticsysinfodata.m_currentclassid, str);
+                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_staticsysinfodata.m_currentclassid, str);
                             MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currenttearchid, str);
                         }
                         else if (m_sendType == 2)    ///单个发送
@@ -745,7 +745,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                                 }
                             }
                             MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currenttearchid, str);
-                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_currentclassid, str);
+                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_staticsysinfodata.m_currentclassid, str);
                         }
                     }
                     // Resets to class-wide and empties the group and student lists so that the
@@ -1110,9 +1110,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                 m_resetbtn.Visible = false;
                 m_ContinueSelectQuestion.Visible = false;
 
-                MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currentclassid, JsonTool.m_staticjsontool.SendCloseQuestionRequire());
+                MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_staticsysinfodata.m_currentclassid, JsonTool.m_staticjsontool.SendCloseQuestionRequire());
                 MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currenttearchid, JsonTool.m_staticjsontool.SendCloseQuestionRequire());
-                MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_currentclassid, JsonTool.m_staticjsontool.SendCloseQuestionRequire());
+                MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_staticsysinfodata.m_currentclassid, JsonTool.m_staticjsontool.SendCloseQuestionRequire());
 
                 MQTTTool.m_staticmqtttool.ClearRestoreMessage();
 
@@ -1235,9 +1235,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
         /// </summary>
         public void CollectPapers()
         {
-            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currentclassid, JsonTool.m_staticjsontool.SendHeroListInfos(null, 6, ""));
+            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_staticsysinfodata.m_currentclassid, JsonTool.m_staticjsontool.SendHeroListInfos(null, 6, ""));
             MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currenttearchid, JsonTool.m_staticjsontool.SendHeroListInfos(null, 6, ""));
-            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_currentclassid, JsonTool.m_staticjsontool.SendHeroListInfos(null, 6, ""));
+            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_staticsysinfodata.m_currentclassid, JsonTool.m_staticjsontool.SendHeroListInfos(null, 6, ""));
 
             CalteLio.Tools.NetTools.MQTTTool.m_staticmqtttool.SendEndClassTest(); /// 发送结束考试广播
 

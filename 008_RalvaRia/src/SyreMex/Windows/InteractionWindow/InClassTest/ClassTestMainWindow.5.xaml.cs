@@ -621,8 +621,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void StartClassTest()
         {
-            // A start from outside takes the same path as the teacher's own start button.
-            OnClick_Determinebtn(null, null);
+            // A start from outside takes the same path as the teacher's own start button
+            // (m_startbtn, StartBtn_Click); the null sender skips the start notice to the pad.
+            StartBtn_Click(null, null);
         }
         /// <summary>
         /// 从该界面可以知道班级测试的结束请求

@@ -66,16 +66,16 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
             ManageWindows.m_staticmanagewindows.m_GroupSendWindow.SelectGroupStudentHandler -= M_GroupSendWindow_SelectGroupStudentHandler;
             ManageWindows.m_staticmanagewindows.m_GroupSendWindow.SelectGroupWindowCloseHandler -= M_GroupSendWindow_SelectGroupWindowCloseHandler;
             // The group flag, the group IDs and the JSON array must all be set before
-            // OnClick_Determinebtn runs, because that call follows directly.
+            // StartBtn_Click runs, because that call follows directly.
             m_isGroupSend = true;
             m_GroupIds = groupids;
             foreach (string groupid in groupids)
             {
                 m_GroupIdJarr.Add(groupid);
             }
-            // Runs the confirm logic with a placeholder sender and null event args, so that
-            // handler must not read either of them.
-            OnClick_Determinebtn(new object(), null); 
+            // Runs the start button's logic (StartBtn_Click) with a placeholder sender and null
+            // event args; it reads neither beyond the sender's null check.
+            StartBtn_Click(new object(), null); 
         }
         /// <summary>
         /// тЁ│жЌГу╗ётЏътѕ?

@@ -188,6 +188,13 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                     // Group selection is cleared after every successful start, so the next round
                     // starts ungrouped unless groups are chosen again.
                     ClearGroupInfo();
+                    // In a robot-pen classroom the handed-in subjective answers (pen strokes and
+                    // pictures) come to the sub-question window, which the end of the test closes.
+                    if (SysInfoData.m_staticsysinfodata.m_bIsRobotPenClassRoom && m_subject == 3)
+                    {
+                        ManageWindows.m_staticmanagewindows.m_subquestionWindow.SetData(SubQuestion.EnumConstants.m_subjective, strURL);
+                        ManageWindows.m_staticmanagewindows.m_subquestionWindow.Show();
+                    }
                 }
                 catch (Exception ex)
                 {

@@ -1,3 +1,5 @@
+using RalvaRia.ObteRix;
+
 namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
 {
     /// <summary>The tip shown with an animated slide.</summary>
@@ -15,8 +17,40 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
 
     public partial class ClassTestMainWindow
     {
-        /// <summary>What the many-question statistics panel shows.</summary>
-        public enum ManyQuestionStatisticsState { None, Statistics, Detail }
+        /// <summary>The compressed statistics of one round, shown in the many-question window of its owner.</summary>
+        public class ManyQuestionStatisticsState
+        {
+            public ClassTestMainWindow Owner;
+            public string Gzip;
+
+            public void ShowStatistics()
+            {
+                Owner.ShowClasstestres(Gzip);
+            }
+        }
+
+        // The steps the collect/upload worker threads hand to the window's thread.
+        private void OnCollectPapersStarted() { ShowWaitForReport(); }
+
+        private void OnCollectPapersFinished() { ShowStatisticalPageAndHideWait(); }
+
+        private void OnSendingDataToServer() { ShowWaitForStatistic(); }
+
+        private void OnAnswersSentToServer() { ShowStatisticalPage(); }
+
+        private void UpdateAfterAnswersSent() { ShowHandWriteQuestionStaticReset(); }
+
+        private void OnSendAllDataFinished() { HideWaitAndUpdateLayout(); }
+
+        private void OnSendAllDataFailed() { HideWaitAndUpdateLayout(); }
+
+        private void OnUploadAnswersSucceeded() { ShowHandWriteQuestionStatic(); }
+
+        private void ShowSaveFailedMessage()
+        {
+            StaticFunctionHelper.HideWaitWindow();
+            new DsAlertWindow("提示", "答案保存失败，请稍后重试。", "确定").ShowDialog();
+        }
     }
 }
 

@@ -58,7 +58,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.PaperPenClass
         private string m_stupicname = "";
         private List<StudentSubInfo> m_stuPictrueList = new List<StudentSubInfo>();
         private List<stuPictureItemsList> m_stuPictureItemsList = new List<stuPictureItemsList>();
-        public List<Window> m_RobotSinglewindowsList = new List<Window>();
+        public List<InClassTest.SubQuestion.RobotSingleWindow> m_RobotSinglewindowsList = new List<InClassTest.SubQuestion.RobotSingleWindow>();
         private int m_SubmissionTotal = 0;
 
         /// <summary>
@@ -526,7 +526,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.PaperPenClass
         /// </summary>
         /// <param name="anstype"></param>
         /// <param name="url"></param>
-        public void SetData(string anstype, string url)
+        public void SetData(string anstype, string url = "")
         {
             try
             {

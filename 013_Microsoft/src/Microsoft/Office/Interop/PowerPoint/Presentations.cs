@@ -17,6 +17,15 @@ namespace Microsoft.Office.Interop.PowerPoint
   [DefaultMember("Item")]
   public interface Presentations : Collection, IEnumerable
   {
+    /// <summary>The number of open presentations.</summary>
+    [DispId(11)]
+    int Count { get; }
+
+    /// <summary>Creates a new, empty presentation.</summary>
+    [DispId(2003)]
+    [return: MarshalAs(UnmanagedType.Interface)]
+    Presentation Add([In] Microsoft.Office.Core.MsoTriState WithWindow = Microsoft.Office.Core.MsoTriState.msoTrue);
+
     /// <summary>Opens the specified presentation file.</summary>
     /// <returns>A Presentation object that represents the opened file.</returns>
     /// <param name="FileName">The path and file name of the presentation.</param>

@@ -17,5 +17,23 @@ namespace Microsoft.Office.Interop.PowerPoint
     [DispId(2008)]
     [return: MarshalAs(UnmanagedType.Interface)]
     SlideShowWindow Run();
+
+    [DispId(2005)]
+    int StartingSlide { get; set; }
+
+    [DispId(2006)]
+    int EndingSlide { get; set; }
+
+    [DispId(2007)]
+    PpSlideShowAdvanceMode AdvanceMode { get; set; }
+
+    [DispId(2009)]
+    Microsoft.Office.Core.MsoTriState LoopUntilStopped { get; set; }
+
+    [DispId(2012)]
+    Microsoft.Office.Core.MsoTriState ShowWithAnimation { get; set; }
+
+    [DispId(2014)]
+    PpSlideShowRangeType RangeType { get; set; }
  }
 }

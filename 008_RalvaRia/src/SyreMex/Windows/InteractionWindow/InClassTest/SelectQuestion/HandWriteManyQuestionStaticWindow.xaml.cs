@@ -120,7 +120,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion
             }
             catch (Exception e)
             {
-                InfoLog.write("主观题--注册方法失败--原因：" + e.Message + "-" + e.StackTrace, true, false);
+                InfoLog.write("主观题--注册方法失败--原因：" + e.Message + "-" + e.StackTrace, true);
             }
         }
 
@@ -148,7 +148,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion
             }
             catch (Exception e)
             {
-                InfoLog.write("主观题--ExecuteJavascript--失败--原因：" + e.Message, true, false);
+                InfoLog.write("主观题--ExecuteJavascript--失败--原因：" + e.Message, true);
             }
         }
 
@@ -164,7 +164,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion
             }
             catch (Exception e)
             {
-                InfoLog.write("resetPageShow失败--原因：" + e.Message, true, false);
+                InfoLog.write("resetPageShow失败--原因：" + e.Message, true);
             }
         }
 
@@ -181,7 +181,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion
             }
             catch (Exception e)
             {
-                InfoLog.write("RefreshPage失败--原因：" + e.Message, true, false);
+                InfoLog.write("RefreshPage失败--原因：" + e.Message, true);
             }
         }
 
@@ -204,7 +204,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion
             }
             catch (Exception ex)
             {
-                InfoLog.write("SizeChanged函数失败--原因：" + ex.Message + "-" + ex.StackTrace, true, false);
+                InfoLog.write("SizeChanged函数失败--原因：" + ex.Message + "-" + ex.StackTrace, true);
             }
         }
 
@@ -214,7 +214,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion
             try
             {
                 flashNum++;
-                InfoLog.write("lessonCEF--reset--start--" + strURL, true, false);
+                InfoLog.write("lessonCEF--reset--start--" + strURL, true);
                 // First use, or after ClearCEF disposed the control: build a fresh one bound to
                 // the current address.
                 if (cef_lesson == null || cef_lesson.IsDispose())
@@ -243,7 +243,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion
             }
             catch (Exception e)
             {
-                InfoLog.write("lessonCEF--reset --exception--" + e.Message + "-" + e.StackTrace, true, false);
+                InfoLog.write("lessonCEF--reset --exception--" + e.Message + "-" + e.StackTrace, true);
             }
         }
 

@@ -113,7 +113,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion
             }
             catch (Exception e)
             {
-                InfoLog.write("主观题--注册方法失败--原因：" + e.Message + "-" + e.StackTrace, true, false);
+                InfoLog.write("主观题--注册方法失败--原因：" + e.Message + "-" + e.StackTrace, true);
             }
         }
 
@@ -148,7 +148,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion
             }
             catch (Exception e)
             {
-                InfoLog.write("主观题--ExecuteJavascript--失败--原因：" + e.Message, true, false);
+                InfoLog.write("主观题--ExecuteJavascript--失败--原因：" + e.Message, true);
             }
         }
 
@@ -167,7 +167,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion
             }
             catch (Exception e)
             {
-                InfoLog.write("resetPageShow失败--原因：" + e.Message, true, false);
+                InfoLog.write("resetPageShow失败--原因：" + e.Message, true);
             }
         }
 
@@ -190,7 +190,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion
             }
             catch (Exception ex)
             {
-                InfoLog.write("SizeChanged函数失败--原因：" + ex.Message + "-" + ex.StackTrace, true, false);
+                InfoLog.write("SizeChanged函数失败--原因：" + ex.Message + "-" + ex.StackTrace, true);
             }
         }
 
@@ -220,7 +220,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion
             }
             catch (Exception e)
             {
-                InfoLog.write("lessonCEF--reset --exception--" + e.Message + "-" + e.StackTrace, true, false);
+                InfoLog.write("lessonCEF--reset --exception--" + e.Message + "-" + e.StackTrace, true);
             }
         }
 

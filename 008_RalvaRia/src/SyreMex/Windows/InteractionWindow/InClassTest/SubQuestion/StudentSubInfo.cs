@@ -38,6 +38,14 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
         /// </summary>
         [Description("手写板Mac地址")]
         public double time;
+        /// <summary>
+        /// The student's login name, display name, answer time and device address, as the
+        /// reveal order of handed-in pictures reads them.
+        /// </summary>
+        public string User;
+        public string StuName;
+        public double picturetime;
+        public string ip;
 
 
     }

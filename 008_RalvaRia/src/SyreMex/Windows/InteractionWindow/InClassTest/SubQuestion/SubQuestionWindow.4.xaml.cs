@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Drawing.Imaging;
 using System;
+using System.Linq;
 using RalvaRia.CalteLor;
 using RalvaRia.SyreMex.Tool.CommonTools;
 using RalvaRia.SyreMex.Tool.NetTools;

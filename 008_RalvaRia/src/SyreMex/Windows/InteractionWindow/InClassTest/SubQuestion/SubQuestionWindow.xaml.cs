@@ -461,7 +461,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                             this.m_titlelab.Content = ManageWindows.m_staticmanagewindows.m_Subjectiveanswer + this.m_randomuser;
                             if (flag)
                             {
-                                this.AddItem(this.m_randomuser, "", false, 0);
+                                this.AddItem1(this.m_randomuser, "", false, 0);
                                 this.OnPenPenPaperInfo(this.m_randomuser);
                             }
                         }
@@ -483,7 +483,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                             {
                                 for (int j = 0; j < this.m_stupanel.Children.Count; j++)
                                 {
-                                    this.AddItem((this.m_stupanel.Children[j] as StuPictrueItem).StuUser, "", false, j);
+                                    this.AddItem1((this.m_stupanel.Children[j] as StuPictrueItem).StuUser, "", false, j);
                                     this.OnPenPenPaperInfo((this.m_stupanel.Children[j] as StuPictrueItem).StuUser);
                                 }
                             }
@@ -526,7 +526,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                                 }
                                 if (flag)
                                 {
-                                    this.AddItem(item, "", false, k);
+                                    this.AddItem1(item, "", false, k);
                                     this.OnPenPenPaperInfo(item);
                                     (this.m_stupanel.Children[k] as StuPictrueItem).m_num = false;
                                     (this.m_stupanel.Children[k] as StuPictrueItem).Submit = false;
@@ -831,7 +831,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
         private List<StudentSubInfo> m_stuPictrueList = new List<StudentSubInfo>();
 
         // Token: 0x0400968C RID: 38540
-        public List<Window> m_RobotSinglewindowsList = new List<Window>();
+        public List<InClassTestRobotSingleWindow> m_RobotSinglewindowsList = new List<InClassTestRobotSingleWindow>();
 
         // Token: 0x04009693 RID: 38547
         private int m_SubmissionTotal;

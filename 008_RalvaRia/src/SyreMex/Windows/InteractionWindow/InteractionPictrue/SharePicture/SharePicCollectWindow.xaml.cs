@@ -137,9 +137,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.SharePic
                 //判断弹窗是否成功
                 if (alert.Sure)
                 {
-                    MQTTTool.m_staticmqtttool.SendMsgToTopic("controller/.broadcast", JsonTool.m_staticjsontool.CloseCollPicRequire());
-                    MQTTTool.m_staticmqtttool.SendMsgToTopic("ysten/.broadcast", JsonTool.m_staticjsontool.CloseCollPicRequire());
-                    MQTTTool.m_staticmqtttool.SendMsgToTopic("teacher/.broadcast", JsonTool.m_staticjsontool.CloseCollPicRequire());
+                    MQTTTool.m_staticmqtttool.SendMsgToTopic("controller/.broadcast", JsonTool.m_staticjsontool.CloseCollPicRequire(true));
+                    MQTTTool.m_staticmqtttool.SendMsgToTopic("ysten/.broadcast", JsonTool.m_staticjsontool.CloseCollPicRequire(true));
+                    MQTTTool.m_staticmqtttool.SendMsgToTopic("teacher/.broadcast", JsonTool.m_staticjsontool.CloseCollPicRequire(true));
                     MQTTTool.m_staticmqtttool.ClearRestoreMessage();
                     ManageValnoLioEvent.m_staticmanagevalnolioevent.ClickSharePic(0, "");
                     ResetData();
@@ -182,7 +182,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.SharePic
                                 if (m_unSubmitNum < 0) { m_unSubmitNum = 0; }
                                 Txt_AlreadySubmit.Text = "已提交(" + m_alreadySubmitNum + "人)";
                                 Txt_UnSubmit.Text = "未提交(" + m_unSubmitNum + "人)";
-                                Txt_NameList.Text = Txt_NameList.Text.ReplaceFirstStr(name + "、", "");
+                                Txt_NameList.Text = StaticFunctionHelper.ReplaceFirstStr(Txt_NameList.Text, name + "、", "");
                             }
 
                             if (isgroupSend)
@@ -791,9 +791,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.SharePic
 
                 if (array.Count != 0)
                 {
-                    MQTTTool.m_staticmqtttool.SendMsgToTopic("controller/.broadcast", JsonTool.m_staticjsontool.ExplainPicRequire(array));
-                    MQTTTool.m_staticmqtttool.SendMsgToTopic("ysten/.broadcast", JsonTool.m_staticjsontool.ExplainPicRequire(array));
-                    MQTTTool.m_staticmqtttool.SendMsgToTopic("teacher/.broadcast", JsonTool.m_staticjsontool.ExplainPicRequire(array));
+                    MQTTTool.m_staticmqtttool.SendMsgToTopic("controller/.broadcast", JsonTool.m_staticjsontool.ExplainPicRequire(array, 94));
+                    MQTTTool.m_staticmqtttool.SendMsgToTopic("ysten/.broadcast", JsonTool.m_staticjsontool.ExplainPicRequire(array, 94));
+                    MQTTTool.m_staticmqtttool.SendMsgToTopic("teacher/.broadcast", JsonTool.m_staticjsontool.ExplainPicRequire(array, 94));
                     this.Hide();
                     GC.Collect();
                     //各个窗体发命令进入放大界面
@@ -1150,7 +1150,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.SharePic
                                         Directory.CreateDirectory(savepath);
                                     }
                                     string savepath1 = savepath + @"/" + username + "_" + temppicname;
-                                    FileCopyTool.m_FileCopyTool.StartCopy(picname,savepath1);
+                                    FileCopyTool.m_FileCopyTool.StartCopy(picname,savepath1, true);
                                 }
                                 UploadPicClass.m_UploadPicClass.StartUpload(us);
                                 if (m_index >= m_WaitingList.Count)

@@ -11,6 +11,7 @@ using log4net;
 using MahApps.Metro.Controls;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
+using System.Linq;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,0 +1,93 @@
+// Stand-in for the platform web API (not the real server): the course-package calls of 008
+// RalvaRia's lesson-preparation upload (PPTUploadWindow: term, package lookup and creation, the
+// package's resource types), written from its callers. The caller sends its X-TOKEN header.
+using System;
+using System.Collections.Generic;
+
+namespace PlatformServer
+{
+    static class Routes008Prep
+    {
+        /// <summary>The packages created, keyed by teacher/scheme/structure/volume.</summary>
+        static readonly Dictionary<string, string> Packages = new Dictionary<string, string>();
+
+        static bool TokenOk(Exchange ex)
+        {
+            if (!string.IsNullOrEmpty(ex.Request.Headers["X-TOKEN"]) || ex.CookieOk()) return true;
+            ex.Reply(401, "{\"success\":false,\"info\":\"not logged in\"}", "application/json; charset=utf-8");
+            return false;
+        }
+
+        /// <summary>name=value&amp;… (the caller does not encode the values).</summary>
+        static Dictionary<string, string> Form(string body)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (string pair in body.Split('&'))
+            {
+                int i = pair.IndexOf('=');
+                if (i > 0) form[Uri.UnescapeDataString(pair.Substring(0, i))] = Uri.UnescapeDataString(pair.Substring(i + 1));
+            }
+            return form;
+        }
+
+        static string Key(string teacher, string scheme, string structure, string volume)
+        {
+            return teacher + "/" + scheme + "/" + structure + "/" + volume;
+        }
+
+        /// <summary>The current school term: ["data"].</summary>
+        [Route("GET", "/cfg/date")]
+        static void Term(Exchange ex)
+        {
+            if (!TokenOk(ex)) return;
+            ex.Reply(200, "{\"success\":true,\"data\":\"" + DateTime.Now.Year + "-1\"}", "application/json; charset=utf-8");
+        }
+
+        /// <summary>?teacher_id&amp;scheme_id&amp;stage_id&amp;structure_id&amp;volume_id: ["data"] lists the
+        /// structure's package (package_id), empty when none was created.</summary>
+        [Route("GET", "/preparation/structure/package")]
+        static void FindPackage(Exchange ex)
+        {
+            if (!TokenOk(ex)) return;
+            var q = ex.Request.QueryString;
+            string id;
+            lock (Packages) Packages.TryGetValue(Key(q["teacher_id"], q["scheme_id"], q["structure_id"], q["volume_id"]), out id);
+            ex.Reply(200, "{\"success\":true,\"data\":[" + (id == null ? "" : "{\"package_id\":" + Routes004.Quote(id) + "}") + "]}", "application/json; charset=utf-8");
+        }
+
+        /// <summary>Form teacher_id, scheme_id, structure_id, volume_id (required) and the names: creates
+        /// the package and answers its package_id.</summary>
+        [Route("POST", "/preparation/package")]
+        static void CreatePackage(Exchange ex)
+        {
+            if (!TokenOk(ex)) return;
+            var form = Form(ex.BodyText);
+            string teacher, scheme, structure, volume;
+            form.TryGetValue("teacher_id", out teacher);
+            form.TryGetValue("scheme_id", out scheme);
+            form.TryGetValue("structure_id", out structure);
+            form.TryGetValue("volume_id", out volume);
+            if (string.IsNullOrEmpty(teacher) || string.IsNullOrEmpty(scheme) || string.IsNullOrEmpty(structure))
+            {
+                ex.Reply(200, "{\"success\":false,\"info\":\"teacher_id, scheme_id and structure_id expected\"}", "application/json; charset=utf-8");
+                return;
+            }
+            string id = Guid.NewGuid().ToString("N");
+            lock (Packages) Packages[Key(teacher, scheme, structure, volume)] = id;
+            ex.Reply(200, "{\"success\":true,\"package_id\":" + Routes004.Quote(id) + "}", "application/json; charset=utf-8");
+        }
+
+        /// <summary>/preparation/package/{id}/slide_lesson_plan/ceiling/init: the resource types a
+        /// package takes ("list" of id/name), for a package created here.</summary>
+        [Route("GET", "/preparation/package/*")]
+        static void PackageTypes(Exchange ex)
+        {
+            if (!TokenOk(ex)) return;
+            string[] parts = ex.Request.Url.AbsolutePath.Split('/');
+            bool known;
+            lock (Packages) known = parts.Length == 7 && parts[4] == "slide_lesson_plan" && new List<string>(Packages.Values).Contains(parts[3]);
+            if (!known) { ex.Reply(200, "{\"success\":false,\"list\":[]}", "application/json; charset=utf-8"); return; }
+            ex.Reply(200, "{\"success\":true,\"list\":[{\"id\":\"1\",\"name\":\"课件资源包\",\"package_id\":" + Routes004.Quote(parts[3]) + "}]}", "application/json; charset=utf-8");
+        }
+    }
+}
