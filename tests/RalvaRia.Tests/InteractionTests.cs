@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using RalvaRia.ObvoTor;
+using RalvaRia.SyreMex.Data;
+using RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow;
+using Xunit;
+
+namespace RalvaRia.Tests
+{
+    /// <summary>
+    /// The non-WPF pieces the classroom interactions rest on: the explain-together TCP relay
+    /// client (CustomTCPClient) and the picture upload to the school server (UploadPicClass,
+    /// against stubs/PlatformServer on 127.0.0.1).
+    /// </summary>
+    public class InteractionTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "ralvaria-inter-" + Guid.NewGuid().ToString("N"));
+
+        public InteractionTests()
+        {
+            Directory.CreateDirectory(dir);
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        static byte[] ReadExactly(NetworkStream s, int n)
+        {
+            var buf = new byte[n];
+            int got = 0;
+            while (got < n)
+            {
+                int r = s.Read(buf, got, n - got);
+                if (r == 0) throw new EndOfStreamException();
+                got += r;
+            }
+            return buf;
+        }
+
+        /// <summary>One relay frame: 0x04, the byte count of the length text, the length text, the UTF-8 body.</summary>
+        static string ReadFrame(NetworkStream s)
+        {
+            byte[] head = ReadExactly(s, 2);
+            Assert.Equal(0x04, head[0]);
+            int bodylen = int.Parse(Encoding.UTF8.GetString(ReadExactly(s, head[1])));
+            return Encoding.UTF8.GetString(ReadExactly(s, bodylen));
+        }
+
+        // The teacher side wraps each accepted connection of the relay listener in a CustomTCPClient
+        // and queues messages on it; the connected peer receives them framed, non-ASCII text included.
+        [Fact]
+        public void CustomTcpClientSendsFramedMessagesToTheConnectedPeer()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            using (var peer = new TcpClient())
+            {
+                peer.Connect(IPAddress.Loopback, port);
+                TcpClient accepted = listener.AcceptTcpClient();
+                listener.Stop();
+                Type t = typeof(UploadPicClass).Assembly.GetType("RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow.CustomTCPClient", true);
+                object client = Activator.CreateInstance(t, accepted);
+                MethodInfo add = t.GetMethod("AddData");
+                peer.ReceiveTimeout = 10000;
+                NetworkStream stream = peer.GetStream();
+
+                string first = "{\"pen_color\":\"#FF0000\",\"courseware_what\":\"draw\",\"from\":\"teacher\"}";
+                string second = "{\"courseware_what\":\"text\",\"from\":\"1\",\"text\":\"讲解图片\"}";
+                add.Invoke(client, new object[] { first });
+                add.Invoke(client, new object[] { second });
+                Assert.Equal(first, ReadFrame(stream));
+                Assert.Equal(second, ReadFrame(stream));
+
+                // Ends the sender thread: it leaves its loop after the next queued message.
+                t.GetField("Flag").SetValue(client, false);
+                add.Invoke(client, new object[] { "-1" });
+                Assert.Equal("-1", ReadFrame(stream));
+            }
+        }
+
+        static void WaitFor(Func<bool> done, int ms)
+        {
+            var until = DateTime.UtcNow.AddMilliseconds(ms);
+            while (!done() && DateTime.UtcNow < until) Thread.Sleep(100);
+        }
+
+        static UploadStruct Batch(params string[] names)
+        {
+            return new UploadStruct { upload_person = "stu01", m_picList = new JArray(names.Cast<object>().ToArray()) };
+        }
+
+        // A new picture is uploaded in chunks to the school server; the same picture again is
+        // found by its MD5 (getshareinfo) and not uploaded a second time.
+        [Fact]
+        public void UploadPicClassUploadsANewPictureOnceAndFindsItByMd5()
+        {
+            int port = FreePort();
+            string storage = Path.Combine(dir, "storage");
+            var server = new PlatformServer.Server(port, storage);
+            server.Start();
+            try
+            {
+                string uploads = Path.Combine(dir, "upload") + Path.DirectorySeparatorChar;
+                Directory.CreateDirectory(uploads);
+                string name = Guid.NewGuid().ToString("N") + ".webp";
+                byte[] bytes = Enumerable.Range(0, 300000).Select(i => (byte)(i * 7)).ToArray();
+                File.WriteAllBytes(uploads + name, bytes);
+                SysInfoData.m_staticsysinfodata.m_sysuploadpath = uploads;
+                SystemConfigInfo.s_IsOffline = false;
+                SystemConfigInfo.s_prococol = "http://";
+                SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
+                UserInfo.s_token = "token1";
+
+                var up = new UploadPicClass();
+                up.StartUpload(Batch(name));
+                string appfile = Path.Combine(storage, "appfile");
+                WaitFor(() => Directory.Exists(appfile) && Directory.GetFiles(appfile).Length == 1, 30000);
+                string[] stored = Directory.GetFiles(appfile);
+                Assert.Single(stored);
+                Assert.Equal(bytes, File.ReadAllBytes(stored[0]));
+
+                // The existence check the second batch goes through answers with the stored id.
+                MethodInfo check = typeof(UploadPicClass).GetMethod("CheckFileExist", BindingFlags.NonPublic | BindingFlags.Instance);
+                string md5;
+                using (var h = System.Security.Cryptography.MD5.Create()) md5 = Convert.ToBase64String(h.ComputeHash(bytes));
+                var info = (UploadPicClass.ExistInfo)check.Invoke(up, new object[] { md5, name });
+                Assert.True(info.isexist);
+                Assert.Equal(name, info.filename);
+                Assert.Equal(Path.GetFileNameWithoutExtension(stored[0]), info.fileinfoid);
+
+                up.StartUpload(Batch(name));
+                Thread.Sleep(3000);
+                Assert.Single(Directory.GetFiles(appfile));
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+    }
+}

@@ -1,0 +1,218 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using RalvaRia.CalteLio.Tools;
+using RalvaRia.ObvoTor;
+using RalvaRia.SyreMex.Data;
+using RalvaRia.SyreMex.Tool.NetTools;
+using uPLibrary.Networking.M2Mqtt;
+using Xunit;
+
+namespace RalvaRia.Tests
+{
+    /// <summary>
+    /// The session back end of the teaching console: the console's MQTT client against mosquitto on
+    /// 127.0.0.1:1883, the class start and end calls against stubs/PlatformServer on 127.0.0.1, the
+    /// phone projection TCP server (port 8130) and the class statistics and scoring.
+    /// </summary>
+    public class SessionTests
+    {
+        static void WaitFor(Func<bool> done, int ms)
+        {
+            var until = DateTime.UtcNow.AddMilliseconds(ms);
+            while (!done() && DateTime.UtcNow < until) Thread.Sleep(100);
+        }
+
+        static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        // The console client connects as teachassist_client to the broker named by
+        // SystemConfigInfo.mqtt_ip; once its subscription to "teachassist" stands it marks the
+        // session connected in SysInfoData and says hello on "server" (JsonType.ReqLogin, 0).
+        // (Its dispatch on opercommand drives the WPF lesson windows held by ManageWindows, which
+        // Mono cannot load, so it is not run here.)
+        [Fact]
+        public void ConsoleMqttClientConnectsThroughTheBrokerAndLogsIn()
+        {
+            SystemConfigInfo.mqtt_ip = "127.0.0.1";
+            SysInfoData.m_staticsysinfodata.m_connectinteractser = false;
+            var logins = new System.Collections.Concurrent.BlockingCollection<JObject>();
+            var side = new MqttClient("127.0.0.1");
+            side.MqttMsgPublishReceived += (s, e) => { if (e.Topic == "server") logins.Add(JObject.Parse(Encoding.UTF8.GetString(e.Message))); };
+            side.Connect("SessionTests-" + Guid.NewGuid().ToString("N"));
+            side.Subscribe(new[] { "server" }, new byte[] { 2 });
+            Thread.Sleep(300);
+
+            Type t = typeof(SysInfoData).Assembly.GetType("RalvaRia.SyreMex.Tool.NetTools.MQTTTool", true);
+            object tool = t.GetField("m_staticmqtttool").GetValue(null);
+            t.GetMethod("StartMQTTClient").Invoke(tool, null);
+            try
+            {
+                JObject login;
+                Assert.True(logins.TryTake(out login, 10000), "no login message on topic server");
+                Assert.Equal(((int)JsonType.ReqLogin).ToString(), (string)login["type"]);
+                Assert.True(SysInfoData.m_staticsysinfodata.m_connectinteractser);
+            }
+            finally
+            {
+                var client = (MqttClient)t.GetField("m_mqttclient").GetValue(tool);
+                client.Disconnect();
+                side.Disconnect();
+            }
+        }
+
+        // Starting a class answers at once; ending it calls /subject/tool/over on the platform.
+        [Fact]
+        public void ClassStartsAndItsEndIsReportedToThePlatform()
+        {
+            int port = FreePort();
+            string storage = Path.Combine(Path.GetTempPath(), "ralvaria-session-" + Guid.NewGuid().ToString("N"));
+            var server = new PlatformServer.Server(port, storage);
+            var log = new StringWriter();
+            server.Log = TextWriter.Synchronized(log);
+            server.Start();
+            string oldServer = SystemConfigInfo.s_server;
+            try
+            {
+                SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
+                UserInfo.s_person_id = "9001";
+                IcomNetTool.InitData("301", "0");
+                Assert.True(IcomNetTool.StartClass("301").isSuccess);
+                IcomNetTool.FinishClass("301");
+                WaitFor(() => log.ToString().Contains("/subject/tool/over"), 5000);
+                Assert.Contains("GET /subject/tool/over?sid=301&pid=9001&from=9001&cid=301 -> 200", log.ToString());
+            }
+            finally
+            {
+                SystemConfigInfo.s_server = oldServer;
+                server.Stop();
+                try { Directory.Delete(storage, true); } catch (IOException) { }
+            }
+        }
+
+        // In show-window mode ("dwppt") the projection server hands the phone's connection to the
+        // show window, which answers on the same connection.
+        [Fact]
+        public void ProjectionTcpServerHandsTheConnectionOverAndAnswers()
+        {
+            TcpServerTool server = TcpServerTool.m_tcpservertool;
+            TcpServerTool.SendDataToShowWindow handler = data =>
+            {
+                var c = (TcpClient)data;
+                var buf = new byte[64];
+                int n = c.GetStream().Read(buf, 0, buf.Length);
+                server.SendMessage(Encoding.UTF8.GetBytes("ok:" + Encoding.UTF8.GetString(buf, 0, n)));
+            };
+            server.SendDataToShowWindowEvent += handler;
+            try
+            {
+                // The mode is stored directly: the m_type setter also flags the mobile-hub client,
+                // whose windows (WPF) Mono cannot load.
+                typeof(TcpServerTool).GetField("type", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(server, RalvaRia.CalteLio.Tools.NetTools.DSTranslation.SHOWWINDOW);
+                server.StartTcpServer();
+                using (var phone = new TcpClient())
+                {
+                    phone.Connect(IPAddress.Loopback, 8130);
+                    phone.ReceiveTimeout = 10000;
+                    NetworkStream s = phone.GetStream();
+                    byte[] hi = Encoding.UTF8.GetBytes("hello");
+                    s.Write(hi, 0, hi.Length);
+                    var buf = new byte[64];
+                    int n = s.Read(buf, 0, buf.Length);
+                    Assert.Equal("ok:hello", Encoding.UTF8.GetString(buf, 0, n));
+                }
+            }
+            finally
+            {
+                server.SendDataToShowWindowEvent -= handler;
+            }
+        }
+
+        // A student's picture is copied to the class folder; a WebP one is re-encoded as JPEG
+        // (through the WebP decoder) under the same name.
+        [Fact]
+        public void FileCopyToolCopiesAPictureAndReencodesWebPAsJpeg()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ralvaria-copy-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string src = Path.Combine(dir, "stu01.webp");
+                using (var bmp = new System.Drawing.Bitmap(8, 8))
+                {
+                    bmp.SetPixel(1, 1, System.Drawing.Color.Red);
+                    bmp.Save(src, System.Drawing.Imaging.ImageFormat.Png);
+                }
+                string dst = Path.Combine(dir, "copy.webp");
+                string plain = Path.Combine(dir, "copy.png");
+                Type t = typeof(SysInfoData).Assembly.GetType("RalvaRia.SyreMex.Tool.CommonTools.FileCopyTool", true);
+                object tool = t.GetField("m_FileCopyTool").GetValue(null);
+                MethodInfo start = t.GetMethod("StartCopy");
+                start.Invoke(tool, new object[] { src, dst, true });
+                start.Invoke(tool, new object[] { src, plain, false });
+                Func<string, byte[]> head = f => { try { using (var fs = new FileStream(f, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) { var b = new byte[2]; fs.Read(b, 0, 2); return b; } } catch (IOException) { return new byte[2]; } };
+                WaitFor(() => File.Exists(plain) && head(dst)[0] == 0xFF, 10000);
+                Assert.Equal(new byte[] { 0xFF, 0xD8 }, head(dst));
+                Assert.Equal(File.ReadAllBytes(src), File.ReadAllBytes(plain));
+            }
+            finally
+            {
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        static StuAnswerInfos Answer(string name, int question, string ans)
+        {
+            return new StuAnswerInfos { Student_Name = name, Question_ID = question, Stu_Ans = ans, Dtys = 3.5, Stu_End_Time = "10:00:01" };
+        }
+
+        // Two students answer two questions with keys A and C: three of four answers are right.
+        [Fact]
+        public void ScoresAreComputedFromTheAnswers()
+        {
+            var key = new Dictionary<int, string> { { 1, "A" }, { 2, "C" } };
+            var answers = new List<StuAnswerInfos>
+            {
+                Answer("张三", 1, "A"), Answer("张三", 2, "C"),
+                Answer("李四", 1, "A"), Answer("李四", 2, "B")
+            };
+            Assert.Equal(75.0, ClassAnswerInfo.Score_Rights(answers, key));
+            Assert.Equal(100.0, ClassAnswerInfo.ScoreRight_AcodQues(answers, "A", 1));
+            Assert.Equal(50.0, ClassAnswerInfo.ScoreRight_AcodQues(answers, "C", 2));
+            Assert.Equal(50.0, ClassAnswerInfo.ScoreRight_AcodPerson(answers, key, "李四", 2));
+            Assert.Single(ClassAnswerInfo.CountWrong_AcodQues(answers, "C", 2));
+        }
+
+        // A vote's options collect the students who chose them.
+        [Fact]
+        public void VoteStatisticsCollectTheVoters()
+        {
+            var s1 = new StudentInfo { Login_Name = "s1", Student_Name = "张三", Person_ID = "1" };
+            var s2 = new StudentInfo { Login_Name = "s2", Student_Name = "李四", Person_ID = "2" };
+            SysInfoData.m_staticsysinfodata.m_allstulist = new List<StudentInfo> { s1, s2 };
+            var stats = new DataStatisticsController();
+            stats.InitStus(SysInfoData.m_staticsysinfodata.m_allstulist, new List<GroupInfo>());
+            stats.AddNewVote(1, 1, 3, new List<string> { "A", "B", "C" });
+            stats.RefreshVoteDate(new JObject { ["login_name"] = "s1", ["vote_options"] = new JArray("A") }.ToString());
+            stats.RefreshVoteDate(new JObject { ["login_name"] = "s2", ["vote_options"] = new JArray("A") }.ToString());
+            VoteInfo vote = stats.m_VoteInfoList[0];
+            Assert.Equal("投票01", vote.InteractionName);
+            Assert.Equal(new[] { s1, s2 }, vote.VoteItems[0].StuList);
+            Assert.Empty(vote.VoteItems[1].StuList);
+            Assert.Equal(2, stats.m_StuList.Count);
+        }
+    }
+}
