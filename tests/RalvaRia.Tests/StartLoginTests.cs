@@ -8,6 +8,10 @@ using RalvaRia.ObvoTor;
 using RalvaRia.ServerInterface;
 using Xunit;
 
+// The tests of this assembly share 008's static session state (SystemConfigInfo.s_server,
+// UserInfo.s_token, …), so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace RalvaRia.Tests
 {
     /// <summary>
