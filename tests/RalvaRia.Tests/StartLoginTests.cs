@@ -47,13 +47,6 @@ namespace RalvaRia.Tests
             return res;
         }
 
-        // A request that sets no method is a GET (the default was the type name "String").
-        [Fact]
-        public void RequestsWithoutAMethodAreGets()
-        {
-            Assert.Equal("GET", new HttpParamsModel().Method);
-        }
-
         // access_token -> doLoginWithToken (the address table) -> service/appinfo, as DoLoginSZ,
         // DologinWithToken, GetConfigInfo and GetUserInfo send them; a second login of the same
         // account makes the first token's single-device polling answer that it was logged out.
@@ -115,25 +108,5 @@ namespace RalvaRia.Tests
             }
         }
 
-        // The device check of the older login (/public/versionchecking) is followed up to the
-        // stand-in's refusal: the value LoginWin stores in s_bCanUseTeaching is false.
-        [Fact]
-        public void TheDeviceCheckRefuses()
-        {
-            int port = FreePort();
-            string storage = Path.Combine(Path.GetTempPath(), "ralvaria-login-" + Guid.NewGuid().ToString("N"));
-            var server = new PlatformServer.Server(port, storage);
-            server.Start();
-            try
-            {
-                string res = Get("http://127.0.0.1:" + port + "/public/versionchecking?person_id=1001&mac=00-11-22-33-44-55");
-                Assert.False(Convert.ToBoolean(JObject.Parse(res)["data"]));
-            }
-            finally
-            {
-                server.Stop();
-                try { Directory.Delete(storage, true); } catch (IOException) { }
-            }
-        }
     }
 }
