@@ -41,8 +41,7 @@ namespace RalvaRia.Tests
         // The console client connects as teachassist_client to the broker named by
         // SystemConfigInfo.mqtt_ip; once its subscription to "teachassist" stands it marks the
         // session connected in SysInfoData and says hello on "server" (JsonType.ReqLogin, 0).
-        // (Its dispatch on opercommand drives the WPF lesson windows held by ManageWindows, which
-        // Mono cannot load, so it is not run here.)
+        // (Its dispatch on opercommand is the next test.)
         [Fact]
         public void ConsoleMqttClientConnectsThroughTheBrokerAndLogsIn()
         {
@@ -70,6 +69,58 @@ namespace RalvaRia.Tests
                 var client = (MqttClient)t.GetField("m_mqttclient").GetValue(tool);
                 client.Disconnect();
                 side.Disconnect();
+            }
+        }
+
+        // A student's "voiceset" message published on "teachassist" reaches the console client's
+        // dispatch on opercommand, which stores the listening group in SysInfoData (no main window is
+        // open, so none is told). Mono compiles that dispatch whole, and it names the lesson windows
+        // held by ManageWindows and WPF members (Dispatcher.Invoke(Action), UIElement.Visibility…):
+        // they resolve to the test-only look-alikes of tests/MonoLayout copied beside the tests.
+        // (WindowsBase: see MonoLayoutBinding.)
+        [Fact]
+        public void StudentMessageOnTeachassistReachesTheConsoleDispatch()
+        {
+            Type dispatcher = Type.GetType("System.Windows.Threading.Dispatcher, WindowsBase, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35", true);
+            Assert.True(Path.GetDirectoryName(dispatcher.Assembly.Location) == Path.GetDirectoryName(typeof(SessionTests).Assembly.Location),
+                "WindowsBase is bound to " + dispatcher.Assembly.Location + ", not to the look-alike");
+
+            Assembly app = typeof(SysInfoData).Assembly;
+            Type mw = app.GetType("RalvaRia.SyreMex.Tool.CommonTools.ManageWindows", true);
+            FieldInfo shared = mw.GetField("m_staticmanagewindows");
+            object oldWindows = shared.GetValue(null);
+            // A holder without windows (its constructor would create them all): m_mainwindow is null.
+            shared.SetValue(null, System.Runtime.Serialization.FormatterServices.GetUninitializedObject(mw));
+            Type t = app.GetType("RalvaRia.SyreMex.Tool.NetTools.MQTTTool", true);
+            object tool = t.GetField("m_staticmqtttool").GetValue(null);
+            FieldInfo reconnect = t.GetField("m_timer", BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo keepUp = t.GetField("flag", BindingFlags.NonPublic | BindingFlags.Instance);
+            // A reconnection left pending by an earlier client of the tool would take the client id over.
+            ((System.Timers.Timer)reconnect.GetValue(tool))?.Stop();
+            keepUp.SetValue(tool, true);
+
+            SystemConfigInfo.mqtt_ip = "127.0.0.1";
+            SysInfoData.m_staticsysinfodata.m_connectinteractser = false;
+            SysInfoData.m_staticsysinfodata.m_listencarefully = "";
+            var student = new MqttClient("127.0.0.1");
+            student.Connect("SessionTests-" + Guid.NewGuid().ToString("N"));
+            t.GetMethod("StartMQTTClient").Invoke(tool, null);
+            try
+            {
+                WaitFor(() => SysInfoData.m_staticsysinfodata.m_connectinteractser, 10000);
+                Assert.True(SysInfoData.m_staticsysinfodata.m_connectinteractser, "the console client did not subscribe to teachassist");
+                string msg = new JObject { ["opercommand"] = "voiceset", ["studentgroup"] = "第3组" }.ToString();
+                student.Publish("teachassist", Encoding.UTF8.GetBytes(msg), 2, false);
+                WaitFor(() => SysInfoData.m_staticsysinfodata.m_listencarefully == "第3组", 10000);
+                Assert.Equal("第3组", SysInfoData.m_staticsysinfodata.m_listencarefully);
+            }
+            finally
+            {
+                // The console is shut down: its closed connection is not reconnected.
+                keepUp.SetValue(tool, false);
+                ((MqttClient)t.GetField("m_mqttclient").GetValue(tool)).Disconnect();
+                student.Disconnect();
+                shared.SetValue(null, oldWindows);
             }
         }
 
