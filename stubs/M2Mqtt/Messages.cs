@@ -6,8 +6,6 @@ namespace uPLibrary.Networking.M2Mqtt.Messages
 {
     public class MqttMsgBase
     {
-        public const byte QOS_LEVEL_AT_MOST_ONCE = 0x00;
-        public const byte QOS_LEVEL_AT_LEAST_ONCE = 0x01;
         public const byte QOS_LEVEL_EXACTLY_ONCE = 0x02;
     }
 

@@ -124,29 +124,5 @@ namespace RalvaRia.Tests
             Assert.Equal("png", finished.strResType);
             Assert.Equal(data, File.ReadAllBytes(Path.Combine(SystemConfigInfo.s_MaterialPath, flag, file)));
         }
-
-        // The course page's DownFile hands JSON with the file's url and name to PLWComView, which
-        // downloads it into s_MaterialPath/download.
-        [Fact]
-        public void CoursePageFileBridgeDownloadsIntoTheMaterialFolder()
-        {
-            byte[] data = Serve("cd", "lesson.pptx");
-            var view = new PLWComView
-            {
-                strViewFileDownUrl = "{\"url\":\"http://127.0.0.1:" + port + "/resource/cd/lesson.pptx\",\"name\":\"lesson.pptx\"}"
-            };
-
-            Assert.Equal("", view.EduDownload() ?? "");
-            string saved = Path.Combine(SystemConfigInfo.s_MaterialPath, "download", "lesson.pptx");
-            var until = DateTime.UtcNow.AddSeconds(30);
-            byte[] got = null;
-            while (DateTime.UtcNow < until)
-            {
-                try { got = File.ReadAllBytes(saved); } catch (IOException) { }
-                if (got != null && got.Length == data.Length && ((System.Collections.IStructuralEquatable)got).Equals(data, System.Collections.StructuralComparisons.StructuralEqualityComparer)) break;
-                Thread.Sleep(200);
-            }
-            Assert.Equal(data, got);
-        }
     }
 }

@@ -13,7 +13,7 @@ namespace RepairSystemPatch.Tests
         static RegControlTests()
         {
             // Mono keeps HKLM and HKCR under MONO_REGISTRY_PATH (read once per process): a folder of the tests' own.
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "RepairSystemPatch.Tests.registry"));
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "RepairSystemPatch.Tests.registry." + Guid.NewGuid().ToString("N")));
         }
 
         public RegControlTests()
