@@ -7,12 +7,18 @@ namespace RepairSystemPatch.Example
     /// <summary>
     /// Usage: RepairSystemPatch.Example.exe [wordVersion=16.0] [PROGRAMFILESDIR="Program Files (x86)"] [wpsVersion=11.8.0.0]
     /// Writes those values where RegControl looks for them, runs the detection, prints the result
-    /// and removes the values again.
+    /// and removes the values again. It only runs on Mono's emulated registry: on Windows it would
+    /// overwrite and then remove a real install's keys.
     /// </summary>
     class Program
     {
         static void Main(string[] args)
         {
+            if (Type.GetType("Mono.Runtime") == null)
+            {
+                Console.WriteLine("This example writes registry keys; run it under Mono (its emulated registry).");
+                return;
+            }
             string version = args.Length > 0 ? args[0] : "16.0";
             string programFilesDir = args.Length > 1 ? args[1] : "Program Files (x86)";
             string wpsVersion = args.Length > 2 ? args[2] : "11.8.0.0";

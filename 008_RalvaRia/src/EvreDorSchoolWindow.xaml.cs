@@ -106,7 +106,8 @@ namespace RalvaRia
                                 StartTeachingClass();
                             }
                         }
-                        // Only the show command must match exactly. Every other command is found
+                        // The forwarded start arguments above match by prefix. Of the commands
+                        // below, only the show command must match exactly; every other one is found
                         // with Contains, so branch order decides which one wins when a message
                         // contains more than one command string.
                         else if (RecvStr1.Equals(BaseParamModel.BT_SHOW))

@@ -35,8 +35,6 @@ namespace RalvaRia.Enumeration
 
     public enum CloseType { ALL, CURRENT, CANCEL, PPTCLOSE }
 
-    public enum CloseSaveStates { Save, NotSave, Cancel }
-
     public enum OfficeType { PPT, WORD, EXCEL }
 
     public enum EditerEnumSates { NEW, Editer }

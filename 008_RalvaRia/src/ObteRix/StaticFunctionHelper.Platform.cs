@@ -448,7 +448,7 @@ namespace RalvaRia.ObteRix
         #region 文本
         /// <summary>text with only the first occurrence of oldValue replaced by newValue.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string ReplaceFirstStr(string text, string oldValue, string newValue)
+        public static string ReplaceFirstStr(this string text, string oldValue, string newValue)
         {
             int index = text.IndexOf(oldValue, StringComparison.Ordinal);
             return index < 0 ? text : text.Substring(0, index) + newValue + text.Substring(index + oldValue.Length);

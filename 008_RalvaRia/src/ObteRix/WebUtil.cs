@@ -51,17 +51,7 @@ namespace RalvaRia.ObteRix
         /// </summary>
         public static int ltimeout = 10000;
         public static readonly string DefaultUserAgent = "User-Agent:Mozilla/4.0 (compatible; MSIE 11.0; Windows XP)";
-        /// <summary>
-        /// The main window that a token error logs out. It is stored untyped and only touched in
-        /// SwitchUserOnTokenError, so this class also loads where there is no WPF (the HTTP helper
-        /// runs under Mono).
-        /// </summary>
-        public static EvreDorSchoolWindow m_EvredorSchoolWindow
-        {
-            get { return s_evredorSchoolWindow as EvreDorSchoolWindow; }
-            set { s_evredorSchoolWindow = value; }
-        }
-        private static object s_evredorSchoolWindow = null;
+        public static EvreDorSchoolWindow m_EvredorSchoolWindow = null;
         /// <summary>
         /// Returns true only on HTTP 200. Any exception, including a timeout, returns false. The
         /// call is synchronous and blocks the caller for up to the configured timeouts.
@@ -256,9 +246,13 @@ namespace RalvaRia.ObteRix
                     {
                         // The token error flag is only set when a main window has been registered.
                         // Without one, these codes are returned to the caller unnoticed.
-                        if (s_evredorSchoolWindow != null)
+                        if (m_EvredorSchoolWindow != null)
                         {
-                            SwitchUserOnTokenError(model);
+                            SysInfoData.m_staticsysinfodata.m_bIsTokenError = true;
+                            // With DismissTokenError set, the flag is still raised but the user is
+                            // not switched, so the caller handles the expired session itself.
+                            if (!model.DismissTokenError)
+                                m_EvredorSchoolWindow.ChangeUserFromOutSide(true,true);
                         }
                     }
                 }
@@ -301,16 +295,6 @@ namespace RalvaRia.ObteRix
             }
 
             return rel;
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static void SwitchUserOnTokenError(HttpParamsModel model)
-        {
-            SysInfoData.m_staticsysinfodata.m_bIsTokenError = true;
-            // With DismissTokenError set, the flag is still raised but the user is
-            // not switched, so the caller handles the expired session itself.
-            if (!model.DismissTokenError)
-                m_EvredorSchoolWindow.ChangeUserFromOutSide(true,true);
         }
 
         /***

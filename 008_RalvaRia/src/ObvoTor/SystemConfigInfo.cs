@@ -106,7 +106,7 @@ namespace RalvaRia.ObvoTor
         public static int s_store_type = 3;
 
         //MQTT服务端ip地址 (read from the "mqttserver" attribute of LocalConfig.xml, see WelcomeWindow.GetLocalConfig)
-        public static string s_mqttserver_address = "http://127.0.0.1:8004/mmt/addr";
+        public static string s_mqttserver_address = "http://172.16.41.69:8004/mmt/addr";
         /// <summary>
         /// Host of the local MQTT broker ("MQTT Server.exe", started by WelcomeWindow.StartServers).
         /// </summary>

@@ -5,6 +5,7 @@ namespace System.Windows
 {
     public class DependencyProperty { }
     public struct Point { public double X; public double Y; }
+    public struct Rect { public double X; public double Y; public double Width; public double Height; }
 }
 namespace System.Windows.Threading
 {

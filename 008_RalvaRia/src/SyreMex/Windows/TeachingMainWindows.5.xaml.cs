@@ -51,7 +51,7 @@ namespace RalvaRia.SyreMex.Windows
             try
             {
                 ManageWindows.m_staticmanagewindows.SetWindowShowScreen(this);
-                if (StaticVariableEnum.m_TeachingType != RalvaRia.Enumeration.TeachingType.Ubooked)
+                if (StaticVariableEnum.m_TeachingType != StaticVariableEnum.TeachingType.Ubooked)
                 {
                     Dispatcher.Invoke(new Action(UserNameAdorner));
                 }

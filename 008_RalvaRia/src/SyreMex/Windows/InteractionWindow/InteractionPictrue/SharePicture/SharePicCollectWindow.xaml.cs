@@ -182,7 +182,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.SharePic
                                 if (m_unSubmitNum < 0) { m_unSubmitNum = 0; }
                                 Txt_AlreadySubmit.Text = "已提交(" + m_alreadySubmitNum + "人)";
                                 Txt_UnSubmit.Text = "未提交(" + m_unSubmitNum + "人)";
-                                Txt_NameList.Text = StaticFunctionHelper.ReplaceFirstStr(Txt_NameList.Text, name + "、", "");
+                                Txt_NameList.Text = Txt_NameList.Text.ReplaceFirstStr(name + "、", "");
                             }
 
                             if (isgroupSend)
