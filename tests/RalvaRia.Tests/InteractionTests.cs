@@ -90,10 +90,12 @@ namespace RalvaRia.Tests
                 Assert.Equal(first, ReadFrame(stream));
                 Assert.Equal(second, ReadFrame(stream));
 
-                // Ends the sender thread: it leaves its loop after the next queued message.
+                // Ends the sender thread (a foreground thread): once Flag is false it leaves its
+                // loop, after at most the one message queued to wake it.
                 t.GetField("Flag").SetValue(client, false);
                 add.Invoke(client, new object[] { "-1" });
-                Assert.Equal("-1", ReadFrame(stream));
+                var sender = (Thread)t.GetField("m_sendThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
+                Assert.True(sender.Join(10000));
             }
         }
 
