@@ -1403,11 +1403,6 @@ namespace RalvaRia
             GC.SuppressFinalize(this);
         }
         #endregion
-        #region 关闭窗体 + Window_Closed(object sender, EventArgs e)
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining | System.Runtime.CompilerServices.MethodImplOptions.NoOptimization), System.Reflection.Obfuscation(Exclude = false, ApplyToMembers = false, Feature = "ctrl flow")]
-        /// <summary>
-        /// 关闭窗体
-        /// </summary>
         /// <summary>
         /// Closes the start page (OPEN_CLASSROOM_PAGE).
         /// </summary>
@@ -1416,6 +1411,11 @@ namespace RalvaRia
             this.Close();
         }
 
+        #region 关闭窗体 + Window_Closed(object sender, EventArgs e)
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining | System.Runtime.CompilerServices.MethodImplOptions.NoOptimization), System.Reflection.Obfuscation(Exclude = false, ApplyToMembers = false, Feature = "ctrl flow")]
+        /// <summary>
+        /// 关闭窗体
+        /// </summary>
         private void Window_Closed(object sender, EventArgs e)
         {
             StaticFunctionHelper.WriteIsSafeClose("2");

@@ -3,8 +3,7 @@
 // /classroom/statistics/save, the toolbar operation codes ({"actionlist":"","classes":[…]}) to
 // /classroom/statistics/behavior and the class-state heartbeat ({"client_id","status_flag",
 // "sc_user_id"}) to /classroom/state, and reads "code" ("1" = accepted) and, for the state,
-// "result" ("1" = the class was ended elsewhere). SelectClassWindow.GetGroupList reads a class's
-// groups from /tapi/class/group/list. The callers send no cookie.
+// "result" ("1" = the class was ended elsewhere). The callers send no cookie.
 using System.Collections.Generic;
 using System.Runtime.Serialization.Json;
 using System.Xml;
@@ -18,9 +17,6 @@ namespace PlatformServer
 
         /// <summary>The last body each path received (tests read them).</summary>
         public static readonly Dictionary<string, string> Received = new Dictionary<string, string>();
-
-        /// <summary>The group_list JSON array GET /tapi/class/group/list answers, per class id (tests fill it).</summary>
-        public static readonly Dictionary<string, string> Groups = new Dictionary<string, string>();
 
         /// <summary>The request's JSON object as XML (JsonReaderWriterFactory's view), or null after a 400.</summary>
         static XElement ReadJson(Exchange ex)
@@ -68,17 +64,6 @@ namespace PlatformServer
                 return;
             }
             ex.Reply(200, "{\"code\":\"1\",\"result\":\"0\"}", Json);
-        }
-
-        /// <summary>GET ?class_id=: {"status_code":"success","message":"","content":"{\"group_list\":[…]}"} (content is a JSON string).</summary>
-        [Route("GET", "/tapi/class/group/list")]
-        static void GroupList(Exchange ex)
-        {
-            string classId = ex.Request.QueryString["class_id"] ?? "";
-            string groups;
-            lock (Groups) { if (!Groups.TryGetValue(classId, out groups)) groups = "[]"; }
-            string content = "{\"group_list\":" + groups + "}";
-            ex.Reply(200, "{\"status_code\":\"success\",\"message\":\"\",\"content\":" + Routes004.Quote(content) + "}", Json);
         }
     }
 }

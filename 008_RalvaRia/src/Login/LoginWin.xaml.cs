@@ -602,9 +602,6 @@ namespace RalvaRia.Login
                     TokenThread.IsBackground = true;
                     TokenThread.Start(false);
 
-                    m_bLogining = false;
-                    SetLoginingState(false);
-                    // The login is complete: the dialog closes as logged in.
                     this.Dispatcher.Invoke(new Action(() =>
                     {
                         FinishLogin();
