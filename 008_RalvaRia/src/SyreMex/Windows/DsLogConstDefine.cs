@@ -1,6 +1,9 @@
 namespace RalvaRia.SyreMex.Windows
 {
-    /// <summary>Log texts and button ids of the teaching window (each constant holds its own name).</summary>
+    /// <summary>
+    /// Log texts and button ids of the teaching window (each constant holds its own name), and
+    /// m_selectMethod, the broadcast mark's idle value "0" (no broadcast running).
+    /// </summary>
     public static partial class DsLogConstDefine
     {
         public const string m_selectstuscores = "m_selectstuscores";
@@ -18,7 +21,7 @@ namespace RalvaRia.SyreMex.Windows
         public const string m_MouseInteractionBtnMouseLeaveEventExp = "m_MouseInteractionBtnMouseLeaveEventExp";
         public const string m_InClassMoreToolsEndBtnId = "m_InClassMoreToolsEndBtnId";
         public const string m_InClassToolsEndBtnId = "m_InClassToolsEndBtnId";
-        public const string m_selectMethod = "m_selectMethod";
+        public const string m_selectMethod = "0";
         public const string m_manyScreenBroadCastMark = "m_manyScreenBroadCastMark";
         public const string m_phoneTips = "m_phoneTips";
         public const string m_classScreenBroadCastMark = "m_classScreenBroadCastMark";

@@ -1662,12 +1662,13 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
         }
 
         /// <summary>
-        /// Broadcast mark "0" triggers the main window's broadcast button handler on the UI thread
-        /// and waits for it; any other mark is only logged.
+        /// A broadcast mark other than "0" (a broadcast is running) triggers the main window's
+        /// broadcast button handler on the UI thread, which stops it, and waits for it; the idle
+        /// mark "0" is only logged.
         /// </summary>
         public void RemovePCBroadCast()
         {
-            if (ObviBex.DsUseParam.m_staticuseparam.m_broadcastmark == "0")
+            if (ObviBex.DsUseParam.m_staticuseparam.m_broadcastmark != "0")
             {
                 m_mainwindow.Dispatcher.Invoke(new Action(() =>
                 {
