@@ -147,7 +147,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
             // start it twice.
             m_robans.IsEnabled = false;
             m_selected_type = 1;
-            OnClick_Determinebtn(sender, e);
+            StartBtn_Click(sender, e);
         }
         /// <summary>
         /// 轮询作答被选中所触发的事件
@@ -159,7 +159,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
             // selection.
             m_randans.IsEnabled = false;
             m_selected_type = 2;
-            OnClick_Determinebtn(sender, e);
+            StartBtn_Click(sender, e);
         }
         /// <summary>
         /// 自定义作文被选中时触发该事件
