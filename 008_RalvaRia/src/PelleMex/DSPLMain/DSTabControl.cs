@@ -74,6 +74,8 @@ namespace RalvaRia.PelleMex.DSPLMain
             try
             {
                 pptApp = new Microsoft.Office.Interop.PowerPoint.Application();
+                // The same PowerPoint serves the teaching window's slide control (PPTManager).
+                RalvaRia.SyreMex.Tool.CommonTools.PPTManager.m_staticpptmanager.m_pptapp = pptApp;
                 pptApp.AfterNewPresentation += PptApp_PresentationOpened;
                 pptApp.AfterPresentationOpen += PptApp_PresentationOpened;
                 pptApp.SlideShowEnd += PptApp_SlideShowEnd;
