@@ -58,6 +58,7 @@ namespace RalvaRia.PelleMex.DSPLMain
         private static extern int SetWindowLong(IntPtr hWnd, int nIndex, int dwNewLong);
         private const int GWL_EXSTYLE = -20;
         private const int WS_EX_TOOLWINDOW = 0x80;
+        private const int WS_CHILD = 0x40000000;
 
         public DSTabControl()
         {
@@ -227,7 +228,26 @@ namespace RalvaRia.PelleMex.DSPLMain
             }
             ppt.Pres = pres;
             ppt.mCurrentIndex = _startindex_currentppt;
+            ParentPowerPoint();
             return ppt;
+        }
+
+        /// <summary>
+        /// Parents PowerPoint's window into the tab, without its frame bits and filling the tab:
+        /// the reverse of the window's SetParent(pptApp.HWND, GetDesktopWindow()), which gives it
+        /// back to the desktop with those bits when a deck closes.
+        /// </summary>
+        private void ParentPowerPoint()
+        {
+            IntPtr hwnd = (IntPtr)pptApp.HWND;
+            uint style = (uint)RalvaRia.WindowsAPI.Win32APIS.GetWindowLong(hwnd, RalvaRia.WindowsAPI.Win32APIS.GWL_STYLE);
+            RalvaRia.WindowsAPI.Win32APIS.SetWindowLong(hwnd, RalvaRia.WindowsAPI.Win32APIS.GWL_STYLE, (int)(style & ~0x80CF0000u) | WS_CHILD);
+            RalvaRia.WindowsAPI.Win32APIS.SetParent(hwnd, Frame_HWND);
+            // MoveWindow takes device pixels; the tab's place in the window is in WPF units.
+            double scale = RalvaRia.ObvoTor.StaticVariableEnum.s_scale;
+            System.Windows.Point origin = TranslatePoint(new System.Windows.Point(0, 0), System.Windows.Window.GetWindow(this));
+            RalvaRia.WindowsAPI.Win32APIS.MoveWindow(hwnd, (int)(origin.X * scale), (int)(origin.Y * scale), (int)(ActualWidth * scale), (int)(ActualHeight * scale), true);
+            RalvaRia.WindowsAPI.Win32APIS.ShowWindow(hwnd, 1);
         }
 
         private void Show(UserControl control)
