@@ -302,6 +302,22 @@ namespace RalvaRia.SyreMex.Windows
             }
         }
 
+        /// <summary>
+        /// Opens a class test through the launcher es.aqb; type is "自测" (self-test) or
+        /// "开始考试" (targeted test), the two kinds it opens.
+        /// </summary>
+        internal void StartTest(string type, string testId, string showPageWithoutAns, string statisticalPage, string classtestinfo, bool isStartFromPad)
+        {
+            new es
+            {
+                type = type,
+                testId = testId,
+                showPageWithoutAns = showPageWithoutAns,
+                statisticalPage = statisticalPage,
+                classTestScope = new ClassTestAlertScope { owner = this, classtestinfo = classtestinfo, isStartFromPad = isStartFromPad }
+            }.aqb();
+        }
+
         // The older class-test launcher (es.aqb) names the scope aqa and its window apy.
         private sealed partial class es
         {
