@@ -100,12 +100,14 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
 
     public static class WindowToTop
     {
-        /// <summary>Brings the window above the others without keeping it topmost.</summary>
+        /// <summary>Brings the window above the others; it keeps its own Topmost setting.</summary>
         public static void ToTop(this Window window)
         {
+            bool topmost = window.Topmost;
+            window.Topmost = false;
             window.Topmost = true;
             window.Activate();
-            window.Topmost = false;
+            window.Topmost = topmost;
         }
     }
 }

@@ -261,6 +261,8 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
             m_CollectPicWindow = new CollectPicSelectWindow();
             m_PenModeWindow = new PenModeWindow();
             m_QRwindow = new QRWindow();
+            // The full-screen window the pad's broadcast shows; raised on "screen_brocast_start".
+            m_fullscreenmediawindow = global::CalteLio.Tools.CommonTools.ManageUITool.m_staticbroadcasewindow;
 
             // The full-screen picture viewer is shared by several lesson windows, so its events
             // are routed here to whichever of those windows is visible.
