@@ -10,7 +10,8 @@ namespace NewScreenTool
     /// <summary>
     /// Receives the screens the tablets push and shows them in ScreenWindow_Six. ObviBex's
     /// MQTTThread creates the one instance (m_mangeScreen) and drives it with codes 53-56; the
-    /// window's close and push buttons come back out through the events below.
+    /// window's close and push buttons come back out through the events below, raised on the
+    /// application's UI thread.
     /// Each pushed screen is read from a TCP connection to the tablet's IP, framed as the
     /// program's other screen receiver reads it: 1 byte type, 1 byte length of the length text,
     /// the length as text, then the picture bytes (type 9 or 100 ends the stream).
@@ -218,10 +219,10 @@ namespace NewScreenTool
                     m_window.SixScreenCloseEventHandler += user =>
                     {
                         m_owner.RemoveTcpClient(user);
-                        m_owner.CloseUserPushScreenHandler?.Invoke(user);
+                        Raise(() => m_owner.CloseUserPushScreenHandler?.Invoke(user));
                     };
-                    m_window.SixScreenAllCloseEventHandler += () => m_owner.CloseAllScreenHandler?.Invoke();
-                    m_window.SixPushScreenEventHandler += () => m_owner.ShowPushScreenEventHandler?.Invoke();
+                    m_window.SixScreenAllCloseEventHandler += () => Raise(() => m_owner.CloseAllScreenHandler?.Invoke());
+                    m_window.SixPushScreenEventHandler += () => Raise(() => m_owner.ShowPushScreenEventHandler?.Invoke());
                     ready.Set();
                     Dispatcher.Run();
                 });
@@ -237,8 +238,17 @@ namespace NewScreenTool
                 {
                     m_window.Show();
                     m_window.Activate();
-                    m_owner.WindowShowHandler?.Invoke();
+                    Raise(() => m_owner.WindowShowHandler?.Invoke());
                 }));
+            }
+
+            /// <summary>
+            /// Raises an event of ManageScreen on the application's UI thread, where its handlers
+            /// (008's push-screen window) live, not on this window's thread.
+            /// </summary>
+            private static void Raise(Action raise)
+            {
+                System.Windows.Application.Current.Dispatcher.BeginInvoke(raise);
             }
 
             public void Hide()
