@@ -133,9 +133,8 @@ namespace ZalviRen.AnswerControls
         {
             string debugMessage = "callback: {0}--{1}--{2}-----{3}";
 
-            // param2 is read here before the null check below, so a null param2 would throw at
-            // this point.
-            InfoLog.write(string.Format(debugMessage, device, msg, param1, param2.ToString()), true);
+            // A message without text (null param2) is logged with an empty text.
+            InfoLog.write(string.Format(debugMessage, device, msg, param1, param2), true);
 
             var answserMsg = new AnswerMsg { DeviceCode = device, DeviceMsg = msg, DeviceWParam = param1 ,DeviceLParam =null};
             // An empty or missing text payload leaves DeviceLParam null rather than an empty

@@ -8,8 +8,11 @@ namespace ZalviRen.AnswerControls.Tests
 {
     public class AnswerManagerTests
     {
-        [Fact]
-        public void KeypadCallbackBecomesAnswerKeyPressWithItsText()
+        // A key press carries its text; a receiver message without text (null, e.g. when it is unplugged) passes on without one.
+        [Theory]
+        [InlineData("ThisIsGoodClickStudentAB12CD34EFClickAnswerStuAnswerLB")]
+        [InlineData(null)]
+        public void KeypadCallbackBecomesAnswerKeyPressWithItsText(string text)
         {
             var manager = new DsAnswerManager();
             AnswerMsg answer = null;
@@ -17,13 +20,13 @@ namespace ZalviRen.AnswerControls.Tests
 
             // The receiver DLL calls this back for a key press; the USB device is absent here.
             MethodInfo callback = typeof(JLAnswerDevice).GetMethod("ProcAnswerCallBack", BindingFlags.NonPublic | BindingFlags.Instance);
-            callback.Invoke(manager.Device, new object[] { 1, 2, 5, new StringBuilder("ThisIsGoodClickStudentAB12CD34EFClickAnswerStuAnswerLB") });
+            callback.Invoke(manager.Device, new object[] { 1, 2, 5, text == null ? null : new StringBuilder(text) });
 
             Assert.NotNull(answer);
             Assert.Equal(1, answer.DeviceCode);
             Assert.Equal(2, answer.DeviceMsg);
             Assert.Equal(5, answer.DeviceWParam);
-            Assert.Equal("ThisIsGoodClickStudentAB12CD34EFClickAnswerStuAnswerLB", Encoding.UTF8.GetString(answer.DeviceLParam));
+            Assert.Equal(text, answer.DeviceLParam == null ? null : Encoding.UTF8.GetString(answer.DeviceLParam));
         }
     }
 }
