@@ -15,6 +15,9 @@ namespace UpdateModule.Tests
         private readonly byte[] _content = new byte[3 * 1024 * 1024 + 123];
         private readonly HttpListener _server = new HttpListener();
         private readonly List<string> _ranges = new List<string>();
+        private readonly List<string> _cookies = new List<string>();
+        // Set by a test: the first request for each segment (its range end) gets half its bytes, then the connection drops.
+        private HashSet<long> _dropped;
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "UpdateModuleTests-" + Guid.NewGuid().ToString("N"));
         private readonly string _url;
 
@@ -45,15 +48,28 @@ namespace UpdateModule.Tests
                     {
                         string range = ctx.Request.Headers["Range"];
                         long from = 0, to = _content.Length - 1;
+                        bool drop = false;
                         if (range != null)
                         {
-                            lock (_ranges) _ranges.Add(range);
                             string[] ends = range.Substring("bytes=".Length).Split('-');
                             from = long.Parse(ends[0]);
                             to = Math.Min(long.Parse(ends[1]), to);
+                            lock (_ranges)
+                            {
+                                _ranges.Add(range);
+                                _cookies.Add(ctx.Request.Headers["Cookie"]);
+                                drop = _dropped != null && _dropped.Add(to);
+                            }
                             ctx.Response.StatusCode = 206;
                         }
                         ctx.Response.ContentLength64 = to - from + 1;
+                        if (drop)
+                        {
+                            ctx.Response.OutputStream.Write(_content, (int)from, (int)(to - from + 1) / 2);
+                            ctx.Response.OutputStream.Flush();
+                            ctx.Response.Abort();
+                            return;
+                        }
                         ctx.Response.OutputStream.Write(_content, (int)from, (int)(to - from + 1));
                         ctx.Response.Close();
                     }
@@ -62,12 +78,12 @@ namespace UpdateModule.Tests
             }
         }
 
-        private string StartDown(string savePath, List<long> progress)
+        private string StartDown(string savePath, List<long> progress, string cookie = "")
         {
             var listener = new DownloadProgressListener();
             listener.doSendMsg = msg => { lock (progress) progress.Add(msg.size); };
             // As MainWindow.StartDownload does through DSDownLoad: 4 threads, returns after the download.
-            return new LorreLixDll.LorreLix(1).StartDown(_url, savePath, 4, "", Guid.NewGuid().ToString(), DateTime.Now, listener, "", "", "");
+            return new LorreLixDll.LorreLix(1).StartDown(_url, savePath, 4, cookie, Guid.NewGuid().ToString(), DateTime.Now, listener, "", "", "");
         }
 
         [Fact]
@@ -104,6 +120,24 @@ namespace UpdateModule.Tests
             Assert.Equal(_content, File.ReadAllBytes(savePath));
             Assert.Equal(new[] { "bytes=" + done + "-" + (_content.Length - 1) }, _ranges.ToArray());
             Assert.Equal(100, progress.Last());
+        }
+
+        [Fact]
+        public void SegmentDroppedOnceResumesFromItsCountWithTheCookie()
+        {
+            _dropped = new HashSet<long>();
+            string savePath = _dir + "\\update.zip";
+            var progress = new List<long>();
+
+            string err = StartDown(savePath, progress, "token=t1");
+
+            Assert.Equal("", err);
+            Assert.Equal(4, _dropped.Count);
+            Assert.Equal(_content, File.ReadAllBytes(savePath));
+            // Each dropped segment goes on from the bytes it has: nothing is counted twice.
+            Assert.Equal(100, progress.Last());
+            Assert.False(File.Exists(savePath + ".cfg"));
+            Assert.All(_cookies, c => Assert.Equal("token=t1", c));
         }
 
         public void Dispose()

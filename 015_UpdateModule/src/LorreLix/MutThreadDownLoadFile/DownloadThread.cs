@@ -28,11 +28,13 @@ namespace LorreLix.MutThreadDownLoadFile
         }
 
         /// <summary>
-        /// Counted from the start of this segment and includes bytes resumed from cfgFile. After a
-        /// failed attempt it is set to -1, which FileDownloader treats as a request to restart the
-        /// segment.
+        /// Counted from the start of this segment and includes bytes resumed from cfgFile. A failed
+        /// attempt keeps it; getDownLength then answers -1, which FileDownloader treats as a request
+        /// to restart the segment from this count.
         /// </summary>
         public long downLength;//：已经下载了的数量                             
+
+        private bool failed;
 
         public string cfgFile { get; set; }//：上次的进度
 
@@ -239,8 +241,8 @@ namespace LorreLix.MutThreadDownLoadFile
                                     resStream.Close();
 
                                     // A byte count that differs from thread_block is reported as a
-                                    // failure with -1. This includes a segment cut short because
-                                    // LoopFlag was cleared.
+                                    // failure (getDownLength -1). This includes a segment cut short
+                                    // because LoopFlag was cleared.
                                     if (downLength == thread_block)
                                     {
                                         finish = true;
@@ -249,7 +251,7 @@ namespace LorreLix.MutThreadDownLoadFile
                                     {
                                         UpdateModule.InfoLog.write("读取流未报异常，但出现问题： 下载了" + downLength + " 原文件段大小：" + block, true);
 
-                                        downLength = -1;
+                                        failed = true;
                                         finish = false;
                                     }
                                 }
@@ -268,7 +270,7 @@ namespace LorreLix.MutThreadDownLoadFile
                             // Any exception marks this attempt as failed. The monitor loop decides
                             // whether to retry.
                             catchFlag = true;
-                            downLength = -1;
+                            failed = true;
 
                             UpdateModule.InfoLog.write("Thread " + threadId + ":" + ex.Message + "-位置：" + ex.StackTrace, true);
 
@@ -317,7 +319,7 @@ namespace LorreLix.MutThreadDownLoadFile
         /// <returns>如果返回值为-1,代表下载失败</returns>
         public long getDownLength()
         {
-            return downLength;
+            return failed ? -1 : downLength;
         }
 
         //停止线程

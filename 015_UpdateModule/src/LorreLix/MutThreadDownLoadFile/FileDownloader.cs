@@ -456,8 +456,9 @@ namespace LorreLix.MutThreadDownLoadFile
                                     return -1;
                                 }
 
-                                 threads[i] = new DownloadThread(this, downloadUrl, saveFile, block,data[i + 1], i + 1);
-                                  threads[i].cfgFile = this.cfgFile.Trim();
+                                 // The segment goes on from the count the failed attempt kept (not from
+                                 // cfgFile, which may hold an older count), with the cookie.
+                                 threads[i] = new DownloadThread(this, downloadUrl, saveFile, block, threads[i].downLength, i + 1, Cookiemsg);
                                   // Uses the same last-segment rule as the first loop.
                                   threads[i].thread_block = (threads.Length == (i + 1) && threads.Length >= 2) ? fileSize - block * i : block;
                                   threads[i].ThreadRun();
