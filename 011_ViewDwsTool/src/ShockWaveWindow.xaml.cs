@@ -151,19 +151,21 @@ namespace ViewDwsTool
             // Only an unpacked copy is temporary: a movie that was not wrapped plays from the
             // user's own file (realpath == resource_path), and that file and its folder stay.
             if (ShockWaveUserControl.realpath != resource_path)
-            try
             {
-                if (System.IO.File.Exists(ShockWaveUserControl.realpath))
-                    System.IO.File.Delete(ShockWaveUserControl.realpath);
+                try
+                {
+                    if (System.IO.File.Exists(ShockWaveUserControl.realpath))
+                        System.IO.File.Delete(ShockWaveUserControl.realpath);
 
 
-                // Everything in the folder that holds realpath is removed recursively, not only
-                // the movie file.
-                String sPath = System.IO.Path.GetDirectoryName(ShockWaveUserControl.realpath);
-                if (System.IO.Directory.Exists(sPath))
-                    System.IO.Directory.Delete(sPath, true);
+                    // Everything in the folder that holds realpath is removed recursively, not only
+                    // the movie file.
+                    String sPath = System.IO.Path.GetDirectoryName(ShockWaveUserControl.realpath);
+                    if (System.IO.Directory.Exists(sPath))
+                        System.IO.Directory.Delete(sPath, true);
+                }
+                catch { }
             }
-            catch { }
 
             // Environment.Exit ends the process here, so the code after Run in Main does not
             // execute.
