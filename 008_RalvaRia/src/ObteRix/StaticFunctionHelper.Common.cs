@@ -354,7 +354,7 @@ namespace RalvaRia.ObteRix
             }
             catch (Exception ex)
             {
-                InfoLog.write("删除文件夹失败:" + ex.Message, true);
+                InfoLog.write(vJiGl01UUJfXfNWas3.DyyVDbaRvM1YfIq9il.KX0HrYNeb(9172) + ex.Message, true);
             }
         }
 
@@ -414,7 +414,7 @@ namespace RalvaRia.ObteRix
             }
             catch (Exception ex)
             {
-                InfoLog.write("删除" + day + "天前的临时文件失败:" + ex.Message, true);
+                InfoLog.write(vJiGl01UUJfXfNWas3.DyyVDbaRvM1YfIq9il.KX0HrYNeb(9190) + day + vJiGl01UUJfXfNWas3.DyyVDbaRvM1YfIq9il.KX0HrYNeb(9198) + ex.Message, true);
             }
         }
 
@@ -637,7 +637,7 @@ namespace RalvaRia.ObteRix
             }
             catch (Exception ex)
             {
-                InfoLog.write("关闭等待窗口失败:" + ex.Message, true);
+                InfoLog.write(vJiGl01UUJfXfNWas3.DyyVDbaRvM1YfIq9il.KX0HrYNeb(9656) + ex.Message, true);
             }
         }
     }
