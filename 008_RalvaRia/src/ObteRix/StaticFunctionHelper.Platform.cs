@@ -361,28 +361,24 @@ namespace RalvaRia.ObteRix
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static GroupInfo GetGroupInfoByUser(string user)
         {
-            foreach (GroupInfo group in SysInfoData.m_staticsysinfodata.m_grouplist)
-            {
-                foreach (StudentInfo stu in group.StuList)
-                {
-                    if (stu.Login_Name == user)
-                    {
-                        return group;
-                    }
-                }
-            }
-            return null;
+            return GetGroupInfoOf(stu => stu.Login_Name == user);
         }
 
         /// <summary>The group the student with this person id belongs to, or null.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static GroupInfo GetGroupInfoByPersonId(string personId)
         {
+            return GetGroupInfoOf(stu => stu.Person_ID == personId);
+        }
+
+        /// <summary>The first group holding a student that match accepts, or null.</summary>
+        private static GroupInfo GetGroupInfoOf(Func<StudentInfo, bool> match)
+        {
             foreach (GroupInfo group in SysInfoData.m_staticsysinfodata.m_grouplist)
             {
                 foreach (StudentInfo stu in group.StuList)
                 {
-                    if (stu.Person_ID == personId)
+                    if (match(stu))
                     {
                         return group;
                     }
