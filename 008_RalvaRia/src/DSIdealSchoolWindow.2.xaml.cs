@@ -31,7 +31,7 @@ namespace RalvaRia
     /// <summary>
     /// DSIdealSchoolWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class EvreDorSchoolWindow : Window, IUdpParamAnalysis // DSIdealSchoolWindow: the same window under its older name (joined)
+    public partial class EvreDorSchoolWindow : Window, IUdpParamAnalysis
     {
         private sealed partial class UploadContext
         {

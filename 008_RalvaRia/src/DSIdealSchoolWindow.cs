@@ -16,7 +16,7 @@ using System.Windows.Threading;
 
 namespace RalvaRia
 {
-    public partial class EvreDorSchoolWindow : Window, IUdpParamAnalysis // DSIdealSchoolWindow: the same window under its older name (joined)
+    public partial class EvreDorSchoolWindow : Window, IUdpParamAnalysis
     {
         /// <summary>
         /// Opens the requested deck in the lesson-preparation window, or replays it there if that
@@ -240,13 +240,6 @@ namespace RalvaRia
             DSPreLessonAssistant.PreLessonAssistantHandler.StartPreLessonAssistant1(_filename);
         }
 
-        /// <summary>
-        /// s_webmodel holds the resource details shared by the StartupWithWord variants. Each
-        /// variant clears model and s_lock in its finally block, so every request must set them
-        /// again first.
-        /// </summary>
-        // s_webmodel (a StaticWebModel, whose model field these variants use) and s_lock are declared
-        // once, in EvreDorSchoolWindow.xaml.cs, for the joined window.
         private bool TestDataIsEnd = false;
         private static readonly object obj = new object();
 

@@ -25,7 +25,7 @@ namespace RalvaRia
 
     using RalvaRia.SyreMex.Tool.NetTools;
 
-    public partial class EvreDorSchoolWindow : RalvaRia.CalteLor.IUdpParamAnalysis // DSIdealSchoolWindow: the same window under its older name (joined)
+    public partial class EvreDorSchoolWindow : RalvaRia.CalteLor.IUdpParamAnalysis
     {
         /// <summary>
         /// 让外边窗体切换账户

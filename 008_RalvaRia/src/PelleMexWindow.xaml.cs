@@ -558,8 +558,8 @@ uint lParam); // second message parameter
                                             Owner = this
                                         };
                                         dp.ShowDialog();
-                                        // Only Save opens the save-as dialog. Other choices fall
-                                        // through to the forced Saved flag and the report below.
+                                        // Only YES (the sure button) opens the save-as dialog. Other
+                                        // choices fall through to the forced Saved flag and the report below.
                                         if (dp.Statesbtn == Enumeration.CloseStates.YES) {
                                             try {
                                                 if (tab != null) {

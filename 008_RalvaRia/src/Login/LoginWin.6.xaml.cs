@@ -440,7 +440,7 @@ namespace RalvaRia.Login
         /// <summary>
         /// 获取验证码(UCD)
         /// </summary>
-        private void RefreshCaptchaImage() // named apart from the RefreshCaptcha delegate of LoginWin.cs
+        private void RefreshCaptchaImage()
         {
             GetCaptcha();
         }

@@ -768,7 +768,7 @@ namespace RalvaRia.CalteLio.Tools.NetTools
                                 ManageUITool.m_inclassliveWindow.Dispatcher.Invoke(new Action(() =>
                                 {
                                     TcpServerTool.m_tcpservertool.m_type = DSTranslation.CASTRECORD;
-                                    // 课堂活动，如果是教师机的课堂活动窗口-常规课堂 (the teaching window's TeachCondition is its TeachTypeEnum mode: any mode but None is a class under way)
+                                    // 课堂活动，如果是教师机的课堂活动窗口-常规课堂
                                     if ((ManageWindows.m_staticmanagewindows.m_mainwindow != null) && (ManageWindows.m_staticmanagewindows.m_mainwindow.TeachCondition != TeachTypeEnum.None))
                                     {
                                         ManageUITool.m_inclassliveWindow.Owner = ManageWindows.m_staticmanagewindows.m_mainwindow;
