@@ -7,8 +7,8 @@ namespace RepairSystemPatch.Example
     /// <summary>
     /// Usage: RepairSystemPatch.Example.exe [wordVersion=16.0] [PROGRAMFILESDIR="Program Files (x86)"] [wpsVersion=11.8.0.0]
     /// Writes those values where RegControl looks for them, runs the detection, prints the result
-    /// and removes the values again. It only runs on Mono's emulated registry: on Windows it would
-    /// overwrite and then remove a real install's keys.
+    /// and removes the values again. It runs only on an emulated registry (the check below): on
+    /// Windows it would overwrite and then remove a real install's keys.
     /// </summary>
     class Program
     {

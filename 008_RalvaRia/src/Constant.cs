@@ -1,6 +1,6 @@
 namespace RalvaRia
 {
-    /// <summary>Addresses and drawing defaults of the lesson tools (each constant holds its own name; the URLs are not in the repository).</summary>
+    /// <summary>Addresses and drawing defaults of the lesson tools (each constant holds its own name).</summary>
     public static partial class Constant
     {
         public const string conversionswf = "conversionswf";

@@ -99,7 +99,7 @@ namespace RalvaRia
         }
     }
 
-    /// <summary>The language texts of the main window, by key (the key itself: the texts are not in the repository).</summary>
+    /// <summary>The language texts of the main window, by key (the key itself).</summary>
     public static class DSResource
     {
         public static class DSLanguage
@@ -148,7 +148,7 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
         public Microsoft.Office.Interop.PowerPoint.Application m_pptapp;
     }
 
-    /// <summary>Language texts of the list items, by key (the key itself: the texts are not in the repository).</summary>
+    /// <summary>Language texts of the list items, by key (the key itself).</summary>
     public class DsLanguage
     {
         private static readonly DsLanguage s_ins = new DsLanguage();

@@ -35,12 +35,11 @@ namespace RalvaRia
         private string strClassform = string.Empty;
         private bool closeTeach;
         public bool ReturnWindow = true;
-        // Was a bool named StateChanged, which hides Window.StateChanged.
         private bool m_bStateChanged;
         /// <summary>The progress of the resource upload started from the resource library.</summary>
         private UploadProgressWindow ubtn_courseware_ppt = new UploadProgressWindow();
 
-        /// <summary>The window's log texts: each key stands for itself (the texts are not in the repo).</summary>
+        /// <summary>The window's log texts: each key stands for itself.</summary>
         private static readonly KeyTexts DAZZLE_LAN = new KeyTexts();
 
         public class KeyTexts

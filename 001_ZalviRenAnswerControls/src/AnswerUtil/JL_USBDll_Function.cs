@@ -4,8 +4,8 @@ using System.Text;
 namespace ZalviRen.AnswerControls.AnswerUtil
 {
     /// <summary>
-    /// Calls into the JL USB answer receiver's native library (a device; the DLL is not part of
-    /// this repository). Signatures follow JLAnswerDevice's calls; each returns the device's result
+    /// Calls into the JL USB answer receiver's native library (JL_USBDll.dll, a device's).
+    /// Signatures follow JLAnswerDevice's calls; each returns the device's result
     /// code, positive on success.
     /// </summary>
     public static class JL_USBDll_Function

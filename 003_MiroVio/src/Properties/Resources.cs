@@ -3,8 +3,8 @@ using System.Drawing;
 namespace MiroVio.Properties
 {
     /// <summary>
-    /// The pictures the forms name. The first commit holds no picture files, so each is a blank
-    /// 1x1 placeholder PNG under src/Resources, embedded in the assembly under its own name.
+    /// The pictures the forms name. Each is a blank 1x1 placeholder PNG under src/Resources,
+    /// embedded in the assembly under its own name.
     /// </summary>
     internal static class Resources
     {

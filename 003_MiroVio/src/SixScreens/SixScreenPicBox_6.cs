@@ -1,5 +1,5 @@
-// Pane 6 of the six-pane layout: a copy of SixScreenPicBox_2 (the first commit lacks this pane),
-// bound to its own native VNC library DsVncLibrarySIX_6.dll like its siblings.
+// Pane 6 of the six-pane layout: the same as SixScreenPicBox_2, bound to its own native VNC
+// library DsVncLibrarySIX_6.dll like its siblings.
 using System;
 using System.Runtime.InteropServices;
 using System.Diagnostics;

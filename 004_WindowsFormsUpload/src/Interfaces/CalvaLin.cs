@@ -519,7 +519,7 @@ namespace WindowsFormsUpload.Interfaces
                 wc.KeepAlive = false;
                 wc.Method = "POST";
                 wc.ContentType = contentType;
-                wc.ContentLength = 0; // the POST has no body; stated so that Mono sends Content-Length as .NET does
+                wc.ContentLength = 0; // the POST has no body: it is sent with Content-Length 0
 
                 string policy_header = string.Format("POST\n{0}\n{1}\n", "", contentType);
                 string policy_foot = string.Format("\n/{0}/{1}?uploads", OBSBucketName, targetObject);

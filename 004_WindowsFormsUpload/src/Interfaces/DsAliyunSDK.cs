@@ -12,8 +12,8 @@ namespace WindowsFormsUpload.Interfaces
 {
     /// <summary>
     /// 阿里云 OSS 上传（Authorization: OSS）。
-    /// Ported from 006's TaldeVia.Utils.DsAliyunSDK (the same client) into this library: the
-    /// progress goes to ChangeProgressBar and the cookie, protocol and stop flag are this
+    /// The same client as 006's TaldeVia.Utils.DsAliyunSDK, except that here the progress
+    /// goes to ChangeProgressBar and the cookie, protocol and stop flag are this
     /// library's, as in CalvaLin beside it.
     /// </summary>
     public class DsAliyunSDK

@@ -10,8 +10,8 @@ namespace WindowsFormsUpload.Interfaces
 {
     /// <summary>
     /// 上传到学校自有服务器（非对象存储）：multipart/form-data POST 到 {BasicServer}/cfg/upload，
-    /// 字段 address（目标路径）和 file（文件）。The same request as the copy of Upload_Request2
-    /// kept in 008's PPTUploadWindow.
+    /// 字段 address（目标路径）和 file（文件）。008's PPTUploadWindow.Upload_Request2 sends the
+    /// same request.
     /// </summary>
     public class HttpUploadFile
     {

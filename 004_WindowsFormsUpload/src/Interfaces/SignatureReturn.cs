@@ -5,7 +5,7 @@ namespace WindowsFormsUpload.Interfaces
 {
     /// <summary>
     /// 签名服务的返回值（批量签名），由 GetWebMessage.GetSignatureInfos 解析。
-    /// Port of 006's TaldeVia.Signatures.SignatureReturn, with 004's own Signature entries.
+    /// The same reply as 006's TaldeVia.Signatures.SignatureReturn, with 004's own Signature entries.
     /// </summary>
     [System.Runtime.Serialization.DataContract]
     public class SignatureReturn
@@ -48,7 +48,7 @@ namespace WindowsFormsUpload.Interfaces
     }
 
     /// <summary>
-    /// 保存 文件名 和 OSS_KEY 和 签名 (port of 006's TaldeVia.Signatures.OssSignatureInfo, plus FileId).
+    /// 保存 文件名 和 OSS_KEY 和 签名
     /// </summary>
     public class OssSignatureInfo
     {

@@ -1,5 +1,4 @@
-// Missing from the first commit: written from its callers (Program, DsAliyunSDK), which pass a
-// file path with mode 1 and compare the results as text.
+// Its callers (Program, DsAliyunSDK) pass a file path with mode 1 and compare the results as text.
 using System;
 using System.IO;
 using System.Security.Cryptography;

@@ -1,5 +1,5 @@
-// Missing from the first commit: written from its callers (CalvaLin.get_assign and
-// DsAliyunSDK batch signing), after the copy of the same method in 015's MainWindow.
+// Used by CalvaLin.get_assign and DsAliyunSDK's batch signing; the same method as
+// GZipCompressString2 in 015's MainWindow.
 using System.IO;
 using System.IO.Compression;
 

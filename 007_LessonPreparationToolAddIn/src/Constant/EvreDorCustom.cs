@@ -1,8 +1,8 @@
 namespace LessonPreparationToolAddIn.Constant
 {
     /// <summary>
-    /// Ribbon button ids, shape-name prefixes and the UDP commands the add-in sends. The first
-    /// commit names these constants but holds no values; the ids and prefixes only have to differ
+    /// Ribbon button ids, shape-name prefixes and the UDP commands the add-in sends. The ids and
+    /// prefixes only have to differ
     /// from each other, and the UDP command texts are this add-in's side of the loopback protocol
     /// (the tool browser on 38322 and the platform on 38320 dispatch on the same texts).
     /// </summary>

@@ -1,8 +1,8 @@
 namespace vJiGl01UUJfXfNWas3
 {
     /// <summary>
-    /// Stand-in for the maker's hidden-string table, which the first commit does not hold. It
-    /// decodes nothing: it returns the key number as text.
+    /// Stand-in for the program's hidden-string table (not the real one). It decodes nothing:
+    /// it returns the key number as text.
     /// </summary>
     public static class DyyVDbaRvM1YfIq9il
     {
@@ -16,8 +16,8 @@ namespace vJiGl01UUJfXfNWas3
 namespace LessonPreparationToolAddIn
 {
     /// <summary>
-    /// Stand-in for the maker's table of outer identity keys (hidden strings), which the first
-    /// commit does not hold. It decodes nothing: it returns the key number as text.
+    /// Stand-in for the program's table of outer identity keys (hidden strings; not the real
+    /// one). It decodes nothing: it returns the key number as text.
     /// </summary>
     public static class GlobalConst
     {

@@ -4,8 +4,7 @@ namespace LessonPreparationToolAddIn.Properties
 {
     /// <summary>
     /// The add-in's images (the icons AddResourceControl draws a resource's caption on, and the
-    /// default teacher photo). The first commit holds none of the art: each is a blank 64x64
-    /// placeholder.
+    /// default teacher photo). Each is a blank 64x64 placeholder.
     /// </summary>
     internal static class Resources
     {

@@ -1,6 +1,6 @@
-// The decoders of the program's hidden strings. The encoded tables are not in the repository, so
-// each decoder here decodes nothing: it hands back the key it is given (the key number as text,
-// or the key string unchanged). No text is recovered from any key.
+// Stand-ins for the decoders of the program's hidden strings (not the real ones): each decodes
+// nothing, it hands back the key it is given (the key number as text, or the key string
+// unchanged). No text is recovered from any key.
 namespace RalvaRia
 {
     /// <summary>Hidden strings of the main window pieces, by key number.</summary>
@@ -91,7 +91,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
 
 namespace vJiGl01UUJfXfNWas3
 {
-    /// <summary>The obfuscator's string decoder: gives the key number as text.</summary>
+    /// <summary>The hidden-string decoder of the ObteRix helpers and the windows: gives the key number as text.</summary>
     public static class DyyVDbaRvM1YfIq9il
     {
         public static string KX0HrYNeb(int key) { return key.ToString(); }
@@ -100,7 +100,7 @@ namespace vJiGl01UUJfXfNWas3
 
 namespace cH8IXcwQY4Peh2qpAn
 {
-    /// <summary>The obfuscator's start-up call; there is nothing to set up.</summary>
+    /// <summary>The start-up call the login and teaching windows make first; there is nothing to set up.</summary>
     public static class xrUtBVoaXtCT6B0w6a
     {
         public static void C0GHeInzquKIt() { }

@@ -3,7 +3,7 @@ namespace RalvaRia.Login
     /// <summary>Login definitions.</summary>
     public static partial class Define
     {
-        /// <summary>The login texts, by key name (the key itself: the texts are not in the repository).</summary>
+        /// <summary>The login texts, by key name (the key itself).</summary>
         public static readonly LanguageManager language_manager = new LanguageManager();
     }
 

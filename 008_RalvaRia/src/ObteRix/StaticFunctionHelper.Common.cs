@@ -27,8 +27,8 @@ namespace RalvaRia.ObteRix
         public static string GlobleCopyPath = "";
 
         /// <summary>
-        /// Default public key for Encrypt. The key is not in the repository; callers pass this field,
-        /// so a deployment has to set it before logging in with an encrypted password.
+        /// Default public key for Encrypt (a placeholder). Callers pass this field, so a deployment
+        /// has to set it before logging in with an encrypted password.
         /// </summary>
         public static string publicKey = "PUBLIC_KEY_PLACEHOLDER";
 

@@ -94,12 +94,12 @@ namespace RalvaRia.ObteRix
 
         #region 本地资源包
         /// <summary>
-        /// The RSA key (XML) that opens the resource key the server hands out (res_key). It is not
-        /// in the repository: a deployment has to set it, and until then RSADecrypt throws.
+        /// The RSA key (XML) that opens the resource key the server hands out (res_key). A
+        /// placeholder: a deployment has to set it, and until then RSADecrypt throws.
         /// </summary>
         public static string PrivateKey = "PRIVATE_KEY_PLACEHOLDER";
 
-        /// <summary>The AES key AESEnCode uses; not in the repository either.</summary>
+        /// <summary>The AES key AESEnCode uses; a placeholder, set by a deployment.</summary>
         public static string AESKey = "AES_KEY_PLACEHOLDER";
 
         /// <summary>Decrypts the Base64 text content with the RSA private key privateKey (XML).</summary>

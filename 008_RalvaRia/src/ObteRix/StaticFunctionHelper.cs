@@ -5,7 +5,7 @@ namespace RalvaRia.ObteRix
     /// <summary>
     /// The program's shared helpers (icons, message boxes, wait window, JSON/Base64/GZip, lookups
     /// of students and groups). Called as RalvaRia.ObteRix.StaticFunctionHelper and, under the
-    /// namespace's old name, DSUtil.StaticFunctionHelper.
+    /// namespace's other name, DSUtil.StaticFunctionHelper.
     /// </summary>
     public static partial class StaticFunctionHelper
     {

@@ -105,7 +105,7 @@ namespace RalvaRia.ObvoTor
         /// </summary>
         public static int s_store_type = 3;
 
-        //MQTT服务端ip地址 (read from the "mqttserver" attribute of LocalConfig.xml, see WelcomeWindow.GetLocalConfig)
+        //MQTT服务端ip地址
         public static string s_mqttserver_address = "http://172.16.41.69:8004/mmt/addr";
         /// <summary>
         /// Host of the local MQTT broker ("MQTT Server.exe", started by WelcomeWindow.StartServers).

@@ -3,7 +3,7 @@ using System.Drawing;
 namespace RalvaRia.Properties
 {
     /// <summary>
-    /// The program's embedded resources. The pictures are not in the repository: each is a blank
+    /// The program's embedded resources. Each picture is a blank
     /// placeholder of the size the toolbar icons use. The two texts are the pen-hint message box's.
     /// </summary>
     internal static class Resources

@@ -4,8 +4,8 @@ namespace LessonPreparationToolAddIn.DataDownloader.HelpClass
     {
         /// <summary>
         /// Class id of the courseware player control (DWS) that OfficeEdit inserts as an OLE
-        /// object. The first commit does not hold the value; this id is the add-in's own and
-        /// names no installed control, so on a machine without it the insert fails and is logged.
+        /// object. This id is the add-in's own and names no installed control, so on a machine
+        /// without it the insert fails and is logged.
         /// </summary>
         public const string clsid_GUID = "{00000000-0000-0000-0000-000000000000}";
     }

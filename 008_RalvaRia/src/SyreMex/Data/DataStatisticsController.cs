@@ -959,6 +959,6 @@ namespace RalvaRia.SyreMex.Data
         #endregion
     }
 
-    // DataStatisticsItem and DataStatisticsGroupItem are built once, from StudentInfo.cs (the fuller
-    // copies, with IsChanged and the counters); this copy's m_StuAttribute was read nowhere.
+    // DataStatisticsItem and DataStatisticsGroupItem (with IsChanged and the counters) are declared
+    // in StudentInfo.cs.
 }

@@ -6,7 +6,7 @@ namespace RalvaRia.SyreMex.Data
 {
     public partial class SysInfoData
     {
-        // The session values the program reads and writes (names and kinds from their uses).
+        // The session values the program reads and writes.
         public string m_lastclassid = "";
         public bool m_bMustShowBroadCast;
         public string m_syscachepath = "";
@@ -108,8 +108,8 @@ namespace RalvaRia.SyreMex.Data
         }
         public string m_severaddress = "";
 
-        // Message kinds, functions and topics shared by the interaction windows. Their values are
-        // not in the repository: each holds its own name, so sender and receiver agree.
+        // Message kinds, functions and topics shared by the interaction windows. Each holds its
+        // own name, so sender and receiver agree.
         public const string TPCLASSDEVICED = "TPCLASSDEVICED";
         public const string TPCLASSDEVICEW = "TPCLASSDEVICEW";
         public const string TPDSDESKTOPANDWIDGET = "TPDSDESKTOPANDWIDGET";

@@ -27,8 +27,8 @@ namespace RalvaRia.SyreMex.Windows
 	/// </summary>
 	public partial class TeachingMainWindows : Window, IDisposable, IComponentConnector
 	{
-		// The decompiled IComponentConnector.Connect (199 connection ids: the named elements and their
-		// handlers) is what TeachingMainWindows.xaml now declares; the markup compiler generates it from there.
+		// IComponentConnector.Connect (199 connection ids: the named elements and their handlers) is
+		// generated from TeachingMainWindows.xaml by the markup compiler.
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         static TeachingMainWindows()

@@ -13,9 +13,9 @@ using RalvaRia.SyreMex.Tool.NetTools;
 namespace RalvaRia.SyreMex.Windows
 {
     /// <summary>
-    /// The members of the teaching window that its other pieces call but that no piece declared:
-    /// backing fields and lambdas the decompiler named (amk…amo, ani, ee, em), the older names of
-    /// the whiteboard/desktop handlers, and the entry points the slide host (PelleMexWindow) uses.
+    /// Members of the teaching window that its other pieces call: backing fields and lambdas
+    /// (amk…amo, ani, ee, em), the other names of the whiteboard/desktop handlers, and the entry
+    /// points the slide host (PelleMexWindow) uses.
     /// </summary>
     public partial class TeachingMainWindows
     {
@@ -90,13 +90,13 @@ namespace RalvaRia.SyreMex.Windows
             RecordingScreenStartEndBtn_Click();
         }
 
-        /// <summary>Back to the slide ink board (older name of m_ReturnPPTBtn_Click).</summary>
+        /// <summary>Back to the slide ink board (the same as m_ReturnPPTBtn_Click).</summary>
         private void OnClick_WhiteBoardOpenbtn(object sender, RoutedEventArgs e)
         {
             m_ReturnPPTBtn_Click(sender, e);
         }
 
-        /// <summary>Desktop ink mode (older name of OnClick_m_ReturnDesktopBtn).</summary>
+        /// <summary>Desktop ink mode (the same as OnClick_m_ReturnDesktopBtn).</summary>
         private void OnClick_DeskOpenbtn(object sender, RoutedEventArgs e)
         {
             OnClick_m_ReturnDesktopBtn(sender, e);
@@ -302,7 +302,7 @@ namespace RalvaRia.SyreMex.Windows
             }
         }
 
-        // The older class-test launcher (es.aqb) names the scope aqa and its window apy.
+        // The class-test launcher es.aqb names the scope aqa and its window apy.
         private sealed partial class es
         {
             private ClassTestAlertScope aqa

@@ -1,8 +1,8 @@
 namespace vJiGl01UUJfXfNWas3
 {
     /// <summary>
-    /// Stand-in for the hidden-string decoder the first commit does not hold. It decodes nothing:
-    /// it returns the key number as text.
+    /// Stand-in for the hidden-string decoder (not the real one). It decodes nothing: it returns
+    /// the key number as text.
     /// </summary>
     public class DyyVDbaRvM1YfIq9il
     {

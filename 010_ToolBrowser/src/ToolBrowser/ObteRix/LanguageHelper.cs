@@ -1,7 +1,7 @@
 namespace ToolBrowser.ObteRix
 {
     /// <summary>
-    /// Stand-in for the maker's language-resource lookup, which the first commit does not hold.
+    /// Stand-in for the program's language-resource lookup (not the real one).
     /// It decodes nothing: it answers the key it is asked for.
     /// </summary>
     public class LanguageHelper

@@ -91,8 +91,8 @@ namespace LorreLix.MutThreadDownLoadFile
                         fs.Close();
                     }
 
-                    // Replace/Move rename the whole file into place; a copy over path let a segment
-                    // thread read it half written.
+                    // Replace/Move rename the whole file into place, so a segment thread never
+                    // reads it half written.
                     if (File.Exists(path)) File.Replace(path + th_id, path, null); else File.Move(path + th_id, path);
 
                 }

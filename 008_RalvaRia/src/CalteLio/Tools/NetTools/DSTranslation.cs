@@ -1,6 +1,6 @@
 namespace RalvaRia.CalteLio.Tools.NetTools
 {
-    /// <summary>Keys, topics and log texts of the mobile-hub MQTT client. The original values are not in the repository: each constant holds its own name, so sender and receiver agree; except the plain texts (digits, empty, line breaks), the projection modes, which are the modes TcpServerTool routes ("dw…" to the show window, "dsk" to the broadcast window, "inclass…" to the class-live window), and the cast program started after "screenshot" is ended.</summary>
+    /// <summary>Keys, topics and log texts of the mobile-hub MQTT client. Each constant holds its own name, so sender and receiver agree; except the plain texts (digits, empty, line breaks), the projection modes, which are the modes TcpServerTool routes ("dw…" to the show window, "dsk" to the broadcast window, "inclass…" to the class-live window), and the cast program started after "screenshot" is ended.</summary>
     public static partial class DSTranslation
     {
         public const string LoginHub_KEY = "LoginHub_KEY";

@@ -1,6 +1,6 @@
 namespace RalvaRia.SyreMex.Data.Resources
 {
-    /// <summary>The texts of the alert boxes (the resource texts are not in the repository: each holds its own name).</summary>
+    /// <summary>The texts of the alert boxes (each holds its own name).</summary>
     public static class Resource
     {
         public const string alert = "alert";

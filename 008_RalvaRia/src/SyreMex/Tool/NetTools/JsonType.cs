@@ -1,8 +1,8 @@
 namespace RalvaRia.SyreMex.Tool.NetTools
 {
     /// <summary>
-    /// The kinds of JSON message the teacher console sends (the "type" field). The original wire codes are
-    /// not in the repository. Where the classroom hub (ObviBex MQTTThread, its "code" field) and the
+    /// The kinds of JSON message the teacher console sends (the "type" field).
+    /// Where the classroom hub (ObviBex MQTTThread, its "code" field) and the
     /// console's own restore-list clean-up name the same message, its number is used: login 0, listen
     /// state 12, file 23, lesson over 33 (clears the restore list), screen broadcast 50, screen push 53,
     /// quick rob 64, student list 103. The others take free numbers from 200 on.

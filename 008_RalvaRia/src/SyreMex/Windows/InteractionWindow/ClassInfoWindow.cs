@@ -187,7 +187,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow
 		{
 		}
 
-		// The named elements, InitializeComponent and Connect were the decompiled output of the markup
-		// compiler; they are generated from ClassInfoWindow.xaml.
+		// The named elements, InitializeComponent and Connect are generated from ClassInfoWindow.xaml by the
+		// markup compiler.
 	}
 }

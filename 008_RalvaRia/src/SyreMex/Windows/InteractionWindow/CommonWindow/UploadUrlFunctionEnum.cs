@@ -2,8 +2,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
 {
     /// <summary>
     /// What an uploaded picture belongs to, compared with the teaching window's current function
-    /// (CurrntFun). Sharing pictures sets CurrntFun to "share"; the other two values are not in
-    /// the repository, so they hold their own names.
+    /// (CurrntFun). Sharing pictures sets CurrntFun to "share"; the other two values hold their
+    /// own names.
     /// </summary>
     public static class UploadUrlFunctionEnum
     {

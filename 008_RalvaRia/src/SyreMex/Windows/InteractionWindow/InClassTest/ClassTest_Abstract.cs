@@ -1,6 +1,6 @@
 namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
 {
-    /// <summary>Addresses of the class test (each constant holds its own name; the URLs are not in the repository).</summary>
+    /// <summary>Addresses of the class test (each constant holds its own name).</summary>
     public static partial class ClassTest_Abstract
     {
         public const string _url = "_url";

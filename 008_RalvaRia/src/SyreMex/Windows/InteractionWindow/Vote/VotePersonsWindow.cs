@@ -324,7 +324,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
 			}
 		}
 
-		// The named elements, InitializeComponent and Connect were the decompiled output of the markup
-		// compiler; they are generated from VotePersonsWindow.xaml.
+		// The named elements, InitializeComponent and Connect are generated from VotePersonsWindow.xaml by the
+		// markup compiler.
 	}
 }

@@ -198,7 +198,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
 
 namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
 {
-    /// <summary>The device-side broadcast topic of the sub-question window (its value is not in the repository: it holds its own name).</summary>
+    /// <summary>The device-side broadcast topic of the sub-question window (it holds its own name).</summary>
     public static class ClientInfoData
     {
         public const string m_broadcast = "m_broadcast";

@@ -10,7 +10,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.CollectP
         public const string listencarefully_true = "listencarefully_true";
         public const string AllClassGroup = "AllClassGroup";
 
-        /// <summary>The topic of one receiver id ("0": every device); the prefix is not in the repository, so it is its own name.</summary>
+        /// <summary>The topic of one receiver id ("0": every device); the prefix is its own name.</summary>
         public static string SendID(string id)
         {
             return "SendID" + id;
