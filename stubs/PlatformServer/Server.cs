@@ -1,5 +1,5 @@
 // Stand-in for the platform web API and the object storage that the programs call. It is not the
-// real server: it is written from the callers in this repo and does the work they expect
+// real server: it does the work the programs' calls expect
 // (cookie check, HMAC-SHA1 signatures with its own key, object bytes stored under a folder).
 using System;
 using System.Collections.Generic;

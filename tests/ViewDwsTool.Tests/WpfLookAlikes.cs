@@ -1,4 +1,4 @@
-// Test-only look-alikes of the two WPF types that the first commit's ShockWaveUserControl.cs names
+// Test-only look-alikes of the two WPF types that 011's ShockWaveUserControl.cs names
 // (Mono has no WPF). They only hold what the control sets, so the tests can read it back.
 namespace System.Windows
 {

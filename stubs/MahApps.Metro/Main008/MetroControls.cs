@@ -1,5 +1,5 @@
-// Stand-in for MahApps.Metro's MetroWindow and MetroProgressBar (not the real library), added for
-// the main program (008): a plain Window and a plain ProgressBar, no Metro look.
+// Stand-in for MahApps.Metro's MetroWindow and MetroProgressBar (not the real library), for the
+// main program (008): a plain Window and a plain ProgressBar, no Metro look.
 using System.Windows;
 using System.Windows.Controls;
 

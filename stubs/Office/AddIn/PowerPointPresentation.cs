@@ -111,7 +111,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     /// <summary>The show's position; moving it raises the host's SlideShowNextSlide, going past
     /// the last slide ends the show (SlideShowEnd).</summary>
-    public class SlideShowView
+    public partial class SlideShowView
     {
         private readonly SlideShowWindow window;
 
@@ -184,7 +184,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         }
     }
 
-    public class DocumentWindow
+    public partial class DocumentWindow
     {
         internal DocumentWindow(Presentation presentation)
         {

@@ -42,7 +42,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         public IEnumerator GetEnumerator() { return slides.GetEnumerator(); }
     }
 
-    public class Slide
+    public partial class Slide
     {
         private readonly Slides owner;
 
@@ -130,7 +130,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         public IEnumerator GetEnumerator() { return shapes.GetEnumerator(); }
     }
 
-    public class Shape
+    public partial class Shape
     {
         private readonly Shapes owner;
 
@@ -217,7 +217,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         public object Object { get; } = new object();
     }
 
-    public class TextFrame
+    public partial class TextFrame
     {
         public TextRange TextRange { get; } = new TextRange();
     }

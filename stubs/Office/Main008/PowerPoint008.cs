@@ -96,6 +96,37 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public void Next() { view.Next(); }
     }
+
+    public partial class SlideShowView
+    {
+        public SlideNavigation SlideShowNavigation { get { return new SlideNavigation(this); } }
+    }
+
+    public partial class DocumentWindow
+    {
+        public int HWND { get { return 0; } }
+    }
+
+    public partial class TextFrame
+    {
+        public MsoTriState HasText { get { return string.IsNullOrEmpty(TextRange.Text) ? MsoTriState.msoFalse : MsoTriState.msoTrue; } }
+    }
+
+    public partial class Shape
+    {
+        public MsoTriState HasTextFrame
+        {
+            get { return Type == MsoShapeType.msoTextBox || Type == MsoShapeType.msoAutoShape ? MsoTriState.msoTrue : MsoTriState.msoFalse; }
+        }
+    }
+
+    public partial class Slide
+    {
+        public MsoTriState HasNotesPage { get { return MsoTriState.msoTrue; } }
+
+        /// <summary>The notes page: an empty slide of its own.</summary>
+        public SlideRange NotesPage { get { return new SlideRange { new Slide(Presentation.Slides) }; } }
+    }
 }
 
 namespace Microsoft.Office.Core
@@ -128,62 +159,25 @@ namespace Microsoft.Office.Interop.PowerPoint
     }
 }
 
-/// <summary>Members added to the 007 stand-in classes (extension members, since those classes are
-/// not partial). In the global namespace so callers that name the types in full see them too.</summary>
+/// <summary>Methods the main program (008) calls on the add-in's stand-in classes. In the global
+/// namespace so callers that name the types in full see them too.</summary>
 public static class PowerPoint008Extensions
 {
-    extension(Microsoft.Office.Interop.PowerPoint.SlideShowView view)
-    {
-        public Microsoft.Office.Interop.PowerPoint.SlideNavigation SlideShowNavigation { get { return new Microsoft.Office.Interop.PowerPoint.SlideNavigation(view); } }
+    /// <summary>Resumes the show at its current slide.</summary>
+    public static void Run(this Microsoft.Office.Interop.PowerPoint.SlideShowView view) { }
 
-        /// <summary>Resumes the show at its current slide.</summary>
-        public void Run() { }
+    public static void Activate(this Microsoft.Office.Interop.PowerPoint.DocumentWindow window) { }
+
+    public static void Delete(this Microsoft.Office.Interop.PowerPoint.ShapeRange range)
+    {
+        foreach (Microsoft.Office.Interop.PowerPoint.Shape s in range.ToArray()) s.Delete();
+        range.Clear();
     }
 
-    extension(Microsoft.Office.Interop.PowerPoint.DocumentWindow window)
+    /// <summary>No slide is rendered: writes an empty file where the picture was asked for.</summary>
+    public static void Export(this Microsoft.Office.Interop.PowerPoint._Slide slide, string FileName, string FilterName, int ScaleWidth = 0, int ScaleHeight = 0)
     {
-        public int HWND { get { return 0; } }
-
-        public void Activate() { }
-    }
-
-    extension(Microsoft.Office.Interop.PowerPoint.TextFrame frame)
-    {
-        public Microsoft.Office.Core.MsoTriState HasText { get { return string.IsNullOrEmpty(frame.TextRange.Text) ? Microsoft.Office.Core.MsoTriState.msoFalse : Microsoft.Office.Core.MsoTriState.msoTrue; } }
-    }
-
-    extension(Microsoft.Office.Interop.PowerPoint.Shape shape)
-    {
-        public Microsoft.Office.Core.MsoTriState HasTextFrame
-        {
-            get { return shape.Type == Microsoft.Office.Core.MsoShapeType.msoTextBox || shape.Type == Microsoft.Office.Core.MsoShapeType.msoAutoShape ? Microsoft.Office.Core.MsoTriState.msoTrue : Microsoft.Office.Core.MsoTriState.msoFalse; }
-        }
-    }
-
-    extension(Microsoft.Office.Interop.PowerPoint.ShapeRange range)
-    {
-        public void Delete()
-        {
-            foreach (Microsoft.Office.Interop.PowerPoint.Shape s in range.ToArray()) s.Delete();
-            range.Clear();
-        }
-    }
-
-    extension(Microsoft.Office.Interop.PowerPoint.Slide slide)
-    {
-        public Microsoft.Office.Core.MsoTriState HasNotesPage { get { return Microsoft.Office.Core.MsoTriState.msoTrue; } }
-
-        /// <summary>The notes page: an empty slide of its own.</summary>
-        public Microsoft.Office.Interop.PowerPoint.SlideRange NotesPage { get { return new Microsoft.Office.Interop.PowerPoint.SlideRange { new Microsoft.Office.Interop.PowerPoint.Slide(slide.Presentation.Slides) }; } }
-    }
-
-    extension(Microsoft.Office.Interop.PowerPoint._Slide slide)
-    {
-        /// <summary>No slide is rendered: writes an empty file where the picture was asked for.</summary>
-        public void Export(string FileName, string FilterName, int ScaleWidth = 0, int ScaleHeight = 0)
-        {
-            System.IO.File.WriteAllBytes(FileName, new byte[0]);
-        }
+        System.IO.File.WriteAllBytes(FileName, new byte[0]);
     }
 }
 
