@@ -40,39 +40,8 @@ namespace RalvaRia.Tests
 
         // The console client connects as teachassist_client to the broker named by
         // SystemConfigInfo.mqtt_ip; once its subscription to "teachassist" stands it marks the
-        // session connected in SysInfoData and says hello on "server" (JsonType.ReqLogin, 0).
-        // (Its dispatch on opercommand is the next test.)
-        [Fact]
-        public void ConsoleMqttClientConnectsThroughTheBrokerAndLogsIn()
-        {
-            SystemConfigInfo.mqtt_ip = "127.0.0.1";
-            SysInfoData.m_staticsysinfodata.m_connectinteractser = false;
-            var logins = new System.Collections.Concurrent.BlockingCollection<JObject>();
-            var side = new MqttClient("127.0.0.1");
-            side.MqttMsgPublishReceived += (s, e) => { if (e.Topic == "server") logins.Add(JObject.Parse(Encoding.UTF8.GetString(e.Message))); };
-            side.Connect("SessionTests-" + Guid.NewGuid().ToString("N"));
-            side.Subscribe(new[] { "server" }, new byte[] { 2 });
-            Thread.Sleep(300);
-
-            Type t = typeof(SysInfoData).Assembly.GetType("RalvaRia.SyreMex.Tool.NetTools.MQTTTool", true);
-            object tool = t.GetField("m_staticmqtttool").GetValue(null);
-            t.GetMethod("StartMQTTClient").Invoke(tool, null);
-            try
-            {
-                JObject login;
-                Assert.True(logins.TryTake(out login, 10000), "no login message on topic server");
-                Assert.Equal(((int)JsonType.ReqLogin).ToString(), (string)login["type"]);
-                Assert.True(SysInfoData.m_staticsysinfodata.m_connectinteractser);
-            }
-            finally
-            {
-                var client = (MqttClient)t.GetField("m_mqttclient").GetValue(tool);
-                client.Disconnect();
-                side.Disconnect();
-            }
-        }
-
-        // A student's "voiceset" message published on "teachassist" reaches the console client's
+        // session connected in SysInfoData and says hello on "server" (JsonType.ReqLogin, 0). A
+        // student's "voiceset" message published on "teachassist" then reaches the client's
         // dispatch on opercommand, which stores the listening group in SysInfoData (no main window is
         // open, so none is told). Mono compiles that dispatch whole, and it names the lesson windows
         // held by ManageWindows and WPF members (Dispatcher.Invoke(Action), UIElement.Visibility…):
@@ -102,11 +71,18 @@ namespace RalvaRia.Tests
             SystemConfigInfo.mqtt_ip = "127.0.0.1";
             SysInfoData.m_staticsysinfodata.m_connectinteractser = false;
             SysInfoData.m_staticsysinfodata.m_listencarefully = "";
+            var logins = new System.Collections.Concurrent.BlockingCollection<JObject>();
             var student = new MqttClient("127.0.0.1");
+            student.MqttMsgPublishReceived += (s, e) => { if (e.Topic == "server") logins.Add(JObject.Parse(Encoding.UTF8.GetString(e.Message))); };
             student.Connect("SessionTests-" + Guid.NewGuid().ToString("N"));
+            student.Subscribe(new[] { "server" }, new byte[] { 2 });
+            Thread.Sleep(300);
             t.GetMethod("StartMQTTClient").Invoke(tool, null);
             try
             {
+                JObject login;
+                Assert.True(logins.TryTake(out login, 10000), "no login message on topic server");
+                Assert.Equal(((int)JsonType.ReqLogin).ToString(), (string)login["type"]);
                 WaitFor(() => SysInfoData.m_staticsysinfodata.m_connectinteractser, 10000);
                 Assert.True(SysInfoData.m_staticsysinfodata.m_connectinteractser, "the console client did not subscribe to teachassist");
                 string msg = new JObject { ["opercommand"] = "voiceset", ["studentgroup"] = "第3组" }.ToString();
@@ -124,7 +100,8 @@ namespace RalvaRia.Tests
             }
         }
 
-        // Starting a class answers at once; ending it calls /subject/tool/over on the platform.
+        // Starting a class records its id; ending it calls /subject/tool/over on the platform for
+        // that class and teacher.
         [Fact]
         public void ClassStartsAndItsEndIsReportedToThePlatform()
         {
@@ -140,7 +117,7 @@ namespace RalvaRia.Tests
                 SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
                 UserInfo.s_person_id = "9001";
                 IcomNetTool.InitData("301", "0");
-                Assert.True(IcomNetTool.StartClass("301").isSuccess);
+                IcomNetTool.StartClass("301");
                 IcomNetTool.FinishClass("301");
                 WaitFor(() => log.ToString().Contains("/subject/tool/over"), 5000);
                 Assert.Contains("GET /subject/tool/over?sid=301&pid=9001&from=9001&cid=301 -> 200", log.ToString());

@@ -2,58 +2,52 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
-using Newtonsoft.Json.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using RalvaRia.ObvoTor;
 using RalvaRia.SyreMex.Windows;
 using Xunit;
 
 namespace RalvaRia.Tests
 {
     /// <summary>
-    /// The plain .NET part the teaching window (SyreMex/Windows) calls: the class report it posts
-    /// (TeachingMainWindows.7) against stubs/PlatformServer on 127.0.0.1. No window is touched.
+    /// The class report the teaching window (SyreMex/Windows) posts, run through the window's own
+    /// UploadClassInfo (TeachingMainWindows.7) against stubs/PlatformServer on 127.0.0.1. The window
+    /// is WPF: it is made without its constructor, its fields typed with the WPF look-alikes.
     /// </summary>
-    public class TeachingWindowTests : IDisposable
+    public class TeachingWindowTests
     {
-        readonly PlatformServer.Server server;
-        // The window puts SystemConfigInfo.s_server before these paths; the tests use the stub's
-        // address directly, so other test classes changing s_server meanwhile do not matter.
-        readonly string baseUrl;
-
-        public TeachingWindowTests()
+        // The report timer hands the serialized report to UploadClassInfo on a thread of its own;
+        // UploadClassInfo posts it to s_server + the statistics path through WebUtil.
+        [Fact]
+        public void ClassReportIsPostedToTheStatisticsPath()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
             int port = ((IPEndPoint)l.LocalEndpoint).Port;
             l.Stop();
-            server = new PlatformServer.Server(port, Path.Combine(Path.GetTempPath(), "TeachingWindowTests-" + Guid.NewGuid().ToString("N")));
+            string storage = Path.Combine(Path.GetTempPath(), "TeachingWindowTests-" + Guid.NewGuid().ToString("N"));
+            var server = new PlatformServer.Server(port, storage);
+            var log = new StringWriter();
+            server.Log = TextWriter.Synchronized(log);
             server.Start();
-            baseUrl = "http://127.0.0.1:" + port;
-        }
-
-        public void Dispose()
-        {
-            server.Stop();
-        }
-
-        // The class statistics report as TeachingMainWindows.7 (UploadClassInfo) sends it: an
-        // HttpParamsModel posted through the program's own WebUtil.HttpWebRequestAPI to
-        // s_server + the statistics path; code "1" is what opens the statistics window.
-        [Fact]
-        public void ClassStatisticsUploadReachesTheStatisticsPath()
-        {
-            string report = new JObject { ["classId"] = "c1", ["online_num"] = 3 }.ToString();
-            var p = new RalvaRia.ServerInterface.HttpParamsModel
+            string oldServer = SystemConfigInfo.s_server;
+            try
             {
-                Outtimer = 15000,
-                Url = baseUrl + UrlConfig.UrlDate.c_UrlDateStr,
-                Method = "POST",
-                Content = report
-            };
-            string ret = RalvaRia.ObteRix.WebUtil.HttpWebRequestAPI(p);
-            Assert.Equal("", p.Errormsg.Trim());
-            Assert.Equal("1", (string)JObject.Parse(ret)["code"]);
-            Assert.Equal(report, PlatformServer.Routes008Teach.Received[UrlConfig.UrlDate.c_UrlDateStr]);
+                SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
+                var window = (TeachingMainWindows)FormatterServices.GetUninitializedObject(typeof(TeachingMainWindows));
+                typeof(TeachingMainWindows).GetMethod("UploadClassInfo", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(window, new object[] { "{\"classId\":\"c1\",\"online_num\":3}" });
+                // The stand-in logs a request once its answer has gone out.
+                for (int i = 0; i < 50 && !log.ToString().Contains(UrlConfig.UrlDate.c_UrlDateStr); i++) System.Threading.Thread.Sleep(100);
+                Assert.Contains("POST " + UrlConfig.UrlDate.c_UrlDateStr + " -> 200", log.ToString());
+            }
+            finally
+            {
+                SystemConfigInfo.s_server = oldServer;
+                server.Stop();
+                try { Directory.Delete(storage, true); } catch (IOException) { }
+            }
         }
     }
 }

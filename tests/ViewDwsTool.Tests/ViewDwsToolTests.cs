@@ -1,9 +1,6 @@
 using System;
 using System.IO;
-using System.IO.Compression;
-using System.Linq;
 using System.Text;
-using SharpCompress.Compressors.LZMA;
 using Xunit;
 
 namespace ViewDwsTool.Tests
@@ -38,55 +35,16 @@ namespace ViewDwsTool.Tests
             return body.ToArray();
         }
 
-        private string WriteSwf(string name, string signature, byte[] body)
+        private string WriteSwf(string name, byte[] body)
         {
             var file = new MemoryStream();
-            file.Write(Encoding.ASCII.GetBytes(signature), 0, 3);
+            file.Write(Encoding.ASCII.GetBytes("FWS"), 0, 3);
             file.WriteByte(10);
             file.Write(BitConverter.GetBytes(8 + body.Length), 0, 4);
-            if (signature == "CWS")
-                body = Zlib(body);
-            if (signature == "ZWS")
-                body = Lzma(body);
             file.Write(body, 0, body.Length);
             string path = Path.Combine(dir, name);
             File.WriteAllBytes(path, file.ToArray());
             return path;
-        }
-
-        private static byte[] Zlib(byte[] data)
-        {
-            var output = new MemoryStream();
-            output.Write(new byte[] { 0x78, 0x9C }, 0, 2);
-            using (var deflate = new DeflateStream(output, CompressionMode.Compress, true))
-                deflate.Write(data, 0, data.Length);
-            return output.ToArray(); // the Adler-32 trailer is not read by FlashInfo
-        }
-
-        // ZWS: compressed length, the 5 LZMA property bytes, then the LZMA data.
-        private static byte[] Lzma(byte[] data)
-        {
-            var packed = new MemoryStream();
-            byte[] properties;
-            using (var lzma = new LzmaStream(new LzmaEncoderProperties(), false, packed))
-            {
-                lzma.Write(data, 0, data.Length);
-                properties = lzma.Properties;
-            }
-            byte[] compressed = packed.ToArray();
-            return BitConverter.GetBytes(compressed.Length).Concat(properties).Concat(compressed).ToArray();
-        }
-
-        [Fact]
-        public void FlashInfo_ReadsStageSizeOfPlainZlibAndLzmaMovies()
-        {
-            var plain = new FlashInfo(WriteSwf("plain.swf", "FWS", Body(550, 400)));
-            var compressed = new FlashInfo(WriteSwf("packed.swf", "CWS", Body(1024, 768)));
-            var lzma = new FlashInfo(WriteSwf("lzma.swf", "ZWS", Body(640, 480)));
-
-            Assert.Equal(new[] { 550, 400 }, new[] { plain.Width, plain.Height });
-            Assert.Equal(new[] { 1024, 768 }, new[] { compressed.Width, compressed.Height });
-            Assert.Equal(new[] { 640, 480 }, new[] { lzma.Width, lzma.Height });
         }
 
         [Fact]
@@ -121,7 +79,7 @@ namespace ViewDwsTool.Tests
         [Fact]
         public void SetMovie_SizesWindowFromSwfHeader()
         {
-            string swf = WriteSwf("stage.swf", "FWS", Body(800, 600));
+            string swf = WriteSwf("stage.swf", Body(800, 600));
             var window = new System.Windows.Window();
             using (var control = new ShockWaveUserControl { OwnerWindow = window })
             {

@@ -9,6 +9,7 @@ namespace System.Windows
         public Visibility Visibility { get { return Visibility.Visible; } }
     }
     public class RoutedEventArgs : EventArgs { }
+    public class UIPropertyMetadata { public UIPropertyMetadata(object defaultValue) { } }
 }
 namespace System.Windows.Ink { public class IncrementalStrokeHitTester { } public class Stroke { } public class StrokeCollection { } }
 namespace System.Windows.Media { public class MediaPlayer { } public class RotateTransform { } public class ScaleTransform { } public class SolidColorBrush { } }

@@ -3,7 +3,11 @@
 // behaviour and nothing of them runs.
 namespace System.Windows
 {
-    public class DependencyProperty { }
+    public class DependencyProperty
+    {
+        public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata) { return new DependencyProperty(); }
+    }
+    public class PropertyMetadata { }
     public struct Point { public double X; public double Y; }
     public struct Rect { public double X; public double Y; public double Width; public double Height; }
 }
@@ -17,7 +21,9 @@ namespace System.Windows.Threading
     {
         public DispatcherOperation BeginInvoke(Delegate method, params object[] args) { throw new NotSupportedException(); }
         public void Invoke(Action callback) { throw new NotSupportedException(); }
+        public object Invoke(DispatcherPriority priority, Delegate method) { throw new NotSupportedException(); }
     }
     public class DispatcherOperation { }
     public class DispatcherTimer { }
+    public enum DispatcherPriority { Background = 4 }
 }

@@ -1,0 +1,22 @@
+using Newtonsoft.Json.Linq;
+using RalvaRia.ObvoTor;
+
+namespace RalvaRia.Tests
+{
+    /// <summary>Signs the stand-in's teacher account in through its login route, as LoginWin's
+    /// access_token request does, and keeps the token it issued as the session's UserInfo.s_token.</summary>
+    static class StandInLogin
+    {
+        internal static void Teacher()
+        {
+            UserInfo.s_token = "";
+            var p = new RalvaRia.ServerInterface.HttpParamsModel
+            {
+                Method = "POST",
+                Url = SystemConfigInfo.s_server + "/oauth2.0/access_token",
+                Content = "{\"Account\":\"teacher1\",\"Password\":\"pwd1\"}"
+            };
+            UserInfo.s_token = (string)JObject.Parse(RalvaRia.ObteRix.WebUtil.HttpWebRequestAPI(p))["data"]["access_token"];
+        }
+    }
+}
