@@ -94,12 +94,12 @@ namespace RalvaRia.ObteRix
 
         #region 本地资源包
         /// <summary>
-        /// The RSA key (XML) that opens the resource key the server hands out (res_key). It is not
-        /// in the repository: a deployment has to set it, and until then RSADecrypt throws.
+        /// The RSA key (XML) that opens the resource key the server hands out (res_key). A
+        /// placeholder: a deployment has to set it, and until then RSADecrypt throws.
         /// </summary>
         public static string PrivateKey = "PRIVATE_KEY_PLACEHOLDER";
 
-        /// <summary>The AES key AESEnCode uses; not in the repository either.</summary>
+        /// <summary>The AES key AESEnCode uses; a placeholder, set by a deployment.</summary>
         public static string AESKey = "AES_KEY_PLACEHOLDER";
 
         /// <summary>Decrypts the Base64 text content with the RSA private key privateKey (XML).</summary>
@@ -361,28 +361,24 @@ namespace RalvaRia.ObteRix
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static GroupInfo GetGroupInfoByUser(string user)
         {
-            foreach (GroupInfo group in SysInfoData.m_staticsysinfodata.m_grouplist)
-            {
-                foreach (StudentInfo stu in group.StuList)
-                {
-                    if (stu.Login_Name == user)
-                    {
-                        return group;
-                    }
-                }
-            }
-            return null;
+            return GetGroupInfoOf(stu => stu.Login_Name == user);
         }
 
         /// <summary>The group the student with this person id belongs to, or null.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static GroupInfo GetGroupInfoByPersonId(string personId)
         {
+            return GetGroupInfoOf(stu => stu.Person_ID == personId);
+        }
+
+        /// <summary>The first group holding a student that match accepts, or null.</summary>
+        private static GroupInfo GetGroupInfoOf(Func<StudentInfo, bool> match)
+        {
             foreach (GroupInfo group in SysInfoData.m_staticsysinfodata.m_grouplist)
             {
                 foreach (StudentInfo stu in group.StuList)
                 {
-                    if (stu.Person_ID == personId)
+                    if (match(stu))
                     {
                         return group;
                     }
