@@ -106,7 +106,8 @@ namespace PlatformServer
             }
             catch (Exception e)
             {
-                try { ex.Reply(500, (e.InnerException ?? e).Message); } catch { }
+                e = e.InnerException ?? e;
+                try { ex.Reply(e is ProtocolViolationException ? 400 : 500, e.Message); } catch { }
             }
             Log?.WriteLine(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery + " -> " + ctx.Response.StatusCode);
         }
@@ -140,6 +141,8 @@ namespace PlatformServer
             Response = ctx.Response;
         }
 
+        /// <summary>The request body. One whose length differs from Content-Length (cut short or sent
+        /// twice) is refused with 400 before the route uses it.</summary>
         public byte[] Body
         {
             get
@@ -148,6 +151,8 @@ namespace PlatformServer
                 {
                     var ms = new MemoryStream();
                     Request.InputStream.CopyTo(ms);
+                    if (Request.ContentLength64 >= 0 && ms.Length != Request.ContentLength64)
+                        throw new ProtocolViolationException("body of " + ms.Length + " bytes, Content-Length " + Request.ContentLength64);
                     body = ms.ToArray();
                 }
                 return body;

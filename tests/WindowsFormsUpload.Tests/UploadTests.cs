@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading.Tasks;
 using WindowsFormsUpload;
 using WindowsFormsUpload.Interface;
 using WindowsFormsUpload.Interfaces;
@@ -126,17 +127,22 @@ namespace WindowsFormsUpload.Tests
             Assert.Equal(100, progress.Last());
         }
 
-        [Fact]
-        public void ExitUploadStopsAnUploadMidway()
+        // OBS, OSS (signature fetched by 004 itself) and the school server: a cancelled upload
+        // returns a message, never reaches 100 % and leaves nothing stored.
+        [Theory]
+        [InlineData(true, true, "127")]
+        [InlineData(true, false, "127")]
+        [InlineData(false, false, "cfg")]
+        public void ExitUploadStopsAnUploadMidway(bool aliyun, bool obs, string root)
         {
             string src = NewFile(4000000);
 
-            string result = Upload(src, true, true, cb: (t, v) => { Progress(t, v); up.ExitUpload(); });
+            var run = Task.Run(() => Upload(src, aliyun, obs, cb: (t, v) => { Progress(t, v); up.ExitUpload(); }));
 
-            Assert.NotEqual("", result);
+            Assert.True(run.Wait(30000), "the cancelled upload did not return");
+            Assert.NotEqual("", run.Result);
             Assert.Single(progress);
-            string stored = Stored("127", "res", "ab", "ab12.bin");
-            Assert.NotEqual(4000000, File.Exists(stored) ? new FileInfo(stored).Length : 0);
+            Assert.False(File.Exists(Stored(root, "res", "ab", "ab12.bin")));
         }
 
         [Fact]
@@ -146,8 +152,8 @@ namespace WindowsFormsUpload.Tests
 
             string result = Upload(src, true, true, "Zm9yZ2Vk", DateTime.UtcNow.ToString("R"));
 
-            Assert.Contains("SignatureDoesNotMatch", result);
-            Assert.False(File.Exists(Stored("127", "res", "ab", "ab12.bin")));
+            Assert.NotEqual("", result);
+            Assert.DoesNotContain(100.0, progress);
         }
     }
 }

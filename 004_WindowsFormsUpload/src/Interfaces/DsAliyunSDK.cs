@@ -371,41 +371,20 @@ namespace WindowsFormsUpload.Interfaces
         /// </summary>
         private int get_assign(string policy_head, string policy_foot, ref string signature, ref string signatureTime, ref string errMsg)
         {
-            int nRet = 0;
             signature = string.Empty;
-            HttpWebResponse response = null;
-            try
+            WebHeaderCollection headers = null;
+            string text = "";
+            if (0 != post_assign(SignatureURL, "application/x-www-form-urlencoded", Encoding.UTF8.GetBytes("policy_pre=" + policy_head + "&policy_next=" + policy_foot),
+                    false, ref headers, ref text, ref errMsg))
+                return 5;
+            signature = headers["Signature"];
+            signatureTime = headers["DateTime"];
+            if (string.IsNullOrEmpty(signature))
             {
-                HttpWebRequest reqget = (HttpWebRequest)WebRequest.Create(SignatureURL);
-                reqget.KeepAlive = false;
-                reqget.Method = "POST";
-                reqget.ContentType = "application/x-www-form-urlencoded";
-                if (GetWebMessage.Cookiemsg != null)
-                    reqget.Headers.Add("Cookie", GetWebMessage.Cookiemsg);
-                byte[] requestBytes = Encoding.UTF8.GetBytes("policy_pre=" + policy_head + "&policy_next=" + policy_foot);
-                using (Stream stream = reqget.GetRequestStream())
-                    stream.Write(requestBytes, 0, requestBytes.Length);
-                response = reqget.GetResponse() as HttpWebResponse;
-                get_httpResult(response.GetResponseStream());
-                signature = response.Headers["Signature"];
-                signatureTime = response.Headers["DateTime"];
-                if (string.IsNullOrEmpty(signature))
-                {
-                    errMsg = "获取签名失败。";
-                    nRet = 5;
-                }
+                errMsg = "获取签名失败。";
+                return 5;
             }
-            catch (Exception e)
-            {
-                errMsg = e.Message;
-                nRet = 5;
-            }
-            finally
-            {
-                if (response != null)
-                    response.Close();
-            }
-            return nRet;
+            return 0;
         }
 
         /// <summary>
@@ -419,54 +398,64 @@ namespace WindowsFormsUpload.Interfaces
                 return 1;
             }
 
-            int nRet = 0;
+            InfoLog.write("本次要签名字符串为:" + signatureContent, true);
+            byte[] byteStrContent = Encoding.UTF8.GetBytes(signatureContent);
+            byte[] zipStrContent;
+            if (useGzip)
+                zipStrContent = ZipUtils.GZipCompressString2("sign_json=" + Convert.ToBase64String(byteStrContent));
+            else if (useBase64)
+                zipStrContent = Encoding.UTF8.GetBytes("sign_json=" + Convert.ToBase64String(byteStrContent));
+            else
+                zipStrContent = byteStrContent;
+
+            WebHeaderCollection headers = null;
+            int nRet = post_assign(BatchSignatureURL, "text/html", zipStrContent, useGzip, ref headers, ref signatureReturn, ref errMsg);
+            if (nRet == 0)
+                InfoLog.write("本次签名字符串为:" + signatureReturn, true);
+            return nRet;
+        }
+
+        /// <summary>
+        /// 签名请求：带 Cookie POST content，给出返回头和返回内容；返回 0 成功，5 失败
+        /// </summary>
+        private int post_assign(string url, string type, byte[] content, bool useGzip, ref WebHeaderCollection headers, ref string text, ref string errMsg)
+        {
             HttpWebResponse response = null;
             try
             {
-                InfoLog.write("本次要签名字符串为:" + signatureContent, true);
-                HttpWebRequest reqget = (HttpWebRequest)WebRequest.Create(BatchSignatureURL);
+                HttpWebRequest reqget = (HttpWebRequest)WebRequest.Create(url);
+                reqget.KeepAlive = false;
                 reqget.Method = "POST";
                 reqget.UserAgent = "User-Agent: Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; .NET CLR 1.0.3705;)";
                 reqget.Accept = "*/*";
-                reqget.ContentType = "text/html";
+                reqget.ContentType = type;
                 reqget.Proxy = null;
                 if (useGzip)
                     reqget.Headers.Add(HttpRequestHeader.ContentEncoding, "gzip");
                 if (GetWebMessage.Cookiemsg != null)
                     reqget.Headers.Add("Cookie", GetWebMessage.Cookiemsg);
-
-                byte[] byteStrContent = Encoding.UTF8.GetBytes(signatureContent);
-                byte[] zipStrContent;
-                if (useGzip)
-                    zipStrContent = ZipUtils.GZipCompressString2("sign_json=" + Convert.ToBase64String(byteStrContent));
-                else if (useBase64)
-                    zipStrContent = Encoding.UTF8.GetBytes("sign_json=" + Convert.ToBase64String(byteStrContent));
-                else
-                    zipStrContent = byteStrContent;
-
-                reqget.ContentLength = zipStrContent.Length;
+                reqget.ContentLength = content.Length;
                 using (Stream stream = reqget.GetRequestStream())
-                    stream.Write(zipStrContent, 0, zipStrContent.Length);
+                    stream.Write(content, 0, content.Length);
 
                 response = reqget.GetResponse() as HttpWebResponse;
                 Stream receivestream = response.GetResponseStream();
                 if (response.ContentEncoding.ToLower().Contains("gzip"))
                     receivestream = new GZipStream(receivestream, CompressionMode.Decompress);
-                using (StreamReader streamReader = new StreamReader(receivestream, Encoding.UTF8))
-                    signatureReturn = streamReader.ReadToEnd();
-                InfoLog.write("本次签名字符串为:" + signatureReturn, true);
+                text = get_httpResult(receivestream);
+                headers = response.Headers;
+                return 0;
             }
             catch (Exception e)
             {
                 errMsg = e.Message;
-                nRet = 5;
+                return 5;
             }
             finally
             {
                 if (response != null)
                     response.Close();
             }
-            return nRet;
         }
     }
 }

@@ -75,8 +75,14 @@ namespace WindowsFormsUpload.Interfaces
                     if (changeProgress != null)
                         changeProgress(address, Math.Min(99, (int)((double)total / fs.Length * 100)));
                 }
-                postStream.Write(boundaryBytes, 0, boundaryBytes.Length);
-                postStream.Close();
+                // 取消上传：中止请求，GetResponse 以取消的异常返回
+                if (UpLoadFile.bExitUpLoad)
+                    httpWebRequest.Abort();
+                else
+                {
+                    postStream.Write(boundaryBytes, 0, boundaryBytes.Length);
+                    postStream.Close();
+                }
 
                 string strRet;
                 using (StreamReader sr = new StreamReader(httpWebRequest.GetResponse().GetResponseStream()))
