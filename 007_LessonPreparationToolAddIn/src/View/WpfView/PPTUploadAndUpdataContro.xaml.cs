@@ -458,7 +458,7 @@ namespace LessonPreparationToolAddIn.View.WpfView
                                    strUrl = LessonPreparationToolAddIn.ObvoTor.SystemConfigInfo.s_server + "/api/ssi/json/saveResource";
                                    if (GetWebMessage.WebMessageEx(strUrl,
                                        LessonPreparationToolAddIn.ObvoTor.UserInfo.s_cookie_message,
-                            ref jsonResult, ref strErrMessage, "POST", webStrQuest, false, 10000, "application/x-www-form-urlencoded;charset=UTF-8", string.Empty) != 0)
+                            ref jsonResult, ref strErrMessage, "POST", webStrQuest, false, 10000, "utf-8", string.Empty) != 0)
                                    {
                                        InfoLog.write("更新资源失败.原因为:" + strErrMessage + "，地址为" + strUrl + "|提交信息为" + webStrQuest + "|" + "返回信息为" + jsonResult, true);
                                    }
@@ -522,7 +522,7 @@ namespace LessonPreparationToolAddIn.View.WpfView
                                    // success.
                                    if (GetWebMessage.WebMessageEx(strUrl,
                                        LessonPreparationToolAddIn.ObvoTor.UserInfo.s_cookie_message,
-                            ref jsonResult, ref strErrMessage, "POST", webStrQuest, false, 10000, "application/x-www-form-urlencoded;charset=UTF-8", string.Empty) != 0)
+                            ref jsonResult, ref strErrMessage, "POST", webStrQuest, false, 10000, "utf-8", string.Empty) != 0)
                                    {
                                        InfoLog.write("插入资源失败.原因为:" + strErrMessage + "，地址为" + strUrl + "|提交信息为" + webStrQuest + "|" + "返回信息为" + jsonResult, true);
                                    }
@@ -581,7 +581,7 @@ namespace LessonPreparationToolAddIn.View.WpfView
                                                    strUrl = LessonPreparationToolAddIn.ObvoTor.SystemConfigInfo.s_server + "/api/ssi/json/saveSchemeAndResourcesForIns";
                                                    if (GetWebMessage.WebMessageEx(strUrl,
                                                        LessonPreparationToolAddIn.ObvoTor.UserInfo.s_cookie_message,
-                                            ref jsonResult, ref strErrMessage, "POST", webStrQuest, false, 10000, "application/x-www-form-urlencoded;charset=UTF-8", string.Empty) != 0)
+                                            ref jsonResult, ref strErrMessage, "POST", webStrQuest, false, 10000, "utf-8", string.Empty) != 0)
                                                    {
                                                        strErrMessage = string.Format("上传资源失败，请重新点击重试！");
                                                        InfoLog.write("与云端交互失败.原因为:" + strErrMessage + "，地址为" + strUrl + "|提交信息为" + webStrQuest + "|" + "返回信息为" + jsonResult, true);
@@ -635,7 +635,7 @@ namespace LessonPreparationToolAddIn.View.WpfView
                                                                        strUrl = LessonPreparationToolAddIn.ObvoTor.SystemConfigInfo.s_server + "/api/ssi/json/exitResourceForExam";
                                                                        if (GetWebMessage.WebMessageEx(strUrl,
                                                                            LessonPreparationToolAddIn.ObvoTor.UserInfo.s_cookie_message,
-                ref jsonResult, ref strErrMessage, "POST", webStrQuest, false, 10000, "application/x-www-form-urlencoded;charset=UTF-8", string.Empty) != 0)
+                ref jsonResult, ref strErrMessage, "POST", webStrQuest, false, 10000, "utf-8", string.Empty) != 0)
                                                                        {
                                                                            strErrMessage = string.Format("上传资源失败，请重新点击重试！");
                                                                            InfoLog.write("加入资源超时，原因值为" + strErrMessage + "，地址为" + strUrl + "|提交信息为" + webStrQuest + "|" + "返回信息为" + jsonResult, true);

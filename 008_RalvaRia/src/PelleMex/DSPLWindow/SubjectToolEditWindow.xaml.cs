@@ -887,11 +887,11 @@ namespace RalvaRia.PelleMex.DSPLWindow
             if (WindowsFormsUpload.Interface.GetWebMessage.WebMessageEx(strUrl,
                 UserInfo.s_cookie_message,
                 ref strReturn, ref errMsg,
-                "fileItem1",
+                "POST",
                 xmlStr,
                 false,
                 10000,
-                "TimeOut",
+                "utf-8",
                 String.Empty) != 0)
             {
                 InfoLog.write("上传文件" + errMsg + "_URL:" + strUrl + "-pData:" + xmlStr + "-" + strReturn, true);

@@ -549,7 +549,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
             // This posts the JSON body with a 10,000 timeout argument. A nonzero return is treated
             // as a transport failure.
             int ret = WindowsFormsUpload.Interface.GetWebMessage.WebMessageEx(sUrl, UserInfo.s_cookie_message, ref sResponseJson, ref errMsg,
-                "20000", pParam, false, 10000, "application/json", string.Empty);
+                "POST", pParam, false, 10000, "utf-8", string.Empty);
             if (ret != 0)
             {
                 InfoLog.write("InsertRes 1 :" + errMsg + "\r\n" + sUrl + "\r\n" + pParam + "\r\n" + sResponseJson, true);

@@ -55,7 +55,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
 				url = ObvoTor.SystemConfigInfo.s_server + "/DS_CustomCorrect/ReceiveStudentAnswer";
 				// The request times out after 10 seconds; a non-zero return is only logged and the
 				// response is still checked below.
-				int iret = WindowsFormsUpload.Interface.GetWebMessage.WebMessageEx(url, ObvoTor.UserInfo.s_cookie_message, ref res, ref res_msg, "application/json", outputParm, false, 10 * 1000, "POST", "");
+				int iret = WindowsFormsUpload.Interface.GetWebMessage.WebMessageEx(url, ObvoTor.UserInfo.s_cookie_message, ref res, ref res_msg, "POST", outputParm, false, 10 * 1000, "utf-8", "");
 				if (iret != 0)
 				{
 					InfoLog.write("UploadKeGuanAnws:" + res_msg + "::" + url + "::" + outputParm + "::" + res, true);
@@ -146,7 +146,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
 					inputParm.Append("\"ResourceType\":\"4\"}");
 					string outputParm = inputParm.ToString();
 					inputParm.Clear();
-					int iret = WindowsFormsUpload.Interface.GetWebMessage.WebMessageEx(provider_server, ObvoTor.UserInfo.s_cookie_message, ref res, ref res_msg, "application/json", outputParm, false, 10 * 1000, "POST", "");
+					int iret = WindowsFormsUpload.Interface.GetWebMessage.WebMessageEx(provider_server, ObvoTor.UserInfo.s_cookie_message, ref res, ref res_msg, "POST", outputParm, false, 10 * 1000, "utf-8", "");
 					if (iret != 0)
 					{
 						InfoLog.write("UpLoadZhuGuanAnws:" + res_msg + "::" + provider_server + "::" + outputParm + "::" + res, true);
