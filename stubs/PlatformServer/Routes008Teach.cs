@@ -1,9 +1,10 @@
 // Stand-in for the platform web API (not the real server): the calls of 008 RalvaRia's teaching
-// window, written from its callers. TeachingMainWindows.7 posts the class statistics (JSON) to
-// /classroom/statistics/save, the toolbar operation codes ({"actionlist":"","classes":[…]}) to
-// /classroom/statistics/behavior and the class-state heartbeat ({"client_id","status_flag",
-// "sc_user_id"}) to /classroom/state, and reads "code" ("1" = accepted) and, for the state,
-// "result" ("1" = the class was ended elsewhere). The callers send no cookie.
+// window, written from its callers. TeachingMainWindows.7 posts the class statistics (JSON with
+// "class_id") to /classroom/statistics/save, the toolbar operation codes ({"actionlist":"","classes":[…]})
+// to /classroom/statistics/behavior and the class state ({"client_id","status_flag","sc_user_id"};
+// status_flag 0 delete, 1 join, 2 heartbeat) to /classroom/state, and reads "code" ("1" = accepted)
+// and, for the state, "result" ("1" = the class was ended elsewhere). The callers send no cookie.
+// The reports, the operation codes and the classes (going on or ended) are kept here.
 using System.Collections.Generic;
 using System.Runtime.Serialization.Json;
 using System.Xml;
@@ -11,21 +12,23 @@ using System.Xml.Linq;
 
 namespace PlatformServer
 {
-    public static class Routes008Teach
+    static class Routes008Teach
     {
         const string Json = "application/json; charset=utf-8";
 
-        /// <summary>The last body each path received (tests read them).</summary>
-        public static readonly Dictionary<string, string> Received = new Dictionary<string, string>();
+        /// <summary>class_id -> the last statistics report posted for it.</summary>
+        static readonly Dictionary<string, string> Reports = new Dictionary<string, string>();
+        /// <summary>The operation codes posted, in order.</summary>
+        static readonly List<string> Behaviors = new List<string>();
+        /// <summary>Class id -> true once /subject/tool/over ended it, false while it is going on.</summary>
+        internal static readonly Dictionary<string, bool> Classes = new Dictionary<string, bool>();
 
         /// <summary>The request's JSON object as XML (JsonReaderWriterFactory's view), or null after a 400.</summary>
         static XElement ReadJson(Exchange ex)
         {
-            byte[] body = ex.Body;
-            lock (Received) Received[ex.Request.Url.AbsolutePath] = ex.BodyText;
             try
             {
-                using (XmlDictionaryReader r = JsonReaderWriterFactory.CreateJsonReader(body, XmlDictionaryReaderQuotas.Max))
+                using (XmlDictionaryReader r = JsonReaderWriterFactory.CreateJsonReader(ex.Body, XmlDictionaryReaderQuotas.Max))
                 {
                     XElement root = XElement.Load(r);
                     if ((string)root.Attribute("type") == "object") return root;
@@ -36,13 +39,24 @@ namespace PlatformServer
             return null;
         }
 
+        /// <summary>Keeps the report under its class_id; answers how many class reports are kept.</summary>
         [Route("POST", "/classroom/statistics/save")]
         static void SaveStatistics(Exchange ex)
         {
-            if (ReadJson(ex) == null) return;
-            ex.Reply(200, "{\"code\":\"1\"}", Json);
+            XElement body = ReadJson(ex);
+            if (body == null) return;
+            string id = (string)body.Element("class_id");
+            if (string.IsNullOrEmpty(id)) { ex.Reply(200, "{\"code\":\"3\",\"msg\":\"class_id expected\"}", Json); return; }
+            int count;
+            lock (Reports)
+            {
+                Reports[id] = ex.BodyText;
+                count = Reports.Count;
+            }
+            ex.Reply(200, "{\"code\":\"1\",\"count\":" + count + "}", Json);
         }
 
+        /// <summary>Keeps the posted operation codes; answers how many are kept.</summary>
         [Route("POST", "/classroom/statistics/behavior")]
         static void SaveBehavior(Exchange ex)
         {
@@ -50,20 +64,37 @@ namespace PlatformServer
             if (body == null) return;
             XElement classes = body.Element("classes");
             if (classes == null || (string)classes.Attribute("type") != "array") { ex.Reply(200, "{\"code\":\"3\",\"msg\":\"classes expected\"}", Json); return; }
-            ex.Reply(200, "{\"code\":\"1\"}", Json);
+            int count;
+            lock (Behaviors)
+            {
+                foreach (XElement code in classes.Elements()) Behaviors.Add((string)code);
+                count = Behaviors.Count;
+            }
+            ex.Reply(200, "{\"code\":\"1\",\"count\":" + count + "}", Json);
         }
 
+        /// <summary>A join, or a heartbeat of a class not yet known, records the class as going on; a
+        /// delete forgets it. "result" is "1" when /subject/tool/over has ended the class.</summary>
         [Route("POST", "/classroom/state")]
         static void ClassState(Exchange ex)
         {
             XElement body = ReadJson(ex);
             if (body == null) return;
-            if (string.IsNullOrEmpty((string)body.Element("client_id")) || string.IsNullOrEmpty((string)body.Element("status_flag")))
+            string id = (string)body.Element("client_id"), flag = (string)body.Element("status_flag");
+            if (string.IsNullOrEmpty(id) || string.IsNullOrEmpty(flag))
             {
                 ex.Reply(200, "{\"code\":\"3\",\"msg\":\"client_id and status_flag expected\"}", Json);
                 return;
             }
-            ex.Reply(200, "{\"code\":\"1\",\"result\":\"0\"}", Json);
+            bool ended;
+            lock (Classes)
+            {
+                Classes.TryGetValue(id, out ended);
+                if (flag == "0") Classes.Remove(id);
+                else if (flag == "1") Classes[id] = ended = false;
+                else if (!Classes.ContainsKey(id)) Classes[id] = false;
+            }
+            ex.Reply(200, "{\"code\":\"1\",\"result\":\"" + (ended ? "1" : "0") + "\"}", Json);
         }
     }
 }

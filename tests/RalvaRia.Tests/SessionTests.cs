@@ -124,7 +124,8 @@ namespace RalvaRia.Tests
             }
         }
 
-        // Starting a class answers at once; ending it calls /subject/tool/over on the platform.
+        // Starting a class answers at once; ending it calls /subject/tool/over on the platform, which
+        // then tells the class state heartbeat that the class was ended.
         [Fact]
         public void ClassStartsAndItsEndIsReportedToThePlatform()
         {
@@ -139,11 +140,20 @@ namespace RalvaRia.Tests
             {
                 SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
                 UserInfo.s_person_id = "9001";
+                // The class state heartbeat as the teaching window posts it (TeachingMainWindows.7
+                // UpdateClassState): at the start the class is going on, after its end "result" is "1".
+                Func<string> state = () => (string)JObject.Parse(RalvaRia.ObteRix.WebUtil.HttpWebRequestAPI(new RalvaRia.ServerInterface.HttpParamsModel
+                {
+                    Outtimer = 15000, Url = SystemConfigInfo.s_server + RalvaRia.SyreMex.Windows.UrlConfig.UrlDate.c_UrlClassState, Method = "POST",
+                    Content = new JObject { ["client_id"] = "301", ["status_flag"] = "2", ["sc_user_id"] = "9001" }.ToString()
+                }))["result"];
                 IcomNetTool.InitData("301", "0");
                 Assert.True(IcomNetTool.StartClass("301").isSuccess);
+                Assert.Equal("0", state());
                 IcomNetTool.FinishClass("301");
                 WaitFor(() => log.ToString().Contains("/subject/tool/over"), 5000);
                 Assert.Contains("GET /subject/tool/over?sid=301&pid=9001&from=9001&cid=301 -> 200", log.ToString());
+                Assert.Equal("1", state());
             }
             finally
             {

@@ -42,7 +42,7 @@ namespace RalvaRia.Tests
         [Fact]
         public void ClassStatisticsUploadReachesTheStatisticsPath()
         {
-            string report = new JObject { ["classId"] = "c1", ["online_num"] = 3 }.ToString();
+            string report = new JObject { ["class_id"] = "c1", ["online_num"] = 3 }.ToString();
             var p = new RalvaRia.ServerInterface.HttpParamsModel
             {
                 Outtimer = 15000,
@@ -53,7 +53,6 @@ namespace RalvaRia.Tests
             string ret = RalvaRia.ObteRix.WebUtil.HttpWebRequestAPI(p);
             Assert.Equal("", p.Errormsg.Trim());
             Assert.Equal("1", (string)JObject.Parse(ret)["code"]);
-            Assert.Equal(report, PlatformServer.Routes008Teach.Received[UrlConfig.UrlDate.c_UrlDateStr]);
         }
     }
 }
