@@ -9,13 +9,13 @@ namespace CefSharp
         public static string ChromiumVersion { get { return "stand-in"; } }
         public static string CefVersion { get { return "stand-in"; } }
         public static string CefSharpVersion { get { return "stand-in"; } }
-        public static bool IsInitialized { get; private set; }
+        static bool initialized;
 
         /// <summary>Only once per process, like the real one.</summary>
         public static bool Initialize(WinForms.CefSettings settings)
         {
-            if (IsInitialized) return false;
-            IsInitialized = true;
+            if (initialized) return false;
+            initialized = true;
             return true;
         }
 

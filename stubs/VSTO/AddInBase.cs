@@ -62,11 +62,8 @@ namespace Microsoft.Office.Tools
 
         protected AddInBase(Factory factory, IServiceProvider serviceProvider, string primaryCookie, string identifier)
         {
-            ItemFactory = factory;
             hostContext = serviceProvider;
         }
-
-        public Factory ItemFactory { get; }
 
         public event EventHandler Startup;
         public event EventHandler Shutdown;
@@ -98,9 +95,6 @@ namespace Microsoft.Office.Tools
 
         protected void BeginInit() { }
         protected void EndInit() { }
-
-        /// <summary>What the host asks for when a COM caller wants the add-in's object.</summary>
-        public object GetAutomationObject() { return RequestComAddInAutomationService(); }
 
         void Microsoft.VisualStudio.Tools.Applications.Runtime.IEntryPoint.Initialize(IServiceProvider context)
         {

@@ -30,7 +30,6 @@ namespace Microsoft.Office.Tools.Ribbon
     public interface RibbonButton : RibbonControl
     {
         Image Image { get; set; }
-        bool ShowImage { get; set; }
         event RibbonControlEventHandler Click;
     }
 
@@ -38,7 +37,6 @@ namespace Microsoft.Office.Tools.Ribbon
     {
         bool Checked { get; set; }
         Image Image { get; set; }
-        bool ShowImage { get; set; }
         event RibbonControlEventHandler Click;
     }
 
@@ -46,7 +44,6 @@ namespace Microsoft.Office.Tools.Ribbon
     {
         bool Checked { get; set; }
         Image Image { get; set; }
-        bool ShowImage { get; set; }
         IList<RibbonControl> Items { get; }
         event RibbonControlEventHandler Click;
     }
@@ -98,7 +95,6 @@ namespace Microsoft.Office.Tools.Ribbon
     public abstract class RibbonControlItem : RibbonComponentItem, RibbonControl, RibbonControlEventArgs
     {
         public Image Image { get; set; }
-        public bool ShowImage { get; set; }
         public RibbonControl Control { get { return this; } }
 
         public event RibbonControlEventHandler Click;

@@ -1,14 +1,14 @@
 // Stand-in for the CefSharp members the main program (008) calls on the browser, its host and
-// the Cef class (not the real library). Nothing is rendered: zoom and frame rate are kept as
-// values, a load ends at once (LoadingStateChanged with IsLoading false follows FrameLoadEnd),
-// the cookie manager holds no cookies.
+// the Cef class (not the real library). Nothing is rendered: the zoom is not kept, the frame rate
+// is kept as a value, a load ends at once (LoadingStateChanged with IsLoading false follows
+// FrameLoadEnd), the cookie manager holds no cookies.
 using System;
 
 namespace CefSharp
 {
     public static partial class Cef
     {
-        public static void Shutdown() { IsInitialized = false; }
+        public static void Shutdown() { initialized = false; }
 
         public static ICookieManager GetGlobalCookieManager() { return new CookieManager(); }
     }
@@ -48,8 +48,6 @@ namespace CefSharp.WinForms
         private EventHandler<LoadingStateChangedEventArgs> loadingStateChanged;
         private bool loadingStateHooked;
 
-        public double ZoomLevel { get; private set; }
-
         public event EventHandler<FrameLoadStartEventArgs> FrameLoadStart;
 
         public event EventHandler<LoadingStateChangedEventArgs> LoadingStateChanged
@@ -64,7 +62,7 @@ namespace CefSharp.WinForms
             remove { loadingStateChanged -= value; }
         }
 
-        public void SetZoomLevel(double zoomLevel) { ZoomLevel = zoomLevel; }
+        public void SetZoomLevel(double zoomLevel) { }
 
         public void Stop() { }
 

@@ -1,6 +1,6 @@
 // Stand-in for the CefSharp focus, keyboard and scheme-handler types the main program (008)
-// implements or calls (not the real library). Nothing calls the handlers; ResourceHandler only
-// wraps what it is given.
+// implements or calls (not the real library). Nothing calls the handlers, and nothing reads a
+// ResourceHandler: it keeps nothing of what it is given.
 using System.IO;
 using System.Net;
 
@@ -35,19 +35,14 @@ namespace CefSharp
 
     public partial class ResourceHandler : IResourceHandler
     {
-        public Stream Stream { get; private set; }
-        public string MimeType { get; private set; }
-        public HttpStatusCode StatusCode { get; private set; } = HttpStatusCode.OK;
-        public string ErrorMessage { get; private set; }
-
         public static IResourceHandler FromStream(Stream stream, string mimeType, bool autoDisposeStream)
         {
-            return new ResourceHandler { Stream = stream, MimeType = mimeType };
+            return new ResourceHandler();
         }
 
         public static IResourceHandler ForErrorMessage(string error, HttpStatusCode statusCode)
         {
-            return new ResourceHandler { ErrorMessage = error, StatusCode = statusCode, MimeType = "text/html" };
+            return new ResourceHandler();
         }
 
         public static string GetMimeType(string extension)
