@@ -37,7 +37,7 @@ namespace RalvaRia.Tests
                 SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
                 var window = (TeachingMainWindows)FormatterServices.GetUninitializedObject(typeof(TeachingMainWindows));
                 typeof(TeachingMainWindows).GetMethod("UploadClassInfo", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(window, new object[] { "{\"classId\":\"c1\",\"online_num\":3}" });
+                    .Invoke(window, new object[] { "{\"class_id\":\"c1\",\"online_num\":3}" });
                 // The stand-in logs a request once its answer has gone out.
                 for (int i = 0; i < 50 && !log.ToString().Contains(UrlConfig.UrlDate.c_UrlDateStr); i++) System.Threading.Thread.Sleep(100);
                 Assert.Contains("POST " + UrlConfig.UrlDate.c_UrlDateStr + " -> 200", log.ToString());
