@@ -24,11 +24,31 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow
 	/// <summary>
 	/// ClassInfoWindow.xaml 的交互逻辑
 	/// </summary>
-	public partial class ClassInfoWindow : Window, System.Windows.Markup.IComponentConnector
+	public class ClassInfoWindow : Window, System.Windows.Markup.IComponentConnector
 	{
 		private Timer m_timer;
 
 		private int m_time;
+
+		internal Button m_close1btn;
+
+		internal ImageBrush Img_Teacher_Photo;
+
+		internal TextBlock Txt_Teacher_Name;
+
+		internal TextBlock Txt_Teacher_LoginName;
+
+		internal TextBlock Txt_Teacher_School;
+
+		internal Button switchLoginButton;
+
+		internal TextBlock Txt_ClassName;
+
+		internal TextBlock Txt_StartClassTimeName;
+
+		internal TextBlock Txt_AleadyStartClassTimeName;
+
+		private bool _contentLoaded;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public ClassInfoWindow()
@@ -187,7 +207,67 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow
 		{
 		}
 
-		// The named elements, InitializeComponent and Connect were the decompiled output of the markup
-		// compiler; they are generated from ClassInfoWindow.xaml.
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		[DebuggerNonUserCode]
+		public void InitializeComponent()
+		{
+			if (this._contentLoaded)
+			{
+				return;
+			}
+			this._contentLoaded = true;
+			Uri resourceLocator = new Uri("/RalvaRia;component/syremex/windows/interactionwindow/classinfowindow.xaml", UriKind.Relative);
+			Application.LoadComponent(this, resourceLocator);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		[DebuggerNonUserCode]
+		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+		{
+			switch (connectionId)
+			{
+			case 1:
+				((ClassInfoWindow)target).Closing += this.OnWindowClosing;
+				((ClassInfoWindow)target).Loaded += this.Window_Loaded;
+				return;
+			case 2:
+				((Border)target).MouseLeftButtonDown += this.OnBackGroundMouseDown;
+				return;
+			case 3:
+				this.m_close1btn = (Button)target;
+				this.m_close1btn.Click += this.OnClick_Closebtn;
+				return;
+			case 4:
+				this.Img_Teacher_Photo = (ImageBrush)target;
+				return;
+			case 5:
+				this.Txt_Teacher_Name = (TextBlock)target;
+				return;
+			case 6:
+				this.Txt_Teacher_LoginName = (TextBlock)target;
+				return;
+			case 7:
+				this.Txt_Teacher_School = (TextBlock)target;
+				return;
+			case 8:
+				this.switchLoginButton = (Button)target;
+				this.switchLoginButton.Click += this.OnSwitchLogin;
+				return;
+			case 9:
+				this.Txt_ClassName = (TextBlock)target;
+				return;
+			case 10:
+				this.Txt_StartClassTimeName = (TextBlock)target;
+				return;
+			case 11:
+				this.Txt_AleadyStartClassTimeName = (TextBlock)target;
+				return;
+			default:
+				this._contentLoaded = true;
+				return;
+			}
+		}
 	}
 }

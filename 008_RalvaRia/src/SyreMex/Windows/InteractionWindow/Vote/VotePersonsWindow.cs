@@ -20,7 +20,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
 	/// <summary>
 	/// VotePersonsWindow.xaml 的交互逻辑
 	/// </summary>
-	public partial class VotePersonsWindow : Window, System.IDisposable, System.Windows.Markup.IComponentConnector
+	public class VotePersonsWindow : Window, System.IDisposable, System.Windows.Markup.IComponentConnector
 	{
 		private bool m_clickclosebtn;
 
@@ -37,6 +37,20 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
 		private bool m_doubleclick;
 
 		public bool IsDisposed;
+
+		internal Label TitleName;
+
+		internal Button m_closebtn;
+
+		internal Button m_maximizebtn;
+
+		internal Path m_maxpath;
+
+		internal ScrollViewer m_scro;
+
+		internal WrapPanel m_stupanel;
+
+		private bool _contentLoaded;
 
 		public List<string> VotePersonList
 		{
@@ -324,7 +338,68 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
 			}
 		}
 
-		// The named elements, InitializeComponent and Connect were the decompiled output of the markup
-		// compiler; they are generated from VotePersonsWindow.xaml.
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		[DebuggerNonUserCode]
+		public void InitializeComponent()
+		{
+			if (this._contentLoaded)
+			{
+				return;
+			}
+			this._contentLoaded = true;
+			Uri resourceLocator = new Uri("/RalvaRia;component/syremex/windows/interactionwindow/vote/votepersonswindow.xaml", UriKind.Relative);
+			Application.LoadComponent(this, resourceLocator);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		[DebuggerNonUserCode]
+		internal Delegate _CreateDelegate(System.Type delegateType, string handler)
+		{
+			return Delegate.CreateDelegate(delegateType, this, handler);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		[DebuggerNonUserCode]
+		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+		{
+			switch (connectionId)
+			{
+			case 1:
+				((VotePersonsWindow)target).Closing += this.OnWindowClosing;
+				((VotePersonsWindow)target).SizeChanged += this.OnSizeChanged_Window;
+				((VotePersonsWindow)target).Closed += this.Window_Closed;
+				((VotePersonsWindow)target).IsVisibleChanged += this.Window_IsVisibleChanged;
+				return;
+			case 2:
+				this.TitleName = (Label)target;
+				this.TitleName.MouseDoubleClick += this.OnMouseDoubleClick_TitleName;
+				this.TitleName.MouseLeftButtonDown += this.OnMouseLeftButtonDown_TitleName;
+				this.TitleName.MouseMove += this.OnMouseMove_TitleName;
+				return;
+			case 3:
+				this.m_closebtn = (Button)target;
+				this.m_closebtn.Click += this.OnMouseClickCloseBtn;
+				return;
+			case 4:
+				this.m_maximizebtn = (Button)target;
+				this.m_maximizebtn.Click += this.OnMouseClickMaxBtn;
+				return;
+			case 5:
+				this.m_maxpath = (Path)target;
+				return;
+			case 6:
+				this.m_scro = (ScrollViewer)target;
+				return;
+			case 7:
+				this.m_stupanel = (WrapPanel)target;
+				return;
+			default:
+				this._contentLoaded = true;
+				return;
+			}
+		}
 	}
 }
