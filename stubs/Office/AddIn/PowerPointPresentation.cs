@@ -1,10 +1,12 @@
 // Stand-in for the PowerPoint presentation, slide show and window members 007's add-in calls
 // (Microsoft.Office.Interop.PowerPoint). Not the real Office interop library and not PowerPoint:
-// slides are counted from the file's ppt/slides/slideN.xml entries, nothing is rendered, SaveAs
-// copies the file.
+// slides are counted from the file's ppt/slides/slideN.xml entries and the slide size is read from
+// its ppt/presentation.xml, nothing is rendered, SaveAs copies the file.
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Runtime.InteropServices;
+using System.Xml;
 using Microsoft.Office.Core;
 
 namespace Microsoft.Office.Interop.PowerPoint
@@ -21,6 +23,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         private SlideShowWindow showWindow;
         private DocumentWindows windows;
         private CustomXMLParts customXMLParts;
+        private PageSetup pageSetup;
 
         public Application Application { get { return Application.Current; } }
 
@@ -57,7 +60,8 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public CustomerData CustomerData { get; } = new CustomerData();
 
-        public PageSetup PageSetup { get; } = new PageSetup();
+        /// <summary>The slide size of the deck (ppt/presentation.xml's &lt;p:sldSz&gt;).</summary>
+        public PageSetup PageSetup { get { return pageSetup ?? (pageSetup = new PageSetup(path)); } }
 
         public DocumentWindows Windows { get { return windows ?? (windows = new DocumentWindows(this)); } }
 
@@ -159,10 +163,27 @@ namespace Microsoft.Office.Interop.PowerPoint
         }
     }
 
+    /// <summary>The slide size in points, read from the deck's &lt;p:sldSz cx cy&gt; (EMU, 12700 per
+    /// point); a deck without one has PowerPoint's 4:3 default, 720x540.</summary>
     public class PageSetup
     {
-        public float SlideWidth { get; set; } = 720;
-        public float SlideHeight { get; set; } = 540;
+        internal PageSetup(string deck)
+        {
+            using (ZipArchive zip = ZipFile.OpenRead(deck))
+            {
+                ZipArchiveEntry entry = zip.GetEntry("ppt/presentation.xml");
+                if (entry == null) return;
+                XmlDocument doc = new XmlDocument();
+                using (Stream s = entry.Open()) doc.Load(s);
+                XmlElement size = (XmlElement)doc.GetElementsByTagName("sldSz", "http://schemas.openxmlformats.org/presentationml/2006/main")[0];
+                if (size == null) return;
+                SlideWidth = long.Parse(size.GetAttribute("cx")) / 12700f;
+                SlideHeight = long.Parse(size.GetAttribute("cy")) / 12700f;
+            }
+        }
+
+        public float SlideWidth { get; } = 720;
+        public float SlideHeight { get; } = 540;
     }
 
     public class DocumentWindows

@@ -1,7 +1,8 @@
 // Stand-in for the PowerPoint slide and shape members 007's add-in calls
 // (Microsoft.Office.Interop.PowerPoint: Slides, Slide, Shapes, Shape, ShapeRange, SlideRange,
 // action settings, customer data). Not the real Office interop library: plain objects that keep
-// what the add-in adds and sets; nothing is drawn and no OLE/ActiveX control is created.
+// what the add-in adds and sets (each shape added is reported on the console); nothing is drawn
+// and no OLE/ActiveX control is created.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -93,15 +94,22 @@ namespace Microsoft.Office.Interop.PowerPoint
             Shape s = new Shape(this, type) { Left = left, Top = top, Width = width, Height = height };
             s.Name = type + " " + (shapes.Count + 1);
             shapes.Add(s);
+            Console.WriteLine("PowerPoint stand-in: slide " + slide.SlideIndex + ": added " + type + " at " + left + "," + top + " size " + width + "x" + height);
             return s;
         }
 
         internal void Remove(Shape shape) { shapes.Remove(shape); }
         internal Slide Slide { get { return slide; } }
 
+        /// <summary>A width or height of -1 takes the picture's own size (pixels at its resolution, in points).</summary>
         public Shape AddPicture(string FileName, MsoTriState LinkToFile, MsoTriState SaveWithDocument, float Left, float Top, float Width = -1, float Height = -1)
         {
             if (!System.IO.File.Exists(FileName)) throw new COMException("PowerPoint stand-in: no picture " + FileName);
+            using (System.Drawing.Image picture = System.Drawing.Image.FromFile(FileName))
+            {
+                if (Width == -1) Width = picture.Width * 72f / picture.HorizontalResolution;
+                if (Height == -1) Height = picture.Height * 72f / picture.VerticalResolution;
+            }
             return Add(MsoShapeType.msoPicture, Left, Top, Width, Height);
         }
 
@@ -147,7 +155,9 @@ namespace Microsoft.Office.Interop.PowerPoint
         public string Title { get; set; }
         public string AlternativeText { get; set; }
         public MsoShapeType Type { get; }
-        public MsoAutoShapeType AutoShapeType { get; set; } = MsoAutoShapeType.msoShapeNotPrimitive;
+        /// <summary>The geometry of the shape: every kind this stand-in adds (picture, media, OLE
+        /// object, text box) has a rectangular frame, as in PowerPoint.</summary>
+        public MsoAutoShapeType AutoShapeType { get { return MsoAutoShapeType.msoShapeRectangle; } }
         public float Left { get; set; }
         public float Top { get; set; }
         public float Width { get; set; }
