@@ -166,8 +166,15 @@ namespace LessonPreparationToolAddIn
             /// <summary>CUSTOM: the platform's login JSON (LoginModel), handed over after it logged in.</summary>
             public const string LoginMessage = "returnLoginMessage";
             public const string SendToOffice = "sendToOffice";
-            /// <summary>CUSTOM: the resource JSON ImpleInsertResourceControl reads.</summary>
+            /// <summary>The tool browser's reports of what its pages chose (CUSTOM: its JSON, read by ImpleInsertResourceControl).</summary>
             public const string InsertResource = "InsertResource";
+            public const string InsertHtmlTool = "InsertHtmlTool";
+            public const string ExternalInsertHtmlTool = "ExternalInsertHtmlTool";
+            public const string AddSubjectTool = "MSG_ADD_SUBJECTMUTIABLE_TOOL";
+            public const string InsertQuestion = "-6";
+            public const string MaterialImage = "SOURCEMATERIALCOMPLETIONRESULTSIMAGE";
+            public const string MaterialPpt = "SOURCEMATERIALCOMPLETIONRESULTSPPT";
+            public const string DownResult = "dsapp.downresult";
             public const string InsertSZResource = "InsertSZResource";
             public const string TeachTool = "TeachTool";
             public const string TeachToolModel = "TeachToolModel";
@@ -204,7 +211,24 @@ namespace LessonPreparationToolAddIn
                             InitialUiFromCRM(lfs.s_login_model.Crm_info.Result_info.Product_list);
                         break;
                     case AddInCommand.InsertResource:
-                        new ImpleInsertResourceControl().Analysis(custom);
+                        new ImpleInsertResourceControl().AnalysisMaterial(custom, "Resource", "File", "Path", "ResType", "Title");
+                        break;
+                    case AddInCommand.MaterialImage:
+                    case AddInCommand.MaterialPpt:
+                        new ImpleInsertResourceControl().AnalysisMaterial(custom, "allfiles", "file", "fileid", "filetype", "filename");
+                        break;
+                    case AddInCommand.DownResult:
+                        new ImpleInsertResourceControl().AnalysisMaterial(custom, "result", "path", "folderpath", "restype", "title");
+                        break;
+                    case AddInCommand.InsertHtmlTool:
+                    case AddInCommand.ExternalInsertHtmlTool:
+                        new ImpleInsertResourceControl().AnalysisHtmlTool(custom);
+                        break;
+                    case AddInCommand.AddSubjectTool:
+                        new ImpleInsertResourceControl().AnalysisSubjectTool(custom);
+                        break;
+                    case AddInCommand.InsertQuestion:
+                        new ImpleInsertResourceControl().AnalysisQuestion(custom);
                         break;
                     case AddInCommand.InsertSZResource:
                         new ImpleInsertResourceControl().SZAnalysis(custom);

@@ -12,6 +12,7 @@ using LessonPreparationToolAddIn.Model.Login;
 using LessonPreparationToolAddIn.ObvoTor;
 using Microsoft.Office.Core;
 using LessonPreparationToolAddIn.LoginDownLoad;
+using Newtonsoft.Json.Linq;
 
 namespace LessonPreparationToolAddIn.UDPHandler.UdpAnalysis
 {
@@ -311,6 +312,71 @@ namespace LessonPreparationToolAddIn.UDPHandler.UdpAnalysis
             this.addResourceControl.AddinHTMLToolHyperLinkAPI(recive.Data[0].PngName, recive.Data[0].Showurl, strs[0], recive.Data[0].ResName);
         }
         #endregion html tool
+
+        #region tool browser reports
+        /// <summary>
+        /// HTML5 tool (InsertHtmlTool, ExternalInsertHtmlTool): {param:[{url (base64), datachecksum
+        /// (the picture file), title, cusdata ("id,title")}]}; param may also come as the page's
+        /// base64 text of that list.
+        /// </summary>
+        public void AnalysisHtmlTool(string param)
+        {
+            foreach (JToken item in List(JObject.Parse(param)["param"]))
+            {
+                InsertHTMLTool(Recive(new ReciveData { Showurl = (string)item["url"], PngName = (string)item["datachecksum"], ResName = (string)item["title"], User_data = (string)item["cusdata"] }));
+            }
+        }
+
+        /// <summary>
+        /// Subject tool made in the tool editor (MSG_ADD_SUBJECTMUTIABLE_TOOL): {items:[{htmlUrl,
+        /// imgpath, resourcedata}]}, resourcedata being the tool's id followed by the other fields
+        /// of a JSON object (…","resourcecontentname":"title).
+        /// </summary>
+        public void AnalysisSubjectTool(string param)
+        {
+            foreach (JToken item in JObject.Parse(param)["items"])
+            {
+                JObject res = JObject.Parse("{\"id\":\"" + (string)item["resourcedata"] + "\"}");
+                InsertHTMLTool(Recive(new ReciveData { Showurl = (string)item["htmlUrl"], PngName = (string)item["imgpath"], ResName = (string)res["resourcecontentname"] ?? "", User_data = (string)res["id"] }));
+            }
+        }
+
+        /// <summary>Exercises ("-6"): {type, list:[{showUrl, jiheID (the picture file), pngHeight, pngWidth}]}.</summary>
+        public void AnalysisQuestion(string param)
+        {
+            JObject o = JObject.Parse(param);
+            ReciveParameterModel recive = new ReciveParameterModel { Type = (string)o["type"] };
+            foreach (JToken q in o["list"])
+            {
+                recive.Data.Add(new ReciveData { Showurl = (string)q["showUrl"], PngName = (string)q["jiheID"], pngHeight = (string)q["pngHeight"] ?? "", pngWidth = (string)q["pngWidth"] ?? "" });
+            }
+            InsertQuestion(recive);
+        }
+
+        /// <summary>
+        /// A downloaded or linked material: the list under LIST, each entry naming the file (or
+        /// link), its picture, its type and its title under its sender's keys.
+        /// </summary>
+        public void AnalysisMaterial(string param, string list, string file, string picture, string type, string title)
+        {
+            foreach (JToken f in List(JObject.Parse(param)[list]))
+            {
+                InsertMaterial(Recive(new ReciveData { Showurl = (string)f[file], PngName = (string)f[picture] ?? "", PngType = (string)f[type] ?? "", ResName = (string)f[title] ?? "" }));
+            }
+        }
+
+        private static JToken List(JToken list)
+        {
+            return list.Type == JTokenType.String ? JArray.Parse(StaticFunctionHelper.Base64ToStr((string)list)) : list;
+        }
+
+        private static ReciveParameterModel Recive(ReciveData data)
+        {
+            ReciveParameterModel recive = new ReciveParameterModel();
+            recive.Data.Add(data);
+            return recive;
+        }
+        #endregion tool browser reports
 
         public void AnalysisTeachTool(string param)
         {
