@@ -1,4 +1,5 @@
 using ToolBrowser.ObteRix;
+using ToolBrowser.CommanForm;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -96,6 +97,35 @@ namespace ToolBrowser
             // only once it is actually shown.
             AddForm(this);
 
+        }
+
+        /// <summary>
+        /// 打开专属学科工具编辑页面
+        /// </summary>
+        /// <param name="url"></param>
+        /// <param name="IMGUrl"></param>
+        /// <param name="tittle"></param>
+        /// <param name="type"></param>
+        /// <param name="imgpath"></param>
+        public void OpenEditSubjectToolAPI(string url, string IMGUrl, string tittle = "学科工具", string type = "dws", string imgpath = "")
+        {
+            try
+            {
+
+                SubjectToolEditForm frm = new SubjectToolEditForm();
+                frm.TittleStr = tittle;
+                frm.InsertType = type;
+                frm.url = url;
+                frm.strDownIMG = IMGUrl;
+                frm.Tag = frm;
+                frm.OwnerWindow = this as SourceMaterialForm;
+                frm.strimgPath = imgpath;
+                frm.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                InfoLog.write("打开专属学科工具编辑页面：" + ex.Message, true);
+            }
         }
     }
 }

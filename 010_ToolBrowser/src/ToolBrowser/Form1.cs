@@ -66,16 +66,18 @@ namespace ToolBrowser
                 BaseForm form = null;
                 switch (command)
                 {
-                    case SK_INFOID:
+                    case SK_INFOID:       //课堂测试页（StaticURL.strClassroomTestURL）
                         form = new TestForm { url = url };
                         break;
-                    case SC_INFOID:
-                    case NT_INFOID:
-                    case DZBB_INFOID:
-                        form = new HtmlToolForm { url = url };
-                        break;
+                    case SC_INFOID:       //素材库（StaticURL.strSCURL）
                     case XKHD_INFO:
                         form = new SourceMaterialForm { url = url };
+                        break;
+                    case NT_INFOID:       //学科工具（StaticURL.strSubjectToolURL）
+                        form = new SubjectToolForm { url = url };
+                        break;
+                    case DZBB_INFOID:
+                        form = new HtmlToolForm { url = url };
                         break;
                     case ToolID:
                     case ToolURL:
@@ -91,11 +93,13 @@ namespace ToolBrowser
                             f.WindowState = FormWindowState.Normal;
                         }
                         break;
-                    case UPData_information:
+                    case UPData_information:    //退出登录、关闭PPT：关闭窗体并退出程序
                         for (int i = StaticParam.baseForms.Count - 1; i >= 0; i--)
                         {
                             StaticParam.baseForms[i].Close();
                         }
+                        InfoLog.write("退出程序", true);
+                        Application.Exit();
                         break;
                 }
                 if (form != null)

@@ -56,8 +56,8 @@ namespace ToolBrowser.CommanForm
                 o.Add("Addr", "");
                 JArray array = new JArray();
                 JObject o1 = new JObject();
-                o1.Add("File", msg.tag.Substring(msg.tag.LastIndexOfAny(new char[] { '\\', '/' }) + 1));
-                o1.Add("Path", msg.tag);
+                o1.Add("File", msg.tag);
+                o1.Add("Path", "");
                 o1.Add("Title", msg.strfilename);
                 o1.Add("ResType", msg.strResType);
                 o1.Add("Param", msg.AppendParam);
@@ -68,27 +68,6 @@ namespace ToolBrowser.CommanForm
             catch (Exception ex)
             {
                 InfoLog.write("SubjectToolForm NotifyProce：" + ex.Message, true);
-            }
-        }
-
-        /// <summary>
-        /// 打开专属学科工具编辑页面
-        /// </summary>
-        public void OpenEditSubjectToolAPI(string url, string IMGUrl, string tittle = "学科工具", string type = "dws", string imgpath = "")
-        {
-            try
-            {
-                SubjectToolEditForm frm = new SubjectToolEditForm();
-                frm.TittleStr = tittle;
-                frm.InsertType = type;
-                frm.url = url;
-                frm.strDownIMG = IMGUrl;
-                frm.strimgPath = imgpath;
-                frm.ShowDialog();
-            }
-            catch (Exception ex)
-            {
-                InfoLog.write("打开专属学科工具编辑页面：" + ex.Message, true);
             }
         }
     }
