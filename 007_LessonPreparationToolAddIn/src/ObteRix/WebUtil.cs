@@ -968,14 +968,14 @@ namespace LessonPreparationToolAddIn.ObteRix
 
 
                 // In school mode, the configured address is kept in s_schoolServer. The main
-                // server, protocol, ip, and port are replaced with fixed values, and cloud mode is
-                // forced on.
+                // server is the schoolCloudServer attribute (default http://203.0.113.10); the
+                // protocol, ip and port are replaced with fixed values, and cloud mode is forced on.
                 if (SystemConfigInfo.s_isSchool)
                 {
                     SystemConfigInfo.s_schoolServer = SystemConfigInfo.s_prococol + SystemConfigInfo.s_loginIp +
                                                       (SystemConfigInfo.s_loginPort == "" ? "" : (":" + SystemConfigInfo.s_loginPort));
 
-                    SystemConfigInfo.s_server = "http://203.0.113.10";
+                    SystemConfigInfo.s_server = root.HasAttribute("schoolCloudServer") ? root.GetAttribute("schoolCloudServer") : "http://203.0.113.10";
                     SystemConfigInfo.s_prococol = "http";
                     SystemConfigInfo.s_loginIp = "203.0.113.10";
                     SystemConfigInfo.s_loginPort = "";
