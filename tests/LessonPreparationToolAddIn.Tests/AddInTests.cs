@@ -1,48 +1,19 @@
 using System;
 using System.IO;
-using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using LessonPreparationToolAddIn;
 using LessonPreparationToolAddIn.ObteRix;
+using LessonPreparationToolAddIn.ObvoTor;
 using LessonPreparationToolAddIn.UDPHandler.UDPProtocol;
 using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Office.Tools.Ribbon;
-using Microsoft.VisualStudio.Tools.Applications.Runtime;
 using Xunit;
 
 namespace LessonPreparationToolAddIn.Tests
 {
-    /// <summary>The stand-in PowerPoint with a five-slide deck open and the add-in started as the host starts it.</summary>
-    public class AddInHostFixture : IServiceProvider
-    {
-        public readonly Application App = new Application();
-        public readonly Presentation Deck;
-
-        public AddInHostFixture()
-        {
-            string deck = Path.Combine(Path.GetTempPath(), "addin007-" + Guid.NewGuid().ToString("N") + ".pptx");
-            using (ZipArchive zip = ZipFile.Open(deck, ZipArchiveMode.Create))
-                for (int i = 1; i <= 5; i++) zip.CreateEntry("ppt/slides/slide" + i + ".xml");
-            Deck = App.Presentations.Open(deck);
-            IEntryPoint addin = new ThisAddIn(new Microsoft.Office.Tools.Factory(), this);
-            addin.Initialize(this);
-            addin.InitializeDataBindings();
-            addin.FinishInitialization();
-            Wait(() => DsUdpSend.m_DsUdpSend != null && DsUdpReceive.m_DsUdpReceive != null);
-        }
-
-        public object GetService(Type serviceType) { return serviceType == typeof(Application) ? App : null; }
-
-        public static bool Wait(Func<bool> done)
-        {
-            for (int i = 0; i < 100 && !done(); i++) Thread.Sleep(50);
-            return done();
-        }
-    }
-
     public class AddInTests : IClassFixture<AddInHostFixture>
     {
         private readonly AddInHostFixture host;
@@ -91,6 +62,28 @@ namespace LessonPreparationToolAddIn.Tests
                 string json = Receive(platform, "DSPLAYPPT");
                 Assert.Contains("\"all_count\":5", json);
                 Assert.Contains("\"current_position\":1", json);
+            }
+        }
+
+        [Fact]
+        public void SchoolModeCallsTheCloudServerConfigXmlNames()
+        {
+            string config = Path.Combine(Path.GetTempPath(), "addin007-" + Guid.NewGuid().ToString("N") + ".xml");
+            const string school = "<config isSchool=\"true\" user_addresss_out_port=\"8090\" user_address_prococol_24_3_0=\"http://\" user_addresss_ip_24_3_0=\"127.0.0.1\" user_addresss_port_24_3_0=\"8090\"";
+            SystemConfigInfo.s_ConfigXmlPath = config;
+            try
+            {
+                File.WriteAllText(config, school + " schoolCloudServer=\"http://127.0.0.1:8091\" />");
+                WebUtil.GetLocalConfig();
+                Assert.Equal("http://127.0.0.1:8091", SystemConfigInfo.s_server);
+                Assert.Equal("http://127.0.0.1:8090", SystemConfigInfo.s_schoolServer);
+                File.WriteAllText(config, school + " />");
+                WebUtil.GetLocalConfig();
+                Assert.Equal("http://203.0.113.10", SystemConfigInfo.s_server);
+            }
+            finally
+            {
+                File.Delete(config);
             }
         }
 
