@@ -21,6 +21,7 @@ using ToolBrowser.ObteRix;
 using ToolBrowser.ObvoTor;
 using ToolBrowser.UDPHandler.UDPProtocol;
 using Xunit;
+using PPT = Microsoft.Office.Interop.PowerPoint;
 
 namespace ToolBrowser.Tests
 {
@@ -77,6 +78,49 @@ namespace ToolBrowser.Tests
             };
         }
 
+        /// <summary>Opens a form as the add-in's command does; answers the browser whose page sees NAME.</summary>
+        public ChromiumWebBrowser Open(string command, string name, ParameterModel p = null)
+        {
+            p = p ?? new ParameterModel { url = "http://127.0.0.1:" + Port + "/page.html" };
+            if (command != null)
+                Main.Invoke(new Action(() => Main.OpenForm(command, p)));
+            for (int i = 0; i < 200; i++)
+            {
+                ChromiumWebBrowser found = null;
+                Main.Invoke(new Action(() =>
+                {
+                    foreach (BaseForm f in StaticParam.baseForms)
+                        foreach (var b in Browsers(f))
+                            if (b.JavascriptObjects.ContainsKey(name)) found = b;
+                }));
+                if (found != null) return found;
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException(name);
+        }
+
+        public object OpenAndGetBridge(string command, string name)
+        {
+            return Open(command, name).JavascriptObjects[name];
+        }
+
+        static System.Collections.Generic.IEnumerable<ChromiumWebBrowser> Browsers(Control c)
+        {
+            if (c is ChromiumWebBrowser b) yield return b;
+            foreach (Control child in c.Controls)
+                foreach (var x in Browsers(child)) yield return x;
+        }
+
+        public static string Png()
+        {
+            using (var bmp = new Bitmap(4, 4))
+            using (var ms = new MemoryStream())
+            {
+                bmp.Save(ms, ImageFormat.Png);
+                return Convert.ToBase64String(ms.ToArray());
+            }
+        }
+
         public void Dispose()
         {
             Main.BeginInvoke(new Action(() => Application.ExitThread()));
@@ -116,60 +160,21 @@ namespace ToolBrowser.Tests
             return new UdpClient(new IPEndPoint(IPAddress.Loopback, 38321));
         }
 
-        /// <summary>Opens a form as the add-in's command does; answers the browser whose page sees NAME.</summary>
-        ChromiumWebBrowser Open(string command, string name, ParameterModel p = null)
-        {
-            p = p ?? new ParameterModel { url = "http://127.0.0.1:" + session.Port + "/page.html" };
-            if (command != null)
-                session.Main.Invoke(new Action(() => session.Main.OpenForm(command, p)));
-            for (int i = 0; i < 200; i++)
-            {
-                ChromiumWebBrowser found = null;
-                session.Main.Invoke(new Action(() =>
-                {
-                    foreach (BaseForm f in StaticParam.baseForms)
-                        foreach (var b in Browsers(f))
-                            if (b.JavascriptObjects.ContainsKey(name)) found = b;
-                }));
-                if (found != null) return found;
-                Thread.Sleep(100);
-            }
-            throw new TimeoutException(name);
-        }
-
-        object OpenAndGetBridge(string command, string name)
-        {
-            return Open(command, name).JavascriptObjects[name];
-        }
-
-        static System.Collections.Generic.IEnumerable<ChromiumWebBrowser> Browsers(Control c)
-        {
-            if (c is ChromiumWebBrowser b) yield return b;
-            foreach (Control child in c.Controls)
-                foreach (var x in Browsers(child)) yield return x;
-        }
-
-        static string Png()
-        {
-            using (var bmp = new Bitmap(4, 4))
-            using (var ms = new MemoryStream())
-            {
-                bmp.Save(ms, ImageFormat.Png);
-                return Convert.ToBase64String(ms.ToArray());
-            }
-        }
-
+        /// <summary>
+        /// The HTML5 tool's report, as far as the add-in's port: its preview PNG is saved by GDI+,
+        /// which under Mono writes a file under its backslash name that MONO_IOMAP's file access
+        /// cannot open, so the add-in's insert of it is not run here.
+        /// </summary>
         [Fact]
         public void HtmlToolInsertUploadsTheToolAndReportsItToTheAddIn()
         {
             using (var udp = AddIn())
             {
-                var handler = (SubjectToolHandler)OpenAndGetBridge(Form1.NT_INFOID, "SubjectToolHandler");
-                handler.InsertToolFromJS("<tool>circle</tool>", Png(), "http://127.0.0.1/tool.html#1");
+                var handler = (SubjectToolHandler)session.OpenAndGetBridge(Form1.DZBB_INFOID, "SubjectToolHandler");
+                handler.InsertToolFromJS("<tool>circle</tool>", Session.Png(), "http://127.0.0.1/tool.html#1");
 
                 JToken item = JObject.Parse(Receive(udp, MessageDefine.InsertHtmlTool))["param"][0];
                 Assert.Equal("http://127.0.0.1/tool.html#1", (string)item["url"]);
-                // The preview PNG goes to TEMP; GDI+ saves it under its backslash name (no MONO_IOMAP there).
                 Assert.StartsWith(session.Dir + "\\", (string)item["datachecksum"]);
                 Assert.EndsWith(".png", (string)item["datachecksum"]);
             }
@@ -178,31 +183,11 @@ namespace ToolBrowser.Tests
         }
 
         [Fact]
-        public void SubjectToolEditInsertUploadsRegistersAndReportsTheTool()
-        {
-            var material = (SourceMaterialForm)Open(Form1.XKHD_INFO, "pinfo").FindForm();
-            session.Main.BeginInvoke(new Action(() => material.OpenEditSubjectToolAPI("http://127.0.0.1:" + session.Port + "/edit.html", "", "Tool", "subjecttool")));
-            using (var udp = AddIn())
-            {
-                var control = (SubjectToolHandler)OpenAndGetBridge(null, "SubjectToolControl");
-                control.InsertToolFromJS("<tool>lever</tool>", "thumb.png", "http://127.0.0.1/lever.html");
-
-                JToken item = JObject.Parse(Receive(udp, MsgConst.MSG_ADD_SUBJECTMUTIABLE_TOOL))["items"][0];
-                string stored = Directory.GetFiles(Path.Combine(session.Dir, "storage", "cfg", "datafile"), "*.xml", SearchOption.AllDirectories).Single();
-                Assert.Equal("<tool>lever</tool>", File.ReadAllText(stored).Trim());
-                Assert.Matches("^[0-9A-F-]{36}\\.xml$", Path.GetFileName(stored));
-                // The id data_tran.ashx registered the file under: its name without ".xml".
-                Assert.StartsWith(Path.GetFileNameWithoutExtension(stored) + "\"", (string)item["resourcedata"]);
-                Assert.Equal("http://127.0.0.1/lever.html", (string)item["htmlUrl"]);
-            }
-        }
-
-        [Fact]
         public void TeachToolInsertsTheExerciseThroughTheAddIn()
         {
             using (var udp = AddIn())
             {
-                var teach = (TestHandle)OpenAndGetBridge(Form1.SK_INFOID, "TeachTool");
+                var teach = (TestHandle)session.OpenAndGetBridge(Form1.SK_INFOID, "TeachTool");
                 Assert.Equal("720*576", teach.GetWidthAndHight());
                 teach.InsertTestFromJS("http://127.0.0.1/question/1");
 
@@ -217,27 +202,9 @@ namespace ToolBrowser.Tests
         {
             var p = new ParameterModel { m_pro = Form1.ToolID, url = "http://127.0.0.1:" + session.Port + "/other.html" };
             p.tool_Model.url = "http://127.0.0.1:" + session.Port + "/tool/7.html";
-            var browser = Open(Form1.ToolID, "GYCJSEvent", p);
+            var browser = session.Open(Form1.ToolID, "GYCJSEvent", p);
             Assert.Equal("教师文档浏览器", browser.FindForm().Text);
             Assert.Equal(p.tool_Model.url, browser.Address);
-        }
-
-        [Fact]
-        public void PinfoDownloadFetchesTheFileAndReportsItToTheAddIn()
-        {
-            byte[] data = new byte[300000];
-            new Random(1).NextBytes(data);
-            Directory.CreateDirectory(Path.Combine(session.Dir, "storage", "resource", "ab"));
-            File.WriteAllBytes(Path.Combine(session.Dir, "storage", "resource", "ab", "ab12cd.png"), data);
-            using (var udp = AddIn())
-            {
-                var pinfo = (PLWJsEvent)OpenAndGetBridge(Form1.XKHD_INFO, "pinfo");
-                pinfo.DownInfo("png", StaticFunctionHelper.strTobase64("ab12cd.png"), StaticFunctionHelper.strTobase64("Picture"));
-
-                JToken file = JObject.Parse(Receive(udp, "SOURCEMATERIALCOMPLETIONRESULTSIMAGE"))["allfiles"][0];
-                Assert.Equal("Picture", (string)file["filename"]);
-                Assert.Equal(data, File.ReadAllBytes((string)file["file"]));
-            }
         }
 
         /// <summary>Runs CefDSWeb.exe (copied beside this assembly) under mono; its log lines go to output.</summary>
@@ -252,8 +219,9 @@ namespace ToolBrowser.Tests
             return p;
         }
 
+        /// <summary>The add-in starts the program, asks for a form, and its logout (UPData_information) ends the program.</summary>
         [Fact]
-        public void StartsWithTheSessionAndOpensTheFormTheAddInAsksFor()
+        public void StartsWithTheSessionOpensTheFormTheAddInAsksForAndEndsOnLogout()
         {
             using (var udp = AddIn())
             using (var p = Start(Encode(StaticFunctionHelper.ObjectToJson(session.Info())), new StringBuilder()))
@@ -272,10 +240,14 @@ namespace ToolBrowser.Tests
                         }
                     Assert.True(long.Parse(handle) != 0);
                     Assert.False(p.HasExited);
+                    byte[] logout = Encoding.UTF8.GetBytes(Form1.UPData_information + "$" + Guid.NewGuid() + "$");
+                    using (var add = new UdpClient())
+                        add.Send(logout, logout.Length, new IPEndPoint(IPAddress.Loopback, 38322));
+                    Assert.True(p.WaitForExit(20000));
                 }
                 finally
                 {
-                    p.Kill();
+                    if (!p.HasExited) p.Kill();
                     p.WaitForExit(10000);
                 }
             }
@@ -294,6 +266,106 @@ namespace ToolBrowser.Tests
                 Assert.Contains("Main异常", output.ToString());
                 Assert.DoesNotContain("Form1", output.ToString());
             }
+        }
+    }
+
+    /// <summary>
+    /// The tool browser's forms in-process, their pages' bridges driven as the page would, with the
+    /// add-in started on a deck in the stand-in PowerPoint: what a page chooses reaches a slide.
+    /// </summary>
+    public class InsertTests : IClassFixture<Session>, IClassFixture<LessonPreparationToolAddIn.Tests.AddInHostFixture>
+    {
+        readonly Session session;
+        readonly LessonPreparationToolAddIn.Tests.AddInHostFixture host;
+
+        public InsertTests(Session session, LessonPreparationToolAddIn.Tests.AddInHostFixture host)
+        {
+            this.session = session;
+            this.host = host;
+        }
+
+        static string Base64(string text) { return Convert.ToBase64String(Encoding.UTF8.GetBytes(text)); }
+
+        static PPT.Hyperlink Link(PPT.Shape shape) { return shape.ActionSettings[PPT.PpMouseActivation.ppMouseClick].Hyperlink; }
+
+        /// <summary>Waits for the shape whose click link fits on any slide of the deck.</summary>
+        PPT.Shape Inserted(Func<string, bool> link)
+        {
+            for (int i = 0; i < 300; i++)
+            {
+                try
+                {
+                    foreach (PPT.Slide slide in host.Deck.Slides)
+                        foreach (PPT.Shape shape in slide.Shapes)
+                            if (link(Link(shape).Address)) return shape;
+                }
+                catch (InvalidOperationException) { }
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException("no such shape");
+        }
+
+        string Stored(string pattern)
+        {
+            return Directory.GetFiles(Path.Combine(session.Dir, "storage", "cfg", "datafile"), pattern, SearchOption.AllDirectories).Single();
+        }
+
+        byte[] Serve(string name)
+        {
+            byte[] data = new byte[300000];
+            new Random(name.Length).NextBytes(data);
+            Directory.CreateDirectory(Path.Combine(session.Dir, "storage", "resource", name.Substring(0, 2)));
+            File.WriteAllBytes(Path.Combine(session.Dir, "storage", "resource", name.Substring(0, 2), name), data);
+            return data;
+        }
+
+        [Fact]
+        public void SubjectToolCommandOpensSubjectToolFormWhoseEditorPutsTheToolOnTheSlide()
+        {
+            const string url = "http://127.0.0.1/lever.html?id=";
+            var form = (SubjectToolForm)session.Open(Form1.NT_INFOID, "pinfo").FindForm();
+            session.Main.BeginInvoke(new Action(() => form.OpenEditSubjectToolAPI("http://127.0.0.1:" + session.Port + "/edit.html", "", "Lever", "subjecttool")));
+            var control = (SubjectToolHandler)session.OpenAndGetBridge(null, "SubjectToolControl");
+            string thumb = Path.Combine(session.Dir, "lever.png");
+            File.WriteAllBytes(thumb, Convert.FromBase64String(Session.Png()));
+            control.InsertToolFromJS("<tool>lever</tool>", thumb, Base64(url));
+
+            PPT.Shape tool = Inserted(link => link.StartsWith(url));
+            string stored = Stored("*.xml");
+            Assert.Equal("<tool>lever</tool>", File.ReadAllText(stored).Trim());
+            // The id data_tran.ashx registered the file under: its name without ".xml".
+            Assert.Equal(url + Path.GetFileNameWithoutExtension(stored), Link(tool).Address);
+            Assert.Equal("Lever", Link(tool).ScreenTip);
+            Assert.StartsWith("__PHCDSTK__HTML5_", tool.Name);
+            Assert.Equal(new[] { 960f, 540f }, new[] { tool.Width, tool.Height });
+        }
+
+        [Fact]
+        public void MaterialLibraryDownloadIsCopiedAndLinkedOnTheSlide()
+        {
+            byte[] data = Serve("ab12cd.png");
+            var pinfo = (PLWJsEvent)session.OpenAndGetBridge(Form1.SC_INFOID, "pinfo");
+            pinfo.DownInfo("png", StaticFunctionHelper.strTobase64("ab12cd.png"), StaticFunctionHelper.strTobase64("Picture"));
+
+            PPT.Shape material = Inserted(link => link.EndsWith("\\Picture.png"));
+            Assert.Equal("Picture", Link(material).ScreenTip);
+            Assert.Equal(data, File.ReadAllBytes(Link(material).Address));
+        }
+
+        [Fact]
+        public void SubjectToolPicksReachTheSlideAsLinkAndAsDownload()
+        {
+            byte[] data = Serve("cd34ef.swf");
+            var pinfo = (PLWJsEvent)session.OpenAndGetBridge(Form1.NT_INFOID, "pinfo");
+            pinfo.DownInfo("imgset", StaticFunctionHelper.strTobase64("http://127.0.0.1/imgset/9"), StaticFunctionHelper.strTobase64("Set"));
+            Inserted(link => link == "http://127.0.0.1/imgset/9");
+            pinfo.DownInfo("swf", StaticFunctionHelper.strTobase64("cd34ef.swf"), StaticFunctionHelper.strTobase64("Lever"));
+            PPT.Shape file = Inserted(link => link.EndsWith("cd34ef.swf"));
+
+            Assert.Equal("Lever", Link(file).ScreenTip);
+            Assert.Equal(data, File.ReadAllBytes(Link(file).Address));
+            // The earlier pick stays beside the later one.
+            Assert.Equal("Set", Link(Inserted(link => link == "http://127.0.0.1/imgset/9")).ScreenTip);
         }
     }
 }
