@@ -323,8 +323,9 @@ namespace ToolBrowser.Tests
         public void SubjectToolCommandOpensSubjectToolFormWhoseEditorPutsTheToolOnTheSlide()
         {
             const string url = "http://127.0.0.1/lever.html?id=";
-            var form = (SubjectToolForm)session.Open(Form1.NT_INFOID, "pinfo").FindForm();
-            session.Main.BeginInvoke(new Action(() => form.OpenEditSubjectToolAPI("http://127.0.0.1:" + session.Port + "/edit.html", "", "Lever", "subjecttool")));
+            var pinfo = (PLWJsEvent)session.OpenAndGetBridge(Form1.NT_INFOID, "pinfo");
+            Assert.IsType<SubjectToolForm>(pinfo.plw);
+            pinfo.Evredor3DShow("2D", "Lever", "http://127.0.0.1:" + session.Port + "/edit.html", "");
             var control = (SubjectToolHandler)session.OpenAndGetBridge(null, "SubjectToolControl");
             string thumb = Path.Combine(session.Dir, "lever.png");
             File.WriteAllBytes(thumb, Convert.FromBase64String(Session.Png()));
