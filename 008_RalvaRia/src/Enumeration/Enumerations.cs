@@ -1,7 +1,7 @@
 namespace RalvaRia.Enumeration
 {
-    /// <summary>The product the program starts as (App.Main, the config); 0 = not known yet.</summary>
-    public enum ProductName { UNKNOWN = 0, DS, DSCLASSROOM, DSCLASSROOM_TEACHING, DSTEACHING, EVREDOR, EVREDORSCHOOL }
+    /// <summary>The product the program starts as (App.Main, the config); 0 = the default product EVREDORSCHOOL.</summary>
+    public enum ProductName { EVREDORSCHOOL = 0, UNKNOWN, DS, DSCLASSROOM, DSCLASSROOM_TEACHING, DSTEACHING, EVREDOR }
 
     /// <summary>The kind of classroom the teacher works in.</summary>
     public enum TeachingType { Default = 0, EvreDorSchool, DsTeaching, DsCloudRoom, DsPenPaperRoom, DsWisdomRoom, Normal, Ubooked }
