@@ -19,8 +19,10 @@ namespace SolroTo
         private WorkItemCallback _DpPutCallback;
         string _soucePath = string.Empty;
         string _tagetPath = string.Empty;
+        private WindowsFormsUpload.InitUpLoad _ObjectUpLoad;
         public InitUpLoad(int maxThreadCount = 3)
         {
+            _ObjectUpLoad = new WindowsFormsUpload.InitUpLoad(maxThreadCount);
             try
             {
                 STPStartInfo stpStartInfo = new STPStartInfo();
@@ -82,7 +84,9 @@ namespace SolroTo
                                                     Protocol, OssPath, AddressIp, "***", perSingnatruetime, BucketName, OssAccessId, "***", sourcePath, tagetPath, useAliyunUpload, resumeUploadWhenFailed));
 
                 List<IWorkItemResult> LstObjects = new List<IWorkItemResult>();
-                return "";
+                // 004 does the object-storage upload and answers "" when the file is stored.
+                return _ObjectUpLoad.StartUp(changeProgress == null ? null : new WindowsFormsUpload.Interfaces.ChangeProgressBar(changeProgress), Protocol, OssPath, AddressIp,
+                    perSingnatrue, perSingnatruetime, BucketName, OssAccessId, Cookiemsg, sourcePath, tagetPath, useAliyunUpload, resumeUploadWhenFailed, tryNum, useOBSUpload);
             }
             catch (Exception ex)
             {
@@ -97,7 +101,7 @@ namespace SolroTo
                 InfoLog.write(string.Format("Protocol:{0},OssPath:{1},GobalIP:{2},perSingnatrue:{3},perSingnatruetime:{4},\r\n            BucketName:{5},OssAccessId:{6},Cookiemsg:{7},sourcePath:{8},tagetPath:{9},useAliyunUpload:{10},resumeUploadWhenFailed:{11}",
                                                     Protocol, OssPath, AddressIp, "", "", BucketName, OssAccessId, "***", sourcePath, tagetPath, useAliyunUpload, resumeUploadWhenFailed));
 
-                return "";
+                return StartUp(changeProgress, Protocol, OssPath, AddressIp, "", "", BucketName, OssAccessId, Cookiemsg, sourcePath, tagetPath, useAliyunUpload, resumeUploadWhenFailed, tryNum, useOBSUpload);
             }
             catch (Exception ex)
             {
@@ -125,6 +129,7 @@ namespace SolroTo
         public void ExitUpload()
         {
             UpLoadFile.ExitUpload();
+            _ObjectUpLoad.ExitUpload();
         }
         #region  私有方法
         /// <summary>
