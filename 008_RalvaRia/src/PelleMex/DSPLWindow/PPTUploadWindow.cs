@@ -565,12 +565,12 @@ namespace RalvaRia.PelleMex.DSPLWindow
                 string ossUrl = SystemConfigInfo.s_oss_url;
                 if (ossUrl.Contains("://"))
                 {
-                    ossUrl = ossUrl.Substring(ossUrl.IndexOf("://") + 2);
+                    ossUrl = ossUrl.Substring(ossUrl.IndexOf("://") + 3);
                 }
                 string serverUrl = SystemConfigInfo.s_server;
                 if (serverUrl.Contains("://"))
                 {
-                    serverUrl = serverUrl.Substring(serverUrl.IndexOf("://") + 2);
+                    serverUrl = serverUrl.Substring(serverUrl.IndexOf("://") + 3);
                 }
                 bFinsh = false;
                 res = DSFileUp.StartUp(upgradeDelegate,
