@@ -4,8 +4,9 @@
 // oauth2.0/doLoginWithToken, service/appinfo, /public/versionchecking) and the main window's
 // single-device polling (DSInterface.POLLING_POLLINGSERVER). Its accounts are the table below;
 // each login issues a new token (HMAC of the account and a counter) and only the newest token of
-// an account stays valid, so an older device's polling is told it was logged out. The licence /
-// device check /public/versionchecking always refuses.
+// an account stays valid, so an older device's polling is told it was logged out; the other routes
+// take only such a token (AccountOf). The licence / device check /public/versionchecking always
+// refuses.
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
@@ -43,19 +44,29 @@ namespace PlatformServer
         {
             string body = ex.BodyText;
             string account = Field(body, "Account"), password = Field(body, "Password");
-            string[] user;
-            if (account == null || !Accounts.TryGetValue(account, out user) || user[0] != password)
+            if (!PasswordOk(account, password))
             {
                 ex.Reply(200, "{\"result\":\"fail\",\"info\":\"用户名或密码错误\"}", Json);
                 return;
             }
-            string token;
+            ex.Reply(200, "{\"result\":\"success\",\"data\":{\"access_token\":" + Routes004.Quote(Issue(ex, account)) + ",\"expires_in\":7200}}", Json);
+        }
+
+        /// <summary>A new token for the account, which from now on is its only valid one.</summary>
+        internal static string Issue(Exchange ex, string account)
+        {
             lock (Tokens)
             {
-                token = ex.Server.Sign(account + ":" + (++issued));
+                string token = ex.Server.Sign(account + ":" + (++issued));
                 Tokens[account] = token;
+                return token;
             }
-            ex.Reply(200, "{\"result\":\"success\",\"data\":{\"access_token\":" + Routes004.Quote(token) + ",\"expires_in\":7200}}", Json);
+        }
+
+        internal static bool PasswordOk(string account, string password)
+        {
+            string[] user;
+            return account != null && Accounts.TryGetValue(account, out user) && user[0] == password;
         }
 
         /// <summary>Body ["url_relation"]: the address table, for a valid X-TOKEN.</summary>
@@ -68,6 +79,13 @@ namespace PlatformServer
             {
                 foreach (string key in UrlKeys)
                     items.Add("{\"ref_code\":" + Routes004.Quote(key) + ",\"url\":" + Routes004.Quote("/web/" + key) + "}");
+                foreach (var api in Routes008Classes.Interfaces)
+                    items.Add("{\"ref_code\":" + Routes004.Quote(api.Key) + ",\"url\":" + Routes004.Quote(api.Value) + "}");
+                // The object storage is this server: the uploaders put "{bucket}." before the storage
+                // host, so the host of this request less its first label (127.0.0.1 -> 0.0.1, bucket 127).
+                string host = ex.Request.Url.Authority;
+                items.Add("{\"ref_code\":\"oss_url\",\"url\":" + Routes004.Quote("http://" + host.Substring(host.IndexOf('.') + 1)) + "}");
+                items.Add("{\"ref_code\":\"oss_down_url\",\"url\":" + Routes004.Quote(ex.Server.BaseUrl.TrimEnd('/')) + "}");
             }
             ex.Reply(200, "{\"result\":\"success\",\"data\":{\"url_relation\":[" + string.Join(",", items) + "]}}", Json);
         }
@@ -130,7 +148,12 @@ namespace PlatformServer
         /// <summary>The account whose newest token is the request's X-TOKEN, or null.</summary>
         static string Account(Exchange ex)
         {
-            string token = ex.Request.Headers["X-TOKEN"];
+            return AccountOf(ex.Request.Headers["X-TOKEN"]);
+        }
+
+        /// <summary>The account whose newest token this is, or null (a token never issued, or replaced by a newer login).</summary>
+        internal static string AccountOf(string token)
+        {
             if (string.IsNullOrEmpty(token)) return null;
             lock (Tokens)
             {

@@ -13,7 +13,7 @@ namespace PlatformServer
 
         static bool TokenOk(Exchange ex)
         {
-            if (!string.IsNullOrEmpty(ex.Request.Headers["X-TOKEN"]) || ex.CookieOk()) return true;
+            if (Routes008Login.AccountOf(ex.Request.Headers["X-TOKEN"]) != null || ex.CookieOk()) return true;
             ex.Reply(401, "{\"success\":false,\"info\":\"not logged in\"}", "application/json; charset=utf-8");
             return false;
         }

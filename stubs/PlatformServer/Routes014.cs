@@ -18,7 +18,7 @@ namespace PlatformServer
         [Route("POST", "/appfile/open/new/uploadChunk")]
         static void UploadChunk(Exchange ex)
         {
-            if (string.IsNullOrEmpty(ex.Request.Headers["Authorization"])) { ex.Reply(401, "{\"result\":\"F\",\"msg\":\"no token\"}"); return; }
+            if (Routes008Login.AccountOf(ex.Request.Headers["Authorization"]) == null) { ex.Reply(401, "{\"result\":\"F\",\"msg\":\"no token\"}"); return; }
             var q = ex.Request.QueryString;
             int chunk, chunks;
             if (!int.TryParse(q["chunk"], out chunk) || !int.TryParse(q["chunks"], out chunks) || chunk < 1 || chunk > chunks)

@@ -65,9 +65,11 @@ namespace PlatformServer
 
         static string Key(Exchange ex) { return Uri.UnescapeDataString(ex.Request.Url.AbsolutePath.Substring(1)); }
 
+        /// <summary>Where the object's bytes go. A key may start with "/" (PUT //key), as an object store takes
+        /// it: it is signed whole (Authorized) and stored below the bucket like any other key.</summary>
         static string ObjectPath(Exchange ex)
         {
-            string path = Path.GetFullPath(Path.Combine(ex.Server.StorageDir, Bucket(ex), Key(ex)));
+            string path = Path.GetFullPath(Path.Combine(ex.Server.StorageDir, Bucket(ex), Key(ex).TrimStart('/')));
             if (!path.StartsWith(ex.Server.StorageDir + Path.DirectorySeparatorChar)) throw new ArgumentException("bad key");
             return path;
         }

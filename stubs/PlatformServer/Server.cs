@@ -9,6 +9,7 @@ using System.Net;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace PlatformServer
@@ -100,7 +101,7 @@ namespace PlatformServer
             var ex = new Exchange(this, ctx);
             try
             {
-                MethodInfo m = Find(ctx.Request.HttpMethod, ctx.Request.Url.AbsolutePath);
+                MethodInfo m = Find(ctx.Request.HttpMethod, Regex.Replace(ctx.Request.Url.AbsolutePath, "/{2,}", "/"));
                 if (m == null) ex.Reply(404, "no route");
                 else m.Invoke(null, new object[] { ex });
             }
@@ -156,17 +157,28 @@ namespace PlatformServer
 
         public string BodyText { get { return Encoding.UTF8.GetString(Body); } }
 
-        /// <summary>True when the Cookie header carries non-empty person_id, identity_id and token.</summary>
+        /// <summary>True when the Cookie header carries non-empty person_id and identity_id and a token
+        /// this server issued at a login and that is still its account's token.</summary>
         public bool CookieOk()
         {
             var c = Cookie();
-            return new[] { "person_id", "identity_id", "token" }.All(k => c.ContainsKey(k) && c[k] != "");
+            return new[] { "person_id", "identity_id", "token" }.All(k => c.ContainsKey(k) && c[k] != "")
+                && Routes008Login.AccountOf(c["token"]) != null;
         }
 
+        /// <summary>The Cookie header in either form the programs send: name=value;… (007, 010) or
+        /// 008's JSON object {"person_id":"…","identity_id":"…","token":"…",…}.</summary>
         public Dictionary<string, string> Cookie()
         {
             var d = new Dictionary<string, string>();
-            foreach (string part in (Request.Headers["Cookie"] ?? "").Split(';'))
+            string header = Request.Headers["Cookie"] ?? "";
+            if (header.TrimStart().StartsWith("{"))
+            {
+                foreach (Match m in Regex.Matches(header, "\"([^\"]*)\"\\s*:\\s*\"([^\"]*)\""))
+                    d[m.Groups[1].Value] = m.Groups[2].Value;
+                return d;
+            }
+            foreach (string part in header.Split(';'))
             {
                 int i = part.IndexOf('=');
                 if (i > 0) d[part.Substring(0, i).Trim()] = part.Substring(i + 1).Trim();

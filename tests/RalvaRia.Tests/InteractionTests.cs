@@ -130,7 +130,7 @@ namespace RalvaRia.Tests
                 SystemConfigInfo.s_IsOffline = false;
                 SystemConfigInfo.s_prococol = "http://";
                 SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
-                UserInfo.s_token = "token1";
+                UserInfo.s_token = StartLoginTests.LoginToken(port);
 
                 var up = new UploadPicClass();
                 up.StartUpload(Batch(name));

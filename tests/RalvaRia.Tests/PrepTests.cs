@@ -38,7 +38,7 @@ namespace RalvaRia.Tests
             SystemConfigInfo.s_resource_path = "resource";
             SystemConfigInfo.s_MaterialPath = Path.Combine(dir, "material");
             SystemConfigInfo.s_prococol = "http://";
-            UserInfo.s_token = "t1";
+            UserInfo.s_token = StartLoginTests.LoginToken(port);
         }
 
         static string Get(string url)

@@ -1,11 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.Serialization;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
-using RalvaRia.ObteRix;
+using RalvaRia.Enumeration;
 using RalvaRia.ObvoTor;
-using RalvaRia.ServerInterface;
+using RalvaRia.SyreMex.Data;
 using Xunit;
 
 // The tests of this assembly share 008's static session state (SystemConfigInfo.s_server,
@@ -15,13 +23,73 @@ using Xunit;
 namespace RalvaRia.Tests
 {
     /// <summary>
-    /// The start and login requests of the teacher client (WelcomeWindow, LoginWin and the main
-    /// window's polling build them; the windows themselves cannot load under Mono) sent through
-    /// WebUtil.HttpWebRequestAPI to stubs/PlatformServer on 127.0.0.1, and the session values they
-    /// fill (UserInfo.s_token, StaticURL's address table).
+    /// The start and the login of the teacher client as a new user runs them from the README: the
+    /// registry key and the README's LocalConfig.xml read by WelcomeWindow, LoginWin's login against
+    /// stubs/PlatformServer, and what the session it leaves is used for (an upload, the class list).
+    /// The windows run on the WPF look-alikes (tests/MonoLayout): their controls keep their text and
+    /// their Dispatcher runs a delegate at once.
     /// </summary>
-    public class StartLoginTests
+    public class StartLoginTests : IDisposable
     {
+        static readonly Assembly App = typeof(SysInfoData).Assembly;
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+        readonly int port = FreePort();
+        readonly string dir = Path.Combine(Path.GetTempPath(), "ralvaria-start-" + Guid.NewGuid().ToString("N"));
+        readonly PlatformServer.Server server;
+        readonly object oldManageWindows = ManageWindowsField.GetValue(null);
+        readonly ObviBex.DsUseParam oldUseParam = ObviBex.DsUseParam.m_staticuseparam;
+
+        static FieldInfo ManageWindowsField
+        {
+            get { return App.GetType("RalvaRia.SyreMex.Tool.CommonTools.ManageWindows", true).GetField("m_staticmanagewindows"); }
+        }
+
+        /// <summary>Mono keeps HKLM under MONO_REGISTRY_PATH, read once per process: a folder of the tests' own.</summary>
+        [ModuleInitializer]
+        internal static void OwnRegistry()
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "ralvaria-tests-registry-" + Guid.NewGuid().ToString("N")));
+        }
+
+        public StartLoginTests()
+        {
+            server = new PlatformServer.Server(port, Path.Combine(dir, "storage"));
+            server.Start();
+            // Mono sends a POST without a body with no Content-Length (Windows sends 0), which
+            // HttpListener refuses (411): LoginWin.GetUserInfo's request starts at length 0 as on Windows.
+            WebRequest.RegisterPrefix(server.BaseUrl + "service/appinfo", new EmptyBodyLength());
+        }
+
+        public void Dispose()
+        {
+            ManageWindowsField.SetValue(null, oldManageWindows);
+            ObviBex.DsUseParam.m_staticuseparam = oldUseParam;
+            SystemConfigInfo.s_server = "";
+            UserInfo.s_token = "";
+            UserInfo.s_cookie_message = "";
+            server.Stop();
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        class EmptyBodyLength : IWebRequestCreate
+        {
+            public WebRequest Create(Uri uri)
+            {
+                var request = (HttpWebRequest)WebRequest.CreateDefault(uri);
+                request.ContentLength = 0;
+                return request;
+            }
+        }
+
+        /// <summary>A token of a login to the stand-in (teacher1): its routes take no token it did not issue.</summary>
+        internal static string LoginToken(int port)
+        {
+            using (var web = new WebClient())
+                return Regex.Match(web.UploadString("http://127.0.0.1:" + port + "/oauth2.0/access_token",
+                    "{\"Account\":\"teacher1\",\"Password\":\"pwd1\"}"), "\"access_token\":\"([^\"]+)\"").Groups[1].Value;
+        }
+
         static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);
@@ -31,82 +99,186 @@ namespace RalvaRia.Tests
             return port;
         }
 
-        static string Post(string url, string content)
+        static object New(string type)
         {
-            var hpm = new HttpParamsModel { Url = url, Method = "POST", Content = content };
-            string res = WebUtil.HttpWebRequestAPI(hpm);
-            Assert.Equal("", hpm.Errormsg);
-            return res;
+            Type t = Type.GetType(type, false) ?? App.GetType(type, true);
+            return FormatterServices.GetUninitializedObject(t);
         }
 
-        static string Get(string url)
+        static void Set(object o, string field, object value)
         {
-            var hpm = new HttpParamsModel { Url = url };
-            string res = WebUtil.HttpWebRequestAPI(hpm);
-            Assert.Equal("", hpm.Errormsg);
-            return res;
+            o.GetType().GetField(field, Any).SetValue(o, value);
         }
 
-        // access_token -> doLoginWithToken (the address table) -> service/appinfo, as DoLoginSZ,
-        // DologinWithToken, GetConfigInfo and GetUserInfo send them; a second login of the same
-        // account makes the first token's single-device polling answer that it was logged out.
-        [Fact]
-        public void LoginFillsTheTokenAndTheAddressTableAndASecondLoginEndsTheFirstSession()
+        static object Call(object o, string method, params object[] args)
         {
-            int port = FreePort();
-            string storage = Path.Combine(Path.GetTempPath(), "ralvaria-login-" + Guid.NewGuid().ToString("N"));
-            var server = new PlatformServer.Server(port, storage);
-            server.Start();
-            string oldServer = SystemConfigInfo.s_server, oldToken = UserInfo.s_token;
             try
             {
-                SystemConfigInfo.s_server = "http://127.0.0.1:" + port + "/";
-                UserInfo.s_token = "";
-
-                JObject bad = JObject.Parse(Post(SystemConfigInfo.s_server + "oauth2.0/access_token",
-                    new JObject { ["Account"] = "teacher1", ["Password"] = "wrong", ["LoginType"] = "PAD" }.ToString()));
-                Assert.NotEqual("success", (string)bad["result"]);
-
-                JObject ok = JObject.Parse(Post(SystemConfigInfo.s_server + "oauth2.0/access_token",
-                    new JObject { ["Account"] = "teacher1", ["Password"] = "pwd1", ["LoginType"] = "PAD" }.ToString()));
-                Assert.Equal("success", (string)ok["result"]);
-                UserInfo.s_token = (string)ok["data"]["access_token"];
-                string firstToken = UserInfo.s_token;
-
-                JObject cfg = JObject.Parse(Post(SystemConfigInfo.s_server + "oauth2.0/doLoginWithToken", new JArray("url_relation").ToString()));
-                Assert.Equal("success", (string)cfg["result"]);
-                StaticURL.s_url.Clear();
-                foreach (JObject url in (JArray)cfg["data"]["url_relation"])
-                    StaticURL.s_url.Add((string)url["ref_code"], (string)url["url"]);
-                StaticURL.InitURL();
-                Assert.Equal(SystemConfigInfo.s_server + "/web/web_subject_url", StaticURL.strSubjectToolURL);
-                Assert.Equal(StaticURL.strLoadURL, StaticURL.strMainURL);
-
-                // GetUserInfo posts no body; under Mono an empty POST carries no Content-Length,
-                // which HttpListener refuses (411), so the test sends an empty JSON object.
-                JObject info = JObject.Parse(Post(SystemConfigInfo.s_server + "service/appinfo", "{}"));
-                Assert.Equal("true", (string)info["islogin"]);
-                JObject user = JObject.Parse(info["userinfo"].ToString());
-                Assert.Equal("3", (string)user["identity_id"]);
-                Assert.Equal("1001", (string)user["person_id"]);
-
-                Assert.Equal("SUCCESS", (string)JObject.Parse(Get(SystemConfigInfo.s_server + DSInterface.POLLING_POLLINGSERVER))["result"]);
-
-                // the same account logs in elsewhere
-                UserInfo.s_token = "";
-                Post(SystemConfigInfo.s_server + "oauth2.0/access_token",
-                    new JObject { ["Account"] = "teacher1", ["Password"] = "pwd1" }.ToString());
-                UserInfo.s_token = firstToken;
-                Assert.NotEqual("SUCCESS", (string)JObject.Parse(Get(SystemConfigInfo.s_server + DSInterface.POLLING_POLLINGSERVER))["result"]);
+                return o.GetType().GetMethod(method, Any).Invoke(o, args);
             }
-            finally
+            catch (TargetInvocationException e)
             {
-                SystemConfigInfo.s_server = oldServer;
-                UserInfo.s_token = oldToken;
-                server.Stop();
-                try { Directory.Delete(storage, true); } catch (IOException) { }
+                throw e.InnerException;
             }
         }
 
+        /// <summary>The LocalConfig.xml the README gives a new user, with its port made this server's.</summary>
+        string ReadmeLocalConfig()
+        {
+            string readme = File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(StartLoginTests).Assembly.Location), "..", "..", "..", "..", "README.md"));
+            Match m = Regex.Match(readme, @"<\?xml[^\n]*\n(\s*<config[\s\S]*?/>)");
+            Assert.True(m.Success, "README holds no LocalConfig.xml");
+            return m.Value.Replace("8090", port.ToString());
+        }
+
+        /// <summary>
+        /// The start as App.Main leaves the product for it (DSTEACHING with no argument; a .pptx keeps
+        /// the default): the registry key the README names, then WelcomeWindow.GetRegedit and
+        /// GetLocalConfig on the README's LocalConfig.xml in the data folder.
+        /// </summary>
+        void Start(ProductName product)
+        {
+            string data = Path.Combine(dir, "data") + "/";
+            Directory.CreateDirectory(data + "EvreDorClassPlatForm");
+            File.WriteAllText(data + "EvreDorClassPlatForm/LocalConfig.xml", ReadmeLocalConfig());
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Evredor\DSTEACHING"))
+            {
+                key.SetValue("ShortPath", data);
+                key.SetValue("LogLevel", "1");
+                key.SetValue("ProgramAddress", data);
+                key.SetValue("PPTAddress", data);
+                key.SetValue("SubjectToolPath", "");
+            }
+            SystemConfigInfo.s_server = "";
+            SystemConfigInfo.s_ConfigXmlPath = "";
+            StaticVariableEnum.app_product_enum = product;
+            object welcome = New("RalvaRia.WelcomeWindow");
+            Call(welcome, "GetRegedit");
+            Call(welcome, "GetLocalConfig");
+        }
+
+        [Fact]
+        public void AStartWithNoArgumentOrWithADeckReadsTheServerFromTheReadmesLocalConfig()
+        {
+            foreach (ProductName product in new[] { ProductName.DSTEACHING, ProductName.EVREDORSCHOOL })
+            {
+                Start(product);
+                Assert.Equal("http://127.0.0.1:" + port + "/", SystemConfigInfo.s_server);
+            }
+        }
+
+        /// <summary>
+        /// LoginWin as the login dialog stands when the teacher clicks the login button: the account
+        /// and password typed into its boxes, then OnLoginEvent, which runs DoLoginSZ on its own
+        /// thread (access_token, doLoginWithToken, appinfo, FinishLogin). Returns the window once the
+        /// login and its follow-up thread are done.
+        /// </summary>
+        object Login(string account, string password)
+        {
+            Start(ProductName.DSTEACHING);
+            // The window registry and the hub parameters, as WelcomeWindow.InitServer makes them
+            // before the login; the login's follow-up thread starts the registry's countdown timer.
+            object windows = New("RalvaRia.SyreMex.Tool.CommonTools.ManageWindows");
+            var countdown = new System.Timers.Timer(1000);
+            Set(windows, "m_countTimer", countdown);
+            ManageWindowsField.SetValue(null, windows);
+            ObviBex.DsUseParam.m_staticuseparam = new ObviBex.DsUseParam(dir);
+
+            object login = New("RalvaRia.Login.LoginWin");
+            object user = New("RalvaRia.Login.CustomUserControl.UserNameUserControl");
+            Set(user, "m_contentBox", New("System.Windows.Controls.TextBox, PresentationFramework"));
+            object pwd = New("LessonPreparationToolAddIn.View.Login.CustomUserControl.PasswordUserControl");
+            Set(pwd, "m_contentBox", New("System.Windows.Controls.PasswordBox, PresentationFramework"));
+            Set(login, "m_UserLabel", user);
+            Set(login, "m_PwdLabel", pwd);
+            Set(login, "m_loginBtnContent", New("System.Windows.Controls.TextBlock, PresentationFramework"));
+            Set(login, "LoadingControl", New("RalvaRia.Login.CustomUserControl.LoginLoadingControl"));
+            Set(login, "m_YzmLabel", New("LessonPreparationToolAddIn.View.Login.CustomUserControl.CaptchaUserControl"));
+            Set(login, "m_rememberPwd", New("LessonPreparationToolAddIn.View.Login.CustomUserControl.CheckBoxUserControl"));
+            Set(login, "m_lastPersonList", New("System.Windows.Controls.Grid, PresentationFramework"));
+            Set(login, "m_setbtn", New("System.Windows.Controls.Button, PresentationFramework"));
+            Set(login, "m_LastPersons", new System.Collections.ArrayList());
+            Set(login, "m_bSilentLogin", true);
+            user.GetType().GetProperty("Text").SetValue(user, account);
+            pwd.GetType().GetProperty("Password").SetValue(pwd, password);
+
+            Call(login, "OnLoginEvent", null, null);
+            FieldInfo success = login.GetType().GetField("m_bLoginSuccess");
+            for (int i = 0; i < 300 && !(countdown.Enabled && (bool)success.GetValue(login)); i++)
+                Thread.Sleep(50);
+            countdown.Dispose();
+            return login;
+        }
+
+        [Fact]
+        public void TheLoginWindowSignsInAndSetsTheSessionAndStorageTheUploadsRead()
+        {
+            object login = Login("teacher1", "pwd1");
+
+            Assert.True((bool)login.GetType().GetField("m_bLoginSuccess").GetValue(login));
+            Assert.Equal("1001", UserInfo.s_person_id);
+            JObject cookie = JObject.Parse(UserInfo.s_cookie_message);
+            Assert.Equal(UserInfo.s_token, (string)cookie["token"]);
+            Assert.Equal("3", (string)cookie["identity_id"]);
+            Assert.Equal(server.Bucket, SystemConfigInfo.s_bucket_name);
+            Assert.Equal(server.AccessKeyId, SystemConfigInfo.s_accesskey_id);
+            Assert.Equal("http://0.0.1:" + port, SystemConfigInfo.s_oss_url);
+            Assert.Equal("/tapi/class/teacher", SysInfoData.m_staticsysinfodata.m_teaclassinterface);
+        }
+
+        /// <summary>PPTUploadWindow.DoUpload (the lesson-package upload) after the login: through
+        /// DSFileUp.StartUp to the object storage named by the login's storage settings.</summary>
+        bool UploadAsThePackageWindow(string file, string fileId, ref string error)
+        {
+            object window = New("RalvaRia.PelleMex.DSPLWindow.PPTUploadWindow");
+            Set(window, "progressBarUpload", New("System.Windows.Controls.ProgressBar, PresentationFramework"));
+            Set(window, "sure_btn", New("System.Windows.Controls.Button, PresentationFramework"));
+            object[] args = { file, fileId, "deck.pptx", error };
+            bool stored = (bool)Call(window, "DoUpload", args);
+            error = (string)args[3];
+            return stored;
+        }
+
+        [Fact]
+        public void AfterTheLoginTheLessonPackageUploadStoresTheFileByteEqual()
+        {
+            Login("teacher1", "pwd1");
+            string file = Path.Combine(dir, "deck.pptx");
+            var bytes = new byte[300 * 1024 + 17];
+            new Random(7).NextBytes(bytes);
+            File.WriteAllBytes(file, bytes);
+            string fileId = Guid.NewGuid().ToString().ToUpper(), error = "";
+
+            Assert.True(UploadAsThePackageWindow(file, fileId, ref error), error);
+
+            Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(dir, "storage", server.Bucket, fileId.Substring(0, 2), fileId, "deck.pptx")));
+        }
+
+        [Fact]
+        public void ASessionWithATokenThePlatformNeverIssuedIsRefused()
+        {
+            Login("teacher1", "pwd1");
+            UserInfo.s_cookie_message = UserInfo.s_cookie_message.Replace(UserInfo.s_token, "never-issued");
+            string file = Path.Combine(dir, "deck.pptx");
+            File.WriteAllBytes(file, new byte[1000]);
+            string fileId = Guid.NewGuid().ToString().ToUpper(), error = "";
+
+            Assert.False(UploadAsThePackageWindow(file, fileId, ref error));
+
+            Assert.False(Directory.Exists(Path.Combine(dir, "storage", server.Bucket, fileId.Substring(0, 2))));
+        }
+
+        [Fact]
+        public void TheClassPickerGetsTheClassListFromThePlatform()
+        {
+            Login("teacher1", "pwd1");
+            object picker = New("RalvaRia.SyreMex.Windows.SelectClassWindow");
+            object item = New("RalvaRia.SyreMex.Tool.CommonTools.NewListBoxItem");
+            item.GetType().GetProperty("ClassID").SetValue(item, "301");
+
+            var students = ((System.Collections.IEnumerable)Call(picker, "GetStuList", item)).Cast<StudentInfo>().ToList();
+
+            Assert.Equal(new[] { "Student One", "Student Two" }, students.Select(s => s.Student_Name));
+        }
     }
 }

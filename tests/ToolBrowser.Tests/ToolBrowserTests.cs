@@ -7,6 +7,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -31,7 +32,8 @@ namespace ToolBrowser.Tests
         public readonly int Port;
         public readonly PlatformServer.Server Server;
         public readonly Form1 Main;
-        public const string Cookie = "person_id=1;identity_id=2;token=t1";
+        public readonly string Token;
+        public string Cookie { get { return "person_id=1;identity_id=2;token=" + Token; } }
 
         public Session()
         {
@@ -42,6 +44,7 @@ namespace ToolBrowser.Tests
             l.Stop();
             Server = new PlatformServer.Server(Port, Path.Combine(Dir, "storage"));
             Server.Start();
+            Token = LoginToken(Port);
             Environment.SetEnvironmentVariable("TEMP", Dir);
             Environment.SetEnvironmentVariable("Temp", Dir);
 
@@ -71,10 +74,18 @@ namespace ToolBrowser.Tests
             string server = "http://127.0.0.1:" + Port;
             return new BaseInfo
             {
-                m_address = server, m_cookie = Cookie, m_token = "t1", m_personid = "1", m_identityid = "2", m_personname = "teacher",
+                m_address = server, m_cookie = Cookie, m_token = Token, m_personid = "1", m_identityid = "2", m_personname = "teacher",
                 m_prococol = "http://", m_oss_url = server, m_bucket_name = "127", m_isCloud = false, m_oss_down_url = server,
                 m_accesskey_id = "stub-access-key", strPreViewURLALL = server + "/preview.html"
             };
+        }
+
+        /// <summary>A token of a login to the stand-in (teacher1): its routes take no token it did not issue.</summary>
+        static string LoginToken(int port)
+        {
+            using (var web = new WebClient())
+                return Regex.Match(web.UploadString("http://127.0.0.1:" + port + "/oauth2.0/access_token",
+                    "{\"Account\":\"teacher1\",\"Password\":\"pwd1\"}"), "\"access_token\":\"([^\"]+)\"").Groups[1].Value;
         }
 
         public void Dispose()

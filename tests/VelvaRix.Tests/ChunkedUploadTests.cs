@@ -38,6 +38,14 @@ namespace VelvaRix.Tests
             return s;
         }
 
+        /// <summary>A token of a login to the stand-in (teacher1), the Authorization 008 sends with a chunk (UserInfo.s_token).</summary>
+        string Login()
+        {
+            using (var web = new WebClient())
+                return (string)JObject.Parse(web.UploadString("http://127.0.0.1:" + port + "/oauth2.0/access_token",
+                    "{\"Account\":\"teacher1\",\"Password\":\"pwd1\"}"))["data"]["access_token"];
+        }
+
         // The server goes away after the first chunk, so the first upload fails with a checkpoint of
         // one finished chunk; the second upload to a new server over the same storage sends the other three
         // (progress 50, 75, 100; a fresh start would report 25 again).
@@ -57,15 +65,16 @@ namespace VelvaRix.Tests
             var progress = new List<double>();
             string lastJson = null;
             var first = StartServer();
+            string token = Login();
 
-            up.StartUp((t, v, json) => { progress.Add(v); lastJson = json; first.Stop(); }, "http://", "127.0.0.1:" + port, "token1", src, false, 3, md5, 65536, true);
+            up.StartUp((t, v, json) => { progress.Add(v); lastJson = json; first.Stop(); }, "http://", "127.0.0.1:" + port, token, src, false, 3, md5, 65536, true);
             Assert.True(ended.WaitOne(20000));
             Assert.True(File.Exists(checkpoint));
 
             var second = StartServer();
             try
             {
-                up.StartUp((t, v, json) => { progress.Add(v); lastJson = json; }, "http://", "127.0.0.1:" + port, "token1", src, false, 3, md5, 65536, true);
+                up.StartUp((t, v, json) => { progress.Add(v); lastJson = json; }, "http://", "127.0.0.1:" + port, token, src, false, 3, md5, 65536, true);
                 Assert.True(ended.WaitOne(20000));
             }
             finally

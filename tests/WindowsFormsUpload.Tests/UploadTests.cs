@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Security.Cryptography;
 using System.Text;
 using WindowsFormsUpload;
@@ -18,7 +19,7 @@ namespace WindowsFormsUpload.Tests
 {
     public class UploadTests : IDisposable
     {
-        const string Cookie = "person_id=p1;identity_id=i1;token=t1";
+        readonly string Cookie;
         readonly string dir = Path.Combine(Path.GetTempPath(), "wfu-" + Guid.NewGuid().ToString("N"));
         readonly PlatformServer.Server server;
         readonly string ip;
@@ -35,12 +36,21 @@ namespace WindowsFormsUpload.Tests
             server = new PlatformServer.Server(port, Path.Combine(dir, "storage"));
             server.Start();
             ip = "127.0.0.1:" + port;
+            Cookie = "person_id=p1;identity_id=i1;token=" + LoginToken(port);
         }
 
         public void Dispose()
         {
             server.Stop();
             Directory.Delete(dir, true);
+        }
+
+        /// <summary>A token of a login to the stand-in (teacher1): its routes take no token it did not issue.</summary>
+        static string LoginToken(int port)
+        {
+            using (var web = new WebClient())
+                return Regex.Match(web.UploadString("http://127.0.0.1:" + port + "/oauth2.0/access_token",
+                    "{\"Account\":\"teacher1\",\"Password\":\"pwd1\"}"), "\"access_token\":\"([^\"]+)\"").Groups[1].Value;
         }
 
         string NewFile(int size)

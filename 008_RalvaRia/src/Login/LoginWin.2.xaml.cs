@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -81,6 +82,36 @@ namespace RalvaRia.Login {
             }
 
         }   //获取用户信息
+
+
+        //会话cookie和存储设置
+        private void GetOssInfo() {
+            // The cookie in the form DoLogin writes it; the storage settings as the platform answers
+            // getOssInfo for that cookie (headers ID, bucket, resourcePath) and as the address table
+            // loaded by GetConfigInfo names the storage (oss_url, oss_down_url). A failure is logged
+            // and leaves the earlier settings.
+            UserInfo.s_cookie_message = string.Format(@"{{""person_id"":""{0}"",""identity_id"":""{1}"",""token"":""{2}"",""product_sign"":""{3}"",""publish_type"":""{4}"" }}", UserInfo.s_person_id, UserInfo.s_identity_id, UserInfo.s_token, StaticFunctionHelper.s_ProductSign, (int)StaticVariableEnum.m_TeachingType);
+            SystemConfigInfo.s_store_type = 3;
+            HttpWebResponse response = null;
+            try {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(SystemConfigInfo.s_server + "evredor_yy/ypt/uploadres/getOssInfo");
+                request.Method = "GET";
+                request.Proxy = null;
+                request.Headers.Add("Cookie", UserInfo.s_cookie_message);
+                response = (HttpWebResponse)request.GetResponse();
+                SystemConfigInfo.s_accesskey_id = response.Headers["ID"];
+                SystemConfigInfo.s_bucket_name = response.Headers["bucket"];
+                SystemConfigInfo.s_resource_path = response.Headers["resourcePath"];
+                SystemConfigInfo.s_oss_url = StaticURL.s_url["oss_url"];
+                SystemConfigInfo.s_oss_down_url = StaticURL.s_url["oss_down_url"];
+            } catch (Exception exp) {
+                InfoLog.write("获取存储信息异常" + exp.Message, true);
+            } finally {
+                if (response != null) {
+                    response.Close();
+                }
+            }
+        }   //会话cookie和存储设置
 
 
         //从WEB的第3方按钮启动登录

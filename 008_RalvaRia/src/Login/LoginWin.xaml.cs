@@ -569,6 +569,7 @@ namespace RalvaRia.Login
                 if (GetConfigInfo())
                 {
                     StaticURL.InitURL();
+                    SysInfoData.m_staticsysinfodata.InitInterfaceURL();
                 }
                 else
                 {
@@ -593,6 +594,8 @@ namespace RalvaRia.Login
                         }));
                         return;
                     }
+
+                    GetOssInfo();
 
                     // The follow-up work runs on a background thread so it does not keep the
                     // process alive after the windows close; the argument false is passed through

@@ -353,6 +353,7 @@ namespace RalvaRia.Login
                     TeacherModel teacherMsg = (TeacherModel)StaticFunctionHelper.Serializerjson(strjson, typeof(TeacherModel));
 
                     UserInfo.s_person_id = teacherMsg.baseUserId;
+                    SysInfoData.m_staticsysinfodata.m_TeacherID = teacherMsg.baseUserId;
                     UserInfo.s_person_name = teacherMsg.userName;
                     UserInfo.s_login_name = teacherMsg.loginName;
                     UserInfo.s_identity_id = teacherMsg.identityCode;

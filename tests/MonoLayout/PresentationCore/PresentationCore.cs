@@ -6,10 +6,11 @@ namespace System.Windows
     public enum Visibility { Visible, Hidden, Collapsed }
     public class UIElement
     {
-        public Visibility Visibility { get { return Visibility.Visible; } }
+        public Visibility Visibility { get { return Visibility.Visible; } set { } }
+        public bool IsEnabled { get { return true; } set { } }
     }
-    public class RoutedEventArgs : EventArgs { }
+    public class RoutedEventArgs : EventArgs { public bool Handled { get; set; } }
 }
 namespace System.Windows.Ink { public class IncrementalStrokeHitTester { } public class Stroke { } public class StrokeCollection { } }
-namespace System.Windows.Media { public class MediaPlayer { } public class RotateTransform { } public class ScaleTransform { } public class SolidColorBrush { } }
+namespace System.Windows.Media { public class MediaPlayer { } public class RotateTransform { } public class ScaleTransform { } public class SolidColorBrush { } public class ImageBrush { } }
 namespace System.Windows.Media.Imaging { public class BitmapSource { } }

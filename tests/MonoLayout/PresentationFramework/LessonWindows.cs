@@ -16,7 +16,7 @@ namespace System.Windows.Controls
     public class ContentControl { } public class DockPanel { } public class Frame { } public class GridSplitter { }
     public class Image { } public class InkCanvas { } public class Label { } public class ListBox { }
     public class Page { } public class ProgressBar { } public class ScrollViewer { } public class StackPanel { }
-    public class TabControl { } public class TextBlock { } public class Viewbox { } public class WrapPanel { }
+    public class TabControl { } public class TextBlock { public string Text { get; set; } } public class Viewbox { } public class WrapPanel { }
 }
 namespace System.Windows.Media.Animation { public class ThicknessAnimation { } }
 namespace System.Windows.Shapes { public class Ellipse { } public class Polygon { } public class Rectangle { } }

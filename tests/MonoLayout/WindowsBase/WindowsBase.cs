@@ -1,6 +1,6 @@
-// Test-only look-alikes of the WPF types (WindowsBase) that 008's lesson windows and the console's
-// MQTT dispatch name, so Mono can compile that dispatch; not the real library, they have no
-// behaviour and nothing of them runs.
+// Test-only look-alikes of the WPF types (WindowsBase) that 008's lesson windows, the console's
+// MQTT dispatch and the login window name, so Mono can compile them; not the real library. Every
+// object shares one Dispatcher, whose Invoke runs the delegate at once (the login's UI updates).
 namespace System.Windows
 {
     public class DependencyProperty { }
@@ -11,13 +11,17 @@ namespace System.Windows.Threading
 {
     public class DispatcherObject
     {
-        public Dispatcher Dispatcher { get { return null; } }
+        static readonly Dispatcher current = new Dispatcher();
+        public Dispatcher Dispatcher { get { return current; } }
     }
+    /// <summary>Runs what it is given at once, on the calling thread.</summary>
     public class Dispatcher
     {
         public DispatcherOperation BeginInvoke(Delegate method, params object[] args) { throw new NotSupportedException(); }
-        public void Invoke(Action callback) { throw new NotSupportedException(); }
+        public DispatcherOperation BeginInvoke(DispatcherPriority priority, Delegate method) { method.DynamicInvoke(); return new DispatcherOperation(); }
+        public void Invoke(Action callback) { callback(); }
     }
+    public enum DispatcherPriority { Invalid = -1, Inactive, SystemIdle, ApplicationIdle, ContextIdle, Background, Input, Loaded, Render, DataBind, Normal, Send }
     public class DispatcherOperation { }
     public class DispatcherTimer { }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using RalvaRia.ObvoTor;
+using RalvaRia.ObteRix;
 
 namespace RalvaRia.SyreMex.Data
 {
@@ -23,7 +25,30 @@ namespace RalvaRia.SyreMex.Data
             m_sysfilepath = root + "PersonalFiles\\";
             m_temppath = root + "Temp\\";
             m_syshandwritepath = root + "HandWriting\\";
+            m_OfflineLocalHostpath = root + "OfflineLocalHost\\";
+            m_OfflineBuildpath = m_OfflineLocalHostpath + "OfflineBuild\\";
             m_Quality = 80;
+        }
+
+        /// <summary>
+        /// The class-list interfaces of the class pickers, from the server's address table
+        /// (StaticURL.s_url, loaded at login) as StaticURL.InitURL builds the page addresses; the
+        /// callers put s_server before them. A missing key is logged and leaves the earlier values.
+        /// </summary>
+        public void InitInterfaceURL()
+        {
+            try
+            {
+                m_teaclassinterface = StaticURL.s_url["teaclassinterface"];
+                m_teainfointerface = StaticURL.s_url["teainfointerface"];
+                m_allclassinterface = StaticURL.s_url["allclassinterface"];
+                m_allstuclasslist = StaticURL.s_url["allstuclasslist"];
+                m_CloudAllstuclasslist = StaticURL.s_url["CloudAllstuclasslist"];
+            }
+            catch (Exception ex)
+            {
+                InfoLog.write("InitInterfaceURL error:" + ex.Message, true);
+            }
         }
     }
 }

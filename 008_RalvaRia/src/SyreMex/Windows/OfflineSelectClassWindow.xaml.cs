@@ -485,6 +485,7 @@ namespace RalvaRia.SyreMex.Windows
 
 
                     UserInfo.s_person_id = offlineTea.baseUserId;
+                    SysInfoData.m_staticsysinfodata.m_TeacherID = offlineTea.baseUserId;
                     UserInfo.s_person_name = offlineTea.userName;
                     UserInfo.s_login_name = offlineTea.loginName;
                     UserInfo.s_identity_id = offlineTea.identityCode;

@@ -332,7 +332,7 @@ namespace RalvaRia.SyreMex.Windows
                 {
                     JToken res = (JToken)JsonConvert.DeserializeObject(strres);
                     string status_code = res["status_code"].ToString();
-                    if (status_code != "SERVER_ERR")
+                    if (status_code == "SERVER_ERR")
                     {
                         InfoLog.write("获取班级学生信息错误，原因" + status_code.ToString(), true);
                     }
