@@ -136,11 +136,11 @@ namespace RalvaRia.Tests
         /// the default): the registry key the README names, then WelcomeWindow.GetRegedit and
         /// GetLocalConfig on the README's LocalConfig.xml in the data folder.
         /// </summary>
-        void Start(ProductName product)
+        void Start(ProductName product, string attributes = "")
         {
             string data = Path.Combine(dir, "data") + "/";
             Directory.CreateDirectory(data + "EvreDorClassPlatForm");
-            File.WriteAllText(data + "EvreDorClassPlatForm/LocalConfig.xml", ReadmeLocalConfig());
+            File.WriteAllText(data + "EvreDorClassPlatForm/LocalConfig.xml", ReadmeLocalConfig().Replace("/>", attributes + " />"));
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Evredor\DSTEACHING"))
             {
                 key.SetValue("ShortPath", data);
@@ -176,11 +176,23 @@ namespace RalvaRia.Tests
         object Login(string account, string password)
         {
             Start(ProductName.DSTEACHING);
+            object login = LoginWindow();
+            object user = login.GetType().GetField("m_UserLabel", Any).GetValue(login);
+            object pwd = login.GetType().GetField("m_PwdLabel", Any).GetValue(login);
+            user.GetType().GetProperty("Text").SetValue(user, account);
+            pwd.GetType().GetProperty("Password").SetValue(pwd, password);
+            Call(login, "OnLoginEvent", null, null);
+            WaitForLogin(login);
+            return login;
+        }
+
+        /// <summary>The login dialog with its controls, once WelcomeWindow.InitServer has run.</summary>
+        object LoginWindow()
+        {
             // The window registry and the hub parameters, as WelcomeWindow.InitServer makes them
             // before the login; the login's follow-up thread starts the registry's countdown timer.
             object windows = New("RalvaRia.SyreMex.Tool.CommonTools.ManageWindows");
-            var countdown = new System.Timers.Timer(1000);
-            Set(windows, "m_countTimer", countdown);
+            Set(windows, "m_countTimer", new System.Timers.Timer(1000));
             ManageWindowsField.SetValue(null, windows);
             ObviBex.DsUseParam.m_staticuseparam = new ObviBex.DsUseParam(dir);
 
@@ -199,15 +211,60 @@ namespace RalvaRia.Tests
             Set(login, "m_setbtn", New("System.Windows.Controls.Button, PresentationFramework"));
             Set(login, "m_LastPersons", new System.Collections.ArrayList());
             Set(login, "m_bSilentLogin", true);
-            user.GetType().GetProperty("Text").SetValue(user, account);
-            pwd.GetType().GetProperty("Password").SetValue(pwd, password);
+            return login;
+        }
 
-            Call(login, "OnLoginEvent", null, null);
+        /// <summary>Waits until the login has closed the dialog and its follow-up thread has started the countdown.</summary>
+        static void WaitForLogin(object login)
+        {
             FieldInfo success = login.GetType().GetField("m_bLoginSuccess");
+            var countdown = (System.Timers.Timer)ManageWindowsField.FieldType.GetField("m_countTimer", Any).GetValue(ManageWindowsField.GetValue(null));
             for (int i = 0; i < 300 && !(countdown.Enabled && (bool)success.GetValue(login)); i++)
                 Thread.Sleep(50);
             countdown.Dispose();
-            return login;
+        }
+
+        /// <summary>
+        /// Third-party sign-in as EvreDorSchoolWindow.CalleFenLogin runs it with the README's sign-in
+        /// attributes: SSOLoginForm shows the sign-in page; the teacher signs in there and the service
+        /// sends the browser back with a ticket; the form takes the user the ticket check answers, and
+        /// LoginWin.ThirdLogin logs that user in.
+        /// </summary>
+        [Fact]
+        public void ThirdPartySignInLogsInTheUserTheTicketCheckAnswers()
+        {
+            Start(ProductName.DSTEACHING, " s_bIsCalleFen=\"1\" xiningloginurl=\"{0}sso/login\" xiningcheckloginurl=\"{0}sso/rest/getUserByTicket\"");
+            var form = new RalvaRia.Login.SSO.SSOLoginForm();
+            var ui = new Thread(() => System.Windows.Forms.Application.Run(form));
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            var request = (HttpWebRequest)WebRequest.Create(SystemConfigInfo.m_callefenLoginUrl);
+            request.Method = "POST";
+            request.AllowAutoRedirect = false;
+            request.ContentType = "application/x-www-form-urlencoded";
+            using (var body = new StreamWriter(request.GetRequestStream()))
+                body.Write("login_name=teacher1&password=pwd1");
+            string back;
+            using (var response = request.GetResponse())
+                back = new Uri(new Uri(SystemConfigInfo.m_callefenLoginUrl), response.Headers["Location"]).ToString();
+            var page = (RalvaRia.CalteLor.UCCEFControl)form.Controls[0];
+            FieldInfo browser = typeof(RalvaRia.CalteLor.UCCEFControl).GetField("web_browser", Any);
+            for (int i = 0; i < 100 && !((browser.GetValue(page) as CefSharp.WinForms.ChromiumWebBrowser)?.IsBrowserInitialized ?? false); i++)
+                Thread.Sleep(50);
+            page.LoadURL(back);
+            Assert.True(ui.Join(10000));
+            Assert.Equal("teacher1", form.ParamterString);
+
+            object login = LoginWindow();
+            object signIn = Activator.CreateInstance(login.GetType().GetNestedType("LoginStruct"));
+            signIn.GetType().GetField("login_user").SetValue(signIn, form.ParamterString);
+            signIn.GetType().GetField("login_pwd").SetValue(signIn, "");
+            Call(login, "ThirdLogin", signIn);
+            WaitForLogin(login);
+
+            Assert.True((bool)login.GetType().GetField("m_bLoginSuccess").GetValue(login));
+            Assert.Equal("1001", UserInfo.s_person_id);
         }
 
         [Fact]
