@@ -1,8 +1,8 @@
 // Stand-in for the platform endpoints the PowerPoint add-in (007) calls at its start, login and in
 // its server settings (not the real server), written from ThisAddIn.CheckThirdLogin,
 // LoginUserControl.DoLogin (StaticWebAPIParam's login, current-user and authority URLs) and
-// SettingUserControl.CheckIsCloud. Its accounts are the table below; a login answers a token
-// signed with the server's key for the account, and the token routes accept only such tokens.
+// SettingUserControl.CheckIsCloud. The accounts and tokens are those of the 008 login
+// (Routes008Login): a login answers a new token, and the token routes accept only an account's newest.
 // The answers use the key names the add-in reads, including its "<... key>" placeholders.
 using System.Collections.Generic;
 using System.IO;
@@ -13,12 +13,6 @@ namespace PlatformServer
 {
     static class Routes007
     {
-        /// <summary>account -> password, person id, name, identity.</summary>
-        static readonly Dictionary<string, string[]> Accounts = new Dictionary<string, string[]>
-        {
-            { "teacher1", new[] { "pwd1", "1001", "Teacher One", "2" } },
-        };
-
         const string Json = "application/json; charset=utf-8";
 
         /// <summary>The login body (LoginParamsModel).</summary>
@@ -43,13 +37,12 @@ namespace PlatformServer
             LoginParams p;
             try { p = (LoginParams)new DataContractJsonSerializer(typeof(LoginParams)).ReadObject(new MemoryStream(ex.Body)); }
             catch (SerializationException) { p = new LoginParams(); }
-            string[] user;
-            if (!Accounts.TryGetValue(p.username ?? "", out user) || user[0] != p.password)
+            if (!Routes008Login.PasswordOk(p.username, p.password))
             {
                 ex.Reply(200, "{\"status\":\"1\",\"message\":\"用户名或密码错误\"}", Json);
                 return;
             }
-            ex.Reply(200, "{\"status\":\"0\",\"message\":\"\",\"data\":{\"token\":" + Routes004.Quote(Token(ex, p.username)) + ",\"expire\":\"7200\"}}", Json);
+            ex.Reply(200, "{\"status\":\"0\",\"message\":\"\",\"data\":{\"token\":" + Routes004.Quote(Routes008Login.Issue(ex, p.username)) + ",\"expire\":\"7200\"}}", Json);
         }
 
         /// <summary>The user of the request's token; a token it did not issue gets a code the add-in treats as logged out.</summary>
@@ -58,7 +51,7 @@ namespace PlatformServer
         {
             string account = Account(ex);
             if (account == null) { Refuse(ex); return; }
-            string[] user = Accounts[account];
+            string[] user = Routes008Login.Accounts[account];
             ex.Reply(200, "{\"<status key>\":\"0\",\"<data key>\":{\"<person id key>\":" + Routes004.Quote(user[1]) + ",\"<person name key>\":" + Routes004.Quote(user[2])
                 + ",\"<login name key>\":" + Routes004.Quote(account) + ",\"<identity id key>\":" + Routes004.Quote(user[3])
                 + ",\"<bureau id key>\":\"1\",\"<school name key>\":\"Stand-in School\",\"<avatar file id key>\":\"\"}}", Json);
@@ -82,18 +75,10 @@ namespace PlatformServer
             ex.Reply(200, "{\"data\":\"false\"}", Json);
         }
 
-        static string Token(Exchange ex, string account)
-        {
-            return ex.Server.Sign("007:" + account);
-        }
-
-        /// <summary>The account whose token the request's "token" header carries, or null.</summary>
+        /// <summary>The account whose newest token the request's "token" header carries, or null.</summary>
         static string Account(Exchange ex)
         {
-            string token = ex.Request.Headers["token"];
-            foreach (string account in Accounts.Keys)
-                if (token == Token(ex, account)) return account;
-            return null;
+            return Routes008Login.AccountOf(ex.Request.Headers["token"]);
         }
 
         static void Refuse(Exchange ex)
