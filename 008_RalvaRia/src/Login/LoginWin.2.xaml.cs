@@ -88,14 +88,15 @@ namespace RalvaRia.Login {
         private void GetOssInfo() {
             // The cookie in the form DoLogin writes it; the storage settings as the platform answers
             // getOssInfo for that cookie (headers ID, bucket, resourcePath) and as the address table
-            // loaded by GetConfigInfo names the storage (oss_url, oss_down_url). A failure is logged
-            // and leaves the earlier settings.
+            // loaded by GetConfigInfo names the storage (oss_url, oss_down_url). A failure is logged;
+            // the values read before it stay set.
             UserInfo.s_cookie_message = string.Format(@"{{""person_id"":""{0}"",""identity_id"":""{1}"",""token"":""{2}"",""product_sign"":""{3}"",""publish_type"":""{4}"" }}", UserInfo.s_person_id, UserInfo.s_identity_id, UserInfo.s_token, StaticFunctionHelper.s_ProductSign, (int)StaticVariableEnum.m_TeachingType);
             SystemConfigInfo.s_store_type = 3;
             HttpWebResponse response = null;
             try {
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(SystemConfigInfo.s_server + "evredor_yy/ypt/uploadres/getOssInfo");
                 request.Method = "GET";
+                request.Timeout = 15000;
                 request.Proxy = null;
                 request.Headers.Add("Cookie", UserInfo.s_cookie_message);
                 response = (HttpWebResponse)request.GetResponse();

@@ -33,7 +33,7 @@ namespace RalvaRia.SyreMex.Data
         /// <summary>
         /// The class-list interfaces of the class pickers, from the server's address table
         /// (StaticURL.s_url, loaded at login) as StaticURL.InitURL builds the page addresses; the
-        /// callers put s_server before them. A missing key is logged and leaves the earlier values.
+        /// callers put s_server before them. A missing key is logged; the values read before it stay set.
         /// </summary>
         public void InitInterfaceURL()
         {

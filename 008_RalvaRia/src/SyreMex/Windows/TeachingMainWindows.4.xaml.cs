@@ -379,11 +379,8 @@ namespace RalvaRia.SyreMex.Windows
             this.Dispatcher.Invoke(new Action(() =>
             {
                 // The add-in's slide show runs in the one PowerPoint on the machine: a new
-                // Application object attaches to it.
-                if (null == RalvaRia.SyreMex.Tool.CommonTools.PPTManager.m_staticpptmanager.m_pptapp)
-                {
-                    RalvaRia.SyreMex.Tool.CommonTools.PPTManager.m_staticpptmanager.m_pptapp = new Microsoft.Office.Interop.PowerPoint.Application();
-                }
+                // Application object attaches to the running one.
+                RalvaRia.SyreMex.Tool.CommonTools.PPTManager.m_staticpptmanager.m_pptapp = new Microsoft.Office.Interop.PowerPoint.Application();
                 //启动PPT并进入白板状态
                 if (null != RalvaRia.SyreMex.Tool.CommonTools.PPTManager.m_staticpptmanager.m_pptapp && null != RalvaRia.SyreMex.Tool.CommonTools.PPTManager.m_staticpptmanager.m_pptapp.SlideShowWindow)
                 {

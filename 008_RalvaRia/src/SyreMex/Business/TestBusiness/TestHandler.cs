@@ -20,7 +20,7 @@ namespace RalvaRia.SyreMex.Business.TestBusiness
             m_internettestwindow.Owner = owner;
         }
 
-        /// <summary>A test started from the teacher pad: the pad drives it, so the targeted test's form does not load the page here.</summary>
+        /// <summary>A test started from the teacher pad: the pad drives it, so the WinForms form does not load the page here (the WPF window always does).</summary>
         public static void ShowManageTestQuestionWindow(string testId, string showPageWithoutAns, string statisticalPage, string type, TeachingMainWindows owner, bool isStartFromPad)
         {
             ShowTest(testId, showPageWithoutAns, statisticalPage, type, owner, isStartFromPad);
