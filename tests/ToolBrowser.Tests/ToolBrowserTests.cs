@@ -338,9 +338,7 @@ namespace ToolBrowser.Tests
             Assert.IsType<SubjectToolForm>(pinfo.plw);
             pinfo.Evredor3DShow("2D", "Lever", "http://127.0.0.1:" + session.Port + "/edit.html", "");
             var control = (SubjectToolHandler)session.OpenAndGetBridge(null, "SubjectToolControl");
-            string thumb = Path.Combine(session.Dir, "lever.png");
-            File.WriteAllBytes(thumb, Convert.FromBase64String(Session.Png()));
-            control.InsertToolFromJS("<tool>lever</tool>", thumb, Base64(url));
+            control.InsertToolFromJS("<tool>lever</tool>", Session.Png(), Base64(url));
 
             PPT.Shape tool = Inserted(link => link.StartsWith(url));
             string stored = Stored("*.xml");

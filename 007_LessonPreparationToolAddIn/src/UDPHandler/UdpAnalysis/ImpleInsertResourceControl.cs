@@ -329,15 +329,26 @@ namespace LessonPreparationToolAddIn.UDPHandler.UdpAnalysis
 
         /// <summary>
         /// Subject tool made in the tool editor (MSG_ADD_SUBJECTMUTIABLE_TOOL): {items:[{htmlUrl,
-        /// imgpath, resourcedata}]}, resourcedata being the tool's id followed by the other fields
-        /// of a JSON object (…","resourcecontentname":"title).
+        /// imgpath, imgbase64, resourcedata}]}, resourcedata being the tool's id followed by the
+        /// other fields of a JSON object (…","resourcecontentname":"title); imgpath is the page's
+        /// base64 picture, saved to a temporary file for the insert, or a picture file.
         /// </summary>
         public void AnalysisSubjectTool(string param)
         {
             foreach (JToken item in JObject.Parse(param)["items"])
             {
                 JObject res = JObject.Parse("{\"id\":\"" + (string)item["resourcedata"] + "\"}");
-                InsertHTMLTool(Recive(new ReciveData { Showurl = (string)item["htmlUrl"], PngName = (string)item["imgpath"], ResName = (string)res["resourcecontentname"] ?? "", User_data = (string)res["id"] }));
+                string png = (string)item["imgpath"];
+                if (!System.IO.File.Exists(png))
+                {
+                    string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString() + ".png");
+                    using (Bitmap bmp = StaticFunctionHelper.GetImageFromBase64(png))
+                    {
+                        bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+                    }
+                    png = path;
+                }
+                InsertHTMLTool(Recive(new ReciveData { Showurl = (string)item["htmlUrl"], PngName = png, ResName = (string)res["resourcecontentname"] ?? (string)item["imgbase64"] ?? "", User_data = (string)res["id"] }));
             }
         }
 
