@@ -15,7 +15,7 @@ namespace PlatformServer
     static class Routes008Login
     {
         /// <summary>account -> password, person id, name, identity ("3" is a teacher).</summary>
-        internal static readonly Dictionary<string, string[]> Accounts = new Dictionary<string, string[]>
+        static readonly Dictionary<string, string[]> Accounts = new Dictionary<string, string[]>
         {
             { "teacher1", new[] { "pwd1", "1001", "Teacher One", "3" } },
             { "student1", new[] { "pwd2", "2001", "Student One", "2" } },

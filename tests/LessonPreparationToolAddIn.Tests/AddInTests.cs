@@ -70,6 +70,7 @@ namespace LessonPreparationToolAddIn.Tests
         {
             string config = Path.Combine(Path.GetTempPath(), "addin007-" + Guid.NewGuid().ToString("N") + ".xml");
             const string school = "<config isSchool=\"true\" user_addresss_out_port=\"8090\" user_address_prococol_24_3_0=\"http://\" user_addresss_ip_24_3_0=\"127.0.0.1\" user_addresss_port_24_3_0=\"8090\"";
+            string oldPath = SystemConfigInfo.s_ConfigXmlPath, oldServer = SystemConfigInfo.s_server, oldSchool = SystemConfigInfo.s_schoolServer;
             SystemConfigInfo.s_ConfigXmlPath = config;
             try
             {
@@ -83,6 +84,9 @@ namespace LessonPreparationToolAddIn.Tests
             }
             finally
             {
+                SystemConfigInfo.s_ConfigXmlPath = oldPath;
+                SystemConfigInfo.s_server = oldServer;
+                SystemConfigInfo.s_schoolServer = oldSchool;
                 File.Delete(config);
             }
         }

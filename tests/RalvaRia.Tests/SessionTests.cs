@@ -100,8 +100,9 @@ namespace RalvaRia.Tests
             }
         }
 
-        // Starting a class records its id; ending it calls /subject/tool/over on the platform, which
-        // then tells the class state heartbeat that the class was ended.
+        // The teaching window's class-state post (TeachingMainWindows.7 UpdateClassState, "1" = join)
+        // makes the class known to the platform; ending it calls /subject/tool/over for that class,
+        // which the platform refuses for a class it does not know.
         [Fact]
         public void ClassStartsAndItsEndIsReportedToThePlatform()
         {
@@ -116,20 +117,15 @@ namespace RalvaRia.Tests
             {
                 SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
                 UserInfo.s_person_id = "9001";
-                // The class state heartbeat as the teaching window posts it (TeachingMainWindows.7
-                // UpdateClassState): at the start the class is going on, after its end "result" is "1".
-                Func<string> state = () => (string)JObject.Parse(RalvaRia.ObteRix.WebUtil.HttpWebRequestAPI(new RalvaRia.ServerInterface.HttpParamsModel
-                {
-                    Outtimer = 15000, Url = SystemConfigInfo.s_server + RalvaRia.SyreMex.Windows.UrlConfig.UrlDate.c_UrlClassState, Method = "POST",
-                    Content = new JObject { ["client_id"] = "301", ["status_flag"] = "2", ["sc_user_id"] = "9001" }.ToString()
-                }))["result"];
+                SysInfoData.m_staticsysinfodata.m_currentclassid = "301";
                 IcomNetTool.InitData("301", "0");
                 IcomNetTool.StartClass("301");
-                Assert.Equal("0", state());
+                var window = (RalvaRia.SyreMex.Windows.TeachingMainWindows)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(RalvaRia.SyreMex.Windows.TeachingMainWindows));
+                typeof(RalvaRia.SyreMex.Windows.TeachingMainWindows).GetMethod("UpdateClassState", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { "1" });
+                Assert.Contains("POST /classroom/state -> 200", log.ToString());
                 IcomNetTool.FinishClass("301");
                 WaitFor(() => log.ToString().Contains("/subject/tool/over"), 5000);
                 Assert.Contains("GET /subject/tool/over?sid=301&pid=9001&from=9001&cid=301 -> 200", log.ToString());
-                Assert.Equal("1", state());
             }
             finally
             {

@@ -318,7 +318,7 @@ namespace RalvaRia.Tests
         }
 
         [Fact]
-        public void TheClassPickerGetsTheClassListFromThePlatform()
+        public void TheClassPickerGetsAClassRosterFromThePlatform()
         {
             Login("teacher1", "pwd1");
             object picker = New("RalvaRia.SyreMex.Windows.SelectClassWindow");

@@ -32,13 +32,6 @@ namespace TaldeVia.Tests
             Directory.Delete(dir, true);
         }
 
-        /// <summary>A token of a login to the stand-in (teacher1): its routes take no token it did not issue.</summary>
-        static string LoginToken(int port)
-        {
-            using (var web = new WebClient())
-                return Regex.Match(web.UploadString("http://127.0.0.1:" + port + "/oauth2.0/access_token",
-                    "{\"Account\":\"teacher1\",\"Password\":\"pwd1\"}"), "\"access_token\":\"([^\"]+)\"").Groups[1].Value;
-        }
 
         // Runs DsOBSUpload.exe (copied beside this assembly; CodeBase, as the runner shadow-copies)
         // under mono; its logs go to dir.
@@ -71,7 +64,7 @@ namespace TaldeVia.Tests
             File.WriteAllText(cfg, "<files><file filepath=\"" + Path.Combine(dir, "a.bin") + "\" fileguid=\"ab12\"/>"
                 + "<file filepath=\"" + Path.Combine(dir, "b.txt") + "\" fileguid=\"cd34\"/></files>");
 
-            var (code, lines) = Run("p1", "i1", LoginToken(port), "http://127.0.0.1:" + port, "127.0.0.1:" + port, cfg, "0");
+            var (code, lines) = Run("p1", "i1", StandInToken.Login(port), "http://127.0.0.1:" + port, "127.0.0.1:" + port, cfg, "0");
 
             Assert.Equal(400 & 0xFF, code);
             Assert.Equal("  0", lines.First());
@@ -86,7 +79,7 @@ namespace TaldeVia.Tests
             string cfg = Path.Combine(dir, "upload.xml");
             File.WriteAllText(cfg, "<files/>");
 
-            var (code, lines) = Run("p1", "i1", LoginToken(port), "http://127.0.0.1:" + port, "bucket.", cfg, "0");
+            var (code, lines) = Run("p1", "i1", StandInToken.Login(port), "http://127.0.0.1:" + port, "bucket.", cfg, "0");
 
             Assert.Equal(new[] { "104" }, lines);
             Assert.Equal(9, code);

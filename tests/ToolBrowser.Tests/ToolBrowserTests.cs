@@ -45,7 +45,7 @@ namespace ToolBrowser.Tests
             l.Stop();
             Server = new PlatformServer.Server(Port, Path.Combine(Dir, "storage"));
             Server.Start();
-            Token = LoginToken(Port);
+            Token = StandInToken.Login(Port);
             Environment.SetEnvironmentVariable("TEMP", Dir);
             Environment.SetEnvironmentVariable("Temp", Dir);
 
@@ -124,13 +124,6 @@ namespace ToolBrowser.Tests
             }
         }
 
-        /// <summary>A token of a login to the stand-in (teacher1): its routes take no token it did not issue.</summary>
-        static string LoginToken(int port)
-        {
-            using (var web = new WebClient())
-                return Regex.Match(web.UploadString("http://127.0.0.1:" + port + "/oauth2.0/access_token",
-                    "{\"Account\":\"teacher1\",\"Password\":\"pwd1\"}"), "\"access_token\":\"([^\"]+)\"").Groups[1].Value;
-        }
 
         public void Dispose()
         {

@@ -38,13 +38,6 @@ namespace VelvaRix.Tests
             return s;
         }
 
-        /// <summary>A token of a login to the stand-in (teacher1), the Authorization 008 sends with a chunk (UserInfo.s_token).</summary>
-        string Login()
-        {
-            using (var web = new WebClient())
-                return (string)JObject.Parse(web.UploadString("http://127.0.0.1:" + port + "/oauth2.0/access_token",
-                    "{\"Account\":\"teacher1\",\"Password\":\"pwd1\"}"))["data"]["access_token"];
-        }
 
         // The server goes away after the first chunk, so the first upload fails with a checkpoint of
         // one finished chunk; the second upload to a new server over the same storage sends the other three
@@ -65,7 +58,7 @@ namespace VelvaRix.Tests
             var progress = new List<double>();
             string lastJson = null;
             var first = StartServer();
-            string token = Login();
+            string token = StandInToken.Login(port);
 
             up.StartUp((t, v, json) => { progress.Add(v); lastJson = json; first.Stop(); }, "http://", "127.0.0.1:" + port, token, src, false, 3, md5, 65536, true);
             Assert.True(ended.WaitOne(20000));

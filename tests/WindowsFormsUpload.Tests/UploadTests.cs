@@ -37,7 +37,7 @@ namespace WindowsFormsUpload.Tests
             server = new PlatformServer.Server(port, Path.Combine(dir, "storage"));
             server.Start();
             ip = "127.0.0.1:" + port;
-            Cookie = "person_id=p1;identity_id=i1;token=" + LoginToken(port);
+            Cookie = "person_id=p1;identity_id=i1;token=" + StandInToken.Login(port);
         }
 
         public void Dispose()
@@ -46,13 +46,6 @@ namespace WindowsFormsUpload.Tests
             Directory.Delete(dir, true);
         }
 
-        /// <summary>A token of a login to the stand-in (teacher1): its routes take no token it did not issue.</summary>
-        static string LoginToken(int port)
-        {
-            using (var web = new WebClient())
-                return Regex.Match(web.UploadString("http://127.0.0.1:" + port + "/oauth2.0/access_token",
-                    "{\"Account\":\"teacher1\",\"Password\":\"pwd1\"}"), "\"access_token\":\"([^\"]+)\"").Groups[1].Value;
-        }
 
         string NewFile(int size)
         {

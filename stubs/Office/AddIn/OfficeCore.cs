@@ -57,8 +57,6 @@ namespace Microsoft.Office.Core
 
         public string Id { get; }
 
-        public string XML { get { return doc.OuterXml; } }
-
         public bool LoadXML(string XML)
         {
             doc.LoadXml(XML);

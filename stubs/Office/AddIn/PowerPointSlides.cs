@@ -105,19 +105,21 @@ namespace Microsoft.Office.Interop.PowerPoint
         public Shape AddPicture(string FileName, MsoTriState LinkToFile, MsoTriState SaveWithDocument, float Left, float Top, float Width = -1, float Height = -1)
         {
             if (!System.IO.File.Exists(FileName)) throw new COMException("PowerPoint stand-in: no picture " + FileName);
-            using (System.Drawing.Image picture = System.Drawing.Image.FromFile(FileName))
+            if (Width == -1 || Height == -1)
             {
-                if (Width == -1) Width = picture.Width * 72f / picture.HorizontalResolution;
-                if (Height == -1) Height = picture.Height * 72f / picture.VerticalResolution;
+                using (System.IO.Stream file = System.IO.File.OpenRead(FileName))
+                using (System.Drawing.Image picture = System.Drawing.Image.FromStream(file))
+                {
+                    if (Width == -1) Width = picture.Width * 72f / picture.HorizontalResolution;
+                    if (Height == -1) Height = picture.Height * 72f / picture.VerticalResolution;
+                }
             }
             return Add(MsoShapeType.msoPicture, Left, Top, Width, Height);
         }
 
         public Shape AddOLEObject(float Left = 0, float Top = 0, float Width = -1, float Height = -1, string ClassName = "", string FileName = "", MsoTriState DisplayAsIcon = MsoTriState.msoFalse, string IconFileName = "", int IconIndex = 0, string IconLabel = "", MsoTriState Link = MsoTriState.msoFalse)
         {
-            Shape s = Add(MsoShapeType.msoOLEControlObject, Left, Top, Width, Height);
-            s.OLEFormat.ProgID = ClassName;
-            return s;
+            return Add(MsoShapeType.msoOLEControlObject, Left, Top, Width, Height);
         }
 
         public Shape AddMediaObject(string FileName, float Left = 0, float Top = 0, float Width = -1, float Height = -1)
@@ -215,7 +217,6 @@ namespace Microsoft.Office.Interop.PowerPoint
     public class Hyperlink
     {
         public string Address { get; set; } = "";
-        public string SubAddress { get; set; } = "";
         public string ScreenTip { get; set; } = "";
     }
 
@@ -223,7 +224,6 @@ namespace Microsoft.Office.Interop.PowerPoint
     /// property on it fails as it does where the control is not installed.</summary>
     public class OLEFormat
     {
-        public string ProgID { get; set; }
         public object Object { get; } = new object();
     }
 

@@ -1,7 +1,7 @@
 // Test-only look-alikes of the WPF types that fields of 008's non-WPF classes are typed with (WebUtil's
 // EvreDorSchoolWindow, PLWComView's window…), so Mono can load those classes; not the real library.
 // The login window's text and password boxes keep what is written into them; nothing else runs.
-namespace System.Windows { public class Window { public void Close() { } } public enum WindowState { Normal, Minimized, Maximized } }
+namespace System.Windows { public class Window { public void Close() { } public bool? ShowDialog() { throw new NotSupportedException(); } } public enum WindowState { Normal, Minimized, Maximized } }
 namespace System.Windows.Controls
 {
     public class TextBox { public string Text { get; set; } } public class PasswordBox { public string Password { get; set; } }

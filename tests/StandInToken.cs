@@ -1,0 +1,16 @@
+using System.Net;
+using System.Text.RegularExpressions;
+
+/// <summary>
+/// The token of a login to stubs/PlatformServer (teacher1), for the tests that hand a program its
+/// session: the stand-in's routes take no token it did not issue.
+/// </summary>
+static class StandInToken
+{
+    internal static string Login(int port)
+    {
+        using (var web = new WebClient())
+            return Regex.Match(web.UploadString("http://127.0.0.1:" + port + "/oauth2.0/access_token",
+                "{\"Account\":\"teacher1\",\"Password\":\"pwd1\"}"), "\"access_token\":\"([^\"]+)\"").Groups[1].Value;
+    }
+}
