@@ -33,15 +33,6 @@ namespace RalvaRia.Tests
             try { Directory.Delete(dir, true); } catch (IOException) { }
         }
 
-        static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
-
         static byte[] ReadExactly(NetworkStream s, int n)
         {
             var buf = new byte[n];
@@ -115,7 +106,7 @@ namespace RalvaRia.Tests
         [Fact]
         public void UploadPicClassUploadsANewPictureOnceAndFindsItByMd5()
         {
-            int port = FreePort();
+            int port = StandInLogin.FreePort();
             string storage = Path.Combine(dir, "storage");
             var server = new PlatformServer.Server(port, storage);
             server.Start();

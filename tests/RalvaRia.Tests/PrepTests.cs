@@ -28,10 +28,7 @@ namespace RalvaRia.Tests
         [Fact]
         public void UploadRequestsCreateTheNodesPackageOnceAndFindItsResourceType()
         {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            int port = StandInLogin.FreePort();
             string storage = Path.Combine(Path.GetTempPath(), "ralvaria-prep-" + Guid.NewGuid().ToString("N"));
             var server = new PlatformServer.Server(port, storage);
             server.Start();

@@ -29,15 +29,6 @@ namespace RalvaRia.Tests
             while (!done() && DateTime.UtcNow < until) Thread.Sleep(100);
         }
 
-        static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
-
         // The console client connects as teachassist_client to the broker named by
         // SystemConfigInfo.mqtt_ip; once its subscription to "teachassist" stands it marks the
         // session connected in SysInfoData and says hello on "server" (JsonType.ReqLogin, 0). A
@@ -106,7 +97,7 @@ namespace RalvaRia.Tests
         [Fact]
         public void ClassStartsAndItsEndIsReportedToThePlatform()
         {
-            int port = FreePort();
+            int port = StandInLogin.FreePort();
             string storage = Path.Combine(Path.GetTempPath(), "ralvaria-session-" + Guid.NewGuid().ToString("N"));
             var server = new PlatformServer.Server(port, storage);
             var log = new StringWriter();

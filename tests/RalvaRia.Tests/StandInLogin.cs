@@ -1,12 +1,24 @@
+using System.Net;
+using System.Net.Sockets;
 using Newtonsoft.Json.Linq;
 using RalvaRia.ObvoTor;
 
 namespace RalvaRia.Tests
 {
     /// <summary>Signs the stand-in's teacher account in through its login route, as LoginWin's
-    /// access_token request does, and keeps the token it issued as the session's UserInfo.s_token.</summary>
+    /// access_token request does, and keeps the token it issued as the session's UserInfo.s_token;
+    /// a free port for a stand-in server.</summary>
     static class StandInLogin
     {
+        internal static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
         internal static void Teacher()
         {
             UserInfo.s_token = "";

@@ -34,7 +34,7 @@ namespace RalvaRia.Tests
         static readonly Assembly App = typeof(SysInfoData).Assembly;
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
-        readonly int port = FreePort();
+        readonly int port = StandInLogin.FreePort();
         readonly string dir = Path.Combine(Path.GetTempPath(), "ralvaria-start-" + Guid.NewGuid().ToString("N"));
         readonly PlatformServer.Server server;
         readonly object oldManageWindows = ManageWindowsField.GetValue(null);
@@ -80,15 +80,6 @@ namespace RalvaRia.Tests
                 request.ContentLength = 0;
                 return request;
             }
-        }
-
-        static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         static object New(string type)

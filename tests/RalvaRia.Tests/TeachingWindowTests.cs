@@ -22,10 +22,7 @@ namespace RalvaRia.Tests
         [Fact]
         public void ClassReportIsPostedToTheStatisticsPath()
         {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            int port = StandInLogin.FreePort();
             string storage = Path.Combine(Path.GetTempPath(), "TeachingWindowTests-" + Guid.NewGuid().ToString("N"));
             var server = new PlatformServer.Server(port, storage);
             var log = new StringWriter();
