@@ -62,7 +62,8 @@ namespace ToolBrowser.Tests
 
             Form1 main = null;
             var ready = new ManualResetEvent(false);
-            var ui = new Thread(() => { main = new Form1(); main.HandleCreated += (s, e) => ready.Set(); Application.Run(main); });
+            // HandleCreated is raised before the handle's thread is recorded; the posted call runs once it is.
+            var ui = new Thread(() => { main = new Form1(); main.HandleCreated += (s, e) => main.BeginInvoke(new Action(() => ready.Set())); Application.Run(main); });
             ui.SetApartmentState(ApartmentState.STA);
             ui.IsBackground = true;
             ui.Start();
@@ -334,6 +335,8 @@ namespace ToolBrowser.Tests
             control.InsertToolFromJS("<tool>lever</tool>", Session.Png(), Base64(url));
 
             PPT.Shape tool = Inserted(link => link.StartsWith(url));
+            // The add-in names the picture after it has linked it.
+            for (int i = 0; i < 100 && !tool.Name.StartsWith("__PHCDSTK__HTML5_"); i++) Thread.Sleep(100);
             string stored = Stored("*.xml");
             Assert.Equal("<tool>lever</tool>", File.ReadAllText(stored).Trim());
             // The id data_tran.ashx registered the file under: its name without ".xml".
