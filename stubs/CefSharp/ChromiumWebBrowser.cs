@@ -28,9 +28,6 @@ namespace CefSharp.WinForms
         public string Address { get; private set; }
         public bool IsBrowserInitialized { get; private set; }
 
-        /// <summary>The objects registered by name, as a page would reach them (window.NAME).</summary>
-        public IDictionary<string, object> JavascriptObjects { get { return jsObjects; } }
-
         public ILifeSpanHandler LifeSpanHandler { get; set; }
         public ILoadHandler LoadHandler { get; set; }
         public IRequestHandler RequestHandler { get; set; }

@@ -106,10 +106,7 @@ namespace RalvaRia.Tests
         [Fact]
         public void UploadPicClassUploadsANewPictureOnceAndFindsItByMd5()
         {
-            int port = StandInLogin.FreePort();
-            string storage = Path.Combine(dir, "storage");
-            var server = new PlatformServer.Server(port, storage);
-            server.Start();
+            var standIn = new StandInServer();
             try
             {
                 string uploads = Path.Combine(dir, "upload") + Path.DirectorySeparatorChar;
@@ -120,12 +117,11 @@ namespace RalvaRia.Tests
                 SysInfoData.m_staticsysinfodata.m_sysuploadpath = uploads;
                 SystemConfigInfo.s_IsOffline = false;
                 SystemConfigInfo.s_prococol = "http://";
-                SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
                 StandInLogin.Teacher();
 
                 var up = new UploadPicClass();
                 up.StartUpload(Batch(name));
-                string appfile = Path.Combine(storage, "appfile");
+                string appfile = Path.Combine(standIn.Storage, "appfile");
                 WaitFor(() => Directory.Exists(appfile) && Directory.GetFiles(appfile).Length == 1, 30000);
                 string[] stored = Directory.GetFiles(appfile);
                 Assert.Single(stored);
@@ -146,7 +142,7 @@ namespace RalvaRia.Tests
             }
             finally
             {
-                server.Stop();
+                standIn.Dispose();
             }
         }
     }

@@ -28,14 +28,10 @@ namespace RalvaRia.Tests
         [Fact]
         public void UploadRequestsCreateTheNodesPackageOnceAndFindItsResourceType()
         {
-            int port = StandInLogin.FreePort();
-            string storage = Path.Combine(Path.GetTempPath(), "ralvaria-prep-" + Guid.NewGuid().ToString("N"));
-            var server = new PlatformServer.Server(port, storage);
-            server.Start();
-            string oldServer = SystemConfigInfo.s_server, oldToken = UserInfo.s_token;
+            var standIn = new StandInServer();
+            string oldToken = UserInfo.s_token;
             try
             {
-                SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
                 StandInLogin.Teacher();
                 UserInfo.s_person_id = "1001";
                 UserInfo.s_identity_id = "3";
@@ -71,10 +67,8 @@ namespace RalvaRia.Tests
             }
             finally
             {
-                SystemConfigInfo.s_server = oldServer;
                 UserInfo.s_token = oldToken;
-                server.Stop();
-                try { Directory.Delete(storage, true); } catch (IOException) { }
+                standIn.Dispose();
             }
         }
 

@@ -97,16 +97,9 @@ namespace RalvaRia.Tests
         [Fact]
         public void ClassStartsAndItsEndIsReportedToThePlatform()
         {
-            int port = StandInLogin.FreePort();
-            string storage = Path.Combine(Path.GetTempPath(), "ralvaria-session-" + Guid.NewGuid().ToString("N"));
-            var server = new PlatformServer.Server(port, storage);
-            var log = new StringWriter();
-            server.Log = TextWriter.Synchronized(log);
-            server.Start();
-            string oldServer = SystemConfigInfo.s_server;
-            try
+            using (var standIn = new StandInServer())
             {
-                SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
+                var log = standIn.Log;
                 UserInfo.s_person_id = "9001";
                 SysInfoData.m_staticsysinfodata.m_currentclassid = "301";
                 IcomNetTool.InitData("301", "0");
@@ -117,12 +110,6 @@ namespace RalvaRia.Tests
                 IcomNetTool.FinishClass("301");
                 WaitFor(() => log.ToString().Contains("/subject/tool/over"), 5000);
                 Assert.Contains("GET /subject/tool/over?sid=301&pid=9001&from=9001&cid=301 -> 200", log.ToString());
-            }
-            finally
-            {
-                SystemConfigInfo.s_server = oldServer;
-                server.Stop();
-                try { Directory.Delete(storage, true); } catch (IOException) { }
             }
         }
 

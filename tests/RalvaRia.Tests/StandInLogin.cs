@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using Newtonsoft.Json.Linq;
@@ -29,6 +31,32 @@ namespace RalvaRia.Tests
                 Content = "{\"Account\":\"teacher1\",\"Password\":\"pwd1\"}"
             };
             UserInfo.s_token = (string)JObject.Parse(RalvaRia.ObteRix.WebUtil.HttpWebRequestAPI(p))["data"]["access_token"];
+        }
+    }
+
+    /// <summary>The stand-in platform server on a free port with its log; s_server names it until
+    /// it is disposed.</summary>
+    sealed class StandInServer : IDisposable
+    {
+        internal readonly string Storage = Path.Combine(Path.GetTempPath(), "ralvaria-" + Guid.NewGuid().ToString("N"));
+        internal readonly StringWriter Log = new StringWriter();
+        readonly PlatformServer.Server server;
+        readonly string oldServer = SystemConfigInfo.s_server;
+
+        internal StandInServer()
+        {
+            int port = StandInLogin.FreePort();
+            server = new PlatformServer.Server(port, Storage);
+            server.Log = TextWriter.Synchronized(Log);
+            server.Start();
+            SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
+        }
+
+        public void Dispose()
+        {
+            SystemConfigInfo.s_server = oldServer;
+            server.Stop();
+            try { Directory.Delete(Storage, true); } catch (IOException) { }
         }
     }
 }

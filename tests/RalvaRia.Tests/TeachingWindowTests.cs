@@ -22,28 +22,15 @@ namespace RalvaRia.Tests
         [Fact]
         public void ClassReportIsPostedToTheStatisticsPath()
         {
-            int port = StandInLogin.FreePort();
-            string storage = Path.Combine(Path.GetTempPath(), "TeachingWindowTests-" + Guid.NewGuid().ToString("N"));
-            var server = new PlatformServer.Server(port, storage);
-            var log = new StringWriter();
-            server.Log = TextWriter.Synchronized(log);
-            server.Start();
-            string oldServer = SystemConfigInfo.s_server;
-            try
+            using (var standIn = new StandInServer())
             {
-                SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
+                var log = standIn.Log;
                 var window = (TeachingMainWindows)FormatterServices.GetUninitializedObject(typeof(TeachingMainWindows));
                 typeof(TeachingMainWindows).GetMethod("UploadClassInfo", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(window, new object[] { "{\"class_id\":\"c1\",\"online_num\":3}" });
                 // The stand-in logs a request once its answer has gone out.
                 for (int i = 0; i < 50 && !log.ToString().Contains(UrlConfig.UrlDate.c_UrlDateStr); i++) System.Threading.Thread.Sleep(100);
                 Assert.Contains("POST " + UrlConfig.UrlDate.c_UrlDateStr + " -> 200", log.ToString());
-            }
-            finally
-            {
-                SystemConfigInfo.s_server = oldServer;
-                server.Stop();
-                try { Directory.Delete(storage, true); } catch (IOException) { }
             }
         }
     }

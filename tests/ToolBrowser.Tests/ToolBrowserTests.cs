@@ -95,7 +95,7 @@ namespace ToolBrowser.Tests
                 {
                     foreach (BaseForm f in StaticParam.baseForms)
                         foreach (var b in Browsers(f))
-                            if (b.JavascriptObjects.ContainsKey(name)) found = b;
+                            if (Bridges(b).ContainsKey(name)) found = b;
                 }));
                 if (found != null) return found;
                 Thread.Sleep(100);
@@ -103,9 +103,16 @@ namespace ToolBrowser.Tests
             throw new TimeoutException(name);
         }
 
-        public object OpenAndGetBridge(string command, string name)
+        public object OpenAndGetBridge(string command, string name, ParameterModel p = null)
         {
-            return Open(command, name).JavascriptObjects[name];
+            return Bridges(Open(command, name, p))[name];
+        }
+
+        /// <summary>The objects the form registered on the browser by name, as its page reaches them (window.NAME).</summary>
+        static System.Collections.Generic.IDictionary<string, object> Bridges(ChromiumWebBrowser b)
+        {
+            return (System.Collections.Generic.IDictionary<string, object>)typeof(ChromiumWebBrowser)
+                .GetField("jsObjects", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(b);
         }
 
         static System.Collections.Generic.IEnumerable<ChromiumWebBrowser> Browsers(Control c)
@@ -192,8 +199,9 @@ namespace ToolBrowser.Tests
         {
             using (var udp = AddIn())
             {
-                var teach = (TestHandle)session.OpenAndGetBridge(Form1.SK_INFOID, "TeachTool");
-                Assert.Equal("720*576", teach.GetWidthAndHight());
+                var p = new ParameterModel { url = "http://127.0.0.1:" + session.Port + "/page.html", Width = 960, Height = 540 };
+                var teach = (TestHandle)session.OpenAndGetBridge(Form1.SK_INFOID, "TeachTool", p);
+                Assert.Equal("960*540", teach.GetWidthAndHight());
                 teach.InsertTestFromJS("http://127.0.0.1/question/1");
 
                 JObject msg = JObject.Parse(Receive(udp, "-6"));

@@ -56,7 +56,7 @@ namespace RalvaRia.ObteRix
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void InitializationStaticVariableUtil()
         {
-            s_temppath = Environment.GetEnvironmentVariable("Temp");
+            s_temppath = Environment.GetEnvironmentVariable(vJiGl01UUJfXfNWas3.DyyVDbaRvM1YfIq9il.KX0HrYNeb(8528));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
