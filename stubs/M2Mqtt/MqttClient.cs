@@ -116,7 +116,7 @@ namespace uPLibrary.Networking.M2Mqtt
             body.Write(message, 0, message.Length);
             Send((byte)(0x30 | (qosLevel << 1) | (retain ? 1 : 0)), body.ToArray());
             if (qosLevel == 0)
-                MqttMsgPublished?.Invoke(this, new MqttMsgPublishedEventArgs(id, true));
+                MqttMsgPublished?.Invoke(this, new MqttMsgPublishedEventArgs());
             return id;
         }
 
@@ -146,19 +146,15 @@ namespace uPLibrary.Networking.M2Mqtt
                     switch (header >> 4)
                     {
                         case 3: OnPublish(header, p); break;
-                        case 4: MqttMsgPublished?.Invoke(this, new MqttMsgPublishedEventArgs(id, true)); break;   // PUBACK
+                        case 4: MqttMsgPublished?.Invoke(this, new MqttMsgPublishedEventArgs()); break;        // PUBACK
                         case 5: Send(0x62, new[] { p[0], p[1] }); break;                                       // PUBREC -> PUBREL
                         case 6:                                                                                 // PUBREL -> PUBCOMP
                             lock (m_inbound) m_inbound.Remove(id);
                             Send(0x70, new[] { p[0], p[1] });
                             break;
-                        case 7: MqttMsgPublished?.Invoke(this, new MqttMsgPublishedEventArgs(id, true)); break;   // PUBCOMP
-                        case 9:                                                                                 // SUBACK
-                            var granted = new byte[p.Length - 2];
-                            Array.Copy(p, 2, granted, 0, granted.Length);
-                            MqttMsgSubscribed?.Invoke(this, new MqttMsgSubscribedEventArgs(id, granted));
-                            break;
-                        case 11: MqttMsgUnsubscribed?.Invoke(this, new MqttMsgUnsubscribedEventArgs(id)); break;
+                        case 7: MqttMsgPublished?.Invoke(this, new MqttMsgPublishedEventArgs()); break;        // PUBCOMP
+                        case 9: MqttMsgSubscribed?.Invoke(this, new MqttMsgSubscribedEventArgs()); break;      // SUBACK
+                        case 11: MqttMsgUnsubscribed?.Invoke(this, new MqttMsgUnsubscribedEventArgs()); break;
                     }
                 }
             }
@@ -194,7 +190,7 @@ namespace uPLibrary.Networking.M2Mqtt
                 Send(0x50, new[] { (byte)(id >> 8), (byte)id });
             }
             if (raise)
-                MqttMsgPublishReceived?.Invoke(this, new MqttMsgPublishEventArgs(topic, message, qos, (header & 1) != 0));
+                MqttMsgPublishReceived?.Invoke(this, new MqttMsgPublishEventArgs(topic, message));
         }
 
         ushort NextId()

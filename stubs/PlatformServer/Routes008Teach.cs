@@ -4,7 +4,7 @@
 // to /classroom/statistics/behavior and the class state ({"client_id","status_flag","sc_user_id"};
 // status_flag 0 delete, 1 join, 2 heartbeat) to /classroom/state, and reads "code" ("1" = accepted)
 // and, for the state, "result" ("1" = the class was ended elsewhere). The callers send no cookie.
-// The reports, the operation codes and the classes (going on or ended) are kept here.
+// The reported class ids, the operation codes and the classes (going on or ended) are kept here.
 using System.Collections.Generic;
 using System.Runtime.Serialization.Json;
 using System.Xml;
@@ -16,8 +16,8 @@ namespace PlatformServer
     {
         const string Json = "application/json; charset=utf-8";
 
-        /// <summary>class_id -> the last statistics report posted for it.</summary>
-        static readonly Dictionary<string, string> Reports = new Dictionary<string, string>();
+        /// <summary>The class_ids a statistics report was posted for.</summary>
+        static readonly HashSet<string> Reports = new HashSet<string>();
         /// <summary>The operation codes posted, in order.</summary>
         static readonly List<string> Behaviors = new List<string>();
         /// <summary>Class id -> true once /subject/tool/over ended it, false while it is going on.</summary>
@@ -39,7 +39,7 @@ namespace PlatformServer
             return null;
         }
 
-        /// <summary>Keeps the report under its class_id; answers how many class reports are kept.</summary>
+        /// <summary>Keeps the report's class_id; answers how many classes have a report.</summary>
         [Route("POST", "/classroom/statistics/save")]
         static void SaveStatistics(Exchange ex)
         {
@@ -50,7 +50,7 @@ namespace PlatformServer
             int count;
             lock (Reports)
             {
-                Reports[id] = ex.BodyText;
+                Reports.Add(id);
                 count = Reports.Count;
             }
             ex.Reply(200, "{\"code\":\"1\",\"count\":" + count + "}", Json);

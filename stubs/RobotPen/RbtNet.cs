@@ -33,12 +33,10 @@ namespace robotpenetdevice_cs
         public event onDeviceKeyPress deviceKeyPressEvt_;
         public event onDeviceIp DeviceIpEvt_;
 
-        public bool IsStarted { get; private set; }
-
         public void init(ref Init_Param param, bool open) { }
-        public void unInit() { IsStarted = false; }
-        public void start() { IsStarted = true; }
-        public void stop() { IsStarted = false; }
+        public void unInit() { }
+        public void start() { }
+        public void stop() { }
         public void configNet(string ip, int port, bool a, bool b, string mac) { }
         public bool sendStartAnswer(int type, int totalTopic, IntPtr pTopicType, string mac) { return false; }
         public void sendEndAnswer(string mac) { }

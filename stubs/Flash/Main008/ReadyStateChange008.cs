@@ -6,12 +6,6 @@ namespace AxShockwaveFlashObjects
 
     public partial class _IShockwaveFlashEvents_OnReadyStateChangeEvent
     {
-        public int newState;
-
-        public _IShockwaveFlashEvents_OnReadyStateChangeEvent(int newState)
-        {
-            this.newState = newState;
-        }
     }
 
     public partial class AxShockwaveFlash
