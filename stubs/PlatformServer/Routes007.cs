@@ -7,18 +7,18 @@ namespace PlatformServer
     {
         const string Json = "application/json; charset=utf-8";
 
-        /// <summary>"1": no third-party (SSO) login page on this server.</summary>
+        /// <summary>The server's third_login setting ("0": the add-in looks up its third-party login).</summary>
         [Route("GET", "/327/third-login.htm")]
         static void ThirdLogin(Exchange ex)
         {
-            ex.Reply(200, "{\"third_login\":\"1\"}", Json);
+            ex.Reply(200, "{\"third_login\":" + Routes004.Quote(ex.Server.Settings["third_login"]) + "}", Json);
         }
 
-        /// <summary>Whether files go to cloud storage: this server keeps them itself ("false").</summary>
+        /// <summary>Whether files go to cloud storage: the server's isCloud setting.</summary>
         [Route("GET", "/file/primary/isCloud")]
         static void IsCloud(Exchange ex)
         {
-            ex.Reply(200, "{\"data\":\"false\"}", Json);
+            ex.Reply(200, "{\"data\":" + Routes004.Quote(ex.Server.Settings["isCloud"]) + "}", Json);
         }
     }
 }

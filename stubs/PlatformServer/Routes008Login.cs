@@ -1,6 +1,6 @@
 // Stand-in for the platform's login, user, authority and version endpoints the teacher client
 // (008) calls at its start and login (not the real server), written from 008's WelcomeWindow
-// (getResourceUrl, isOpenThirdLogin, queryLastVersion), LoginWin (oauth2.0/access_token,
+// (getResourceUrl, isOpenThirdLogin, queryLoginPage, queryLastVersion), LoginWin (oauth2.0/access_token,
 // oauth2.0/doLoginWithToken, service/appinfo, /public/versionchecking) and the main window's
 // single-device polling (DSInterface.POLLING_POLLINGSERVER). Its accounts are the table below;
 // each login issues a new token (HMAC of the account and a counter) and only the newest token of
@@ -123,11 +123,20 @@ namespace PlatformServer
             ex.Reply(200, "{\"status\":\"1\",\"data\":" + Routes004.Quote(ex.Server.BaseUrl.TrimEnd('/')) + "}", Json);
         }
 
-        /// <summary>No third-party login page here.</summary>
+        /// <summary>The server's isOpenThirdLogin setting ("true": 008 asks for the sign-in page below).</summary>
         [Route("GET", "/learningh5_web/login/isOpenThirdLogin")]
         static void ThirdLogin(Exchange ex)
         {
-            ex.Reply(200, "{\"status\":\"1\",\"data\":\"false\"}", Json);
+            ex.Reply(200, "{\"status\":\"1\",\"data\":" + Routes004.Quote(ex.Server.Settings["isOpenThirdLogin"]) + "}", Json);
+        }
+
+        /// <summary>The third-party sign-in 008 shows once isOpenThirdLogin is "true": Routes008Sso's page and
+        /// ticket check on this server, in a window of 800 x 600 (008's default sign-in window size).</summary>
+        [Route("GET", "/learningh5_web/login/queryLoginPage")]
+        static void LoginPage(Exchange ex)
+        {
+            ex.Reply(200, "{\"status\":\"1\",\"data\":{\"width\":\"800\",\"height\":\"600\",\"loginUrl\":" + Routes004.Quote(ex.Server.BaseUrl + "sso/login")
+                + ",\"checkLoginUrl\":" + Routes004.Quote(ex.Server.BaseUrl + "sso/rest/getUserByTicket") + "}}", Json);
         }
 
         /// <summary>Body {buildCode, sysType, testType}: no "data" (nothing newer) unless buildCode is below LatestBuild.</summary>

@@ -29,8 +29,9 @@ namespace PlatformServer
             string id = string.IsNullOrEmpty(q["fileinfo_id"]) ? Guid.NewGuid().ToString("N") : Path.GetFileName(q["fileinfo_id"]);
             string dir = Path.Combine(ex.Server.StorageDir, ".appfile", id);
             if (!string.IsNullOrEmpty(q["fileinfo_id"]) && !Directory.Exists(dir)) { ex.Reply(404, "{\"result\":\"F\",\"msg\":\"no such upload\"}"); return; }
+            byte[] body = ex.Body;
             Directory.CreateDirectory(dir);
-            File.WriteAllBytes(Path.Combine(dir, chunk.ToString()), ex.Body);
+            File.WriteAllBytes(Path.Combine(dir, chunk.ToString()), body);
             string name = q["filename"] ?? "", ext = q["fileExt"] ?? "";
             string data = "{\"fileinfo_id\":" + Routes004.Quote(id) + ",\"filename\":" + Routes004.Quote(name) + ",\"fileExt\":" + Routes004.Quote(ext);
             if (Enumerable.Range(1, chunks).Any(n => !File.Exists(Path.Combine(dir, n.ToString()))))

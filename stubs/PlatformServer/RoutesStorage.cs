@@ -24,9 +24,10 @@ namespace PlatformServer
                 ? ObjectPath(ex)
                 : Path.Combine(PartsDir(ex, uploadId), int.Parse(ex.Request.QueryString["partNumber"]).ToString());
             if (uploadId != null && !Directory.Exists(Path.GetDirectoryName(file))) { ex.Reply(404, "NoSuchUpload"); return; }
+            byte[] body = ex.Body;
             Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllBytes(file, ex.Body);
-            ex.Response.Headers["ETag"] = ETag(ex.Body);
+            File.WriteAllBytes(file, body);
+            ex.Response.Headers["ETag"] = ETag(body);
             ex.Reply(200, "");
         }
 

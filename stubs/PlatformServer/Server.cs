@@ -30,15 +30,25 @@ namespace PlatformServer
         public string StorageDir { get; }
         /// <summary>Bucket named by getOssInfo. "127" makes http://{bucket}.{host}/ with host
         /// "0.0.1:PORT" (the ossServer argument "127.0.0.1:PORT" minus its first label) land here.</summary>
-        public string Bucket { get; set; } = "127";
-        public string AccessKeyId { get; set; } = "stub-access-key";
+        public string Bucket { get; } = "127";
+        public string AccessKeyId { get; } = "stub-access-key";
+        /// <summary>The answers of the settings routes, given as name=value after port and storageDir:
+        /// third_login (the add-in's third-login check, "0" = on), isCloud (whether the add-in's files go to
+        /// cloud storage) and isOpenThirdLogin (008's; "true" = 008 signs in through Routes008Sso).</summary>
+        public Dictionary<string, string> Settings { get; } = new Dictionary<string, string> { { "third_login", "1" }, { "isCloud", "false" }, { "isOpenThirdLogin", "false" } };
         public TextWriter Log { get; set; }
         readonly byte[] secret = Guid.NewGuid().ToByteArray();
         readonly HttpListener listener = new HttpListener();
         readonly List<KeyValuePair<RouteAttribute, MethodInfo>> routes;
 
-        public Server(int port, string storageDir)
+        public Server(int port, string storageDir, params string[] settings)
         {
+            foreach (string setting in settings)
+            {
+                int i = setting.IndexOf('=');
+                if (i < 0 || !Settings.ContainsKey(setting.Substring(0, i))) throw new ArgumentException("unknown setting " + setting);
+                Settings[setting.Substring(0, i)] = setting.Substring(i + 1);
+            }
             Port = port;
             StorageDir = Path.GetFullPath(storageDir);
             Directory.CreateDirectory(StorageDir);
@@ -115,12 +125,12 @@ namespace PlatformServer
 
         public static void Main(string[] args)
         {
-            if (args.Length != 2)
+            if (args.Length < 2)
             {
-                Console.WriteLine("usage: PlatformServer.exe port storageDir");
+                Console.WriteLine("usage: PlatformServer.exe port storageDir [third_login=1] [isCloud=false] [isOpenThirdLogin=false]");
                 Environment.Exit(2);
             }
-            var s = new Server(int.Parse(args[0]), args[1]) { Log = Console.Out };
+            var s = new Server(int.Parse(args[0]), args[1], args.Skip(2).ToArray()) { Log = Console.Out };
             s.Start();
             Console.WriteLine("PlatformServer listening on " + s.BaseUrl + ", storage " + s.StorageDir);
             Thread.Sleep(Timeout.Infinite);
@@ -142,8 +152,9 @@ namespace PlatformServer
             Response = ctx.Response;
         }
 
-        /// <summary>The request body. One whose length differs from Content-Length (cut short or sent
-        /// twice) is refused with 400 before the route uses it.</summary>
+        /// <summary>The request body: its first Content-Length bytes (the listener leaves any bytes past them to
+        /// the connection's next request). One that ends before Content-Length (a cancelled upload) is refused
+        /// with 400 before the route uses it.</summary>
         public byte[] Body
         {
             get
@@ -152,7 +163,7 @@ namespace PlatformServer
                 {
                     var ms = new MemoryStream();
                     Request.InputStream.CopyTo(ms);
-                    if (Request.ContentLength64 >= 0 && ms.Length != Request.ContentLength64)
+                    if (ms.Length < Request.ContentLength64)
                         throw new ProtocolViolationException("body of " + ms.Length + " bytes, Content-Length " + Request.ContentLength64);
                     body = ms.ToArray();
                 }
