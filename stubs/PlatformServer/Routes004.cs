@@ -22,22 +22,38 @@ namespace PlatformServer
         static void BatchGetSignature(Exchange ex)
         {
             if (!ex.CookieOk()) { ex.Reply(401, "not logged in"); return; }
+            string text = PostedText(ex, "sign_json");
+            Match method = Regex.Match(text, "\"?method\"?\\s*:\\s*" + Str);
+            MatchCollection items = Regex.Matches(text, "\"?file_name\"?\\s*:\\s*" + Str + "\\s*,\\s*\"?key\"?\\s*:\\s*" + Str);
+            if (!method.Success || items.Count == 0) { ex.Reply(400, "bad sign_json"); return; }
+            var files = new List<KeyValuePair<string, string>>();
+            foreach (Match it in items)
+                files.Add(new KeyValuePair<string, string>(Unescape(it.Groups[1].Value), Unescape(it.Groups[2].Value)));
+            ReplySignatures(ex, Unescape(method.Groups[1].Value), files);
+        }
+
+        /// <summary>The posted text: the body, un-gzipped when Content-Encoding says gzip; a body
+        /// "FIELD=BASE64" gives the text of the BASE64.</summary>
+        internal static string PostedText(Exchange ex, string field)
+        {
             byte[] body = ex.Body;
             if ((ex.Request.Headers["Content-Encoding"] ?? "").Contains("gzip"))
                 body = Gunzip(body);
             string text = Encoding.UTF8.GetString(body);
-            if (text.StartsWith("sign_json="))
-                text = Encoding.UTF8.GetString(Convert.FromBase64String(text.Substring("sign_json=".Length)));
-            Match method = Regex.Match(text, "\"?method\"?\\s*:\\s*" + Str);
-            MatchCollection items = Regex.Matches(text, "\"?file_name\"?\\s*:\\s*" + Str + "\\s*,\\s*\"?key\"?\\s*:\\s*" + Str);
-            if (!method.Success || items.Count == 0) { ex.Reply(400, "bad sign_json"); return; }
-            string m = Unescape(method.Groups[1].Value);
+            if (text.StartsWith(field + "="))
+                text = Encoding.UTF8.GetString(Convert.FromBase64String(text.Substring(field.Length + 1)));
+            return text;
+        }
+
+        /// <summary>Answers the JSON GetSignatureInfos reads: each (file name, key) signed as method + date + key.</summary>
+        internal static void ReplySignatures(Exchange ex, string method, List<KeyValuePair<string, string>> files)
+        {
             string date = DateTime.UtcNow.ToString("R");
             var list = new List<string>();
-            foreach (Match it in items)
-                list.Add("{\"file_name\":" + Quote(Unescape(it.Groups[1].Value)) + ",\"signature\":"
-                         + Quote(ex.Server.Sign(m + date + Unescape(it.Groups[2].Value))) + ",\"date_time\":" + Quote(date) + "}");
-            ex.Reply(200, "{\"signature_count\":" + list.Count + ",\"method\":" + Quote(m) + ",\"signature_list\":["
+            foreach (var f in files)
+                list.Add("{\"file_name\":" + Quote(f.Key) + ",\"signature\":"
+                         + Quote(ex.Server.Sign(method + date + f.Value)) + ",\"date_time\":" + Quote(date) + "}");
+            ex.Reply(200, "{\"signature_count\":" + list.Count + ",\"method\":" + Quote(method) + ",\"signature_list\":["
                           + string.Join(",", list) + "],\"info\":\"ok\"}", "application/json; charset=utf-8");
         }
 
