@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -16,8 +17,8 @@ namespace RalvaRia.Tests
 {
     /// <summary>
     /// The non-WPF pieces the classroom interactions rest on: the explain-together TCP relay
-    /// client (CustomTCPClient) and the picture upload to the school server (UploadPicClass,
-    /// against stubs/PlatformServer on 127.0.0.1).
+    /// client (CustomTCPClient), the picture upload to the school server (UploadPicClass) and the
+    /// class test's answer-picture upload (ClassTestMainWindow), against stubs/PlatformServer on 127.0.0.1.
     /// </summary>
     public class InteractionTests : IDisposable
     {
@@ -87,6 +88,38 @@ namespace RalvaRia.Tests
                 add.Invoke(client, new object[] { "-1" });
                 var sender = (Thread)t.GetField("m_sendThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
                 Assert.True(sender.Join(10000));
+            }
+        }
+
+        // A class-test answer picture after the login: ClassTestMainWindow signs its key through
+        // the platform (/middle_school) and puts the picture to the object storage with that signature.
+        [Fact]
+        public void ClassTestPictureIsSignedByThePlatformAndStoredByteEqual()
+        {
+            var standIn = new StandInServer();
+            try
+            {
+                StandInLogin.Teacher();
+                SystemConfigInfo.s_server += "/";
+                SystemConfigInfo.s_prococol = "http://";
+                UserInfo.s_person_id = "1001";
+                UserInfo.s_identity_id = "3";
+                object login = FormatterServices.GetUninitializedObject(typeof(RalvaRia.Login.LoginWin));
+                foreach (string step in new[] { "GetConfigInfo", "GetOssInfo" })
+                    typeof(RalvaRia.Login.LoginWin).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(login, null);
+                string picture = Path.Combine(dir, "answer.png"), name = Guid.NewGuid().ToString("N"), nobound = Guid.NewGuid().ToString("N");
+                byte[] bytes = Enumerable.Range(0, 70000).Select(i => (byte)(i * 13)).ToArray();
+                File.WriteAllBytes(picture, bytes);
+
+                object window = FormatterServices.GetUninitializedObject(typeof(RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.ClassTestMainWindow));
+                window.GetType().GetMethod("UpLoadZhuGuanAnws", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { new[] { picture, name, nobound } });
+
+                Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(standIn.Storage, SystemConfigInfo.s_bucket_name, SystemConfigInfo.s_resource_path, name.Substring(0, 2), name, nobound)));
+                Assert.Matches("POST /+middle_school -> 200\\s+PUT \\S+ -> 200", standIn.Log.ToString());
+            }
+            finally
+            {
+                standIn.Dispose();
             }
         }
 

@@ -292,8 +292,9 @@ namespace RalvaRia.SyreMex.Windows
             return ossSigninfo;
         }
         /// <summary>
-        /// Prepares the destination path, signature and host names for the upload of tempPath. It
-        /// resets bFinsh so the next 100% progress report can trigger insertion.
+        /// Prepares the destination path, signature and host names and uploads tempPath; the
+        /// uploader's text is errMsg, empty on success. It resets bFinsh so the next 100% progress
+        /// report can trigger insertion.
         /// </summary>
         private bool DoUpload(string tempPath, string localUploadFileId,
             string extention, ref string errMsg)
@@ -316,6 +317,10 @@ namespace RalvaRia.SyreMex.Windows
                     ipPath = ipPath.Substring(ipPath.IndexOf(@"//") + 2);
                 }
                 this.bFinsh = false;
+                uploadResourceId = UpLoadAndDownLoad.DSFileUp.StartUp(new VelvaRix.Interfaces.ChangeProgressBar(this.ChangeProgressBar), ObvoTor.SystemConfigInfo.s_prococol, networkPath, ipPath,
+                    ossSigninfo.OssSignature, ossSigninfo.SignatureTime, ObvoTor.SystemConfigInfo.s_bucket_name, ObvoTor.SystemConfigInfo.s_accesskey_id,
+                    ObvoTor.UserInfo.s_cookie_message, tempPath, destPath, ObvoTor.SystemConfigInfo.s_isCloud, false, 3);
+                errMsg = uploadResourceId;
             }
             catch(Exception e)
             {

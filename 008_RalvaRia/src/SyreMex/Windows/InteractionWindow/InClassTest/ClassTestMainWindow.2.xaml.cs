@@ -98,10 +98,10 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
 				string filename = eobj[1];
 				string nobound = eobj[2];
 				string res = "";
-				// The storage path nests the file under a folder named by the first two characters
-				// of filename, so filename must be at least two characters or Substring throws and
-				// the catch only logs.
-				string filepath = @"\Student\" + filename.Substring(0, 2) + @"\" + filename + @"\" + nobound;
+				// The storage path is the key GetSingnatrue signs: the resource path, then a folder
+				// named by the first two characters of filename, so filename must be at least two
+				// characters or Substring throws and the catch only logs.
+				string filepath = ObvoTor.SystemConfigInfo.s_resource_path + @"\" + filename.Substring(0, 2) + @"\" + filename + @"\" + nobound;
 				string bodystr = filename + @"\" + nobound;
 				OssSignatureInfo info = GetSingnatrue(bodystr, filename);
 				string ossUrl = ObvoTor.SystemConfigInfo.s_oss_url;
