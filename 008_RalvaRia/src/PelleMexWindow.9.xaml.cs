@@ -47,9 +47,6 @@ namespace RalvaRia
         public static ReaderXML xml_education_config;
 
         #region  变量
-        // The static fields type, cur_type, tab, aTimer, loker, set_win, wd_handle, set_handle,
-        // max_flag, open_wd, open_course, open_edit, proc and lock_obj are declared, with their full
-        // types, in PelleMexWindow.xaml.cs.
 
 
 

@@ -101,7 +101,8 @@ namespace SolroTo
                 InfoLog.write(string.Format("Protocol:{0},OssPath:{1},GobalIP:{2},perSingnatrue:{3},perSingnatruetime:{4},\r\n            BucketName:{5},OssAccessId:{6},Cookiemsg:{7},sourcePath:{8},tagetPath:{9},useAliyunUpload:{10},resumeUploadWhenFailed:{11}",
                                                     Protocol, OssPath, AddressIp, "", "", BucketName, OssAccessId, "***", sourcePath, tagetPath, useAliyunUpload, resumeUploadWhenFailed));
 
-                return StartUp(changeProgress, Protocol, OssPath, AddressIp, "", "", BucketName, OssAccessId, Cookiemsg, sourcePath, tagetPath, useAliyunUpload, resumeUploadWhenFailed, tryNum, useOBSUpload);
+                return _ObjectUpLoad.StartUp(changeProgress == null ? null : new WindowsFormsUpload.Interfaces.ChangeProgressBar(changeProgress), Protocol, OssPath, AddressIp,
+                    "", "", BucketName, OssAccessId, Cookiemsg, sourcePath, tagetPath, useAliyunUpload, resumeUploadWhenFailed, tryNum, useOBSUpload);
             }
             catch (Exception ex)
             {

@@ -63,31 +63,12 @@ namespace RalvaRia.Login.SSO
         }
     }
 
-    /// <summary>The single-sign-on login page as a WPF window; same page and result as SSOLoginForm.</summary>
+    /// <summary>The single-sign-on login window of the WPF path (s_bUseForm off); it holds the members its callers and SettingWin read.</summary>
     public class SSOLoginWindow : Window
     {
         public Window m_ownerwin;
         public string ParamterString = "";
         public SettingWin m_setting_win;
         public string m_ShowType;
-
-        public SSOLoginWindow()
-        {
-            Width = SystemConfigInfo.m_loginwidth;
-            Height = SystemConfigInfo.m_loginheight;
-            WindowStartupLocation = WindowStartupLocation.CenterScreen;
-            DSCEFControl browser = new DSCEFControl();
-            browser.URL = SystemConfigInfo.m_callefenLoginUrl;
-            browser.OnLoadEnd += (s, args) =>
-            {
-                string user = SSOLoginForm.CheckTicket(args.Url);
-                if (user != "")
-                {
-                    ParamterString = user;
-                    Dispatcher.BeginInvoke(new Action(Close));
-                }
-            };
-            Content = browser;
-        }
     }
 }

@@ -958,7 +958,4 @@ namespace RalvaRia.SyreMex.Data
 
         #endregion
     }
-
-    // DataStatisticsItem and DataStatisticsGroupItem (with IsChanged and the counters) are declared
-    // in StudentInfo.cs.
 }
