@@ -1,12 +1,23 @@
 using System.Net;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
 
 /// <summary>
-/// The token of a login to stubs/PlatformServer (teacher1), for the tests that hand a program its
-/// session: the stand-in's routes take no token it did not issue.
+/// A free port on 127.0.0.1 for a server a test starts, and the token of a login to
+/// stubs/PlatformServer (teacher1) for the tests that hand a program its session: the stand-in's
+/// routes take no token it did not issue.
 /// </summary>
 static class StandInToken
 {
+    internal static int FreePort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
     internal static string Login(int port)
     {
         using (var web = new WebClient())

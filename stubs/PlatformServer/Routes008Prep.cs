@@ -87,7 +87,7 @@ namespace PlatformServer
             bool known;
             lock (Packages) known = parts.Length == 7 && parts[4] == "slide_lesson_plan" && new List<string>(Packages.Values).Contains(parts[3]);
             if (!known) { ex.Reply(200, "{\"success\":false,\"list\":[]}", "application/json; charset=utf-8"); return; }
-            ex.Reply(200, "{\"success\":true,\"list\":[{\"id\":\"1\",\"name\":\"课件资源包\",\"package_id\":" + Routes004.Quote(parts[3]) + "}]}", "application/json; charset=utf-8");
+            ex.Reply(200, "{\"success\":true,\"list\":[{\"id\":\"2\",\"name\":\"文本\",\"package_id\":" + Routes004.Quote(parts[3]) + "},{\"id\":\"1\",\"name\":\"课件资源包\",\"package_id\":" + Routes004.Quote(parts[3]) + "}]}", "application/json; charset=utf-8");
         }
     }
 }

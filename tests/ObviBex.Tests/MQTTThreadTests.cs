@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Text;
 using Newtonsoft.Json.Linq;
-using ObviBex;
 using uPLibrary.Networking.M2Mqtt;
 using Xunit;
 

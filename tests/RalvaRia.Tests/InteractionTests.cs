@@ -117,7 +117,7 @@ namespace RalvaRia.Tests
                 SysInfoData.m_staticsysinfodata.m_sysuploadpath = uploads;
                 SystemConfigInfo.s_IsOffline = false;
                 SystemConfigInfo.s_prococol = "http://";
-                StandInLogin.Teacher();
+                UserInfo.s_token = StandInToken.Login(standIn.Port);
 
                 var up = new UploadPicClass();
                 up.StartUpload(Batch(name));

@@ -1,7 +1,4 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Serialization;
 using Newtonsoft.Json.Linq;
@@ -32,7 +29,7 @@ namespace RalvaRia.Tests
             string oldToken = UserInfo.s_token;
             try
             {
-                StandInLogin.Teacher();
+                UserInfo.s_token = StandInToken.Login(standIn.Port);
                 UserInfo.s_person_id = "1001";
                 UserInfo.s_identity_id = "3";
                 UserInfo.s_person_name = "Teacher One";

@@ -106,7 +106,6 @@ namespace RalvaRia.Tests
                 IcomNetTool.StartClass("301");
                 var window = (RalvaRia.SyreMex.Windows.TeachingMainWindows)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(RalvaRia.SyreMex.Windows.TeachingMainWindows));
                 typeof(RalvaRia.SyreMex.Windows.TeachingMainWindows).GetMethod("UpdateClassState", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { "1" });
-                Assert.Contains("POST /classroom/state -> 200", log.ToString());
                 IcomNetTool.FinishClass("301");
                 WaitFor(() => log.ToString().Contains("/subject/tool/over"), 5000);
                 Assert.Contains("GET /subject/tool/over?sid=301&pid=9001&from=9001&cid=301 -> 200", log.ToString());

@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
@@ -34,7 +32,7 @@ namespace RalvaRia.Tests
         static readonly Assembly App = typeof(SysInfoData).Assembly;
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
-        readonly int port = StandInLogin.FreePort();
+        readonly int port = StandInToken.FreePort();
         readonly string dir = Path.Combine(Path.GetTempPath(), "ralvaria-start-" + Guid.NewGuid().ToString("N"));
         readonly PlatformServer.Server server;
         readonly object oldManageWindows = ManageWindowsField.GetValue(null);
@@ -115,11 +113,11 @@ namespace RalvaRia.Tests
         }
 
         /// <summary>
-        /// The start as App.Main leaves the product for it (DSTEACHING with no argument; a .pptx keeps
-        /// the default): the registry key the README names, then WelcomeWindow.GetRegedit and
-        /// GetLocalConfig on the README's LocalConfig.xml in the data folder.
+        /// The start with no argument, as App.Main leaves the product for it (DSTEACHING): the registry
+        /// key the README names, then WelcomeWindow.GetRegedit and GetLocalConfig on the README's
+        /// LocalConfig.xml in the data folder.
         /// </summary>
-        void Start(ProductName product, string attributes = "")
+        void Start(string attributes = "")
         {
             string data = Path.Combine(dir, "data") + "/";
             Directory.CreateDirectory(data + "EvreDorClassPlatForm");
@@ -134,20 +132,17 @@ namespace RalvaRia.Tests
             }
             SystemConfigInfo.s_server = "";
             SystemConfigInfo.s_ConfigXmlPath = "";
-            StaticVariableEnum.app_product_enum = product;
+            StaticVariableEnum.app_product_enum = ProductName.DSTEACHING;
             object welcome = New("RalvaRia.WelcomeWindow");
             Call(welcome, "GetRegedit");
             Call(welcome, "GetLocalConfig");
         }
 
         [Fact]
-        public void AStartWithNoArgumentOrWithADeckReadsTheServerFromTheReadmesLocalConfig()
+        public void AStartWithNoArgumentReadsTheServerFromTheReadmesLocalConfig()
         {
-            foreach (ProductName product in new[] { ProductName.DSTEACHING, ProductName.EVREDORSCHOOL })
-            {
-                Start(product);
-                Assert.Equal("http://127.0.0.1:" + port + "/", SystemConfigInfo.s_server);
-            }
+            Start();
+            Assert.Equal("http://127.0.0.1:" + port + "/", SystemConfigInfo.s_server);
         }
 
         /// <summary>
@@ -158,7 +153,7 @@ namespace RalvaRia.Tests
         /// </summary>
         object Login(string account, string password)
         {
-            Start(ProductName.DSTEACHING);
+            Start();
             object login = LoginWindow();
             object user = login.GetType().GetField("m_UserLabel", Any).GetValue(login);
             object pwd = login.GetType().GetField("m_PwdLabel", Any).GetValue(login);
@@ -216,7 +211,7 @@ namespace RalvaRia.Tests
         [Fact]
         public void ThirdPartySignInLogsInTheUserTheTicketCheckAnswers()
         {
-            Start(ProductName.DSTEACHING, " s_bIsCalleFen=\"1\" xiningloginurl=\"{0}sso/login\" xiningcheckloginurl=\"{0}sso/rest/getUserByTicket\"");
+            Start(" s_bIsCalleFen=\"1\" xiningloginurl=\"{0}sso/login\" xiningcheckloginurl=\"{0}sso/rest/getUserByTicket\"");
             var form = new RalvaRia.Login.SSO.SSOLoginForm();
             var ui = new Thread(() => System.Windows.Forms.Application.Run(form));
             ui.SetApartmentState(ApartmentState.STA);

@@ -1,9 +1,8 @@
 using System;
-using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Serialization;
+using Newtonsoft.Json.Linq;
 using RalvaRia.ObvoTor;
 using RalvaRia.SyreMex.Windows;
 using Xunit;
@@ -18,20 +17,26 @@ namespace RalvaRia.Tests
     public class TeachingWindowTests
     {
         // The report timer hands the serialized report to UploadClassInfo on a thread of its own;
-        // UploadClassInfo posts it to s_server + the statistics path through WebUtil.
+        // UploadClassInfo posts it to s_server + the statistics path through WebUtil. The stand-in
+        // keeps the class_id of each report and answers a report with how many it keeps.
         [Fact]
         public void ClassReportIsPostedToTheStatisticsPath()
         {
-            using (var standIn = new StandInServer())
+            using (new StandInServer())
             {
-                var log = standIn.Log;
+                int before = ReportedClasses();
                 var window = (TeachingMainWindows)FormatterServices.GetUninitializedObject(typeof(TeachingMainWindows));
                 typeof(TeachingMainWindows).GetMethod("UploadClassInfo", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(window, new object[] { "{\"class_id\":\"c1\",\"online_num\":3}" });
-                // The stand-in logs a request once its answer has gone out.
-                for (int i = 0; i < 50 && !log.ToString().Contains(UrlConfig.UrlDate.c_UrlDateStr); i++) System.Threading.Thread.Sleep(100);
-                Assert.Contains("POST " + UrlConfig.UrlDate.c_UrlDateStr + " -> 200", log.ToString());
+                    .Invoke(window, new object[] { "{\"class_id\":\"" + Guid.NewGuid().ToString("N") + "\",\"online_num\":3}" });
+                Assert.Equal(before + 1, ReportedClasses());
             }
+        }
+
+        /// <summary>How many classes the stand-in keeps a report for, as it answers a report of class "probe".</summary>
+        static int ReportedClasses()
+        {
+            using (var web = new WebClient())
+                return (int)JObject.Parse(web.UploadString(SystemConfigInfo.s_server + UrlConfig.UrlDate.c_UrlDateStr, "{\"class_id\":\"probe\"}"))["count"];
         }
     }
 }

@@ -2,9 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace TaldeVia.Tests
@@ -12,16 +9,12 @@ namespace TaldeVia.Tests
     public class ProgramTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "taldevia-" + Guid.NewGuid().ToString("N"));
-        readonly int port;
+        readonly int port = StandInToken.FreePort();
         readonly PlatformServer.Server server;
 
         public ProgramTests()
         {
             Directory.CreateDirectory(dir);
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
             server = new PlatformServer.Server(port, Path.Combine(dir, "storage"));
             server.Start();
         }
@@ -31,7 +24,6 @@ namespace TaldeVia.Tests
             server.Stop();
             Directory.Delete(dir, true);
         }
-
 
         // Runs DsOBSUpload.exe (copied beside this assembly; CodeBase, as the runner shadow-copies)
         // under mono; its logs go to dir.

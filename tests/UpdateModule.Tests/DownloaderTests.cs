@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using LorreLix.MutThreadDownLoadFile;
 using Xunit;
@@ -25,10 +24,7 @@ namespace UpdateModule.Tests
         {
             new Random(15).NextBytes(_content);
             Directory.CreateDirectory(_dir);
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = StandInToken.FreePort();
             _url = "http://127.0.0.1:" + port + "/SysUpdate/update.zip";
             _server.Prefixes.Add("http://127.0.0.1:" + port + "/");
             _server.Start();

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using SolroTo;
@@ -15,15 +13,11 @@ namespace VelvaRix.Tests
     public class ChunkedUploadTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "velvarix-" + Guid.NewGuid().ToString("N"));
-        readonly int port;
+        readonly int port = StandInToken.FreePort();
 
         public ChunkedUploadTests()
         {
             Directory.CreateDirectory(dir);
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
         }
 
         public void Dispose()
@@ -37,7 +31,6 @@ namespace VelvaRix.Tests
             s.Start();
             return s;
         }
-
 
         // The server goes away after the first chunk, so the first upload fails with a checkpoint of
         // one finished chunk; the second upload to a new server over the same storage sends the other three

@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text.RegularExpressions;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
-using WindowsFormsUpload;
 using WindowsFormsUpload.Interface;
 using WindowsFormsUpload.Interfaces;
 using Xunit;
@@ -30,10 +26,7 @@ namespace WindowsFormsUpload.Tests
         public UploadTests()
         {
             Directory.CreateDirectory(dir);
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            int port = StandInToken.FreePort();
             server = new PlatformServer.Server(port, Path.Combine(dir, "storage"));
             server.Start();
             ip = "127.0.0.1:" + port;
@@ -45,7 +38,6 @@ namespace WindowsFormsUpload.Tests
             server.Stop();
             Directory.Delete(dir, true);
         }
-
 
         string NewFile(int size)
         {
@@ -130,8 +122,9 @@ namespace WindowsFormsUpload.Tests
             Assert.Equal(100, progress.Last());
         }
 
-        // OBS, OSS (signature fetched by 004 itself) and the school server: a cancelled upload
-        // returns a message, never reaches 100 % and leaves nothing stored.
+        // OBS, OSS (signature fetched by 004 itself) and the school server: a cancelled upload of a
+        // file up to 50 MB (OBS sends a larger one in parts) returns a message, never reaches 100 %
+        // and leaves nothing stored.
         [Theory]
         [InlineData(true, true, "127")]
         [InlineData(true, false, "127")]

@@ -1,7 +1,6 @@
 using System.Reflection;
 using System.Text;
 using Xunit;
-using ZalviRen.AnswerControls;
 using ZalviRen.AnswerControls.Entities;
 
 namespace ZalviRen.AnswerControls.Tests
