@@ -72,6 +72,13 @@ namespace RalvaRia.PelleMex.DSPLMain
                     Dispatcher.BeginInvoke(new Action(() => Main_Window?.CourseWareAPI(ControlType.PPT)));
                 }
             };
+            // PowerPoint's window is a child window, not a WPF element: it is placed again when
+            // the tab's size changes.
+            SizeChanged += (s, e) =>
+            {
+                try { if (cur_control is PPTUserControl) ParentPowerPoint(); }
+                catch (Exception ex) { InfoLog.write("DSTabControl.SizeChanged: " + ex.Message, true); }
+            };
             try
             {
                 pptApp = new Microsoft.Office.Interop.PowerPoint.Application();
@@ -228,19 +235,20 @@ namespace RalvaRia.PelleMex.DSPLMain
             }
             ppt.Pres = pres;
             ppt.mCurrentIndex = _startindex_currentppt;
-            ParentPowerPoint();
             return ppt;
         }
 
         /// <summary>
         /// Parents PowerPoint's window into the tab, without its frame bits and filling the tab:
         /// the reverse of the window's SetParent(pptApp.HWND, GetDesktopWindow()), which gives it
-        /// back to the desktop with those bits when a deck closes.
+        /// back to the desktop with those bits when a deck closes. The style it had before it was
+        /// first made a child is kept in pre_old_style, which ReleaseOffice writes back.
         /// </summary>
         private void ParentPowerPoint()
         {
             IntPtr hwnd = (IntPtr)pptApp.HWND;
             uint style = (uint)RalvaRia.WindowsAPI.Win32APIS.GetWindowLong(hwnd, RalvaRia.WindowsAPI.Win32APIS.GWL_STYLE);
+            if ((style & WS_CHILD) == 0) pre_old_style = (int)style;
             RalvaRia.WindowsAPI.Win32APIS.SetWindowLong(hwnd, RalvaRia.WindowsAPI.Win32APIS.GWL_STYLE, (int)(style & ~0x80CF0000u) | WS_CHILD);
             RalvaRia.WindowsAPI.Win32APIS.SetParent(hwnd, Frame_HWND);
             // MoveWindow takes device pixels; the tab's place in the window is in WPF units.
@@ -259,6 +267,7 @@ namespace RalvaRia.PelleMex.DSPLMain
             m_host.Children.Clear();
             m_host.Children.Add(control);
             cur_control = control;
+            if (control is PPTUserControl) ParentPowerPoint();
         }
 
         private UserControl Find(string guid)

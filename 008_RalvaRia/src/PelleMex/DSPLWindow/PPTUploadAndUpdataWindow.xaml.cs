@@ -244,7 +244,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                 bFinsh = false;
 
                 string errorMessage = DSFileUp.StartUp(
-                    null,
+                    ChangeProgressBar,
                     SystemConfigInfo.s_prococol,
                     s_oss_url,
                     s_server,
