@@ -90,7 +90,7 @@ namespace RalvaRia.CalteLio.Tools.NetTools
         public const string TYPE_CLASSLIVE_PREVIOUS = "TYPE_CLASSLIVE_PREVIOUS";
         public const string TYPE_CLASSLIVE_NEXT = "TYPE_CLASSLIVE_NEXT";
         public const string TYPE_CLASSLIVE_OPENMAGIFIER = "TYPE_CLASSLIVE_OPENMAGIFIER";
-        public const string MAGNIFIER = "dwppt";
+        public const string MAGNIFIER = "dwword";
         public const string TYPE_CLASSLIVE_CLOSEMAGIFIER = "TYPE_CLASSLIVE_CLOSEMAGIFIER";
         public const string TYPE_SHOWITEM_SCALE = "TYPE_SHOWITEM_SCALE";
         public const string TYPE_SHOWITEM_PLAYVIDEO = "TYPE_SHOWITEM_PLAYVIDEO";
