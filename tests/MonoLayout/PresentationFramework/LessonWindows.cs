@@ -12,11 +12,11 @@ namespace System.Windows
 }
 namespace System.Windows.Controls
 {
-    public class Border { } public class Canvas { } public class CheckBox { } public class ComboBox { }
+    public class Border : FrameworkElement { } public class Canvas { } public class CheckBox { } public class ComboBox { }
     public class ContentControl { } public class DockPanel { } public class Frame { } public class GridSplitter { }
-    public class Image { } public class InkCanvas { } public class Label { } public class ListBox { }
+    public class Image { } public class Label { } public class ListBox { }
     public class Page { } public class ProgressBar { } public class ScrollViewer { } public class StackPanel { }
     public class TabControl { } public class TextBlock { public string Text { get; set; } } public class Viewbox { } public class WrapPanel { }
 }
 namespace System.Windows.Media.Animation { public class ThicknessAnimation { } }
-namespace System.Windows.Shapes { public class Ellipse { } public class Polygon { } public class Rectangle { } }
+namespace System.Windows.Shapes { public class Ellipse : FrameworkElement { } public class Polygon { } public class Rectangle : FrameworkElement { } }
