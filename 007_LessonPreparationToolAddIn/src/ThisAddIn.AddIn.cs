@@ -165,6 +165,7 @@ namespace LessonPreparationToolAddIn
             public const string ShowPpt = "ShowPptFromTeaching";
             /// <summary>CUSTOM: the platform's login JSON (LoginModel), handed over after it logged in.</summary>
             public const string LoginMessage = "returnLoginMessage";
+            /// <summary>CUSTOM: LoginModelWithID, whose login_data is that login JSON.</summary>
             public const string SendToOffice = "sendToOffice";
             /// <summary>The tool browser's reports of what its pages chose (CUSTOM: its JSON, read by ImpleInsertResourceControl).</summary>
             public const string InsertResource = "InsertResource";
@@ -205,6 +206,8 @@ namespace LessonPreparationToolAddIn
                         break;
                     case AddInCommand.LoginMessage:
                     case AddInCommand.SendToOffice:
+                        if (msg.COMMAND == AddInCommand.SendToOffice)
+                            custom = ((LoginModelWithID)StaticFunctionHelper.Serializerjson(custom, typeof(LoginModelWithID))).login_data;
                         LoginFromSignare lfs = new LoginFromSignare();
                         lfs.AnalysisLoginJson(custom);
                         if (SystemConfigInfo.m_bLoginSuccess && lfs.s_login_model != null)

@@ -1,15 +1,18 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using LessonPreparationToolAddIn;
+using LessonPreparationToolAddIn.Model.Login;
 using LessonPreparationToolAddIn.ObteRix;
 using LessonPreparationToolAddIn.ObvoTor;
 using LessonPreparationToolAddIn.UDPHandler.UDPProtocol;
 using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Office.Tools.Ribbon;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace LessonPreparationToolAddIn.Tests
@@ -89,6 +92,37 @@ namespace LessonPreparationToolAddIn.Tests
                 SystemConfigInfo.s_schoolServer = oldSchool;
                 File.Delete(config);
             }
+        }
+
+        /// <summary>The platform's hand-over as 008 sends it: its login JSON in LoginModel's login_data.</summary>
+        [Fact]
+        public void PlatformLoginHandedOverShowsTheButtonsOfTheProduct()
+        {
+            JObject login = JObject.Parse("{status:'ok',userinfo:{status:'ok',identityId:'2',personId:'1',token:'t1',personName:'teacher',bureauId:'b1'},"
+                + "crm_info:{result_info:{product_list:[{product_id:'Ds_Teachservice',ssvt_list:[],module_list:[{module_id:'DSSHOW'}]}]}}}");
+            login["SYS_URL"] = new JObject(Enumerable.Range(1, 20).Select(i => new JProperty("WebSiteJson" + i, "")));
+            // The login keeps the teacher's photo (here the default one) in this folder.
+            SystemConfigInfo.s_PhotoSavePath = Path.Combine(Path.GetTempPath(), "addin007-" + Guid.NewGuid().ToString("N"));
+            SendToAddIn("sendToOffice", StaticFunctionHelper.ObjectToJson(new LoginModelWithID { login_data = login.ToString(), guid = Guid.NewGuid().ToString(), msg_type = "login" }));
+            RibbonControl practice = ThisAddIn.tab.Groups[1].Items[0];
+            Assert.True(AddInHostFixture.Wait(() => practice.Visible));
+            Assert.Equal("实操", practice.Label);
+            Assert.False(ThisAddIn.tab.Groups[1].Items[1].Visible);
+            Directory.Delete(SystemConfigInfo.s_PhotoSavePath, true);
+        }
+
+        /// <summary>The tool editor's picture file (MSG_ADD_SUBJECTMUTIABLE_TOOL) is the tool browser's: the insert leaves it.</summary>
+        [Fact]
+        public void SubjectToolInsertLeavesTheToolBrowsersPicture()
+        {
+            string png = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+            File.WriteAllBytes(png, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg=="));
+            JObject item = new JObject { ["htmlUrl"] = StaticFunctionHelper.strTobase64("http://127.0.0.1/scale.html"), ["imgpath"] = png, ["imgbase64"] = "Scale", ["resourcedata"] = "" };
+            SendToAddIn("MSG_ADD_SUBJECTMUTIABLE_TOOL", new JObject { ["items"] = new JArray(item) }.ToString());
+            Assert.True(AddInHostFixture.Wait(() => host.Deck.Slides.Cast<Slide>().SelectMany(s => s.Shapes.Cast<Shape>())
+                .Any(s => s.Name.StartsWith("__PHCDSTK__HTML5_") && s.ActionSettings[PpMouseActivation.ppMouseClick].Hyperlink.ScreenTip == "Scale")));
+            Assert.True(File.Exists(png));
+            File.Delete(png);
         }
 
         [Fact]

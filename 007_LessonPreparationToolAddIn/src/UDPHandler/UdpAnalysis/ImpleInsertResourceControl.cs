@@ -331,7 +331,8 @@ namespace LessonPreparationToolAddIn.UDPHandler.UdpAnalysis
         /// Subject tool made in the tool editor (MSG_ADD_SUBJECTMUTIABLE_TOOL): {items:[{htmlUrl,
         /// imgpath, imgbase64, resourcedata}]}, resourcedata being the tool's id followed by the
         /// other fields of a JSON object (…","resourcecontentname":"title); imgpath is the page's
-        /// base64 picture, saved to a temporary file for the insert, or a picture file.
+        /// base64 picture or a picture file of the tool browser, either saved to a temporary file
+        /// for the insert, which deletes its picture.
         /// </summary>
         public void AnalysisSubjectTool(string param)
         {
@@ -339,15 +340,19 @@ namespace LessonPreparationToolAddIn.UDPHandler.UdpAnalysis
             {
                 JObject res = JObject.Parse("{\"id\":\"" + (string)item["resourcedata"] + "\"}");
                 string png = (string)item["imgpath"];
-                if (!System.IO.File.Exists(png))
+                string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString() + ".png");
+                if (System.IO.File.Exists(png))
                 {
-                    string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString() + ".png");
+                    System.IO.File.Copy(png, path);
+                }
+                else
+                {
                     using (Bitmap bmp = StaticFunctionHelper.GetImageFromBase64(png))
                     {
                         bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
                     }
-                    png = path;
                 }
+                png = path;
                 InsertHTMLTool(Recive(new ReciveData { Showurl = (string)item["htmlUrl"], PngName = png, ResName = (string)res["resourcecontentname"] ?? (string)item["imgbase64"] ?? "", User_data = (string)res["id"] }));
             }
         }
