@@ -154,7 +154,7 @@ namespace ToolBrowser.Tests
         }
 
         /// <summary>Waits for the report COMMAND on the add-in's port 38321; answers its decoded text.</summary>
-        static string Receive(UdpClient udp, string command, int seconds = 30)
+        internal static string Receive(UdpClient udp, string command, int seconds = 30)
         {
             var end = DateTime.Now.AddSeconds(seconds);
             while (udp.Client.Poll((int)Math.Max(0, (end - DateTime.Now).TotalMilliseconds) * 1000, SelectMode.SelectRead))
@@ -195,7 +195,7 @@ namespace ToolBrowser.Tests
         }
 
         [Fact]
-        public void TeachToolInsertsTheExerciseThroughTheAddIn()
+        public void TeachToolSendsTheChosenExerciseToTheAddIn()
         {
             using (var udp = AddIn())
             {
@@ -330,6 +330,23 @@ namespace ToolBrowser.Tests
             Directory.CreateDirectory(Path.Combine(session.Dir, "storage", "resource", name.Substring(0, 2)));
             File.WriteAllBytes(Path.Combine(session.Dir, "storage", "resource", name.Substring(0, 2), name), data);
             return data;
+        }
+
+        /// <summary>The show starts on a slide whose shape links a tool: the add-in's ToolURL (the link in jszs_model) opens TeachPerViewForm on it.</summary>
+        [Fact]
+        public void SlideShowOnALinkedToolOpensTheTeacherDocumentViewerOnIt()
+        {
+            PPT.Shape tool = host.Deck.Slides[1].Shapes.AddTextbox(Microsoft.Office.Core.MsoTextOrientation.msoTextOrientationHorizontal, 0, 0, 96, 54);
+            tool.Name = "DSRE_tool";
+            Link(tool).Address = "http://127.0.0.1:" + session.Port + "/tool/9.html";
+            using (var browser = new UdpClient(new IPEndPoint(IPAddress.Loopback, 38322)))
+            {
+                try { host.Deck.BeginSlideShow(); }
+                finally { tool.Delete(); }
+                var p = (ParameterModel)StaticFunctionHelper.Serializerjson(ToolBrowserTests.Receive(browser, Form1.ToolURL), typeof(ParameterModel));
+                Assert.Equal(Link(tool).Address, session.Open(Form1.ToolURL, "GYCJSEvent", p).Address);
+            }
+            host.Deck.SlideShowWindow.View.Exit();
         }
 
         [Fact]

@@ -85,6 +85,10 @@ namespace ToolBrowser
                         {
                             url = p.tool_Model.url;
                         }
+                        else if (p != null && p.jszs_model != null && !string.IsNullOrEmpty(p.jszs_model.url_address))
+                        {
+                            url = p.jszs_model.url_address;    //放映时幻灯片上链接的工具
+                        }
                         form = new TeachPerViewForm { strURL = url, strType = command };
                         break;
                     case EXIT_FULLSCREEN:

@@ -1,7 +1,7 @@
 // Stand-in for the PowerPoint presentation, slide show and window members 007's add-in calls
 // (Microsoft.Office.Interop.PowerPoint). Not the real Office interop library and not PowerPoint:
-// slides are counted from the file's ppt/slides/slideN.xml entries and the slide size is read from
-// its ppt/presentation.xml, nothing is rendered, SaveAs copies the file.
+// slides are counted from the file's ppt/slides/slideN.xml entries (their linked shapes are read),
+// the slide size is read from its ppt/presentation.xml, nothing is rendered, SaveAs copies the file.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -51,6 +51,8 @@ namespace Microsoft.Office.Interop.PowerPoint
                         if (name.StartsWith("ppt/slides/slide") && name.EndsWith(".xml")) count++;
                     }
                     for (int i = 1; i <= count; i++) slides.Add(i, PpSlideLayout.ppLayoutTitle);
+                    using (ZipArchive zip = ZipFile.OpenRead(path))
+                        foreach (Slide slide in slides) slide.Shapes.Read(zip);
                 }
                 return slides;
             }

@@ -1,12 +1,14 @@
 // Stand-in for the PowerPoint slide and shape members 007's add-in calls
 // (Microsoft.Office.Interop.PowerPoint: Slides, Slide, Shapes, Shape, ShapeRange, SlideRange,
 // action settings, customer data). Not the real Office interop library: plain objects that keep
-// what the add-in adds and sets (each shape added is reported on the console); nothing is drawn
-// and no OLE/ActiveX control is created.
+// the deck's linked shapes and what the add-in adds and sets (each shape added is reported on the
+// console); nothing is drawn and no OLE/ActiveX control is created.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO.Compression;
 using System.Runtime.InteropServices;
+using System.Xml;
 using Microsoft.Office.Core;
 
 namespace Microsoft.Office.Interop.PowerPoint
@@ -135,6 +137,34 @@ namespace Microsoft.Office.Interop.PowerPoint
         public Shape AddTextbox(MsoTextOrientation Orientation, float Left, float Top, float Width, float Height)
         {
             return Add(MsoShapeType.msoTextBox, Left, Top, Width, Height);
+        }
+
+        /// <summary>The deck's shapes of this slide that link on a click (a:hlinkClick in
+        /// ppt/slides/slideN.xml, its target in the slide's .rels): name, kind, frame and link.</summary>
+        internal void Read(ZipArchive deck)
+        {
+            const string A = "http://schemas.openxmlformats.org/drawingml/2006/main";
+            ZipArchiveEntry xml = deck.GetEntry("ppt/slides/slide" + slide.SlideIndex + ".xml"), rels = deck.GetEntry("ppt/slides/_rels/slide" + slide.SlideIndex + ".xml.rels");
+            if (xml == null || rels == null) return;
+            XmlDocument doc = new XmlDocument(), links = new XmlDocument();
+            using (System.IO.Stream s = xml.Open()) doc.Load(s);
+            using (System.IO.Stream s = rels.Open()) links.Load(s);
+            foreach (XmlElement link in doc.GetElementsByTagName("hlinkClick", A))
+            {
+                XmlElement nv = (XmlElement)link.ParentNode, shape = (XmlElement)nv.ParentNode.ParentNode;
+                if (nv.LocalName != "cNvPr") continue;
+                Shape added = new Shape(this, shape.LocalName == "pic" ? MsoShapeType.msoPicture : MsoShapeType.msoAutoShape) { Name = nv.GetAttribute("name") };
+                XmlElement off = (XmlElement)shape.GetElementsByTagName("off", A)[0], ext = (XmlElement)shape.GetElementsByTagName("ext", A)[0];
+                if (off != null && ext != null)
+                {
+                    added.Left = long.Parse(off.GetAttribute("x")) / 12700f; added.Top = long.Parse(off.GetAttribute("y")) / 12700f;
+                    added.Width = long.Parse(ext.GetAttribute("cx")) / 12700f; added.Height = long.Parse(ext.GetAttribute("cy")) / 12700f;
+                }
+                foreach (XmlElement r in links.GetElementsByTagName("Relationship", "http://schemas.openxmlformats.org/package/2006/relationships"))
+                    if (r.GetAttribute("Id") == link.GetAttribute("id", "http://schemas.openxmlformats.org/officeDocument/2006/relationships"))
+                        added.ActionSettings[PpMouseActivation.ppMouseClick].Hyperlink.Address = r.GetAttribute("Target");
+                shapes.Add(added);
+            }
         }
 
         public IEnumerator GetEnumerator() { return shapes.GetEnumerator(); }
