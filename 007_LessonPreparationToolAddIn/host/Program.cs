@@ -11,8 +11,8 @@ namespace AddInHost
     /// Loads the add-in as the host does: PowerPoint (the stand-in) with the deck given as argument
     /// open, then the VSTO calls Initialize, InitializeDataBindings and FinishInitialization (which
     /// raises Startup). Then it stays up as PowerPoint does and takes its user's actions, one line
-    /// each, from the console: clicking a ribbon control by its label, the slide-show buttons, and
-    /// closing (the add-in's Shutdown). The add-in's log goes to the console.
+    /// each, from the console: clicking a ribbon control by its label, selecting a slide, the
+    /// slide-show buttons, and closing (the add-in's Shutdown). The add-in's log goes to the console.
     /// </summary>
     class Program
     {
@@ -24,7 +24,7 @@ namespace AddInHost
             public object GetService(Type serviceType) { return serviceType == typeof(Application) ? app : null; }
         }
 
-        const string Commands = "commands: ribbon | click LABEL | show | next | prev | goto N | end | shapes | quit";
+        const string Commands = "commands: ribbon | click LABEL | select N | show | next | prev | goto N | end | shapes | quit";
 
         static int Main(string[] args)
         {
@@ -54,11 +54,12 @@ namespace AddInHost
                     {
                         case "": break;
                         case "ribbon": PrintRibbon(); break;
-                        case "click": Click(cmd[1]); break;
+                        case "click" when cmd.Length > 1: Click(cmd[1]); break;
+                        case "select" when cmd.Length > 1: app.ActivePresentation.Slides[int.Parse(cmd[1])].Select(); break;
                         case "show": app.ActivePresentation.BeginSlideShow(); break;
                         case "next": app.ActivePresentation.SlideShowWindow.View.Next(); break;
                         case "prev": app.ActivePresentation.SlideShowWindow.View.Previous(); break;
-                        case "goto": app.ActivePresentation.SlideShowWindow.View.GotoSlide(int.Parse(cmd[1])); break;
+                        case "goto" when cmd.Length > 1: app.ActivePresentation.SlideShowWindow.View.GotoSlide(int.Parse(cmd[1])); break;
                         case "end": app.ActivePresentation.SlideShowWindow.View.Exit(); break;
                         case "shapes": PrintShapes(app.ActivePresentation); break;
                         default: Console.WriteLine(Commands); break;
