@@ -99,7 +99,7 @@ namespace RalvaRia.Tests
             var standIn = new StandInServer();
             try
             {
-                StandInLogin.Teacher();
+                UserInfo.s_token = StandInToken.Login(standIn.Port);
                 SystemConfigInfo.s_server += "/";
                 SystemConfigInfo.s_prococol = "http://";
                 UserInfo.s_person_id = "1001";

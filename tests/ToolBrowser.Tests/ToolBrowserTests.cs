@@ -3,18 +3,15 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Text.RegularExpressions;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using CefSharp.WinForms;
 using DSCommon.DataModle;
 using Newtonsoft.Json.Linq;
-using ToolBrowser;
 using ToolBrowser.CommanForm;
 using ToolBrowser.Hander;
 using ToolBrowser.Modle;
@@ -39,10 +36,7 @@ namespace ToolBrowser.Tests
         public Session()
         {
             Directory.CreateDirectory(Path.Combine(Dir, "material"));
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            Port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            Port = StandInToken.FreePort();
             Server = new PlatformServer.Server(Port, Path.Combine(Dir, "storage"));
             Server.Start();
             Token = StandInToken.Login(Port);
@@ -131,7 +125,6 @@ namespace ToolBrowser.Tests
                 return Convert.ToBase64String(ms.ToArray());
             }
         }
-
 
         public void Dispose()
         {

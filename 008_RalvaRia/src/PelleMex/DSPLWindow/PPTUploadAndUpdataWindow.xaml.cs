@@ -268,6 +268,10 @@ namespace RalvaRia.PelleMex.DSPLWindow
                     //说明上传失败
                     this.Close();
                 }
+                else
+                {
+                    flage = 0;
+                }
 
             }
             catch (Exception ex)
