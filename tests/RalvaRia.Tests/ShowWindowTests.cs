@@ -4,7 +4,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Serialization;
-using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -56,8 +55,8 @@ namespace RalvaRia.Tests
                 {
                     pad.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
                     TcpClient teacher = listener.AcceptTcpClient();
-                    byte[] body = Encoding.UTF8.GetBytes("{\"control\":\"" + control + "\",\"value\":{\"pointx\":\"5\",\"pointy\":\"7\"}}");
-                    byte[] length = Encoding.UTF8.GetBytes(body.Length.ToString());
+                    byte[] body = System.Text.Encoding.UTF8.GetBytes("{\"control\":\"" + control + "\",\"value\":{\"pointx\":\"5\",\"pointy\":\"7\"}}");
+                    byte[] length = System.Text.Encoding.UTF8.GetBytes(body.Length.ToString());
                     var frame = new List<byte> { 8, (byte)length.Length };
                     frame.AddRange(length);
                     frame.AddRange(body);
