@@ -34,7 +34,7 @@ namespace PlatformServer
 
         /// <summary>Each key names this server's bucket, then the object ("/bucket/path", "bucket/path",
         /// "/bucketpath"; "\" as "/"), and is signed as 004's batch signature signs a PUT of
-        /// application/octet-stream of /bucket/path. A text with no key, or a key of another bucket, is refused.</summary>
+        /// application/octet-stream of /bucket/path. A text with no key, or a key that does not start with this server's bucket, is refused.</summary>
         static void Sign(Exchange ex, string field)
         {
             if (!ex.CookieOk()) { ex.Reply(401, "not logged in"); return; }

@@ -152,9 +152,8 @@ namespace PlatformServer
             Response = ctx.Response;
         }
 
-        /// <summary>The request body: its first Content-Length bytes (the listener leaves any bytes past them to
-        /// the connection's next request). One that ends before Content-Length (a cancelled upload) is refused
-        /// with 400 before the route uses it.</summary>
+        /// <summary>The request body: its first Content-Length bytes (the bytes past them are not read). One
+        /// that ends before Content-Length (a cancelled upload) is refused with 400 before the route uses it.</summary>
         public byte[] Body
         {
             get

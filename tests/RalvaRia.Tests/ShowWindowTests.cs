@@ -18,7 +18,7 @@ namespace RalvaRia.Tests
     /// <summary>
     /// The show window's handling of the pad's pen (CalteLio/ShowWindows/ShowMainWindow), run on the
     /// WPF look-alikes: the window, its big item, its laser pen and its spotlight are made without
-    /// their constructors. The mode is set as the mobile hub's MQTTTool sets it for the pad's message
+    /// their constructors. The mode is the value the mobile hub's MQTTTool sets for the pad's message
     /// (its handler reaches the windows through ManageUITool, which creates them), and the projection
     /// server (TcpServerTool) hands the pad's connection to the show window for that mode.
     /// </summary>
@@ -106,6 +106,7 @@ namespace RalvaRia.Tests
                 window.m_laserPen.Visibility = Visibility.Hidden;
                 PadSends(DSTranslation.SHOWWINDOW, "doodle");
                 Assert.Equal(InkCanvasEditingMode.None, canvas.EditingMode);
+                Assert.Equal(5, Assert.Single(canvas.Strokes).StylusPoints[0].X);
                 Assert.Equal(Visibility.Hidden, window.m_laserPen.Visibility);
                 Assert.Equal(new Thickness(105, 107, 95, 93), border.Margin);
             }

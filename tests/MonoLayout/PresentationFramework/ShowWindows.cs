@@ -10,7 +10,6 @@ namespace System.Windows
         public double Top { get; set; }
         public double Right { get; set; }
         public double Bottom { get; set; }
-        public override string ToString() { return Left + "," + Top + "," + Right + "," + Bottom; }
     }
     public class FrameworkElement : UIElement
     {

@@ -324,7 +324,7 @@ using RalvaRia.CalteLio.Tools;
                                                     if (m_bShowLaserPen || TcpServerTool.m_tcpservertool.m_type == Constant.DISPLAY_SCREEN)//如果是显示，直接激光笔
                                                     {
                                                         newLaserPen();
-                                                        m_laserPen.SetPoint("doodle", new System.Windows.Point(double.Parse(valuepointx), double.Parse(valuepointy)));
+                                                        m_laserPen.SetPoint("down", new System.Windows.Point(double.Parse(valuepointx), double.Parse(valuepointy)));
                                                     }
                                                     else if (TcpServerTool.m_tcpservertool.m_type == Constant.BOARD_CONTROL)//白板中控
                                                     {
@@ -332,7 +332,7 @@ using RalvaRia.CalteLio.Tools;
                                                     }
                                                     else
                                                     {
-                                                        SendPenInfo("doodle", new System.Windows.Point(double.Parse(valuepointx), double.Parse(valuepointy)));
+                                                        SendPenInfo("down", new System.Windows.Point(double.Parse(valuepointx), double.Parse(valuepointy)));
                                                     }
                                                 }
                                                 else if (control.Equals("doodling"))
@@ -345,7 +345,7 @@ using RalvaRia.CalteLio.Tools;
                                                     {
                                                         if (m_laserPen != null)
                                                         {
-                                                            m_laserPen.SetPoint("doodling", new System.Windows.Point(double.Parse(valuepointx), double.Parse(valuepointy)));
+                                                            m_laserPen.SetPoint("move", new System.Windows.Point(double.Parse(valuepointx), double.Parse(valuepointy)));
                                                         }
                                                     }
                                                     else if (TcpServerTool.m_tcpservertool.m_type == Constant.BOARD_CONTROL)//白板中控
@@ -357,7 +357,7 @@ using RalvaRia.CalteLio.Tools;
                                                     }
                                                     else
                                                     {
-                                                        SendPenInfo("doodling", new System.Windows.Point(double.Parse(valuepointx), double.Parse(valuepointy)));
+                                                        SendPenInfo("move", new System.Windows.Point(double.Parse(valuepointx), double.Parse(valuepointy)));
                                                     }
                                                 }
                                                 else if (control.Equals("stop_doodle"))
@@ -371,7 +371,7 @@ using RalvaRia.CalteLio.Tools;
                                                     {
                                                         if (m_laserPen != null)
                                                         {
-                                                            m_laserPen.SetPoint("stop_doodle", new System.Windows.Point(double.Parse(valuepointx), double.Parse(valuepointy)));
+                                                            m_laserPen.SetPoint("up", new System.Windows.Point(double.Parse(valuepointx), double.Parse(valuepointy)));
                                                         }
                                                         m_laserPen = null;
                                                         System.GC.Collect();
@@ -381,7 +381,7 @@ using RalvaRia.CalteLio.Tools;
                                                     }
                                                     else
                                                     {
-                                                        SendPenInfo("stop_doodle", new System.Windows.Point(double.Parse(valuepointx), double.Parse(valuepointy)));
+                                                        SendPenInfo("up", new System.Windows.Point(double.Parse(valuepointx), double.Parse(valuepointy)));
                                                     }
                                                 }
                                                 else if (control.Equals("ispatiostretching"))
