@@ -1,6 +1,8 @@
 namespace RalvaRia
 {
-    /// <summary>Addresses and drawing defaults of the lesson tools (each constant holds its own name), except the show window's modes, which are the mobile hub's projection modes, and the default pen colour, one of the colours ShowItem.SetPenColor handles.</summary>
+    /// <summary>Addresses and drawing defaults of the lesson tools (each constant holds its own name),
+    /// except the show window's modes, which are the mobile hub's projection modes, and the default
+    /// pen colour, one of the colours ShowItem.SetPenColor handles.</summary>
     public static partial class Constant
     {
         public const string conversionswf = "conversionswf";

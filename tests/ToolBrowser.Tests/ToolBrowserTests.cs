@@ -327,7 +327,7 @@ namespace ToolBrowser.Tests
 
         /// <summary>The show starts on a slide whose shape links a tool: the add-in's ToolURL (the link in jszs_model) opens TeachPerViewForm on it.</summary>
         [Fact]
-        public void SlideShowOnALinkedToolOpensTheTeacherDocumentViewerOnIt()
+        public void SlideShowOnALinkedToolOpensTeachPerViewFormOnTheLink()
         {
             PPT.Shape tool = host.Deck.Slides[1].Shapes.AddTextbox(Microsoft.Office.Core.MsoTextOrientation.msoTextOrientationHorizontal, 0, 0, 96, 54);
             tool.Name = "DSRE_tool";

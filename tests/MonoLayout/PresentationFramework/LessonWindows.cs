@@ -1,7 +1,7 @@
 // Test-only look-alikes of the WPF types (PresentationFramework) that fields of 008's lesson windows
 // are typed with, so Mono can lay those windows out when it compiles the console's MQTT dispatch
-// (MQTTTool.PublishReceived, which names them through ManageWindows); not the real library, they
-// have no behaviour and nothing of them runs.
+// (MQTTTool.PublishReceived, which names them through ManageWindows); not the real library. Border,
+// Ellipse and Rectangle keep the margin and size they are given; nothing else of them runs.
 namespace System.Windows
 {
     public static class SystemParameters

@@ -2,7 +2,7 @@
 // add-in's LoginFromSignare calls it; not the real library: the text goes to the console, the answer is OK.
 namespace System.Windows
 {
-    public enum MessageBoxResult { None = 0, OK = 1 }
+    public enum MessageBoxResult { OK = 1 }
 
     public static class MessageBox
     {

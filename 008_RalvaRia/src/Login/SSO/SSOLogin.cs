@@ -63,7 +63,7 @@ namespace RalvaRia.Login.SSO
         }
     }
 
-    /// <summary>The single-sign-on login window of the WPF path (s_bUseForm off); it holds the members its callers and SettingWin read.</summary>
+    /// <summary>The single-sign-on login window of the WPF path (s_bUseForm off).</summary>
     public class SSOLoginWindow : Window
     {
         public Window m_ownerwin;
