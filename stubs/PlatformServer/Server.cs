@@ -172,16 +172,19 @@ namespace PlatformServer
 
         public string BodyText { get { return Encoding.UTF8.GetString(Body); } }
 
-        /// <summary>True when the Cookie header carries non-empty person_id and identity_id and a token
-        /// this server issued at a login and that is still its account's token.</summary>
+        /// <summary>True when the Cookie header carries non-empty person_id (007: personId) and identity_id
+        /// (007: identityId) and a token this server issued at a login and that is still its account's token.</summary>
         public bool CookieOk()
         {
             var c = Cookie();
-            return new[] { "person_id", "identity_id", "token" }.All(k => c.ContainsKey(k) && c[k] != "")
+            return new[] { "person_id personId", "identity_id identityId", "token" }
+                .All(k => k.Split(' ').Any(n => c.ContainsKey(n) && c[n] != ""))
                 && Routes008Login.AccountOf(c["token"]) != null;
         }
 
-        /// <summary>The Cookie header in either form the programs send: name=value;… (007, 010) or
+        /// <summary>The Cookie header in either form the programs send: name=value;… (004, 006:
+        /// person_id=…;identity_id=…;token=…; 007, and 010 with the cookie 007 hands it:
+        /// personId=…;identityId=…;token=…;personName=) or
         /// 008's JSON object {"person_id":"…","identity_id":"…","token":"…",…}.</summary>
         public Dictionary<string, string> Cookie()
         {
