@@ -447,10 +447,11 @@ namespace LessonPreparationToolAddIn.View
             string res = "";
             try
             {
-                // The remote object name is stored under a folder named by the first two
-                // characters of the id. For id "ABCD-12" and extension "pptx" it becomes
-                // "AB/ABCD-12.pptx". The id must therefore be at least two characters long.
-                string bakname = localUploadFileId.Substring(0, 2) + "/" + localUploadFileId + "." + extention;
+                // The remote object name is the key GetSingnatrue signs: the resource path, then a
+                // folder named by the first two characters of the id. For s_resource_path "/res",
+                // id "ABCD-12" and extension "pptx" it becomes "/res/AB/ABCD-12.pptx". The id must
+                // therefore be at least two characters long.
+                string bakname = ObvoTor.SystemConfigInfo.s_resource_path + "/" + localUploadFileId.Substring(0, 2) + "/" + localUploadFileId + "." + extention;
 
                 string path = localUploadFileId + "." + extention;
                 OssSignatureInfo reurnInfo = GetSingnatrue(path, localUploadFileId);
@@ -535,7 +536,7 @@ namespace LessonPreparationToolAddIn.View
                         StringBuilder sb = new StringBuilder();
 
                         // The total argument is the remote path of the uploaded file. For
-                        // "AB/ABCD-12.pptx", pTempPath is "ABCD-12.pptx" and prefix is "pptx", so
+                        // "/res/AB/ABCD-12.pptx", pTempPath is "ABCD-12.pptx" and prefix is "pptx", so
                         // resfath becomes "ABCD-12". These are the file id and extension the
                         // server records.
                         int lastIndex = total.LastIndexOf("/");
