@@ -131,11 +131,12 @@ namespace PlatformServer
         }
 
         /// <summary>The third-party sign-in 008 shows once isOpenThirdLogin is "true": Routes008Sso's page and
-        /// ticket check on this server, in a window of 800 x 600 (008's default sign-in window size).</summary>
+        /// ticket check on this server, in a window of the server's loginWidth x loginHeight settings.</summary>
         [Route("GET", "/learningh5_web/login/queryLoginPage")]
         static void LoginPage(Exchange ex)
         {
-            ex.Reply(200, "{\"status\":\"1\",\"data\":{\"width\":\"800\",\"height\":\"600\",\"loginUrl\":" + Routes004.Quote(ex.Server.BaseUrl + "sso/login")
+            ex.Reply(200, "{\"status\":\"1\",\"data\":{\"width\":" + Routes004.Quote(ex.Server.Settings["loginWidth"])
+                + ",\"height\":" + Routes004.Quote(ex.Server.Settings["loginHeight"]) + ",\"loginUrl\":" + Routes004.Quote(ex.Server.BaseUrl + "sso/login")
                 + ",\"checkLoginUrl\":" + Routes004.Quote(ex.Server.BaseUrl + "sso/rest/getUserByTicket") + "}}", Json);
         }
 

@@ -34,8 +34,13 @@ namespace PlatformServer
         public string AccessKeyId { get; } = "stub-access-key";
         /// <summary>The answers of the settings routes, given as name=value after port and storageDir:
         /// third_login (the add-in's third-login check, "0" = on), isCloud (whether the add-in's files go to
-        /// cloud storage) and isOpenThirdLogin (008's; "true" = 008 signs in through Routes008Sso).</summary>
-        public Dictionary<string, string> Settings { get; } = new Dictionary<string, string> { { "third_login", "1" }, { "isCloud", "false" }, { "isOpenThirdLogin", "false" } };
+        /// cloud storage), isOpenThirdLogin (008's; "true" = 008 signs in through Routes008Sso) and
+        /// loginWidth, loginHeight (the size of 008's sign-in window that queryLoginPage names).</summary>
+        public Dictionary<string, string> Settings { get; } = new Dictionary<string, string>
+        {
+            { "third_login", "1" }, { "isCloud", "false" }, { "isOpenThirdLogin", "false" },
+            { "loginWidth", "800" }, { "loginHeight", "600" },
+        };
         public TextWriter Log { get; set; }
         readonly byte[] secret = Guid.NewGuid().ToByteArray();
         readonly HttpListener listener = new HttpListener();
@@ -127,7 +132,8 @@ namespace PlatformServer
         {
             if (args.Length < 2)
             {
-                Console.WriteLine("usage: PlatformServer.exe port storageDir [third_login=1] [isCloud=false] [isOpenThirdLogin=false]");
+                Console.WriteLine("usage: PlatformServer.exe port storageDir [third_login=1] [isCloud=false] [isOpenThirdLogin=false]"
+                    + " [loginWidth=800] [loginHeight=600]");
                 Environment.Exit(2);
             }
             var s = new Server(int.Parse(args[0]), args[1], args.Skip(2).ToArray()) { Log = Console.Out };
