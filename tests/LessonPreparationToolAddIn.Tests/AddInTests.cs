@@ -3,10 +3,13 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Text;
 using LessonPreparationToolAddIn.Model.Login;
 using LessonPreparationToolAddIn.ObteRix;
 using LessonPreparationToolAddIn.ObvoTor;
+using LessonPreparationToolAddIn.View;
 using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Office.Tools.Ribbon;
 using Newtonsoft.Json.Linq;
@@ -91,21 +94,60 @@ namespace LessonPreparationToolAddIn.Tests
             }
         }
 
-        /// <summary>The platform's hand-over as 008 sends it: its login JSON in LoginModel's login_data.</summary>
+        /// <summary>The platform's hand-over as 008 sends it: a teacher's login JSON (with the sections given)
+        /// in LoginModel's login_data. The login keeps the teacher's photo (here the default one) in photoDir.</summary>
+        private static void HandOverLogin(string token, string photoDir, params JProperty[] sections)
+        {
+            JObject login = JObject.Parse("{status:'ok',userinfo:{status:'ok',identityId:'2',personId:'1',personName:'teacher',bureauId:'b1'},"
+                + "crm_info:{result_info:{product_list:[{product_id:'Ds_Teachservice',ssvt_list:[],module_list:[{module_id:'DSSHOW'}]}]}}}");
+            login.Add(sections);
+            login["userinfo"]["token"] = token;
+            login["SYS_URL"] = new JObject(Enumerable.Range(1, 20).Select(i => new JProperty("WebSiteJson" + i, "")));
+            SystemConfigInfo.s_PhotoSavePath = photoDir;
+            SendToAddIn("sendToOffice", StaticFunctionHelper.ObjectToJson(new LoginModelWithID { login_data = login.ToString(), guid = Guid.NewGuid().ToString(), msg_type = "login" }));
+        }
+
         [Fact]
         public void PlatformLoginHandedOverShowsTheButtonsOfTheProduct()
         {
-            JObject login = JObject.Parse("{status:'ok',userinfo:{status:'ok',identityId:'2',personId:'1',token:'t1',personName:'teacher',bureauId:'b1'},"
-                + "crm_info:{result_info:{product_list:[{product_id:'Ds_Teachservice',ssvt_list:[],module_list:[{module_id:'DSSHOW'}]}]}}}");
-            login["SYS_URL"] = new JObject(Enumerable.Range(1, 20).Select(i => new JProperty("WebSiteJson" + i, "")));
-            // The login keeps the teacher's photo (here the default one) in this folder.
-            SystemConfigInfo.s_PhotoSavePath = Path.Combine(Path.GetTempPath(), "addin007-" + Guid.NewGuid().ToString("N"));
-            SendToAddIn("sendToOffice", StaticFunctionHelper.ObjectToJson(new LoginModelWithID { login_data = login.ToString(), guid = Guid.NewGuid().ToString(), msg_type = "login" }));
+            HandOverLogin("t1", Path.Combine(Path.GetTempPath(), "addin007-" + Guid.NewGuid().ToString("N")));
             RibbonControl practice = ThisAddIn.tab.Groups[1].Items[0];
             Assert.True(AddInHostFixture.Wait(() => practice.Visible));
             Assert.Equal("实操", practice.Label);
             Assert.False(ThisAddIn.tab.Groups[1].Items[1].Visible);
             Directory.Delete(SystemConfigInfo.s_PhotoSavePath, true);
+        }
+
+        /// <summary>UploadControl's cloud upload after the hand-over: its signature is asked with the add-in's
+        /// own cookie, and the file is put under the key that is signed.</summary>
+        [Fact]
+        public void UploadedCoursewareIsSignedWithTheHandedOverLoginAndStoredByteEqual()
+        {
+            int port = StandInToken.FreePort();
+            string dir = Path.Combine(Path.GetTempPath(), "addin007-" + Guid.NewGuid().ToString("N"));
+            PlatformServer.Server server = new PlatformServer.Server(port, dir);
+            server.Start();
+            try
+            {
+                SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
+                SystemConfigInfo.s_prococol = "http://";
+                SystemConfigInfo.s_isCloud = true;
+                SystemConfigInfo.m_bLoginSuccess = false;
+                HandOverLogin(StandInToken.Login(port), dir, new JProperty("OSSResource", new JObject { ["status"] = "ok", ["ossResource"] = new JObject
+                    { ["resource_path"] = "res", ["bucket_name"] = "127", ["oss_down_url"] = "", ["oss_url"] = "0.0.1:" + port, ["accesskey_id"] = "stub-access-key" } }));
+                Assert.True(AddInHostFixture.Wait(() => SystemConfigInfo.m_bLoginSuccess));
+                string file = Path.Combine(dir, "lesson.pptx"), id = Guid.NewGuid().ToString("N");
+                byte[] bytes = Enumerable.Range(0, 70000).Select(i => (byte)(i * 13)).ToArray();
+                File.WriteAllBytes(file, bytes);
+                object[] args = { file, id, "pptx", "" };
+                typeof(UploadControl).GetMethod("DoUpload", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(FormatterServices.GetUninitializedObject(typeof(UploadControl)), args);
+                Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(dir, "127", "res", id.Substring(0, 2), id + ".pptx")));
+            }
+            finally
+            {
+                server.Stop();
+                Directory.Delete(dir, true);
+            }
         }
 
         /// <summary>The tool editor's picture file (MSG_ADD_SUBJECTMUTIABLE_TOOL) is the tool browser's: the insert leaves it.</summary>
