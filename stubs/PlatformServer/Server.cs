@@ -34,8 +34,13 @@ namespace PlatformServer
         public string AccessKeyId { get; } = "stub-access-key";
         /// <summary>The answers of the settings routes, given as name=value after port and storageDir:
         /// third_login (the add-in's third-login check, "0" = on), isCloud (whether the add-in's files go to
-        /// cloud storage) and isOpenThirdLogin (008's; "true" = 008 signs in through Routes008Sso).</summary>
-        public Dictionary<string, string> Settings { get; } = new Dictionary<string, string> { { "third_login", "1" }, { "isCloud", "false" }, { "isOpenThirdLogin", "false" } };
+        /// cloud storage), isOpenThirdLogin (008's; "true" = 008 signs in through Routes008Sso) and
+        /// loginWidth, loginHeight (the size of 008's sign-in window that queryLoginPage names).</summary>
+        public Dictionary<string, string> Settings { get; } = new Dictionary<string, string>
+        {
+            { "third_login", "1" }, { "isCloud", "false" }, { "isOpenThirdLogin", "false" },
+            { "loginWidth", "800" }, { "loginHeight", "600" },
+        };
         public TextWriter Log { get; set; }
         readonly byte[] secret = Guid.NewGuid().ToByteArray();
         readonly HttpListener listener = new HttpListener();
@@ -127,7 +132,8 @@ namespace PlatformServer
         {
             if (args.Length < 2)
             {
-                Console.WriteLine("usage: PlatformServer.exe port storageDir [third_login=1] [isCloud=false] [isOpenThirdLogin=false]");
+                Console.WriteLine("usage: PlatformServer.exe port storageDir [third_login=1] [isCloud=false] [isOpenThirdLogin=false]"
+                    + " [loginWidth=800] [loginHeight=600]");
                 Environment.Exit(2);
             }
             var s = new Server(int.Parse(args[0]), args[1], args.Skip(2).ToArray()) { Log = Console.Out };
@@ -172,16 +178,19 @@ namespace PlatformServer
 
         public string BodyText { get { return Encoding.UTF8.GetString(Body); } }
 
-        /// <summary>True when the Cookie header carries non-empty person_id and identity_id and a token
-        /// this server issued at a login and that is still its account's token.</summary>
+        /// <summary>True when the Cookie header carries non-empty person_id (007: personId) and identity_id
+        /// (007: identityId) and a token this server issued at a login and that is still its account's token.</summary>
         public bool CookieOk()
         {
             var c = Cookie();
-            return new[] { "person_id", "identity_id", "token" }.All(k => c.ContainsKey(k) && c[k] != "")
+            return new[] { "person_id personId", "identity_id identityId", "token" }
+                .All(k => k.Split(' ').Any(n => c.ContainsKey(n) && c[n] != ""))
                 && Routes008Login.AccountOf(c["token"]) != null;
         }
 
-        /// <summary>The Cookie header in either form the programs send: name=value;… (007, 010) or
+        /// <summary>The Cookie header in either form the programs send: name=value;… (004, 006:
+        /// person_id=…;identity_id=…;token=…; 007, and 010 with the cookie 007 hands it:
+        /// personId=…;identityId=…;token=…;personName=) or
         /// 008's JSON object {"person_id":"…","identity_id":"…","token":"…",…}.</summary>
         public Dictionary<string, string> Cookie()
         {
