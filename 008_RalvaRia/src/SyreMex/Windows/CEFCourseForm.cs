@@ -138,7 +138,7 @@ namespace RalvaRia.SyreMex.Windows
                 // Each tag keeps its own cached browser control. It is rebuilt only when null or
                 // disposed. Any tag other than the first two, including the empty default, selects
                 // the third section. A null tag is stored, then throws at Equals and is logged.
-                if (tag.Equals("kechengbao"))
+                if (tag.Equals("CoursePackage"))
                 {
                     this.m_titleblock.Text = "克课包";
                     RalvaRia.CalteLor.UCCEFControl ucceffControl = this.m_coursecefcontrol;
@@ -161,7 +161,7 @@ namespace RalvaRia.SyreMex.Windows
                         this.panel_broswer.Controls.Add(this.m_coursecefcontrol);
                     }
                 }
-                else if (tag.Equals("onlinework"))
+                else if (tag.Equals("CoursePackage1"))
                 {
                     this.m_titleblock.Text = "在线作业";
                     RalvaRia.CalteLor.UCCEFControl ucceffControl2 = this.m_coursecefcontrol1;
@@ -262,11 +262,11 @@ namespace RalvaRia.SyreMex.Windows
                 szjsevent.SetResourseUseInfoEvent += new SZJSEvent.dSetResourseUseInfo(ManageWindows.m_staticmanagewindows.m_mainwindow.SzJS_SetResourseUseInfoEvent);
                 // The bridge goes to the control picked by the current strTag, not to the control
                 // that raised the event. The same handler serves all three controls.
-                if (this.strTag.Equals("kechengbao"))
+                if (this.strTag.Equals("CoursePackage"))
                 {
                     this.m_coursecefcontrol?.RegJavascript("DSClass", szjsevent);
                 }
-                else if (this.strTag.Equals("onlinework"))
+                else if (this.strTag.Equals("CoursePackage1"))
                 {
                     this.m_coursecefcontrol1?.RegJavascript("DSClass", szjsevent);
                 }

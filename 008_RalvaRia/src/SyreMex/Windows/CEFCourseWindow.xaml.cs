@@ -101,7 +101,7 @@ namespace RalvaRia.SyreMex.Windows
 			{
 				strTag = tag;
 				// A null tag throws here and is only logged, so no page is shown.
-				if (tag.Equals("kcb"))
+				if (tag.Equals("CoursePackage"))
 				{
 					m_titleblock.Text = "课程包";
 
@@ -127,7 +127,7 @@ namespace RalvaRia.SyreMex.Windows
 						root_lesson.Children.Add(m_coursecefcontrol);
 					}
 				}
-				else if (tag.Equals("work"))
+				else if (tag.Equals("CoursePackage1"))
 				{
 					m_titleblock.Text = "作业测试";
 
@@ -210,9 +210,9 @@ namespace RalvaRia.SyreMex.Windows
 					szjs.GetSectionEvent += new SZJSEvent.dGetSection(ManageWindows.m_staticmanagewindows.m_mainwindow.SzJS_GetSectionEvent);
 					szjs.StartSectionTimeEvent += new SZJSEvent.dStartSectionTime(ManageWindows.m_staticmanagewindows.m_mainwindow.SzJS_StartSectionTimeEvent);
 
-					if (strTag.Equals("kcb"))
+					if (strTag.Equals("CoursePackage"))
 						m_coursecefcontrol?.RegJavascript("courseJs", szjs);
-					else if (strTag.Equals("work"))
+					else if (strTag.Equals("CoursePackage1"))
 						m_coursecefcontrol1?.RegJavascript("courseJs", szjs);
 					else
 						m_coursecefcontrol2?.RegJavascript("courseJs", szjs);
