@@ -102,7 +102,7 @@ namespace LessonPreparationToolAddIn.Tests
                 + "crm_info:{result_info:{product_list:[{product_id:'Ds_Teachservice',ssvt_list:[],module_list:[{module_id:'DSSHOW'}]}]}}}");
             login.Add(sections);
             login["userinfo"]["token"] = token;
-            login["SYS_URL"] = new JObject(Enumerable.Range(1, 20).Select(i => new JProperty("WebSiteJson" + i, "")));
+            login["SYS_URL"] = new JObject(Enumerable.Range(1, 20).Select(i => new JProperty("WebSiteJson" + i, "/page/" + i)));
             SystemConfigInfo.s_PhotoSavePath = photoDir;
             SendToAddIn("sendToOffice", StaticFunctionHelper.ObjectToJson(new LoginModelWithID { login_data = login.ToString(), guid = Guid.NewGuid().ToString(), msg_type = "login" }));
         }
@@ -116,6 +116,24 @@ namespace LessonPreparationToolAddIn.Tests
             Assert.Equal("实操", practice.Label);
             Assert.False(ThisAddIn.tab.Groups[1].Items[1].Visible);
             Directory.Delete(SystemConfigInfo.s_PhotoSavePath, true);
+        }
+
+        /// <summary>After the hand-over 实操 sends the material library's address: the server + the table's WebSiteJson2.</summary>
+        [Fact]
+        public void PracticeButtonSendsTheHandedOverAddress()
+        {
+            using (UdpClient browser = new UdpClient(new IPEndPoint(IPAddress.Loopback, 38322)))
+            {
+                SystemConfigInfo.m_bLoginSuccess = false;
+                HandOverLogin("t1", Path.Combine(Path.GetTempPath(), "addin007-" + Guid.NewGuid().ToString("N")));
+                try
+                {
+                    Assert.True(AddInHostFixture.Wait(() => SystemConfigInfo.m_bLoginSuccess));
+                    ((RibbonControlItem)ThisAddIn.tab.Groups[1].Items[0]).PerformClick();
+                    Assert.Equal(SystemConfigInfo.s_server + "/page/2", (string)JObject.Parse(Receive(browser, "SC_INFOID"))["url"]);
+                }
+                finally { Directory.Delete(SystemConfigInfo.s_PhotoSavePath, true); }
+            }
         }
 
         /// <summary>UploadControl's cloud upload after the hand-over: its signature is asked with the add-in's

@@ -129,11 +129,35 @@ namespace LessonPreparationToolAddIn.ObvoTor
         public static string strHandwritingBoardStatistics = "";
 
         /// <summary>
-        /// Called at the end of InitDictionary; its body is empty, so the str...URL fields keep
-        /// their values after a reload.
+        /// Called at the end of InitDictionary and after each login: the twenty addresses after
+        /// strLoadURL, in their order, are s_server + WebSiteJson1 to WebSiteJson20. With an empty
+        /// table every address keeps its value.
         /// </summary>
         public static void InitURL()
         {
+            if (s_url != null && s_url.Count > 0)
+            {
+                strMainURL = SystemConfigInfo.s_server + s_url["WebSiteJson1"];
+                strSCURL = SystemConfigInfo.s_server + s_url["WebSiteJson2"];
+                strSubjectToolURL = SystemConfigInfo.s_server + s_url["WebSiteJson3"];
+                strKCBURL = SystemConfigInfo.s_server + s_url["WebSiteJson4"];
+                strPreViewURL = SystemConfigInfo.s_server + s_url["WebSiteJson5"];
+                strVideoURL = SystemConfigInfo.s_server + s_url["WebSiteJson6"];
+                strUseBookURL = SystemConfigInfo.s_server + s_url["WebSiteJson7"];
+                strAdviceURL = SystemConfigInfo.s_server + s_url["WebSiteJson8"];
+                strCallURL = SystemConfigInfo.s_server + s_url["WebSiteJson9"];
+                strAboutURL = SystemConfigInfo.s_server + s_url["WebSiteJson10"];
+                strCoursePlanURL = SystemConfigInfo.s_server + s_url["WebSiteJson11"];
+                strClassroomTestURL = SystemConfigInfo.s_server + s_url["WebSiteJson12"];
+                strCDWLURL = SystemConfigInfo.s_server + s_url["WebSiteJson13"];
+                strXNFZURL = SystemConfigInfo.s_server + s_url["WebSiteJson14"];
+                strLXSYURL = SystemConfigInfo.s_server + s_url["WebSiteJson15"];
+                strZNPGURL = SystemConfigInfo.s_server + s_url["WebSiteJson16"];
+                strSWDTURL = SystemConfigInfo.s_server + s_url["WebSiteJson17"];
+                strYXMBURL = SystemConfigInfo.s_server + s_url["WebSiteJson18"];
+                strPreViewURLALL = SystemConfigInfo.s_server + s_url["WebSiteJson19"];
+                strHandwritingBoardStatistics = SystemConfigInfo.s_server + s_url["WebSiteJson20"];
+            }
         }
 
         /// <summary>
