@@ -481,13 +481,14 @@ namespace RalvaRia
             errMsg = "";
             try
             {
-                // The object path is sharded by the first two characters of the id, so the id must
-                // be at least 2 characters long.
-                string postUrl = "/resources/" + localUploadFileId.Substring(0, 2) + "/" + localUploadFileId + "." + extention;
+                // The object path is the key GetSingnatrue signs: the resource path, then a folder
+                // named by the first two characters of the id, so the id must be at least 2
+                // characters long.
+                string postUrl = ObvoTor.SystemConfigInfo.s_resource_path + "/" + localUploadFileId.Substring(0, 2) + "/" + localUploadFileId + "." + extention;
                 InfoLog.write("文件Id：", true);
                 string filename = localUploadFileId + "." + extention;
                 InfoLog.write("准备获取签名：", true);
-                GetSingnatrue(filename, localUploadFileId);
+                WindowsFormsUpload.Interfaces.OssSignatureInfo sign = GetSingnatrue(filename, localUploadFileId);
                 InfoLog.write("获取签名成功", true);
                 string _url = ObvoTor.SystemConfigInfo.s_oss_url;
                 InfoLog.write("1", true);
@@ -502,6 +503,8 @@ namespace RalvaRia
                     _server = _server.Substring(_server.IndexOf("//") + 2);
                 }
                 InfoLog.write("3", true);
+                errMsg = UpLoadAndDownLoad.DSFileUp.StartUp(new VelvaRix.Interfaces.ChangeProgressBar(this.ChangeProgressBar), ObvoTor.SystemConfigInfo.s_prococol, _url, _server, sign.OssSignature, sign.SignatureTime,
+                    ObvoTor.SystemConfigInfo.s_bucket_name, ObvoTor.SystemConfigInfo.s_accesskey_id, ObvoTor.UserInfo.s_cookie_message, tempPath, postUrl, ObvoTor.SystemConfigInfo.s_isCloud, false, 3);
 
             }
             catch (Exception ex)
@@ -525,11 +528,11 @@ namespace RalvaRia
             errMsg = "";
             try
             {
-                string postUrl = "/resources/" + localUploadFileId.Substring(0, 2) + "/" + localUploadFileId + "." + extention;
+                string postUrl = ObvoTor.SystemConfigInfo.s_resource_path + "/" + localUploadFileId.Substring(0, 2) + "/" + localUploadFileId + "." + extention;
                 InfoLog.write("文件Id：", true);
                 string filename = localUploadFileId + "." + extention;
                 InfoLog.write("准备获取签名：", true);
-                GetSingnatrue(filename, localUploadFileId);
+                WindowsFormsUpload.Interfaces.OssSignatureInfo sign = GetSingnatrue(filename, localUploadFileId);
                 InfoLog.write("获取签名成功", true);
                 string _url = ObvoTor.SystemConfigInfo.s_oss_url;
                 InfoLog.write("1", true);
@@ -544,6 +547,8 @@ namespace RalvaRia
                     _server = _server.Substring(_server.IndexOf("//") + 2);
                 }
                 InfoLog.write("3", true);
+                errMsg = UpLoadAndDownLoad.DSFileUp.StartUp(new VelvaRix.Interfaces.ChangeProgressBar(this.ChangeProgressBarDWS), ObvoTor.SystemConfigInfo.s_prococol, _url, _server, sign.OssSignature, sign.SignatureTime,
+                    ObvoTor.SystemConfigInfo.s_bucket_name, ObvoTor.SystemConfigInfo.s_accesskey_id, ObvoTor.UserInfo.s_cookie_message, tempPath, postUrl, ObvoTor.SystemConfigInfo.s_isCloud, false, 3);
 
             }
             catch (Exception ex)

@@ -17,8 +17,10 @@ namespace System.Windows
         public void UpdateLayout() { }
     }
     public class RoutedEventArgs : EventArgs { public bool Handled { get; set; } }
+    public class RoutedEvent { }
     public class UIPropertyMetadata { public UIPropertyMetadata(object defaultValue) { } }
 }
 namespace System.Windows.Ink { public class IncrementalStrokeHitTester { } }
 namespace System.Windows.Media { public class MediaPlayer { } public class RotateTransform { } public class ScaleTransform { } public class SolidColorBrush { } public class ImageBrush { } }
 namespace System.Windows.Media.Imaging { public class BitmapSource { } }
+namespace System.Windows.Media.Animation { public class DoubleAnimation { } }

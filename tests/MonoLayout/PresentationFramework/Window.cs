@@ -5,7 +5,7 @@ namespace System.Windows { public class Window : FrameworkElement { public void 
 namespace System.Windows.Controls
 {
     public class TextBox { public string Text { get; set; } } public class PasswordBox { public string Password { get; set; } }
-    public class Grid { } public class RowDefinition { } public class Button : FrameworkElement { } public class Control { } public class ListBoxItem { } public class RadioButton { } public class TreeViewItem { }
+    public class Grid { } public class RowDefinition { } public class ColumnDefinition { } public class Button : FrameworkElement { } public class Control { } public class ListBoxItem { } public class RadioButton { } public class TreeViewItem { }
 }
 namespace System.Windows.Controls.Primitives { public class Popup { } public class RangeBase { public double Value { get { return 0; } set { } } } }
 namespace System.Windows.Shapes { public class Path { } }

@@ -10,7 +10,7 @@ namespace System.Windows
     }
     public class PropertyMetadata { }
     public struct Point { public Point(double x, double y) : this() { X = x; Y = y; } public double X { get; set; } public double Y { get; set; } }
-    public struct Rect { public double X; public double Y; public double Width; public double Height; }
+    public struct Rect { public Rect(Size size) { X = 0; Y = 0; Width = size.Width; Height = size.Height; } public double X; public double Y; public double Width; public double Height; }
 }
 namespace System.Windows.Threading
 {

@@ -597,8 +597,9 @@ namespace RalvaRia.PelleMex.DSPLWindow
             errMsg = "";
             try
             {
-                // Logo uploads also shard by the first two characters of the file ID.
-                string source = @"Communication_DS2/logo/" + localUploadFileId.Substring(0, 2) + "/" + localUploadFileId + "." + extention;
+                // The key GetSingnatrue signs: the resource path, then a folder named by the first
+                // two characters of the file ID.
+                string source = SystemConfigInfo.s_resource_path + @"\" + localUploadFileId.Substring(0, 2) + @"\" + localUploadFileId + "." + extention;
 
 
                 string filename = localUploadFileId + "." + extention;
@@ -615,6 +616,8 @@ namespace RalvaRia.PelleMex.DSPLWindow
                     rest_server_ip = rest_server_ip.Substring(rest_server_ip.IndexOf("//") + 2);
                 }
                 bFinsh = false;
+                errMsg = UpLoadAndDownLoad.DSFileUp.StartUp(new VelvaRix.Interfaces.ChangeProgressBar(this.ChangeProgressBar), SystemConfigInfo.s_prococol, OssUrl, rest_server_ip, signature.OssSignature, signature.SignatureTime,
+                    SystemConfigInfo.s_bucket_name, SystemConfigInfo.s_accesskey_id, UserInfo.s_cookie_message, tempPath, source, SystemConfigInfo.s_isCloud, false, 3);
             }
             catch (Exception ex)
             {
