@@ -16,8 +16,8 @@ namespace PlatformServer
             new Regex("\"filename\"\\s*:\\s*\"([^\"]*)\"\\s*,\\s*\"osskey\"\\s*:\\s*\"([^\"]*)\"", RegexOptions.IgnoreCase),
             // …?fileName=N&fileKey=K&…: 007's courseware update.
             new Regex("[?&]fileName=([^&]*)&fileKey=([^&]*)"),
-            // ["N|K"]: 008's tool preview; {"FileName":"N&K"}: 008's Flash window.
-            new Regex("\"([^\"|&]+)[|&]([^\"]+)\""),
+            // ["N|K"]: 008's tool preview.
+            new Regex("\"([^\"|]+)\\|([^\"]+)\""),
         };
 
         [Route("POST", "/middle_school")]
@@ -32,8 +32,9 @@ namespace PlatformServer
             Sign(ex, "message");
         }
 
-        /// <summary>Each key names this server's bucket, then the object ("/bucket/path", "bucket/path",
-        /// "/bucketpath"; "\" as "/"), and is signed as 004's batch signature signs a PUT of
+        /// <summary>Each key names this server's bucket, then "/" and the object ("/bucket/path", "bucket/path";
+        /// "\" as "/") or, with no "/" between (008's class test, 007's upload), the object under the resource
+        /// path ("/bucketres/…"), and is signed as 004's batch signature signs a PUT of
         /// application/octet-stream of /bucket/path. A text with no key, or a key that does not start with this server's bucket, is refused.</summary>
         static void Sign(Exchange ex, string field)
         {
@@ -46,7 +47,8 @@ namespace PlatformServer
                 foreach (Match m in form.Matches(text))
                 {
                     string key = m.Groups[2].Value.Replace('\\', '/').TrimStart('/');
-                    string path = key.StartsWith(bucket) ? key.Substring(bucket.Length).TrimStart('/') : "";
+                    string path = key.StartsWith(bucket + "/") ? key.Substring(bucket.Length).TrimStart('/')
+                        : key.StartsWith(bucket + RoutesUpload.ResourcePath + "/") ? key.Substring(bucket.Length) : "";
                     if (path == "") { ex.Reply(400, "no key of bucket " + bucket); return; }
                     files.Add(new KeyValuePair<string, string>(m.Groups[1].Value, "\n/" + bucket + "/" + path));
                 }

@@ -6,6 +6,9 @@ namespace PlatformServer
 {
     static class RoutesUpload
     {
+        /// <summary>The resource path getOssInfo names, under which the uploaders put their keys.</summary>
+        internal const string ResourcePath = "res";
+
         /// <summary>Storage settings as headers, read by GetWebMessageEx.GetOssInfo / CalvaLin.get_OBSInfo.</summary>
         [Route("GET", "/evredor_yy/ypt/uploadres/getOssInfo")]
         static void GetOssInfo(Exchange ex)
@@ -17,7 +20,7 @@ namespace PlatformServer
             h["quesParsedPath"] = "ques/parsed";
             h["quesPngPath"] = "ques/png";
             h["quesPrimitivePath"] = "ques/primitive";
-            h["resourcePath"] = "res";
+            h["resourcePath"] = ResourcePath;
             h["signatureCount"] = "100";
             ex.Reply(200, "");
         }

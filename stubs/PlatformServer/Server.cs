@@ -158,7 +158,7 @@ namespace PlatformServer
             Response = ctx.Response;
         }
 
-        /// <summary>The request body: its first Content-Length bytes (the bytes past them are not read). One
+        /// <summary>The request body, as far as HttpListener's stream gives it (it stops at Content-Length). One
         /// that ends before Content-Length (a cancelled upload) is refused with 400 before the route uses it.</summary>
         public byte[] Body
         {

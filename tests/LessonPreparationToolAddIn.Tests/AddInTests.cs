@@ -110,12 +110,19 @@ namespace LessonPreparationToolAddIn.Tests
         [Fact]
         public void PlatformLoginHandedOverShowsTheButtonsOfTheProduct()
         {
-            HandOverLogin("t1", Path.Combine(Path.GetTempPath(), "addin007-" + Guid.NewGuid().ToString("N")));
-            RibbonControl practice = ThisAddIn.tab.Groups[1].Items[0];
-            Assert.True(AddInHostFixture.Wait(() => practice.Visible));
-            Assert.Equal("实操", practice.Label);
-            Assert.False(ThisAddIn.tab.Groups[1].Items[1].Visible);
-            Directory.Delete(SystemConfigInfo.s_PhotoSavePath, true);
+            string photos = Path.Combine(Path.GetTempPath(), "addin007-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                HandOverLogin("t1", photos);
+                RibbonControl practice = ThisAddIn.tab.Groups[1].Items[0];
+                Assert.True(AddInHostFixture.Wait(() => practice.Visible));
+                Assert.Equal("实操", practice.Label);
+                Assert.False(ThisAddIn.tab.Groups[1].Items[1].Visible);
+            }
+            finally
+            {
+                if (Directory.Exists(photos)) Directory.Delete(photos, true);
+            }
         }
 
         /// <summary>UploadControl's cloud upload after the hand-over: its signature is asked with the add-in's
@@ -127,6 +134,8 @@ namespace LessonPreparationToolAddIn.Tests
             string dir = Path.Combine(Path.GetTempPath(), "addin007-" + Guid.NewGuid().ToString("N"));
             PlatformServer.Server server = new PlatformServer.Server(port, dir);
             server.Start();
+            string oldServer = SystemConfigInfo.s_server, oldProtocol = SystemConfigInfo.s_prococol;
+            bool oldCloud = SystemConfigInfo.s_isCloud, oldLogin = SystemConfigInfo.m_bLoginSuccess;
             try
             {
                 SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
@@ -145,6 +154,10 @@ namespace LessonPreparationToolAddIn.Tests
             }
             finally
             {
+                SystemConfigInfo.s_server = oldServer;
+                SystemConfigInfo.s_prococol = oldProtocol;
+                SystemConfigInfo.s_isCloud = oldCloud;
+                SystemConfigInfo.m_bLoginSuccess = oldLogin;
                 server.Stop();
                 Directory.Delete(dir, true);
             }

@@ -92,7 +92,8 @@ namespace RalvaRia.Tests
         }
 
         // A class-test answer picture after the login: ClassTestMainWindow signs its key through
-        // the platform (/middle_school) and puts the picture to the object storage with that signature.
+        // the platform (/middle_school), puts the picture to the object storage with that signature,
+        // registers it, and on the registration's success sends the answer.
         [Fact]
         public void ClassTestPictureIsSignedByThePlatformAndStoredByteEqual()
         {
@@ -112,10 +113,14 @@ namespace RalvaRia.Tests
                 File.WriteAllBytes(picture, bytes);
 
                 object window = FormatterServices.GetUninitializedObject(typeof(RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.ClassTestMainWindow));
-                window.GetType().GetMethod("UpLoadZhuGuanAnws", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { new[] { picture, name, nobound } });
+                window.GetType().GetMethod("UpLoadZhuGuanAnws", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { new[] { picture, name, nobound, "1001", "9", "[]", "{\"class_id\":\"c1\",\"student_id\":\"s1\",\"content\":[[]]}" } });
 
                 Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(standIn.Storage, SystemConfigInfo.s_bucket_name, SystemConfigInfo.s_resource_path, name.Substring(0, 2), name, nobound)));
-                Assert.Matches("POST /+middle_school -> 200\\s+PUT \\S+ -> 200", standIn.Log.ToString());
+                foreach (string line in new[] { "POST /+middle_school -> 200", "PUT \\S+ -> 200", "POST /+DS_InteractiveTeaching/UploadStudentAnswer -> 200", "POST /+DS_CustomCorrect/ReceiveStudentAnswer -> 200" })
+                {
+                    WaitFor(() => System.Text.RegularExpressions.Regex.IsMatch(standIn.Log.ToString(), line), 5000);
+                    Assert.Matches(line, standIn.Log.ToString());
+                }
             }
             finally
             {

@@ -248,6 +248,7 @@ namespace RalvaRia.Tests
         [Fact]
         public void TheLoginWindowSignsInAndSetsTheSessionAndStorageTheUploadsRead()
         {
+            SysInfoData.m_staticsysinfodata.m_xqID = "";
             object login = Login("teacher1", "pwd1");
 
             Assert.True((bool)login.GetType().GetField("m_bLoginSuccess").GetValue(login));
@@ -259,6 +260,7 @@ namespace RalvaRia.Tests
             Assert.Equal(server.AccessKeyId, SystemConfigInfo.s_accesskey_id);
             Assert.Equal("http://0.0.1:" + port, SystemConfigInfo.s_oss_url);
             Assert.Equal("/tapi/class/teacher", SysInfoData.m_staticsysinfodata.m_teaclassinterface);
+            Assert.Equal(DateTime.Now.Year + "-1", SysInfoData.m_staticsysinfodata.m_xqID);
         }
 
         /// <summary>PPTUploadWindow.DoUpload (the lesson-package upload) after the login: through

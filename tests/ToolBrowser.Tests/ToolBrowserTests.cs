@@ -336,10 +336,13 @@ namespace ToolBrowser.Tests
             {
                 try { host.Deck.BeginSlideShow(); }
                 finally { tool.Delete(); }
-                var p = (ParameterModel)StaticFunctionHelper.Serializerjson(ToolBrowserTests.Receive(browser, Form1.ToolURL), typeof(ParameterModel));
-                Assert.Equal(Link(tool).Address, session.Open(Form1.ToolURL, "GYCJSEvent", p).Address);
+                try
+                {
+                    var p = (ParameterModel)StaticFunctionHelper.Serializerjson(ToolBrowserTests.Receive(browser, Form1.ToolURL), typeof(ParameterModel));
+                    Assert.Equal(Link(tool).Address, session.Open(Form1.ToolURL, "GYCJSEvent", p).Address);
+                }
+                finally { host.Deck.SlideShowWindow.View.Exit(); }
             }
-            host.Deck.SlideShowWindow.View.Exit();
         }
 
         [Fact]

@@ -63,7 +63,7 @@ namespace RalvaRia.Login.SSO
         }
     }
 
-    /// <summary>The single-sign-on login window of the WPF path (s_bUseForm off).</summary>
+    /// <summary>The fields of the single-sign-on window that SettingWin and CalleFenLogin's branch for s_bUseForm off (which nothing sets) read; it shows no page.</summary>
     public class SSOLoginWindow : Window
     {
         public Window m_ownerwin;

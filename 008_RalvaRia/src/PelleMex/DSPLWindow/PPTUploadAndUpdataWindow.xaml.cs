@@ -244,7 +244,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                 bFinsh = false;
 
                 string errorMessage = DSFileUp.StartUp(
-                    ChangeProgressBar,
+                    new VelvaRix.Interfaces.ChangeProgressBar(this.ChangeProgressBar),
                     SystemConfigInfo.s_prococol,
                     s_oss_url,
                     s_server,
@@ -342,6 +342,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                                 sb.Append("\",\"name\":\"" + resultName);//资源路径
                                 ex_name = sb.ToString();
                                 string url = SystemConfigInfo.s_server + "datooss/api/UploadResource/UpdateResumeuploadResource";
+                                errMsg = Interface.ServerInterfaceHelper.HttpWebRequestAPI(new ServerInterface.HttpParamsModel() { Method = "POST", Url = url, Content = ex_name });
                                 if (string.IsNullOrEmpty(errMsg))
                                 {
                                     title = string.Format("修改资源成功！");
@@ -389,6 +390,8 @@ namespace RalvaRia.PelleMex.DSPLWindow
                                 sb.Clear();
                                 errMsg = "";
                                 string url = (SystemConfigInfo.s_server + "datooss/api/UploadResource/insertUploadResource");
+                                errMsg = Interface.ServerInterfaceHelper.HttpWebRequestAPI(new ServerInterface.HttpParamsModel() { Method = "POST", Url = url, Content = ex_name });
+                                WindowsFormsUpload.Utils.SerializeUtils.Serialize(errMsg, typeof(InsertResourceResult), ref json_dsr, ref errMsg);
                                 InsertResourceResult json = json_dsr as InsertResourceResult;
                                 if (json == null)
                                 {
@@ -421,6 +424,8 @@ namespace RalvaRia.PelleMex.DSPLWindow
                                     sb.Clear();
                                     errMsg = "";
                                     url = SystemConfigInfo.s_server + "api/AddNewResource/UploadResource";
+                                    errMsg = Interface.ServerInterfaceHelper.HttpWebRequestAPI(new ServerInterface.HttpParamsModel() { Method = "POST", Url = url, Content = ex_name });
+                                    WindowsFormsUpload.Utils.SerializeUtils.Serialize(errMsg, typeof(SaveResourceResult), ref json_dsr, ref errMsg);
 
                                     InfoLog.write("本次资源入库接口为：" + errMsg, true);
                                     if (string.IsNullOrEmpty(errMsg))
@@ -455,6 +460,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                                             errMsg = "";
 
                                             url = SystemConfigInfo.s_server + "api/dubside/insertresourceusetype";
+                                            errMsg = Interface.ServerInterfaceHelper.HttpWebRequestAPI(new ServerInterface.HttpParamsModel() { Method = "POST", Url = url, Content = ex_name });
                                             InfoLog.write("剑鱼接口insertresourceusetype:" + errMsg, true);
                                             if (string.IsNullOrEmpty(errMsg))
                                             {
