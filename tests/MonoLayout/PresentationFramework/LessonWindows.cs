@@ -15,7 +15,7 @@ namespace System.Windows.Controls
     public class Border : FrameworkElement { } public class Canvas { } public class CheckBox { } public class ComboBox { }
     public class ContentControl { } public class DockPanel { } public class Frame { } public class GridSplitter { }
     public class Image { } public class Label { } public class ListBox { }
-    public class Page { } public class ProgressBar { } public class ScrollViewer { } public class StackPanel { }
+    public class Page { } public class ProgressBar : Primitives.RangeBase { } public class ScrollViewer { } public class StackPanel { }
     public class TabControl { } public class TextBlock { public string Text { get; set; } } public class Viewbox { } public class WrapPanel { }
 }
 namespace System.Windows.Media.Animation { public class ThicknessAnimation { } }

@@ -350,12 +350,12 @@ namespace LessonPreparationToolAddIn.View.WpfView
                 string s_oss_url = LessonPreparationToolAddIn.ObvoTor.SystemConfigInfo.s_oss_url;
                 if (s_oss_url.Contains("://"))
                 {
-                    s_oss_url = s_oss_url.Substring(s_oss_url.IndexOf("://") + 2);
+                    s_oss_url = s_oss_url.Substring(s_oss_url.IndexOf("://") + 3);
                 }
                 string strProvidedCodeUrl = LessonPreparationToolAddIn.ObvoTor.SystemConfigInfo.s_server;
                 if (strProvidedCodeUrl.Contains("://"))
                 {
-                    strProvidedCodeUrl = strProvidedCodeUrl.Substring(strProvidedCodeUrl.IndexOf("://") + 2);
+                    strProvidedCodeUrl = strProvidedCodeUrl.Substring(strProvidedCodeUrl.IndexOf("://") + 3);
                 }
 
                 // Reset before each upload so the completion work in ChangeProgressBar runs

@@ -1,0 +1,164 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
+using System.Windows.Forms;
+using LessonPreparationToolAddIn.Enumeration;
+using LessonPreparationToolAddIn.Model.UdpModel;
+using LessonPreparationToolAddIn.ObvoTor;
+using LessonPreparationToolAddIn.View;
+using LessonPreparationToolAddIn.View.WpfView;
+using LessonPreparationToolAddIn.View.WpfView.Model;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace LessonPreparationToolAddIn.Tests
+{
+    /// <summary>
+    /// The add-in's two courseware jobs after the platform's hand-over, against stubs/PlatformServer in
+    /// school mode (config.xml without isCloud, as README's): UploadControl stores a new deck and
+    /// registers it in the teacher's course package, PPTUploadAndUpdataContro a deck opened from the
+    /// platform in its scheme and suite. The hand-over's login JSON is read as sendToOffice hands it on
+    /// (LoginFromSignare.AnalysisLoginJson). The controls are WPF: each is made without its constructor,
+    /// its elements are the look-alikes, and its upload thread runs StartUp with the copy of the deck
+    /// SureButtonClick saves; the message box the job ends with is answered as OK.
+    /// </summary>
+    public class UploadTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "addin007-" + Guid.NewGuid().ToString("N"));
+        private readonly PlatformServer.Server server;
+        private readonly string oldServer = SystemConfigInfo.s_server, oldProtocol = SystemConfigInfo.s_prococol;
+        private readonly bool oldCloud = SystemConfigInfo.s_isCloud;
+        private readonly byte[] deck = Enumerable.Range(0, 90001).Select(i => (byte)(i * 7)).ToArray();
+
+        public UploadTests()
+        {
+            server = new PlatformServer.Server(StandInToken.FreePort(), Path.Combine(dir, "storage"));
+            server.Start();
+            SystemConfigInfo.s_server = server.BaseUrl.TrimEnd('/');
+            SystemConfigInfo.s_prococol = "http://";
+            SystemConfigInfo.s_isCloud = false;
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
+            SystemConfigInfo.s_server = oldServer;
+            SystemConfigInfo.s_prococol = oldProtocol;
+            SystemConfigInfo.s_isCloud = oldCloud;
+            Directory.Delete(dir, true);
+        }
+
+        /// <summary>The platform's hand-over of teacher1 (1001) with this token and the storage section.</summary>
+        private void HandOver(string token)
+        {
+            JObject login = JObject.Parse("{status:'ok',userinfo:{status:'ok',identityId:'2',personId:'1001',personName:'Teacher One',bureauId:'1'},"
+                + "OSSResource:{status:'ok',ossResource:{resource_path:'res',bucket_name:'127',oss_down_url:'',oss_url:'',accesskey_id:'stub-access-key'}}}");
+            login["userinfo"]["token"] = token;
+            login["SYS_URL"] = new JObject(Enumerable.Range(1, 20).Select(i => new JProperty("WebSiteJson" + i, "")));
+            SystemConfigInfo.s_PhotoSavePath = dir;
+            SystemConfigInfo.m_bLoginSuccess = false;
+            Type reader = typeof(UploadControl).Assembly.GetType("LessonPreparationToolAddIn.View.Login.LoginFromSignare");
+            reader.GetMethod("AnalysisLoginJson").Invoke(Activator.CreateInstance(reader, true), new object[] { login.ToString(), "" });
+            Assert.True(SystemConfigInfo.m_bLoginSuccess);
+        }
+
+        private static void Set(object control, string field, object value)
+        {
+            control.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(control, value);
+        }
+
+        /// <summary>The control without its constructor, with the elements the jobs read: the name box
+        /// (holding the name), the OK button and the progress bar (0 to 100), and its host form.</summary>
+        private static T Control<T>(string name, Form form)
+        {
+            object control = FormatterServices.GetUninitializedObject(typeof(T));
+            Func<string, object> lookAlike = type => Activator.CreateInstance(Type.GetType("System.Windows.Controls." + type + ", PresentationFramework", true));
+            object box = lookAlike("TextBox"), bar = lookAlike("ProgressBar");
+            box.GetType().GetProperty("Text").SetValue(box, name);
+            bar.GetType().GetProperty("Maximum").SetValue(bar, 100.0);
+            Set(control, "tb1", box);
+            Set(control, "progressBarUpload", bar);
+            Set(control, "sure_btn", lookAlike("Button"));
+            typeof(T).GetProperty("ParentForm").SetValue(control, form);
+            return (T)control;
+        }
+
+        /// <summary>Runs the control's upload thread on the deck saved as SureButtonClick saves it (TEMP\GUID\name)
+        /// and answers the message box it ends with; returns the box's text.</summary>
+        private string Upload(ParameterizedThreadStart startUp, string id, string name, string extension)
+        {
+            string copy = Path.Combine(dir, id, name);
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.WriteAllBytes(copy, deck);
+            Thread thread = new Thread(startUp) { IsBackground = true };
+            thread.Start(new object[] { copy, id, extension });
+            Form box = null;
+            for (int i = 0; i < 400 && box == null; i++, Thread.Sleep(50))
+                box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+            Assert.NotNull(box);
+            string text = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+            box.Invoke(new Action(box.Close));
+            Assert.True(thread.Join(10000));
+            return text;
+        }
+
+        /// <summary>UploadControl: a token the platform never issued is refused at the term lookup, which the
+        /// add-in reports; with the teacher's token the textbook tree gives the chapter of the teacher's
+        /// progress, the package is created for it, the deck is stored byte-equal, and the new resource is
+        /// registered and mapped into that package.</summary>
+        [Fact]
+        public void NewDeckIsStoredAndRegisteredInThePackageOfTheTeachersChapter()
+        {
+            HandOver("never-issued");
+            UploadControl refused = Control<UploadControl>("Lesson One", new Upload_form());
+            string id = Guid.NewGuid().ToString().ToUpper();
+            Assert.Equal("学期信息为空！无法进行保存操作！请检查后再试!", Upload(refused.StartUp, id, "lesson.pptx", ".flppt"));
+            Assert.False(Directory.Exists(Path.Combine(dir, "storage", "cfg")));
+
+            HandOver(StandInToken.Login(server.Port));
+            UploadControl control = Control<UploadControl>("Lesson One", new Upload_form());
+            string err = "";
+            control.lstSchemeProcess = UploadControl.GetTeachProgressFunction(UserInfo.s_person_id, UserInfo.s_identity_id, ref err);
+            control._currentSubject = new LessonPreparationToolAddIn.View.Subject { SubjectId = control.lstSchemeProcess.Subject_id, SubjectName = control.lstSchemeProcess.Subject_name };
+            control._currentScheme = control.GetSchemesFromBK(control._currentSubject)[0];
+            string volume = control.GetStructuresBK(control._currentScheme).Single(v => v.Structure_id == control.lstSchemeProcess.Volume_id).Structure_id;
+            string at = UploadControl.GetTeachingProgressFunction(control._currentSubject.SubjectId, UserInfo.s_person_id, control._currentScheme.SchemeId,
+                control.lstSchemeProcess.Stage_id, volume, ref err).Structure_id;
+            control._lstcb = new TreeModel();
+            typeof(TreeModel).GetProperty("TagObject").SetValue(control._lstcb, control.GetStructuresSection(control._currentScheme, volume).Single(c => c.Structure_id == at));
+            Set(control, "_cur_select_volume_id", volume);
+            bool notified = false;
+            control.NotifyUploadSucEvent += () => notified = true;
+
+            Assert.Equal("上传成功！", Upload(control.StartUp, id, "lesson.pptx", ".flppt"));
+            Assert.True(notified);
+            Assert.Equal(deck, File.ReadAllBytes(Path.Combine(dir, "storage", "cfg", "res", id.Substring(0, 2), id + "..flppt")));
+        }
+
+        /// <summary>PPTUploadAndUpdataContro on a deck the platform opened (its model names scheme, chapter,
+        /// package and suite): the deck is stored byte-equal, registered as the teacher's resource, and
+        /// that resource is saved into the scheme and added to the suite.</summary>
+        [Fact]
+        public void DeckFromThePlatformIsStoredAndRegisteredInItsSchemeAndSuite()
+        {
+            HandOver(StandInToken.Login(server.Port));
+            PPTUploadAndUpdataContro control = Control<PPTUploadAndUpdataContro>("Lesson Two", new UploadAndUpdataForm());
+            control.CurrentJsUploadModel = new TeachModel
+            {
+                Subject_id = "9", SchemeId = "s1", VolumeID = "v1", Structureid = "c1", Gradeid = "3", Termid = "2026-1", Coursepackageid = "p1",
+                Resourcetypeid = "2", Suiteid = "suite1", Resourcename = "Lesson Two", BFromOpenOrEdit = true, Open_or_creat = PPTOpenOREdit.Open,
+            };
+            bool notified = false;
+            control.NotifyUploadSucEvent += () => notified = true;
+            string id = Guid.NewGuid().ToString().ToUpper();
+
+            Assert.Equal("资源上传成功！", Upload(control.StartUp, id, "Lesson Two.ppt", ".ppt"));
+            Assert.True(notified);
+            Assert.Equal(deck,
+                File.ReadAllBytes(Path.Combine(dir, "storage", "cfg", "pptexist", "cloud", "ppt", "2017", "11", id.Substring(0, 2), id + ".ppt")));
+        }
+    }
+}
