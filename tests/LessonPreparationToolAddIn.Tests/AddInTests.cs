@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
-using LessonPreparationToolAddIn.Model.Login;
 using LessonPreparationToolAddIn.ObteRix;
 using LessonPreparationToolAddIn.ObvoTor;
 using LessonPreparationToolAddIn.View;
@@ -14,22 +13,16 @@ using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Office.Tools.Ribbon;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static LessonPreparationToolAddIn.Tests.AddInHostFixture;
 
 namespace LessonPreparationToolAddIn.Tests
 {
-    public class AddInTests : IClassFixture<AddInHostFixture>
+    [Collection("AddIn")]
+    public class AddInTests
     {
         private readonly AddInHostFixture host;
 
         public AddInTests(AddInHostFixture host) { this.host = host; }
-
-        private static void SendToAddIn(string command, string custom)
-        {
-            string encoded = custom == "" ? "" : StaticFunctionHelper.GZipCompressString(StaticFunctionHelper.strTobase64(custom));
-            byte[] data = Encoding.UTF8.GetBytes(command + "$" + Guid.NewGuid() + "$" + encoded);
-            using (UdpClient client = new UdpClient())
-                client.Send(data, data.Length, new IPEndPoint(IPAddress.Loopback, 38321));
-        }
 
         /// <summary>Receives until a datagram with the command comes; returns its decoded CUSTOM.</summary>
         private static string Receive(UdpClient listener, string command)
@@ -92,19 +85,6 @@ namespace LessonPreparationToolAddIn.Tests
                 SystemConfigInfo.s_schoolServer = oldSchool;
                 File.Delete(config);
             }
-        }
-
-        /// <summary>The platform's hand-over as 008 sends it: a teacher's login JSON (with the sections given)
-        /// in LoginModel's login_data. The login keeps the teacher's photo (here the default one) in photoDir.</summary>
-        private static void HandOverLogin(string token, string photoDir, params JProperty[] sections)
-        {
-            JObject login = JObject.Parse("{status:'ok',userinfo:{status:'ok',identityId:'2',personId:'1',personName:'teacher',bureauId:'b1'},"
-                + "crm_info:{result_info:{product_list:[{product_id:'Ds_Teachservice',ssvt_list:[],module_list:[{module_id:'DSSHOW'}]}]}}}");
-            login.Add(sections);
-            login["userinfo"]["token"] = token;
-            login["SYS_URL"] = new JObject(Enumerable.Range(1, 20).Select(i => new JProperty("WebSiteJson" + i, "/page/" + i)));
-            SystemConfigInfo.s_PhotoSavePath = photoDir;
-            SendToAddIn("sendToOffice", StaticFunctionHelper.ObjectToJson(new LoginModelWithID { login_data = login.ToString(), guid = Guid.NewGuid().ToString(), msg_type = "login" }));
         }
 
         [Fact]

@@ -17,29 +17,33 @@ using Xunit;
 namespace LessonPreparationToolAddIn.Tests
 {
     /// <summary>
-    /// The add-in's two courseware jobs after the platform's hand-over, against stubs/PlatformServer in
+    /// The add-in's two courseware jobs after README's hand-over, against stubs/PlatformServer in
     /// school mode (config.xml without isCloud, as README's): UploadControl stores a new deck and
     /// registers it in the teacher's course package, PPTUploadAndUpdataContro a deck opened from the
-    /// platform in its scheme and suite. The hand-over's login JSON is read as sendToOffice hands it on
-    /// (LoginFromSignare.AnalysisLoginJson). The controls are WPF: each is made without its constructor,
-    /// its elements are the look-alikes, and its upload thread runs StartUp with the copy of the deck
-    /// SureButtonClick saves; the message box the job ends with is answered as OK.
+    /// platform in its scheme and suite. The controls are WPF: each is made without its constructor,
+    /// its elements are the look-alikes, and its OK (SureButtonClick) saves a copy of the host's open
+    /// deck under %temp% and uploads it; the message box the job ends with is answered as OK.
     /// </summary>
+    [Collection("AddIn")]
     public class UploadTests : IDisposable
     {
+        private readonly AddInHostFixture host;
         private readonly string dir = Path.Combine(Path.GetTempPath(), "addin007-" + Guid.NewGuid().ToString("N"));
         private readonly PlatformServer.Server server;
         private readonly string oldServer = SystemConfigInfo.s_server, oldProtocol = SystemConfigInfo.s_prococol;
-        private readonly bool oldCloud = SystemConfigInfo.s_isCloud;
-        private readonly byte[] deck = Enumerable.Range(0, 90001).Select(i => (byte)(i * 7)).ToArray();
+        private readonly string oldTemp = Environment.GetEnvironmentVariable("temp"), oldTmp = Environment.GetEnvironmentVariable("TMP");
+        private readonly bool oldCloud = SystemConfigInfo.s_isCloud, oldLogin = SystemConfigInfo.m_bLoginSuccess;
 
-        public UploadTests()
+        public UploadTests(AddInHostFixture host)
         {
+            this.host = host;
             server = new PlatformServer.Server(StandInToken.FreePort(), Path.Combine(dir, "storage"));
             server.Start();
             SystemConfigInfo.s_server = server.BaseUrl.TrimEnd('/');
             SystemConfigInfo.s_prococol = "http://";
             SystemConfigInfo.s_isCloud = false;
+            Environment.SetEnvironmentVariable("temp", dir);
+            Environment.SetEnvironmentVariable("TMP", dir);
         }
 
         public void Dispose()
@@ -48,21 +52,19 @@ namespace LessonPreparationToolAddIn.Tests
             SystemConfigInfo.s_server = oldServer;
             SystemConfigInfo.s_prococol = oldProtocol;
             SystemConfigInfo.s_isCloud = oldCloud;
+            SystemConfigInfo.m_bLoginSuccess = oldLogin;
+            Environment.SetEnvironmentVariable("temp", oldTemp);
+            Environment.SetEnvironmentVariable("TMP", oldTmp);
             Directory.Delete(dir, true);
         }
 
-        /// <summary>The platform's hand-over of teacher1 (1001) with this token and the storage section.</summary>
+        /// <summary>README's hand-over of teacher1 with this token and the storage section.</summary>
         private void HandOver(string token)
         {
-            JObject login = JObject.Parse("{status:'ok',userinfo:{status:'ok',identityId:'2',personId:'1001',personName:'Teacher One',bureauId:'1'},"
-                + "OSSResource:{status:'ok',ossResource:{resource_path:'res',bucket_name:'127',oss_down_url:'',oss_url:'',accesskey_id:'stub-access-key'}}}");
-            login["userinfo"]["token"] = token;
-            login["SYS_URL"] = new JObject(Enumerable.Range(1, 20).Select(i => new JProperty("WebSiteJson" + i, "")));
-            SystemConfigInfo.s_PhotoSavePath = dir;
             SystemConfigInfo.m_bLoginSuccess = false;
-            Type reader = typeof(UploadControl).Assembly.GetType("LessonPreparationToolAddIn.View.Login.LoginFromSignare");
-            reader.GetMethod("AnalysisLoginJson").Invoke(Activator.CreateInstance(reader, true), new object[] { login.ToString(), "" });
-            Assert.True(SystemConfigInfo.m_bLoginSuccess);
+            AddInHostFixture.HandOverLogin(token, dir, new JProperty("OSSResource",
+                JObject.Parse("{status:'ok',ossResource:{resource_path:'res',bucket_name:'127',oss_down_url:'',oss_url:'',accesskey_id:'stub-access-key'}}")));
+            Assert.True(AddInHostFixture.Wait(() => SystemConfigInfo.m_bLoginSuccess));
         }
 
         private static void Set(object control, string field, object value)
@@ -86,38 +88,33 @@ namespace LessonPreparationToolAddIn.Tests
             return (T)control;
         }
 
-        /// <summary>Runs the control's upload thread on the deck saved as SureButtonClick saves it (TEMP\GUID\name)
-        /// and answers the message box it ends with; returns the box's text.</summary>
-        private string Upload(ParameterizedThreadStart startUp, string id, string name, string extension)
+        /// <summary>Presses the control's OK and answers the message box the job ends with; returns the box's text.</summary>
+        private static string Confirm(object control)
         {
-            string copy = Path.Combine(dir, id, name);
-            Directory.CreateDirectory(Path.GetDirectoryName(copy));
-            File.WriteAllBytes(copy, deck);
-            Thread thread = new Thread(startUp) { IsBackground = true };
-            thread.Start(new object[] { copy, id, extension });
+            control.GetType().GetMethod("SureButtonClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { null, null });
             Form box = null;
             for (int i = 0; i < 400 && box == null; i++, Thread.Sleep(50))
                 box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
             Assert.NotNull(box);
             string text = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
             box.Invoke(new Action(box.Close));
-            Assert.True(thread.Join(10000));
             return text;
         }
 
-        /// <summary>UploadControl: a token the platform never issued is refused at the term lookup, which the
-        /// add-in reports; with the teacher's token the textbook tree gives the chapter of the teacher's
-        /// progress, the package is created for it, the deck is stored byte-equal, and the new resource is
-        /// registered and mapped into that package.</summary>
+        /// <summary>The one file the stand-in stored and the teacher's open deck are both the deck the job began with.</summary>
+        private void AssertStoredAndKept(byte[] deck)
+        {
+            Assert.Equal(deck, File.ReadAllBytes(Directory.GetFiles(Path.Combine(dir, "storage"), "*", SearchOption.AllDirectories).Single()));
+            Assert.Equal(deck, File.ReadAllBytes(host.Deck.FullName));
+        }
+
+        /// <summary>UploadControl: the textbook tree gives the chapter of the teacher's progress; a token the
+        /// platform never issued is then refused at the term lookup, which the add-in reports; with the
+        /// teacher's token the package is created for the chapter, the deck is stored byte-equal (the open
+        /// deck kept), and the new resource is registered and mapped into that package.</summary>
         [Fact]
         public void NewDeckIsStoredAndRegisteredInThePackageOfTheTeachersChapter()
         {
-            HandOver("never-issued");
-            UploadControl refused = Control<UploadControl>("Lesson One", new Upload_form());
-            string id = Guid.NewGuid().ToString().ToUpper();
-            Assert.Equal("学期信息为空！无法进行保存操作！请检查后再试!", Upload(refused.StartUp, id, "lesson.pptx", ".flppt"));
-            Assert.False(Directory.Exists(Path.Combine(dir, "storage", "cfg")));
-
             HandOver(StandInToken.Login(server.Port));
             UploadControl control = Control<UploadControl>("Lesson One", new Upload_form());
             string err = "";
@@ -132,15 +129,20 @@ namespace LessonPreparationToolAddIn.Tests
             Set(control, "_cur_select_volume_id", volume);
             bool notified = false;
             control.NotifyUploadSucEvent += () => notified = true;
+            byte[] deck = File.ReadAllBytes(host.Deck.FullName);
 
-            Assert.Equal("上传成功！", Upload(control.StartUp, id, "lesson.pptx", ".flppt"));
+            HandOver("never-issued");
+            Assert.Equal("学期信息为空！无法进行保存操作！请检查后再试!", Confirm(control));
+            Assert.False(Directory.Exists(Path.Combine(dir, "storage", "cfg")));
+            HandOver(StandInToken.Login(server.Port));
+            Assert.Equal("上传成功！", Confirm(control));
             Assert.True(notified);
-            Assert.Equal(deck, File.ReadAllBytes(Path.Combine(dir, "storage", "cfg", "res", id.Substring(0, 2), id + "..flppt")));
+            AssertStoredAndKept(deck);
         }
 
         /// <summary>PPTUploadAndUpdataContro on a deck the platform opened (its model names scheme, chapter,
-        /// package and suite): the deck is stored byte-equal, registered as the teacher's resource, and
-        /// that resource is saved into the scheme and added to the suite.</summary>
+        /// package and suite): the deck is stored byte-equal (the open deck kept), registered as the
+        /// teacher's resource, and that resource is saved into the scheme and added to the suite.</summary>
         [Fact]
         public void DeckFromThePlatformIsStoredAndRegisteredInItsSchemeAndSuite()
         {
@@ -153,12 +155,11 @@ namespace LessonPreparationToolAddIn.Tests
             };
             bool notified = false;
             control.NotifyUploadSucEvent += () => notified = true;
-            string id = Guid.NewGuid().ToString().ToUpper();
+            byte[] deck = File.ReadAllBytes(host.Deck.FullName);
 
-            Assert.Equal("资源上传成功！", Upload(control.StartUp, id, "Lesson Two.ppt", ".ppt"));
+            Assert.Equal("资源上传成功！", Confirm(control));
             Assert.True(notified);
-            Assert.Equal(deck,
-                File.ReadAllBytes(Path.Combine(dir, "storage", "cfg", "pptexist", "cloud", "ppt", "2017", "11", id.Substring(0, 2), id + ".ppt")));
+            AssertStoredAndKept(deck);
         }
     }
 }

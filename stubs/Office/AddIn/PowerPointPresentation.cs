@@ -1,7 +1,8 @@
 // Stand-in for the PowerPoint presentation, slide show and window members 007's add-in calls
 // (Microsoft.Office.Interop.PowerPoint). Not the real Office interop library and not PowerPoint:
 // slides are counted from the file's ppt/slides/slideN.xml entries (their linked shapes are read),
-// the slide size is read from its ppt/presentation.xml, nothing is rendered, SaveAs copies the file.
+// the slide size is read from its ppt/presentation.xml, nothing is rendered, SaveAs writes the deck
+// to the path given and binds the presentation to it.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -98,7 +99,9 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public void SaveAs(string FileName, PpSaveAsFileType FileFormat = PpSaveAsFileType.ppSaveAsDefault, MsoTriState EmbedTrueTypeFonts = MsoTriState.msoTriStateMixed)
         {
-            File.Copy(path, FileName, true);
+            string target = Path.GetFullPath(FileName);
+            if (target != path) File.Copy(path, target, true);
+            path = target;
         }
     }
 
