@@ -36,16 +36,16 @@ namespace PlatformServer
             return d.TryGetValue(key, out v) ? v : "";
         }
 
-        /// <summary>Whether the storage holds a file of this name (school upload or object storage).</summary>
-        static bool Stored(Exchange ex, string name)
+        /// <summary>Whether dir or a folder below it holds a file of this name.</summary>
+        internal static bool Stored(string dir, string name)
         {
-            return Regex.IsMatch(name, "^[\\w.-]+\\.\\w+$") && Directory.EnumerateFiles(ex.Server.StorageDir, name, SearchOption.AllDirectories).Any();
+            return Regex.IsMatch(name, "^[\\w.-]+\\.\\w+$") && Directory.Exists(dir) && Directory.EnumerateFiles(dir, name, SearchOption.AllDirectories).Any();
         }
 
         /// <summary>Registers the stored file under a new id ("success" false and no id when it is not stored).</summary>
         static void Register(Exchange ex, string file)
         {
-            if (!Stored(ex, file)) { ex.Reply(200, "{\"success\":false}", Json); return; }
+            if (!Stored(ex.Server.StorageDir, file)) { ex.Reply(200, "{\"success\":false}", Json); return; }
             string id;
             lock (Resources)
             {
@@ -74,7 +74,7 @@ namespace PlatformServer
         /// <summary>Replaces a registered resource's file ("success" false for an unknown id or a file not stored).</summary>
         static void Replace(Exchange ex, string id, string file)
         {
-            bool ok = Stored(ex, file);
+            bool ok = Stored(ex.Server.StorageDir, file);
             lock (Resources)
             {
                 ok = ok && Resources.ContainsKey(id);

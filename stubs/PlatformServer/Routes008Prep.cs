@@ -22,6 +22,9 @@ namespace PlatformServer
             return false;
         }
 
+        /// <summary>The current school term: this year's first.</summary>
+        internal static string TermId => DateTime.Now.Year + "-1";
+
         /// <summary>name=value&amp;… (the caller does not encode the values).</summary>
         internal static Dictionary<string, string> Form(string body)
         {
@@ -44,7 +47,7 @@ namespace PlatformServer
         static void Term(Exchange ex)
         {
             if (!TokenOk(ex)) return;
-            string term = Routes004.Quote(DateTime.Now.Year + "-1");
+            string term = Routes004.Quote(TermId);
             ex.Reply(200, "{\"success\":true,\"data\":" + term + ",\"term_id\":" + term + "}", "application/json; charset=utf-8");
         }
 

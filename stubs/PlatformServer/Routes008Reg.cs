@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using System.Text.RegularExpressions;
 
 namespace PlatformServer
@@ -17,13 +16,6 @@ namespace PlatformServer
         /// <summary>The resources and answer pictures registered, by id: the fields their requests named.</summary>
         static readonly Dictionary<int, Dictionary<string, string>> Registered = new Dictionary<int, Dictionary<string, string>>();
         static int lastId;
-
-        static bool TokenOk(Exchange ex)
-        {
-            if (Routes008Login.AccountOf(ex.Request.Headers["X-TOKEN"]) != null || ex.CookieOk()) return true;
-            ex.Reply(401, "{\"success\":false,\"info\":\"not logged in\"}", Json);
-            return false;
-        }
 
         /// <summary>The text value of "key":"… in a body the caller builds by hand; its last value may
         /// lack the closing quote and brace.</summary>
@@ -56,7 +48,7 @@ namespace PlatformServer
         [Route("POST", "/datooss/api/UploadResource/UpdateResumeuploadResource")]
         static void UpdateResource(Exchange ex)
         {
-            if (!TokenOk(ex)) return;
+            if (!Routes008Prep.TokenOk(ex)) return;
             string body = ex.BodyText;
             int id;
             bool known;
@@ -74,7 +66,7 @@ namespace PlatformServer
         [Route("POST", "/datooss/api/UploadResource/insertUploadResource")]
         static void InsertResource(Exchange ex)
         {
-            if (!TokenOk(ex)) return;
+            if (!Routes008Prep.TokenOk(ex)) return;
             string body = ex.BodyText;
             var fields = new Dictionary<string, string>();
             foreach (string key in new[] { "resourcename", "extendname", "filekey", "myusername", "identityid", "structureid", "subject_id", "stageid" })
@@ -94,7 +86,7 @@ namespace PlatformServer
         [Route("POST", "/api/AddNewResource/UploadResource")]
         static void PlaceResource(Exchange ex)
         {
-            if (!TokenOk(ex)) return;
+            if (!Routes008Prep.TokenOk(ex)) return;
             string body = ex.BodyText, id = Field(body, "myresourceinfo");
             Dictionary<string, string> fields = Find(id, Field(body, "myusername"));
             if (fields == null) { ex.Reply(200, "{\"success\":false,\"id\":0}", Json); return; }
@@ -108,7 +100,7 @@ namespace PlatformServer
         [Route("POST", "/api/dubside/insertresourceusetype")]
         static void ResourceUseType(Exchange ex)
         {
-            if (!TokenOk(ex)) return;
+            if (!Routes008Prep.TokenOk(ex)) return;
             string body = ex.BodyText;
             Dictionary<string, string> fields = Find(Field(body, "resource_minfoid"), Field(body, "myusername"));
             if (fields == null) { ex.Reply(200, "{\"Result\":\"404\",\"Message\":\"no such resource\"}", Json); return; }
@@ -123,10 +115,8 @@ namespace PlatformServer
         [Route("POST", "/DS_InteractiveTeaching/UploadStudentAnswer")]
         static void UploadStudentAnswer(Exchange ex)
         {
-            if (!TokenOk(ex)) return;
-            string body = ex.BodyText, name, nobound = Field(body, "NoBindGuid");
-            try { name = Encoding.UTF8.GetString(Convert.FromBase64String(Field(body, "StudentResourse"))); }
-            catch (FormatException) { name = ""; }
+            if (!Routes008Prep.TokenOk(ex)) return;
+            string body = ex.BodyText, name = Routes008Save.FromBase64(Field(body, "StudentResourse")), nobound = Field(body, "NoBindGuid");
             if (name.Length < 2 || nobound == "" || !File.Exists(Path.Combine(ex.Server.StorageDir, ex.Server.Bucket, RoutesUpload.ResourcePath, name.Substring(0, 2), name, nobound)))
             {
                 ex.Reply(200, "{\"success\":false,\"info\":\"no stored picture\"}", Json);
@@ -137,11 +127,12 @@ namespace PlatformServer
         }
 
         /// <summary>The class test's answer: {StudentResource, StudentAnswer, ClassId, SubjectId, SelectType,
-        /// OnlyOneSubmit} (the last two hold JSON unescaped): ["success"] when it names the resource and the answer.</summary>
+        /// OnlyOneSubmit} (the last two hold JSON unescaped): ["success"] when the body holds both the StudentResource
+        /// and the StudentAnswer field.</summary>
         [Route("POST", "/DS_CustomCorrect/ReceiveStudentAnswer")]
         static void ReceiveStudentAnswer(Exchange ex)
         {
-            if (!TokenOk(ex)) return;
+            if (!Routes008Prep.TokenOk(ex)) return;
             string body = ex.BodyText;
             bool ok = body.Contains("\"StudentResource\"") && body.Contains("\"StudentAnswer\"");
             ex.Reply(200, ok ? "{\"success\":true}" : "{\"success\":false,\"info\":\"StudentResource and StudentAnswer expected\"}", Json);
@@ -151,15 +142,15 @@ namespace PlatformServer
         [Route("GET", "/currentTermUrl")]
         static void CurrentTerm(Exchange ex)
         {
-            if (!TokenOk(ex)) return;
-            ex.Reply(200, "{\"result_code\":\"200\",\"detail\":{\"id\":" + Routes004.Quote(DateTime.Now.Year + "-1") + "}}", Json);
+            if (!Routes008Prep.TokenOk(ex)) return;
+            ex.Reply(200, "{\"result_code\":\"200\",\"detail\":{\"id\":" + Routes004.Quote(Routes008Prep.TermId) + "}}", Json);
         }
 
         /// <summary>The server's time for a login's clock check: detail "yyyy-MM-dd HH:mm:ss".</summary>
         [Route("GET", "/currentDateTimeUrl")]
         static void CurrentDateTime(Exchange ex)
         {
-            if (!TokenOk(ex)) return;
+            if (!Routes008Prep.TokenOk(ex)) return;
             ex.Reply(200, "{\"result_code\":\"200\",\"detail\":" + Routes004.Quote(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")) + "}", Json);
         }
     }

@@ -6,7 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -26,9 +25,10 @@ namespace PlatformServer
             return m.Success ? m.Groups[1].Value : "";
         }
 
-        static string FromBase64(string text)
+        /// <summary>The UTF-8 text of a Base64 value ("" when it is not Base64).</summary>
+        internal static string FromBase64(string text)
         {
-            try { return Encoding.UTF8.GetString(Convert.FromBase64String(text.Replace("_add_", "+"))); }
+            try { return Encoding.UTF8.GetString(Convert.FromBase64String(text)); }
             catch (FormatException) { return ""; }
         }
 
@@ -39,10 +39,8 @@ namespace PlatformServer
         {
             if (!ex.CookieOk()) { ex.Reply(401, "not logged in"); return; }
             string body = ex.BodyText;
-            string file = FromBase64(Element(body, "fileGUID"));
-            string bucket = Path.Combine(ex.Server.StorageDir, ex.Server.Bucket);
-            if (file == "" || !Directory.Exists(bucket)
-                || !Directory.EnumerateFiles(bucket, "*", SearchOption.AllDirectories).Any(f => Path.GetFileName(f) == file))
+            string file = FromBase64(Element(body, "fileGUID").Replace("_add_", "+"));
+            if (!Routes007Res.Stored(Path.Combine(ex.Server.StorageDir, ex.Server.Bucket), file))
             {
                 ex.Reply(200, "{\"success\":false,\"info\":\"no stored file " + file.Replace("\"", "") + "\"}", Json);
                 return;

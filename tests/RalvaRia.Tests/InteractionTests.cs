@@ -100,14 +100,7 @@ namespace RalvaRia.Tests
             var standIn = new StandInServer();
             try
             {
-                UserInfo.s_token = StandInToken.Login(standIn.Port);
-                SystemConfigInfo.s_server += "/";
-                SystemConfigInfo.s_prococol = "http://";
-                UserInfo.s_person_id = "1001";
-                UserInfo.s_identity_id = "3";
-                object login = FormatterServices.GetUninitializedObject(typeof(RalvaRia.Login.LoginWin));
-                foreach (string step in new[] { "GetConfigInfo", "GetOssInfo" })
-                    typeof(RalvaRia.Login.LoginWin).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(login, null);
+                standIn.LogIn();
                 string picture = Path.Combine(dir, "answer.png"), name = Guid.NewGuid().ToString("N"), nobound = Guid.NewGuid().ToString("N");
                 byte[] bytes = Enumerable.Range(0, 70000).Select(i => (byte)(i * 13)).ToArray();
                 File.WriteAllBytes(picture, bytes);

@@ -52,18 +52,10 @@ namespace RalvaRia.Tests
         public void DeckUpdateRegistersANewDeckAndUpdatesAnEditedOne()
         {
             var standIn = new StandInServer();
-            string oldToken = UserInfo.s_token, deck = Path.Combine(standIn.Storage, "deck.pptx");
+            string deck = Path.Combine(standIn.Storage, "deck.pptx");
             try
             {
-                UserInfo.s_token = StandInToken.Login(standIn.Port);
-                SystemConfigInfo.s_server += "/";
-                SystemConfigInfo.s_prococol = "http://";
-                UserInfo.s_person_id = "1001";
-                UserInfo.s_identity_id = "3";
-                UserInfo.s_person_name = "Teacher One";
-                object login = FormatterServices.GetUninitializedObject(typeof(RalvaRia.Login.LoginWin));
-                foreach (string step in new[] { "GetConfigInfo", "GetOssInfo" })
-                    typeof(RalvaRia.Login.LoginWin).GetMethod(step, Own).Invoke(login, null);
+                standIn.LogIn();
                 byte[] bytes = Enumerable.Range(0, 90000).Select(i => (byte)(i * 11)).ToArray();
                 File.WriteAllBytes(deck, bytes);
                 var model = new JsUploadModel { Subject_id = "9", SchemeId = "s1", VolumeID = "v1", Structureid = "n1", Termid = "t1",
@@ -85,7 +77,6 @@ namespace RalvaRia.Tests
             }
             finally
             {
-                UserInfo.s_token = oldToken;
                 standIn.Dispose();
             }
         }

@@ -26,14 +26,7 @@ namespace RalvaRia.Tests
             try
             {
                 Directory.CreateDirectory(dir);
-                UserInfo.s_token = StandInToken.Login(standIn.Port);
-                SystemConfigInfo.s_server += "/";
-                SystemConfigInfo.s_prococol = "http://";
-                UserInfo.s_person_id = "1001";
-                UserInfo.s_identity_id = "3";
-                object login = FormatterServices.GetUninitializedObject(typeof(RalvaRia.Login.LoginWin));
-                foreach (string step in new[] { "GetConfigInfo", "GetOssInfo" })
-                    typeof(RalvaRia.Login.LoginWin).GetMethod(step, Any).Invoke(login, null);
+                standIn.LogIn();
             }
             catch
             {
@@ -44,8 +37,6 @@ namespace RalvaRia.Tests
 
         public void Dispose()
         {
-            UserInfo.s_token = "";
-            UserInfo.s_cookie_message = "";
             standIn.Dispose();
             try { Directory.Delete(dir, true); } catch (IOException) { }
         }
