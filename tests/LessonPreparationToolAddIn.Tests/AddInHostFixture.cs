@@ -50,9 +50,9 @@ namespace LessonPreparationToolAddIn.Tests
 
         public object GetService(Type serviceType) { return serviceType == typeof(Application) ? App : null; }
 
-        public static bool Wait(Func<bool> done)
+        public static bool Wait(Func<bool> done, int timeoutMs = 5000)
         {
-            for (int i = 0; i < 100 && !done(); i++) Thread.Sleep(50);
+            for (int i = 0; i < timeoutMs / 50 && !done(); i++) Thread.Sleep(50);
             return done();
         }
 

@@ -3,12 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
-using System.Runtime.Serialization;
 using System.Text;
 using LessonPreparationToolAddIn.ObteRix;
 using LessonPreparationToolAddIn.ObvoTor;
-using LessonPreparationToolAddIn.View;
 using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Office.Tools.Ribbon;
 using Newtonsoft.Json.Linq;
@@ -87,77 +84,35 @@ namespace LessonPreparationToolAddIn.Tests
             }
         }
 
+        /// <summary>The platform's hand-over shows the buttons of the product (实操 for its DSSHOW module), and 实操
+        /// then sends the material library's address: the server + the table's WebSiteJson2.</summary>
         [Fact]
         public void PlatformLoginHandedOverShowsTheButtonsOfTheProduct()
         {
             string photos = Path.Combine(Path.GetTempPath(), "addin007-" + Guid.NewGuid().ToString("N"));
-            try
-            {
-                HandOverLogin("t1", photos);
-                RibbonControl practice = ThisAddIn.tab.Groups[1].Items[0];
-                Assert.True(AddInHostFixture.Wait(() => practice.Visible));
-                Assert.Equal("实操", practice.Label);
-                Assert.False(ThisAddIn.tab.Groups[1].Items[1].Visible);
-            }
-            finally
-            {
-                if (Directory.Exists(photos)) Directory.Delete(photos, true);
-            }
-        }
-
-        /// <summary>After the hand-over 实操 sends the material library's address: the server + the table's WebSiteJson2.</summary>
-        [Fact]
-        public void PracticeButtonSendsTheHandedOverAddress()
-        {
+            string oldServer = SystemConfigInfo.s_server;
+            bool oldLogin = SystemConfigInfo.m_bLoginSuccess;
+            RibbonControl practice = ThisAddIn.tab.Groups[1].Items[0];
             using (UdpClient browser = new UdpClient(new IPEndPoint(IPAddress.Loopback, 38322)))
             {
-                SystemConfigInfo.m_bLoginSuccess = false;
-                HandOverLogin("t1", Path.Combine(Path.GetTempPath(), "addin007-" + Guid.NewGuid().ToString("N")));
                 try
                 {
-                    Assert.True(AddInHostFixture.Wait(() => SystemConfigInfo.m_bLoginSuccess));
-                    ((RibbonControlItem)ThisAddIn.tab.Groups[1].Items[0]).PerformClick();
+                    // Nothing listens there: the login's photo request fails and the default photo is kept.
+                    SystemConfigInfo.s_server = "http://127.0.0.1:" + StandInToken.FreePort();
+                    practice.Visible = false;
+                    HandOverLogin("t1", photos);
+                    Assert.True(AddInHostFixture.Wait(() => practice.Visible));
+                    Assert.Equal("实操", practice.Label);
+                    Assert.False(ThisAddIn.tab.Groups[1].Items[1].Visible);
+                    ((RibbonControlItem)practice).PerformClick();
                     Assert.Equal(SystemConfigInfo.s_server + "/page/2", (string)JObject.Parse(Receive(browser, "SC_INFOID"))["url"]);
                 }
-                finally { Directory.Delete(SystemConfigInfo.s_PhotoSavePath, true); }
-            }
-        }
-
-        /// <summary>UploadControl's cloud upload after the hand-over: its signature is asked with the add-in's
-        /// own cookie, and the file is put under the key that is signed.</summary>
-        [Fact]
-        public void UploadedCoursewareIsSignedWithTheHandedOverLoginAndStoredByteEqual()
-        {
-            int port = StandInToken.FreePort();
-            string dir = Path.Combine(Path.GetTempPath(), "addin007-" + Guid.NewGuid().ToString("N"));
-            PlatformServer.Server server = new PlatformServer.Server(port, dir);
-            server.Start();
-            string oldServer = SystemConfigInfo.s_server, oldProtocol = SystemConfigInfo.s_prococol;
-            bool oldCloud = SystemConfigInfo.s_isCloud, oldLogin = SystemConfigInfo.m_bLoginSuccess;
-            try
-            {
-                SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
-                SystemConfigInfo.s_prococol = "http://";
-                SystemConfigInfo.s_isCloud = true;
-                SystemConfigInfo.m_bLoginSuccess = false;
-                HandOverLogin(StandInToken.Login(port), dir, new JProperty("OSSResource", new JObject { ["status"] = "ok", ["ossResource"] = new JObject
-                    { ["resource_path"] = "res", ["bucket_name"] = "127", ["oss_down_url"] = "", ["oss_url"] = "0.0.1:" + port, ["accesskey_id"] = "stub-access-key" } }));
-                Assert.True(AddInHostFixture.Wait(() => SystemConfigInfo.m_bLoginSuccess));
-                string file = Path.Combine(dir, "lesson.pptx"), id = Guid.NewGuid().ToString("N");
-                byte[] bytes = Enumerable.Range(0, 70000).Select(i => (byte)(i * 13)).ToArray();
-                File.WriteAllBytes(file, bytes);
-                object[] args = { file, id, "pptx", "" };
-                typeof(UploadControl).GetMethod("DoUpload", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(FormatterServices.GetUninitializedObject(typeof(UploadControl)), args);
-                Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(dir, "127", "res", id.Substring(0, 2), id + ".pptx")));
-            }
-            finally
-            {
-                SystemConfigInfo.s_server = oldServer;
-                SystemConfigInfo.s_prococol = oldProtocol;
-                SystemConfigInfo.s_isCloud = oldCloud;
-                SystemConfigInfo.m_bLoginSuccess = oldLogin;
-                server.Stop();
-                Directory.Delete(dir, true);
+                finally
+                {
+                    SystemConfigInfo.s_server = oldServer;
+                    SystemConfigInfo.m_bLoginSuccess = oldLogin;
+                    if (Directory.Exists(photos)) Directory.Delete(photos, true);
+                }
             }
         }
 

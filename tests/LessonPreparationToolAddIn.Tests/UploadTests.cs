@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
-using System.Threading;
 using System.Windows.Forms;
 using LessonPreparationToolAddIn.Enumeration;
 using LessonPreparationToolAddIn.Model.UdpModel;
@@ -22,7 +21,8 @@ namespace LessonPreparationToolAddIn.Tests
     /// registers it in the teacher's course package, PPTUploadAndUpdataContro a deck opened from the
     /// platform in its scheme and suite. The controls are WPF: each is made without its constructor,
     /// its elements are the look-alikes, and its OK (SureButtonClick) saves a copy of the host's open
-    /// deck under %temp% and uploads it; the message box the job ends with is answered as OK.
+    /// deck under %temp% and uploads it; the message box the job ends with is answered as OK. With
+    /// isCloud set, UploadControl's upload puts the deck in the stand-in's cloud storage.
     /// </summary>
     [Collection("AddIn")]
     public class UploadTests : IDisposable
@@ -38,12 +38,12 @@ namespace LessonPreparationToolAddIn.Tests
         {
             this.host = host;
             server = new PlatformServer.Server(StandInToken.FreePort(), Path.Combine(dir, "storage"));
-            server.Start();
             SystemConfigInfo.s_server = server.BaseUrl.TrimEnd('/');
             SystemConfigInfo.s_prococol = "http://";
             SystemConfigInfo.s_isCloud = false;
             Environment.SetEnvironmentVariable("temp", dir);
             Environment.SetEnvironmentVariable("TMP", dir);
+            server.Start();
         }
 
         public void Dispose()
@@ -58,12 +58,13 @@ namespace LessonPreparationToolAddIn.Tests
             Directory.Delete(dir, true);
         }
 
-        /// <summary>README's hand-over of teacher1 with this token and the storage section.</summary>
-        private void HandOver(string token)
+        /// <summary>README's hand-over of teacher1 with this token and the storage section (in cloud mode
+        /// the storage host is the bucket "127" + "." + ossUrl).</summary>
+        private void HandOver(string token, string ossUrl = "")
         {
             SystemConfigInfo.m_bLoginSuccess = false;
-            AddInHostFixture.HandOverLogin(token, dir, new JProperty("OSSResource",
-                JObject.Parse("{status:'ok',ossResource:{resource_path:'res',bucket_name:'127',oss_down_url:'',oss_url:'',accesskey_id:'stub-access-key'}}")));
+            AddInHostFixture.HandOverLogin(token, dir, new JProperty("OSSResource", JObject.Parse("{status:'ok',ossResource:{resource_path:'res',"
+                + "bucket_name:'127',oss_down_url:'',oss_url:'" + ossUrl + "',accesskey_id:'stub-access-key'}}")));
             Assert.True(AddInHostFixture.Wait(() => SystemConfigInfo.m_bLoginSuccess));
         }
 
@@ -93,9 +94,7 @@ namespace LessonPreparationToolAddIn.Tests
         {
             control.GetType().GetMethod("SureButtonClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { null, null });
             Form box = null;
-            for (int i = 0; i < 400 && box == null; i++, Thread.Sleep(50))
-                box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
-            Assert.NotNull(box);
+            Assert.True(AddInHostFixture.Wait(() => (box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm")) != null, 20000));
             string text = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
             box.Invoke(new Action(box.Close));
             return text;
@@ -119,7 +118,7 @@ namespace LessonPreparationToolAddIn.Tests
             UploadControl control = Control<UploadControl>("Lesson One", new Upload_form());
             string err = "";
             control.lstSchemeProcess = UploadControl.GetTeachProgressFunction(UserInfo.s_person_id, UserInfo.s_identity_id, ref err);
-            control._currentSubject = new LessonPreparationToolAddIn.View.Subject { SubjectId = control.lstSchemeProcess.Subject_id, SubjectName = control.lstSchemeProcess.Subject_name };
+            control._currentSubject = new Subject { SubjectId = control.lstSchemeProcess.Subject_id, SubjectName = control.lstSchemeProcess.Subject_name };
             control._currentScheme = control.GetSchemesFromBK(control._currentSubject)[0];
             string volume = control.GetStructuresBK(control._currentScheme).Single(v => v.Structure_id == control.lstSchemeProcess.Volume_id).Structure_id;
             string at = UploadControl.GetTeachingProgressFunction(control._currentSubject.SubjectId, UserInfo.s_person_id, control._currentScheme.SchemeId,
@@ -150,7 +149,7 @@ namespace LessonPreparationToolAddIn.Tests
             PPTUploadAndUpdataContro control = Control<PPTUploadAndUpdataContro>("Lesson Two", new UploadAndUpdataForm());
             control.CurrentJsUploadModel = new TeachModel
             {
-                Subject_id = "9", SchemeId = "s1", VolumeID = "v1", Structureid = "c1", Gradeid = "3", Termid = "2026-1", Coursepackageid = "p1",
+                Subject_id = "9", SchemeId = "s1", VolumeID = "v1", Structureid = "c1", Gradeid = "3", Termid = DateTime.Now.Year + "-1", Coursepackageid = "p1",
                 Resourcetypeid = "2", Suiteid = "suite1", Resourcename = "Lesson Two", BFromOpenOrEdit = true, Open_or_creat = PPTOpenOREdit.Open,
             };
             bool notified = false;
@@ -160,6 +159,21 @@ namespace LessonPreparationToolAddIn.Tests
             Assert.Equal("资源上传成功！", Confirm(control));
             Assert.True(notified);
             AssertStoredAndKept(deck);
+        }
+
+        /// <summary>UploadControl's cloud upload after the hand-over: its signature is asked with the add-in's
+        /// own cookie, and the file is put under the key that is signed.</summary>
+        [Fact]
+        public void UploadedCoursewareIsSignedWithTheHandedOverLoginAndStoredByteEqual()
+        {
+            SystemConfigInfo.s_isCloud = true;
+            HandOver(StandInToken.Login(server.Port), "0.0.1:" + server.Port);
+            string file = Path.Combine(dir, "lesson.pptx"), id = Guid.NewGuid().ToString("N");
+            byte[] bytes = Enumerable.Range(0, 70000).Select(i => (byte)(i * 13)).ToArray();
+            File.WriteAllBytes(file, bytes);
+            typeof(UploadControl).GetMethod("DoUpload", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(FormatterServices.GetUninitializedObject(typeof(UploadControl)), new object[] { file, id, "pptx", "" });
+            Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(dir, "storage", "127", "res", id.Substring(0, 2), id + ".pptx")));
         }
     }
 }
