@@ -101,9 +101,7 @@ namespace PlatformServer
         {
             if (!TokenOk(ex)) return;
             string[] parts = ex.Request.Url.AbsolutePath.Split('/');
-            bool known;
-            lock (Packages) known = parts.Length == 7 && parts[4] == "slide_lesson_plan" && new List<string>(Packages.Values).Contains(parts[3]);
-            if (!known) { ex.Reply(200, "{\"success\":false,\"list\":[]}", "application/json; charset=utf-8"); return; }
+            if (!(parts.Length == 7 && parts[4] == "slide_lesson_plan" && PackageKnown(parts[3]))) { ex.Reply(200, "{\"success\":false,\"list\":[]}", "application/json; charset=utf-8"); return; }
             ex.Reply(200, "{\"success\":true,\"list\":[{\"id\":\"2\",\"name\":\"文本\",\"package_id\":" + Routes004.Quote(parts[3]) + "},{\"id\":\"1\",\"name\":\"课件资源包\",\"package_id\":" + Routes004.Quote(parts[3]) + "}]}", "application/json; charset=utf-8");
         }
     }
