@@ -16,13 +16,14 @@ using Xunit;
 namespace LessonPreparationToolAddIn.Tests
 {
     /// <summary>
-    /// The add-in's two courseware jobs after README's hand-over, against stubs/PlatformServer in
-    /// school mode (config.xml without isCloud, as README's): UploadControl stores a new deck and
-    /// registers it in the teacher's course package, PPTUploadAndUpdataContro a deck opened from the
-    /// platform in its scheme and suite. The controls are WPF: each is made without its constructor,
-    /// its elements are the look-alikes, and its OK (SureButtonClick) saves a copy of the host's open
-    /// deck under %temp% and uploads it; the message box the job ends with is answered as OK. With
-    /// isCloud set, UploadControl's upload puts the deck in the stand-in's cloud storage.
+    /// The add-in's two courseware jobs after README's hand-over, against stubs/PlatformServer:
+    /// UploadControl stores a new deck in school mode (config.xml without isCloud, as README's) and
+    /// registers it in the teacher's course package, PPTUploadAndUpdataContro in cloud mode
+    /// (isCloud="true") a deck opened from the platform in its scheme and suite. The controls are
+    /// WPF: each is made without its constructor, its elements are the look-alikes, and its OK
+    /// (SureButtonClick) saves a copy of the host's open deck under %temp% and uploads it; the
+    /// message box the job ends with is answered as OK. With isCloud set, the upload puts the deck
+    /// in the stand-in's cloud storage under the key signed.
     /// </summary>
     [Collection("AddIn")]
     public class UploadTests : IDisposable
@@ -43,7 +44,15 @@ namespace LessonPreparationToolAddIn.Tests
             SystemConfigInfo.s_isCloud = false;
             Environment.SetEnvironmentVariable("temp", dir);
             Environment.SetEnvironmentVariable("TMP", dir);
-            server.Start();
+            try
+            {
+                server.Start();
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
 
         public void Dispose()
@@ -140,12 +149,14 @@ namespace LessonPreparationToolAddIn.Tests
         }
 
         /// <summary>PPTUploadAndUpdataContro on a deck the platform opened (its model names scheme, chapter,
-        /// package and suite): the deck is stored byte-equal (the open deck kept), registered as the
-        /// teacher's resource, and that resource is saved into the scheme and added to the suite.</summary>
+        /// package and suite), in cloud mode: the deck is stored byte-equal under the key signed (the open deck
+        /// kept), registered as the teacher's resource, and that resource is saved into the scheme and added to
+        /// the suite.</summary>
         [Fact]
         public void DeckFromThePlatformIsStoredAndRegisteredInItsSchemeAndSuite()
         {
-            HandOver(StandInToken.Login(server.Port));
+            SystemConfigInfo.s_isCloud = true;
+            HandOver(StandInToken.Login(server.Port), "0.0.1:" + server.Port);
             PPTUploadAndUpdataContro control = Control<PPTUploadAndUpdataContro>("Lesson Two", new UploadAndUpdataForm());
             control.CurrentJsUploadModel = new TeachModel
             {

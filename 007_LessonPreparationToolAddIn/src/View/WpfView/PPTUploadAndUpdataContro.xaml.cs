@@ -338,9 +338,9 @@ namespace LessonPreparationToolAddIn.View.WpfView
             try
             {
 
-                // The object key always ends in ".ppt" and is sorted into a folder named by the
-                // first two characters of the GUID, whatever extension was passed.
-                string objName = "/pptexist/cloud/ppt/2017/11/" + localUploadFileId.Substring(0, 2) + "/" + localUploadFileId + ".ppt";
+                // The object key is the key GetSingnatrue signs: the resource path, then a folder
+                // named by the first two characters of the GUID, then the GUID, "." and extention.
+                string objName = SystemConfigInfo.s_resource_path + "/" + localUploadFileId.Substring(0, 2) + "/" + localUploadFileId + "." + extention;
                 // This name is only used to request the signature; the file on disk is read from
                 // tempPath.
                 string fileName = localUploadFileId + "." + extention;
@@ -430,9 +430,9 @@ namespace LessonPreparationToolAddIn.View.WpfView
                                }
                                string strErrMessage = string.Empty;
                                StringBuilder strdForQuest = new StringBuilder();
-                               // total is the object key. For ".../3F/3F2A.ppt",
-                               // filenameNoExtension is "3F2A.ppt" (it still has the extension),
-                               // preList is "ppt", and the id used below is "3F2A".
+                               // total is the object key. For ".../3F/3F2A..ppt" (the extension
+                               // passed keeps its "."), filenameNoExtension is "3F2A..ppt",
+                               // preList is "ppt", and the id used below is "3F2A." (dot kept).
                                int indexOfXieGang1 = total.LastIndexOf('/');
                                int indexOfXieGang2 = total.LastIndexOf('.');
                                string filenameNoExtension = total.Substring(indexOfXieGang1 + 1);
