@@ -127,15 +127,17 @@ namespace PlatformServer
         }
 
         /// <summary>The class test's answer: {StudentResource, StudentAnswer, ClassId, SubjectId, SelectType,
-        /// OnlyOneSubmit} (the last two hold JSON unescaped): ["success"] when the body holds both the StudentResource
-        /// and the StudentAnswer field.</summary>
+        /// OnlyOneSubmit} (the last two hold JSON unescaped): ["success"] when the "filename" in OnlyOneSubmit
+        /// names an answer picture UploadStudentAnswer registered.</summary>
         [Route("POST", "/DS_CustomCorrect/ReceiveStudentAnswer")]
         static void ReceiveStudentAnswer(Exchange ex)
         {
             if (!Routes008Prep.TokenOk(ex)) return;
-            string body = ex.BodyText;
-            bool ok = body.Contains("\"StudentResource\"") && body.Contains("\"StudentAnswer\"");
-            ex.Reply(200, ok ? "{\"success\":true}" : "{\"success\":false,\"info\":\"StudentResource and StudentAnswer expected\"}", Json);
+            string name = Field(ex.BodyText, "filename");
+            bool ok = false;
+            lock (Registered)
+                foreach (Dictionary<string, string> fields in Registered.Values) ok |= name != "" && fields.ContainsKey("nobound") && fields["name"] == name;
+            ex.Reply(200, ok ? "{\"success\":true}" : "{\"success\":false,\"info\":\"no registered answer picture named\"}", Json);
         }
 
         /// <summary>The current school term of a login: detail {id}, the term /cfg/date names.</summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -7,10 +8,14 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Threading;
+using log4net;
+using log4net.Appender;
+using log4net.Config;
 using Newtonsoft.Json.Linq;
 using RalvaRia.ObvoTor;
 using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow;
+using RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest;
 using Xunit;
 
 namespace RalvaRia.Tests
@@ -91,32 +96,40 @@ namespace RalvaRia.Tests
             }
         }
 
-        // A class-test answer picture after the login: ClassTestMainWindow signs its key through
-        // the platform (/middle_school), puts the picture to the object storage with that signature,
-        // registers it, and on the registration's success sends the answer.
+        // A class-test picture answer (subject 2) after the login: UploadInfo builds the answer, the
+        // window signs the picture's key through the platform (/middle_school), puts the picture to the
+        // object storage with that signature, registers it, and on the registration's success sends the
+        // answer naming it, which the platform takes; an answer naming no registered picture it refuses.
         [Fact]
         public void ClassTestPictureIsSignedByThePlatformAndStoredByteEqual()
         {
             var standIn = new StandInServer();
+            var log = new MemoryAppender();
+            BasicConfigurator.Configure(LogManager.GetRepository(), log);
             try
             {
                 standIn.LogIn();
-                string picture = Path.Combine(dir, "answer.png"), name = Guid.NewGuid().ToString("N"), nobound = Guid.NewGuid().ToString("N");
+                string name = Guid.NewGuid().ToString("N");
                 byte[] bytes = Enumerable.Range(0, 70000).Select(i => (byte)(i * 13)).ToArray();
-                File.WriteAllBytes(picture, bytes);
+                File.WriteAllBytes(Path.Combine(dir, name + ".webp"), bytes);
+                SysInfoData.m_staticsysinfodata.m_sysuploadpath = dir + Path.DirectorySeparatorChar;
 
-                object window = FormatterServices.GetUninitializedObject(typeof(RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.ClassTestMainWindow));
-                window.GetType().GetMethod("UpLoadZhuGuanAnws", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { new[] { picture, name, nobound, "1001", "9", "[]", "{\"class_id\":\"c1\",\"student_id\":\"s1\",\"content\":[[]]}" } });
-
-                Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(standIn.Storage, SystemConfigInfo.s_bucket_name, SystemConfigInfo.s_resource_path, name.Substring(0, 2), name, nobound)));
+                object window = FormatterServices.GetUninitializedObject(typeof(ClassTestMainWindow));
+                typeof(ClassTestMainWindow).GetMethod("UploadInfo", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { new List<TopUploadInfo> { new TopUploadInfo { question_id_char = "q1" } }, 2, "s1", null, name + ".webp", "" });
                 foreach (string line in new[] { "POST /+middle_school -> 200", "PUT \\S+ -> 200", "POST /+DS_InteractiveTeaching/UploadStudentAnswer -> 200", "POST /+DS_CustomCorrect/ReceiveStudentAnswer -> 200" })
                 {
                     WaitFor(() => System.Text.RegularExpressions.Regex.IsMatch(standIn.Log.ToString(), line), 5000);
                     Assert.Matches(line, standIn.Log.ToString());
                 }
+                Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(standIn.Storage, SystemConfigInfo.s_bucket_name, SystemConfigInfo.s_resource_path, name.Substring(0, 2), name, Default.GetString("emptyString"))));
+
+                // The program logs each answer the platform refuses: only this one.
+                typeof(ClassTestMainWindow).GetMethod("UpLoadKeGuanAnws", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { new[] { "1001", "9", "[]", "{\"content\":[[{\"content\":{\"filename\":\"" + Guid.NewGuid().ToString("N") + "\"}}]]}" } });
+                Assert.Single(log.GetEvents(), e => e.RenderedMessage.Contains("UploadKeGuan服务端返回数据失败"));
             }
             finally
             {
+                LogManager.GetRepository().ResetConfiguration();
                 standIn.Dispose();
             }
         }

@@ -8,7 +8,8 @@ namespace RalvaRia.Tests
     /// Mono keeps a WindowsBase of its own in its GAC, which it picks before the look-alike copied
     /// beside the tests (tests/MonoLayout/WindowsBase) and which lacks members 008 names (e.g.
     /// Dispatcher.Invoke(Action)). Loading the look-alike by path before any test runs makes 008's
-    /// references to WindowsBase bind to it. Nothing of WindowsBase runs either way.
+    /// references to WindowsBase bind to it. Of WindowsBase only the look-alike's code runs (its Dispatcher
+    /// runs a delegate at once).
     /// </summary>
     static class MonoLayoutBinding
     {

@@ -67,6 +67,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                             ["upload"] = "",
                             ["extra"] = ""
                         };
+                        quesUploadobj.Add(qtuploadobj);
                     }
                     else
                     {
@@ -77,6 +78,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                         // returns the first match, so a duplicate item reuses the first item's
                         // option.
                         qtuploadobj2["content"] = opts[m_topUploadList.IndexOf(itm)];
+                        quesUploadobj.Add(qtuploadobj2);
                     }
                     qtuploadlist.Add(quesUploadobj);
                 }
