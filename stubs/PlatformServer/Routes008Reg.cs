@@ -44,7 +44,7 @@ namespace PlatformServer
         }
 
         /// <summary>The deck update's edit: {resourceid, filekey, extendname, name}. ["Result"] is true
-        /// when resourceid is a registered resource, which then names the new file.</summary>
+        /// when resourceid is a registered resource and filekey.extendname a stored file, which it then names.</summary>
         [Route("POST", "/datooss/api/UploadResource/UpdateResumeuploadResource")]
         static void UpdateResource(Exchange ex)
         {
@@ -54,15 +54,16 @@ namespace PlatformServer
             bool known;
             lock (Registered)
             {
-                known = int.TryParse(Field(body, "resourceid"), out id) && Registered.ContainsKey(id) && Field(body, "filekey") != "";
+                known = int.TryParse(Field(body, "resourceid"), out id) && Registered.ContainsKey(id)
+                    && Routes007Res.Stored(ex.Server.StorageDir, Field(body, "filekey") + "." + Field(body, "extendname"));
                 if (known) foreach (string key in new[] { "filekey", "extendname", "name" }) Registered[id][key] = Field(body, key);
             }
-            ex.Reply(200, "{\"Result\":" + (known ? "true" : "false,\"Message\":\"no such resource\"") + "}", Json);
+            ex.Reply(200, "{\"Result\":" + (known ? "true" : "false,\"Message\":\"no such resource or stored file\"") + "}", Json);
         }
 
         /// <summary>The deck update's new resource: {resourcename (Base64, "+" as "add"), extendname, filekey,
-        /// author, structureid, myusername, identityid, subject_id, stageid, …}. Registers it and answers its
-        /// resource_myinfo_id.</summary>
+        /// author, structureid, myusername, identityid, subject_id, stageid, …}. Registers it when filekey.extendname
+        /// is a stored file and answers its resource_myinfo_id.</summary>
         [Route("POST", "/datooss/api/UploadResource/insertUploadResource")]
         static void InsertResource(Exchange ex)
         {
@@ -71,9 +72,9 @@ namespace PlatformServer
             var fields = new Dictionary<string, string>();
             foreach (string key in new[] { "resourcename", "extendname", "filekey", "myusername", "identityid", "structureid", "subject_id", "stageid" })
                 fields[key] = Field(body, key);
-            if (fields["resourcename"] == "" || fields["filekey"] == "" || fields["myusername"] == "")
+            if (fields["resourcename"] == "" || fields["myusername"] == "" || !Routes007Res.Stored(ex.Server.StorageDir, fields["filekey"] + "." + fields["extendname"]))
             {
-                ex.Reply(200, "{\"success\":false,\"info\":\"resourcename, filekey and myusername expected\"}", Json);
+                ex.Reply(200, "{\"success\":false,\"info\":\"resourcename, myusername and a stored filekey expected\"}", Json);
                 return;
             }
             string id = Register(fields).ToString();

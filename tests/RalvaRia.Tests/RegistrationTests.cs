@@ -23,8 +23,8 @@ namespace RalvaRia.Tests
     {
         const BindingFlags Own = BindingFlags.NonPublic | BindingFlags.Instance;
 
-        /// <summary>The window's DoUpload of the deck as its upload thread calls it; true when the
-        /// registration ended in NotifyUploadSucEvent.</summary>
+        /// <summary>The window's DoUpload of the deck as its upload thread calls it (no deck: only the
+        /// uploader's report of fileId's key at 100%); true when the registration ended in NotifyUploadSucEvent.</summary>
         static bool Upload(JsUploadModel model, string deck, string fileId)
         {
             var window = (PPTUploadAndUpdataWindow)FormatterServices.GetUninitializedObject(typeof(PPTUploadAndUpdataWindow));
@@ -41,13 +41,14 @@ namespace RalvaRia.Tests
             bool registered = false;
             window.NotifyUploadSucEvent += () => registered = true;
             object[] args = { deck, fileId, ".pptx", "" };
-            Assert.True((bool)typeof(PPTUploadAndUpdataWindow).GetMethod("DoUpload", Own).Invoke(window, args), (string)args[3]);
+            if (deck == null) window.ChangeProgressBar("/resource/" + fileId.Substring(0, 2) + "/" + fileId + ".pptx", 100);
+            else Assert.True((bool)typeof(PPTUploadAndUpdataWindow).GetMethod("DoUpload", Own).Invoke(window, args), (string)args[3]);
             return registered;
         }
 
         // A new deck is inserted, placed under the id the insert answers and given its use type; an
         // edit updates the deck the platform holds under its resource id, and fails for an id the
-        // platform does not hold.
+        // platform does not hold; an insert or update naming a key never stored is refused.
         [Fact]
         public void DeckUpdateRegistersANewDeckAndUpdatesAnEditedOne()
         {
@@ -67,13 +68,16 @@ namespace RalvaRia.Tests
 
                 // The deck the teacher opened from the platform, as the platform registered it.
                 string held = RalvaRia.ObteRix.WebUtil.HttpWebRequestAPI(new RalvaRia.ServerInterface.HttpParamsModel { Method = "POST",
-                    Url = SystemConfigInfo.s_server + "datooss/api/UploadResource/insertUploadResource", Content = "{\"resourcename\":\"QQ==\",\"filekey\":\"F1\",\"myusername\":\"1001\"}" });
+                    Url = SystemConfigInfo.s_server + "datooss/api/UploadResource/insertUploadResource", Content = "{\"resourcename\":\"QQ==\",\"extendname\":\"pptx\",\"filekey\":\"" + fileId + "\",\"myusername\":\"1001\"}" });
                 model.BFromOpenOrEdit = true;
                 model.Open_or_creat = PPTOpenOREdit.Edit;
                 model.resource_id_int = (string)JObject.Parse(held)["resource_myinfo_id"];
                 Assert.True(Upload(model, deck, Guid.NewGuid().ToString().ToUpper()));
+                Assert.False(Upload(model, null, Guid.NewGuid().ToString().ToUpper()));
                 model.resource_id_int = "-1";
                 Assert.False(Upload(model, deck, Guid.NewGuid().ToString().ToUpper()));
+                model.BFromOpenOrEdit = false;
+                Assert.False(Upload(model, null, Guid.NewGuid().ToString().ToUpper()));
             }
             finally
             {

@@ -83,8 +83,8 @@ namespace RalvaRia.Tests
             Assert.False(File.Exists(Stored(id, ext)));
         }
 
-        // The tool editor's insert (图片工具/数学工具): the tool file is stored, then the upload's end
-        // registers it (UploadFileEndSave), whose answer InsertRes reads as the resource id.
+        // The tool editor's insert (图片工具/数学工具): the tool file is stored, then at 100% its
+        // ChangeProgressBar has InsertRes register the key the upload reports (UploadFileEndSave).
         [Fact]
         public void ToolEditorDoUploadStoresTheToolUnderTheSignedKeyAndRegistersIt()
         {
@@ -96,8 +96,8 @@ namespace RalvaRia.Tests
             Assert.True(Upload(window, "DoUpload", file, id, "1", out error), error);
 
             Assert.Equal(bytes, File.ReadAllBytes(Stored(id, "1")));
-            object[] insert = { SystemConfigInfo.s_resource_path + @"\" + id.Substring(0, 2) + @"\" + id + ".1", "" };
-            Assert.NotEqual("", window.GetType().GetMethod("InsertRes", Any).Invoke(window, insert));
+            var saved = typeof(PlatformServer.Server).Assembly.GetType("PlatformServer.Routes008Save").GetField("Resources", BindingFlags.Static | BindingFlags.NonPublic);
+            Assert.True(((System.Collections.IDictionary)saved.GetValue(null)).Contains(id + ".1"));
             RefusedSignatureIsAnError(window, "DoUpload", file, "1");
         }
 
