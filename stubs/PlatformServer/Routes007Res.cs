@@ -21,19 +21,16 @@ namespace PlatformServer
         /// <summary>The ids of the resources a package, scheme or suite was given.</summary>
         static readonly List<string> Placed = new List<string>();
 
-        /// <summary>The string fields of a flat JSON object (escaped quotes kept as the text they stand for).</summary>
-        internal static Dictionary<string, string> Fields(string json)
-        {
-            var d = new Dictionary<string, string>();
-            foreach (Match m in Regex.Matches(json, "\"(\\w+)\"\\s*:\\s*\"((?:[^\"\\\\]|\\\\.)*)\""))
-                d[m.Groups[1].Value] = Regex.Unescape(m.Groups[2].Value);
-            return d;
-        }
-
         static string Get(Dictionary<string, string> d, string key)
         {
             string v;
             return d.TryGetValue(key, out v) ? v : "";
+        }
+
+        /// <summary>A field of a flat JSON object, "" when it has none.</summary>
+        static string Get(string json, string key)
+        {
+            return Routes008Login.Field(json, key) ?? "";
         }
 
         /// <summary>Whether dir or a folder below it holds a file of this name.</summary>
@@ -88,7 +85,7 @@ namespace PlatformServer
         static void UploadNew(Exchange ex)
         {
             if (!ex.CookieOk()) { ex.Reply(401, "not logged in"); return; }
-            var f = Fields(ex.BodyText);
+            string f = ex.BodyText;
             Register(ex, Get(f, "resfath") + "." + Get(f, "prefix"));
         }
 
@@ -97,7 +94,7 @@ namespace PlatformServer
         static void UploadMap(Exchange ex)
         {
             if (!ex.CookieOk()) { ex.Reply(401, "not logged in"); return; }
-            var f = Fields(ex.BodyText);
+            string f = ex.BodyText;
             var ids = Regex.Matches(Get(f, "resourcesid"), "\"([^\"]+)\"\\s*:").Cast<Match>().Select(m => m.Groups[1].Value);
             if (!Routes008Prep.PackageKnown(Get(f, "coursepackageid"))) ids = new string[0];
             Place(ex, ids, true);
@@ -108,7 +105,7 @@ namespace PlatformServer
         static void UploadEdit(Exchange ex)
         {
             if (!ex.CookieOk()) { ex.Reply(401, "not logged in"); return; }
-            var f = Fields(ex.BodyText);
+            string f = ex.BodyText;
             Replace(ex, Get(f, "resourceid"), Get(f, "resfath") + "." + Get(f, "prefix"));
         }
 

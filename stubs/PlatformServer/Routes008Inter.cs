@@ -5,7 +5,6 @@
 using System;
 using System.IO;
 using System.Security.Cryptography;
-using System.Text.RegularExpressions;
 
 namespace PlatformServer
 {
@@ -43,9 +42,9 @@ namespace PlatformServer
         static bool ReadRequest(Exchange ex, out string md5, out string name, out string ext)
         {
             string body = ex.BodyText;
-            md5 = Field(body, "md5code");
-            name = Field(body, "filename");
-            ext = Field(body, "fileextend");
+            md5 = Routes008Login.Field(body, "md5code");
+            name = Routes008Login.Field(body, "filename");
+            ext = Routes008Login.Field(body, "fileextend");
             if (string.IsNullOrEmpty(md5))
             {
                 ex.Reply(200, "{\"RESULT_CODE\":\"0002\",\"RESULT_MSG\":\"md5code missing\"}", "application/json; charset=utf-8");
@@ -73,13 +72,6 @@ namespace PlatformServer
                 if (hash == md5) return Path.GetFileNameWithoutExtension(file);
             }
             return null;
-        }
-
-        /// <summary>A string field of a flat JSON object (the bodies here hold no nested objects).</summary>
-        static string Field(string json, string key)
-        {
-            Match m = Regex.Match(json ?? "", "\"" + Regex.Escape(key) + "\"\\s*:\\s*\"((?:[^\"\\\\]|\\\\.)*)\"");
-            return m.Success ? Regex.Unescape(m.Groups[1].Value) : null;
         }
     }
 }

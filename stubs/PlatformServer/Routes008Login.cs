@@ -174,7 +174,7 @@ namespace PlatformServer
         }
 
         /// <summary>A string or number field of a flat JSON object.</summary>
-        static string Field(string json, string key)
+        internal static string Field(string json, string key)
         {
             Match m = Regex.Match(json ?? "", "\"" + Regex.Escape(key) + "\"\\s*:\\s*(?:\"((?:[^\"\\\\]|\\\\.)*)\"|(-?\\d+))");
             if (!m.Success) return null;

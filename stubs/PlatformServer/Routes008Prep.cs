@@ -5,6 +5,7 @@
 // answer holds the fields both read.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace PlatformServer
 {
@@ -72,7 +73,7 @@ namespace PlatformServer
         {
             if (!TokenOk(ex)) return;
             bool json = ex.BodyText.TrimStart().StartsWith("{");
-            var form = json ? Routes007Res.Fields(ex.BodyText) : Form(ex.BodyText);
+            var form = json ? new[] { "personid", "terminalsourceid", "chapterid", "termid" }.ToDictionary(k => k, k => Routes008Login.Field(ex.BodyText, k)) : Form(ex.BodyText);
             string teacher, scheme, structure, volume;
             form.TryGetValue(json ? "personid" : "teacher_id", out teacher);
             form.TryGetValue(json ? "terminalsourceid" : "scheme_id", out scheme);
