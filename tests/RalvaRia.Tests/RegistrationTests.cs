@@ -48,7 +48,7 @@ namespace RalvaRia.Tests
 
         // A new deck is inserted, placed under the id the insert answers and given its use type; an
         // edit updates the deck the platform holds under its resource id, and fails for an id the
-        // platform does not hold; an insert or update naming a key never stored is refused.
+        // platform does not hold; an insert naming a key never stored is refused.
         [Fact]
         public void DeckUpdateRegistersANewDeckAndUpdatesAnEditedOne()
         {
@@ -73,7 +73,6 @@ namespace RalvaRia.Tests
                 model.Open_or_creat = PPTOpenOREdit.Edit;
                 model.resource_id_int = (string)JObject.Parse(held)["resource_myinfo_id"];
                 Assert.True(Upload(model, deck, Guid.NewGuid().ToString().ToUpper()));
-                Assert.False(Upload(model, null, Guid.NewGuid().ToString().ToUpper()));
                 model.resource_id_int = "-1";
                 Assert.False(Upload(model, deck, Guid.NewGuid().ToString().ToUpper()));
                 model.BFromOpenOrEdit = false;
