@@ -17,7 +17,7 @@ namespace LessonPreparationToolAddIn.Tests
 {
     /// <summary>
     /// The add-in's two courseware jobs after README's hand-over, against stubs/PlatformServer:
-    /// UploadControl stores a new deck in school mode (config.xml without isCloud, as README's) and
+    /// UploadControl stores a new deck with isCloud off (config.xml without it, as README's) and
     /// registers it in the teacher's course package, PPTUploadAndUpdataContro in cloud mode
     /// (isCloud="true") a deck opened from the platform in its scheme and suite. The controls are
     /// WPF: each is made without its constructor, its elements are the look-alikes, and its OK
@@ -57,7 +57,6 @@ namespace LessonPreparationToolAddIn.Tests
 
         public void Dispose()
         {
-            server.Stop();
             SystemConfigInfo.s_server = oldServer;
             SystemConfigInfo.s_prococol = oldProtocol;
             SystemConfigInfo.s_isCloud = oldCloud;
@@ -65,6 +64,7 @@ namespace LessonPreparationToolAddIn.Tests
             Environment.SetEnvironmentVariable("temp", oldTemp);
             Environment.SetEnvironmentVariable("TMP", oldTmp);
             Directory.Delete(dir, true);
+            server.Stop();
         }
 
         /// <summary>README's hand-over of teacher1 with this token and the storage section (in cloud mode
