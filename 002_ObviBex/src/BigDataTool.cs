@@ -4,6 +4,7 @@ using System.Threading;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 namespace ObviBex
 {
@@ -37,14 +38,13 @@ namespace ObviBex
                         string Servertime = ((object)JObject.Parse(responseString)["cur_time"]).ToString();
                         // Stripping separators turns the server time into a digit string, and the
                         // five appended zeros pad it to the same 19-digit layout as the local
-                        // "yyyyMMddHHmmssfffff" string, so both parse as comparable Int64 values.
+                        // "yyyyMMddHHmmssfffff" string, so both parse with the same DateTime format.
                         Servertime = Servertime.Replace(":", string.Empty).Replace(" ", string.Empty).Replace("-", string.Empty) + "00000";
                         string nowervertime = DateTime.Now.ToString("yyyyMMddHHmmssfffff");
-                        // The difference is taken between digit strings, not real durations, so
-                        // crossing a minute, hour or day boundary does not give an exact elapsed
-                        // time; for example 2023010110000000000 minus 2023010109595900000 is
-                        // 40100000, not one second.
-                        m_timevalue = Int64.Parse(Servertime) - Int64.Parse(nowervertime);
+                        // The difference is taken as real elapsed time, in units of the last
+                        // digit of the "fffff" layout (100 ticks), so crossing a minute, hour or
+                        // day boundary still gives an exact duration.
+                        m_timevalue = (DateTime.ParseExact(Servertime, "yyyyMMddHHmmssfffff", CultureInfo.InvariantCulture) - DateTime.ParseExact(nowervertime, "yyyyMMddHHmmssfffff", CultureInfo.InvariantCulture)).Ticks / 100;
                     }
                     else
                     {
