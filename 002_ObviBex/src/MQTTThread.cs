@@ -209,12 +209,10 @@ namespace ObviBex
                 {
                     //这里时间一定要计算，不然对端口有无法释放的可能性，这会导致出现系统异常
                     //45秒之后，就不要再增加间隔时间了
-                    if (m_timer.Interval > 45000)
+                    if (m_timer.Interval <= 45000)
                     {
-                        m_timer.Stop();
+                        m_timer.Interval += 10000;
                     }
-
-                    m_timer.Interval += 10000;
 
                     if (m_mqttclient != null)
                     {
