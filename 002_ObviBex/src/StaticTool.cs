@@ -19,10 +19,10 @@ namespace ObviBex
         {
             try
             {
-                // FileMode.Truncate requires the file to already exist. A missing file, a locked
-                // file or a bad path throws, and the empty catch swallows it, so nothing is
+                // FileMode.Create creates the file or overwrites an existing one. A locked file
+                // or a bad path throws, and the empty catch swallows it, so nothing is
                 // written and the caller is never told.
-                System.IO.FileStream aFile = new System.IO.FileStream(path, System.IO.FileMode.Truncate);
+                System.IO.FileStream aFile = new System.IO.FileStream(path, System.IO.FileMode.Create);
                 // Encoding.Default is the machine's ANSI code page, so the bytes written depend on
                 // the system locale.
                 System.IO.StreamWriter sw = new System.IO.StreamWriter(aFile, System.Text.Encoding.Default);//解决乱码问题
