@@ -714,15 +714,18 @@ namespace MiroVio.EltaNix
         /// <param name="name">要显示名字</param>
         private void Zoom_Big(string local, string name)
         {
-            int littleHLine = Height / 144;
-            int littleVLine = Width / 256;
-            int labelHeight = Height / 24;
-            int trueWidth = (Width - littleVLine) / 2;
-            int trueHeight = (Height - littleHLine) / 2 - labelHeight;
-            int trueLittleHLine = (Height - littleHLine) / 288;
+            // Uses the size DynamicSize stored on Screen_Event_Tool, as Zoom_Small does.
+            int fullWidth = Screen_Event_Tool.MainTrueWidth == 0 ? Width : Screen_Event_Tool.MainTrueWidth;
+            int fullHeight = Screen_Event_Tool.MainTrueHeight == 0 ? Height : Screen_Event_Tool.MainTrueHeight;
+            int littleHLine = fullHeight / 144;
+            int littleVLine = fullWidth / 256;
+            int labelHeight = fullHeight / 24;
+            int trueWidth = (fullWidth - littleVLine) / 2;
+            int trueHeight = (fullHeight - littleHLine) / 2 - labelHeight;
+            int trueLittleHLine = (fullHeight - littleHLine) / 288;
             // Enlarged captions are twice the grid caption height. At 1920x1080 the tile is 1920
             // wide and 1080 - 7 - 90 = 983 high, with a 90-pixel caption at y = 983.
-            int labelHeight2 = Height / 12;
+            int labelHeight2 = fullHeight / 12;
             // The background image belongs to the whole form, so enlarging any tile switches it.
             // Zoom_Small switches it back.
             BackgroundImage = Resources.PushScreen;
@@ -737,22 +740,22 @@ namespace MiroVio.EltaNix
                             //z轴抬起
                             RemoteScreen_1.BringToFront();
                             RemoteScreen_1.Location = new Point(0, 0);
-                            RemoteScreen_1.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                            RemoteScreen_1.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                         }));
                     else
                     {
                         //z轴抬起
                         RemoteScreen_1.BringToFront();
                         RemoteScreen_1.Location = new Point(0, 0);
-                        RemoteScreen_1.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                        RemoteScreen_1.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                     }
                     if (RemoteLabel_1.InvokeRequired)
                         RemoteLabel_1.BeginInvoke((MethodInvoker)(() =>
                         {
                             //z轴抬起
                             RemoteLabel_1.BringToFront();
-                            RemoteLabel_1.Location = new Point(0, Height - littleHLine - labelHeight2);
-                            RemoteLabel_1.Size = new Size(Width, labelHeight2);
+                            RemoteLabel_1.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                            RemoteLabel_1.Size = new Size(fullWidth, labelHeight2);
                             RemoteLabel_1.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point,
                                 ((byte)(134)));
                         }));
@@ -760,8 +763,8 @@ namespace MiroVio.EltaNix
                     {
                         //z轴抬起
                         RemoteLabel_1.BringToFront();
-                        RemoteLabel_1.Location = new Point(0, Height - littleHLine - labelHeight2);
-                        RemoteLabel_1.Size = new Size(Width, labelHeight2);
+                        RemoteLabel_1.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                        RemoteLabel_1.Size = new Size(fullWidth, labelHeight2);
                         RemoteLabel_1.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point,
                             ((byte)(134)));
                     }
@@ -773,22 +776,22 @@ namespace MiroVio.EltaNix
                             //z轴抬起
                             RemoteScreen_2.BringToFront();
                             RemoteScreen_2.Location = new Point(0, 0);
-                            RemoteScreen_2.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                            RemoteScreen_2.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                         }));
                     else
                     {
                         //z轴抬起
                         RemoteScreen_2.BringToFront();
                         RemoteScreen_2.Location = new Point(0, 0);
-                        RemoteScreen_2.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                        RemoteScreen_2.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                     }
                     if (RemoteLabel_2.InvokeRequired)
                         RemoteLabel_2.BeginInvoke((MethodInvoker)(() =>
                         {
                             //z轴抬起
                             RemoteLabel_2.BringToFront();
-                            RemoteLabel_2.Location = new Point(0, Height - littleHLine - labelHeight2);
-                            RemoteLabel_2.Size = new Size(Width, labelHeight2);
+                            RemoteLabel_2.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                            RemoteLabel_2.Size = new Size(fullWidth, labelHeight2);
                             RemoteLabel_2.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point,
                                 ((byte)(134)));
                         }));
@@ -796,8 +799,8 @@ namespace MiroVio.EltaNix
                     {
                         //z轴抬起
                         RemoteLabel_2.BringToFront();
-                        RemoteLabel_2.Location = new Point(0, Height - littleHLine - labelHeight2);
-                        RemoteLabel_2.Size = new Size(Width, labelHeight2);
+                        RemoteLabel_2.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                        RemoteLabel_2.Size = new Size(fullWidth, labelHeight2);
                         RemoteLabel_2.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point,
                             ((byte)(134)));
                     }
@@ -809,22 +812,22 @@ namespace MiroVio.EltaNix
                             //z轴抬起
                             RemoteScreen_3.BringToFront();
                             RemoteScreen_3.Location = new Point(0, 0);
-                            RemoteScreen_3.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                            RemoteScreen_3.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                         }));
                     else
                     {
                         //z轴抬起
                         RemoteScreen_3.BringToFront();
                         RemoteScreen_3.Location = new Point(0, 0);
-                        RemoteScreen_3.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                        RemoteScreen_3.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                     }
                     if (RemoteLabel_3.InvokeRequired)
                         RemoteLabel_3.BeginInvoke((MethodInvoker)(() =>
                         {
                             //z轴抬起
                             RemoteLabel_3.BringToFront();
-                            RemoteLabel_3.Location = new Point(0, Height - littleHLine - labelHeight2);
-                            RemoteLabel_3.Size = new Size(Width, labelHeight2);
+                            RemoteLabel_3.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                            RemoteLabel_3.Size = new Size(fullWidth, labelHeight2);
                             RemoteLabel_3.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point,
                                 ((byte)(134)));
                         }));
@@ -832,8 +835,8 @@ namespace MiroVio.EltaNix
                     {
                         //z轴抬起
                         RemoteLabel_3.BringToFront();
-                        RemoteLabel_3.Location = new Point(0, Height - littleHLine - labelHeight2);
-                        RemoteLabel_3.Size = new Size(Width, labelHeight2);
+                        RemoteLabel_3.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                        RemoteLabel_3.Size = new Size(fullWidth, labelHeight2);
                         RemoteLabel_3.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point,
                             ((byte)(134)));
                     }
@@ -845,22 +848,22 @@ namespace MiroVio.EltaNix
                             //z轴抬起
                             RemoteScreen_4.BringToFront();
                             RemoteScreen_4.Location = new Point(0, 0);
-                            RemoteScreen_4.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                            RemoteScreen_4.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                         }));
                     else
                     {
                         //z轴抬起
                         RemoteScreen_4.BringToFront();
                         RemoteScreen_4.Location = new Point(0, 0);
-                        RemoteScreen_4.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                        RemoteScreen_4.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                     }
                     if (RemoteLabel_4.InvokeRequired)
                         RemoteLabel_4.BeginInvoke((MethodInvoker)(() =>
                         {
                             //z轴抬起
                             RemoteLabel_4.BringToFront();
-                            RemoteLabel_4.Location = new Point(0, Height - littleHLine - labelHeight2);
-                            RemoteLabel_4.Size = new Size(Width, labelHeight2);
+                            RemoteLabel_4.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                            RemoteLabel_4.Size = new Size(fullWidth, labelHeight2);
                             RemoteLabel_4.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point,
                                 ((byte)(134)));
                         }));
@@ -868,8 +871,8 @@ namespace MiroVio.EltaNix
                     {
                         //z轴抬起
                         RemoteLabel_4.BringToFront();
-                        RemoteLabel_4.Location = new Point(0, Height - littleHLine - labelHeight2);
-                        RemoteLabel_4.Size = new Size(Width, labelHeight2);
+                        RemoteLabel_4.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                        RemoteLabel_4.Size = new Size(fullWidth, labelHeight2);
                         RemoteLabel_4.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point,
                             ((byte)(134)));
                     }
@@ -885,14 +888,16 @@ namespace MiroVio.EltaNix
         /// <param name="name">要显示名字</param>
         private void Zoom_Small(string local, string name)
         {
-            // Uses the form's current Width and Height, not the size DynamicSize stored on
-            // Screen_Event_Tool. The two grids match only when those sizes are equal.
-            int littleHLine = Height / 144;
-            int littleVLine = Width / 256;
-            int labelHeight = Height / 24;
-            int trueWidth = (Width - littleVLine) / 2;
-            int trueHeight = (Height - littleHLine) / 2 - labelHeight;
-            int trueLittleHLine = (Height - littleHLine) / 288;
+            // Uses the size DynamicSize stored on Screen_Event_Tool, so the grid matches
+            // DynamicSize. The form's current size is used only while none is stored yet.
+            int fullWidth = Screen_Event_Tool.MainTrueWidth == 0 ? Width : Screen_Event_Tool.MainTrueWidth;
+            int fullHeight = Screen_Event_Tool.MainTrueHeight == 0 ? Height : Screen_Event_Tool.MainTrueHeight;
+            int littleHLine = fullHeight / 144;
+            int littleVLine = fullWidth / 256;
+            int labelHeight = fullHeight / 24;
+            int trueWidth = (fullWidth - littleVLine) / 2;
+            int trueHeight = (fullHeight - littleHLine) / 2 - labelHeight;
+            int trueLittleHLine = (fullHeight - littleHLine) / 288;
             // Restored on every shrink, including one made while closing a tile that was never
             // enlarged.
             BackgroundImage = Resources.FourScreenWait;
