@@ -62,6 +62,8 @@ namespace MiroVio.FourScreens
 
         private FrameBufferData m_framebufferdata;
 
+        private readonly object m_framelock = new object();
+
         private System.Timers.Timer m_updatetimer;
 
         private int m_errorcount;
@@ -107,11 +109,14 @@ namespace MiroVio.FourScreens
         private void CSCallbackFunction_DEBUG(string tick)
         {
             Trace.WriteLine("接收到c++的回调指令:" + tick);
-            if (tick.Equals("onDisconnect"))
+            if (tick.Equals("onDisconnect") && IsHandleCreated)
             {
-                Bitmap image = new Bitmap(OSPictureBox.Width, OSPictureBox.Height);
-                Graphics.FromImage(image).Clear(Color.Black);
-                OSPictureBox.Image = image;
+                BeginInvoke((MethodInvoker)delegate
+                {
+                    Bitmap image = new Bitmap(OSPictureBox.Width, OSPictureBox.Height);
+                    Graphics.FromImage(image).Clear(Color.Black);
+                    OSPictureBox.Image = image;
+                });
             }
         }
 
@@ -150,19 +155,22 @@ namespace MiroVio.FourScreens
         /// </summary>
         private void GetUpdateDate(IntPtr date, int x, int y, int w, int h, int left, int top, int right, int bottom)
         {
-            if (m_framebufferdata == null)
+            lock (m_framelock)
             {
-                m_framebufferdata = new FrameBufferData();
+                if (m_framebufferdata == null)
+                {
+                    m_framebufferdata = new FrameBufferData();
+                }
+                m_framebufferdata.data = date;
+                m_framebufferdata.x = x;
+                m_framebufferdata.y = y;
+                m_framebufferdata.w = w;
+                m_framebufferdata.h = h;
+                m_framebufferdata.left = left;
+                m_framebufferdata.top = top;
+                m_framebufferdata.right = right;
+                m_framebufferdata.bottom = bottom;
             }
-            m_framebufferdata.data = date;
-            m_framebufferdata.x = x;
-            m_framebufferdata.y = y;
-            m_framebufferdata.w = w;
-            m_framebufferdata.h = h;
-            m_framebufferdata.left = left;
-            m_framebufferdata.top = top;
-            m_framebufferdata.right = right;
-            m_framebufferdata.bottom = bottom;
         }
 
         internal void StartPushScreen(string IP)
@@ -178,7 +186,10 @@ namespace MiroVio.FourScreens
             }
             timerlock = false;
             m_mainimg = null;
-            m_framebufferdata = null;
+            lock (m_framelock)
+            {
+                m_framebufferdata = null;
+            }
             m_truedrawrect = new Rectangle(0, 0, 0, 0);
             m_IP = IP;
             SetIP(m_IP);
@@ -201,9 +212,12 @@ namespace MiroVio.FourScreens
             if (!timerlock)
             {
                 timerlock = true;
-                if (m_framebufferdata != null)
+                lock (m_framelock)
                 {
-                    Update(m_framebufferdata);
+                    if (m_framebufferdata != null)
+                    {
+                        Update(m_framebufferdata);
+                    }
                 }
                 timerlock = false;
             }
@@ -299,7 +313,14 @@ namespace MiroVio.FourScreens
                             break;
                     }
                     graphics.DrawImage(bitmap, m_truedrawrect, new Rectangle(0, 0, num3, num4), GraphicsUnit.Pixel);
-                    OSPictureBox.Image = image;
+                    graphics.Dispose();
+                    bitmap.Dispose();
+                    BeginInvoke((MethodInvoker)delegate
+                    {
+                        Image old = OSPictureBox.Image;
+                        OSPictureBox.Image = image;
+                        old?.Dispose();
+                    });
                 }
                 catch (AccessViolationException)
                 {
