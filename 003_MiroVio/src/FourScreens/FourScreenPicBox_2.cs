@@ -88,8 +88,8 @@ namespace MiroVio.FourScreens
         /// </summary>
         public string m_IP = "";
         /// <summary>
-        /// Set while Update runs, so a timer tick that fires during a draw returns at once and is
-        /// not queued.
+        /// Set while Update runs, so a timer tick that reaches UpdateImage during a draw returns
+        /// at once.
         /// </summary>
         private Boolean timerlock = false;//进行刷新的时候是否上锁
         private Bitmap m_mainimg = null;//图像数据处理变量
@@ -140,12 +140,15 @@ namespace MiroVio.FourScreens
             Trace.WriteLine("接收到c++的回调指令:" + tick);
 
             // On onDisconnect the picture is blanked to black at the box's current size.
-            if (tick.Equals("onDisconnect"))
+            if (tick.Equals("onDisconnect") && IsHandleCreated)
             {
-                Bitmap b = new Bitmap(OSPictureBox.Width, OSPictureBox.Height);
-                Graphics g = Graphics.FromImage(b);
-                g.Clear(System.Drawing.Color.Black);
-                OSPictureBox.Image = b;
+                BeginInvoke(new MethodInvoker(delegate
+                {
+                    Bitmap b = new Bitmap(OSPictureBox.Width, OSPictureBox.Height);
+                    Graphics g = Graphics.FromImage(b);
+                    g.Clear(System.Drawing.Color.Black);
+                    OSPictureBox.Image = b;
+                }));
 
             }
         }
@@ -242,13 +245,14 @@ namespace MiroVio.FourScreens
                 // device sends.
                 m_updatetimer = new System.Timers.Timer(300);
                 m_updatetimer.Elapsed += new ElapsedEventHandler(UpdateImage);
+                m_updatetimer.SynchronizingObject = this;
                 m_updatetimer.AutoReset = true;
                 m_updatetimer.Enabled = true;
             }
         }
         /// <summary>
-        /// Elapsed is raised on a thread-pool thread, and with AutoReset a tick can fire while the
-        /// previous one is still drawing.
+        /// Elapsed is marshalled to the control's thread through SynchronizingObject once the
+        /// handle exists; timerlock still guards a tick that arrives while a draw is running.
         /// </summary>
         private void UpdateImage(object sender, ElapsedEventArgs e)
         {
@@ -370,7 +374,11 @@ namespace MiroVio.FourScreens
                     }
                     // The source rectangle uses the swapped w and h, matching the rotated copy.
                     g.DrawImage(mainimg_temp, m_truedrawrect, new Rectangle(0, 0, w, h), GraphicsUnit.Pixel);
+                    g.Dispose();
+                    mainimg_temp.Dispose();
+                    Image oldpic = OSPictureBox.Image;
                     OSPictureBox.Image = resultpic;
+                    oldpic?.Dispose();
                 }
                 catch (AccessViolationException)
                 {
