@@ -143,10 +143,26 @@ namespace MiroVio.FourScreens
             if (tick.Equals("onDisconnect"))
             {
                 Bitmap b = new Bitmap(OSPictureBox.Width, OSPictureBox.Height);
-                Graphics g = Graphics.FromImage(b);
-                g.Clear(System.Drawing.Color.Black);
-                OSPictureBox.Image = b;
+                using (Graphics g = Graphics.FromImage(b))
+                {
+                    g.Clear(System.Drawing.Color.Black);
+                }
+                ShowImage(b);
 
+            }
+        }
+        private void ShowImage(Bitmap b)
+        {
+            if (OSPictureBox.InvokeRequired)
+            {
+                OSPictureBox.BeginInvoke(new Action<Bitmap>(ShowImage), b);
+                return;
+            }
+            Image old = OSPictureBox.Image;
+            OSPictureBox.Image = b;
+            if (old != null)
+            {
+                old.Dispose();
             }
         }
         /// <summary>
@@ -370,7 +386,9 @@ namespace MiroVio.FourScreens
                     }
                     // The source rectangle uses the swapped w and h, matching the rotated copy.
                     g.DrawImage(mainimg_temp, m_truedrawrect, new Rectangle(0, 0, w, h), GraphicsUnit.Pixel);
-                    OSPictureBox.Image = resultpic;
+                    g.Dispose();
+                    mainimg_temp.Dispose();
+                    ShowImage(resultpic);
                 }
                 catch (AccessViolationException)
                 {
