@@ -83,12 +83,15 @@ namespace MiroVio.FourScreens
              Trace.WriteLine("接收到c++的回调指令:" + tick);
 
             /**画背景色**/
-            if (tick.Equals("onDisconnect"))
+            if (tick.Equals("onDisconnect") && IsHandleCreated)
             {
-                var img1 = new Bitmap(OSPictureBox.Width, OSPictureBox.Height);
-                var g1 = Graphics.FromImage(img1);
-                g1.Clear(Color.Black);
-                OSPictureBox.Image = img1;
+                BeginInvoke((MethodInvoker)delegate
+                {
+                    var img1 = new Bitmap(OSPictureBox.Width, OSPictureBox.Height);
+                    var g1 = Graphics.FromImage(img1);
+                    g1.Clear(Color.Black);
+                    OSPictureBox.Image = img1;
+                });
             }
         }
 
@@ -221,9 +224,10 @@ namespace MiroVio.FourScreens
             StartVNCClient();//开始连接,会在其他线程回调,得等待其他线程回调时再关联timer
             if (m_updatetimer == null)
             {
-                // 300 ms allows at most about three redraws a second. Elapsed is raised on a
-                // thread pool thread.
+                // 300 ms allows at most about three redraws a second. Elapsed is raised on the
+                // UI thread through SynchronizingObject.
                 m_updatetimer = new Timer(300);//绑定tickcount
+                m_updatetimer.SynchronizingObject = this;
                 m_updatetimer.Elapsed += UpdateImage;
                 m_updatetimer.AutoReset = true;
                 m_updatetimer.Enabled = true;
@@ -232,8 +236,8 @@ namespace MiroVio.FourScreens
 
         private void UpdateImage(object sender, ElapsedEventArgs e)
         {
-            // Ticks can overlap when a redraw outlasts the interval. A busy tick is dropped rather
-            // than queued.
+            // Ticks are queued to the UI thread through SynchronizingObject and run one after
+            // another; timerlock only skips a tick reached while Update runs.
             if (timerlock)
                 return;
             timerlock = true;
@@ -348,8 +352,12 @@ namespace MiroVio.FourScreens
                             break;
                     }
                     g.DrawImage(bmpRotation, m_truedrawrect, new Rectangle(0, 0, w, h),GraphicsUnit.Pixel);
+                    g.Dispose();
+                    bmpRotation.Dispose();
 
+                    Image oldImage = OSPictureBox.Image;
                     OSPictureBox.Image = bmp;
+                    oldImage?.Dispose();
                 }
                 catch (AccessViolationException)
                 {
