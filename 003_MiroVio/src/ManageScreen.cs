@@ -55,9 +55,15 @@ namespace MiroVio
         {
             // A command is already removed by the time a case returns early, so a command that
             // finds no window is lost rather than retried.
-            if(m_InfoQue.Count != 0)
+            InfoClass info = default(InfoClass);
+            bool has;
+            lock (m_InfoQue)
             {
-                var info = m_InfoQue.Dequeue();
+                has = m_InfoQue.Count != 0;
+                if (has) info = m_InfoQue.Dequeue();
+            }
+            if(has)
+            {
 
                 System.Diagnostics.Trace.WriteLine("收到的指令:" + info.type);
 
@@ -296,13 +302,13 @@ namespace MiroVio
         {
             // Discards pending commands so the window change runs on the next tick, ahead of any
             // stale pushes.
-            m_InfoQue.Clear();
+            lock (m_InfoQue) m_InfoQue.Clear();
 
             InfoClass info = new InfoClass();
             info.type = "ShowScreenForm";
             info.num = num;
 
-            m_InfoQue.Enqueue(info);
+            lock (m_InfoQue) m_InfoQue.Enqueue(info);
         }
 
         public void StartPushScreen(string local,string IP,string name)
@@ -312,7 +318,7 @@ namespace MiroVio
             info.local = local;
             info.IP = IP;
             info.name = name;
-            m_InfoQue.Enqueue(info);
+            lock (m_InfoQue) m_InfoQue.Enqueue(info);
         }
 
         public void StopPushScreen(string local, string IP, string name)
@@ -322,7 +328,7 @@ namespace MiroVio
             info.local = local;
             info.IP = IP;
             info.name = name;
-            m_InfoQue.Enqueue(info);
+            lock (m_InfoQue) m_InfoQue.Enqueue(info);
         }
 
         public void Zoom_Big(string local,string name)
@@ -332,7 +338,7 @@ namespace MiroVio
             info.local = local;
             info.name = name;
 
-            m_InfoQue.Enqueue(info);
+            lock (m_InfoQue) m_InfoQue.Enqueue(info);
         }
 
         public void Zoom_Small(string local, string name)
@@ -342,24 +348,24 @@ namespace MiroVio
             info.local = local;
             info.name = name;
 
-            m_InfoQue.Enqueue(info);
+            lock (m_InfoQue) m_InfoQue.Enqueue(info);
         }
 
         public void CloseScreenForm()
         {
             // Same as ShowScreenForm: pending commands are dropped in favour of the close.
-            m_InfoQue.Clear();
+            lock (m_InfoQue) m_InfoQue.Clear();
 
             InfoClass info = new InfoClass();
             info.type = "CloseScreenForm";
-            m_InfoQue.Enqueue(info);
+            lock (m_InfoQue) m_InfoQue.Enqueue(info);
         }
 
         public void StopAllScreens()
         {
             InfoClass info = new InfoClass();
             info.type = "StopAllScreens";
-            m_InfoQue.Enqueue(info);
+            lock (m_InfoQue) m_InfoQue.Enqueue(info);
         }
     }
 }
