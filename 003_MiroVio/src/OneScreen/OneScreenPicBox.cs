@@ -348,8 +348,16 @@ namespace MiroVio.OneScreen
                             break;
                     }
                     g.DrawImage(bmpRotation, m_truedrawrect, new Rectangle(0, 0, w, h), GraphicsUnit.Pixel);
+                    g.Dispose();
+                    bmpRotation.Dispose();
 
-                    OSPictureBox.Image = bmp;
+                    OSPictureBox.Invoke((MethodInvoker)delegate
+                    {
+                        Image oldImage = OSPictureBox.Image;
+                        OSPictureBox.Image = bmp;
+                        if (oldImage != null)
+                            oldImage.Dispose();
+                    });
                 }
                 catch (AccessViolationException)
                 {
