@@ -202,10 +202,11 @@ namespace MiroVio.SixScreens
             StartVNCClient();
             if (null == this.m_updatetimer)
             {
-                 // 300 ms gives about three redraws a second. Elapsed runs on a thread-pool
-                 // thread, not the UI thread.
+                 // 300 ms gives about three redraws a second. Elapsed is marshalled to the UI
+                 // thread through SynchronizingObject.
                  this.m_updatetimer = new System.Timers.Timer(300);
                  this.m_updatetimer.Elapsed += new ElapsedEventHandler(this.UpdateImage);
+                 this.m_updatetimer.SynchronizingObject = this;
                  this.m_updatetimer.AutoReset = true;
                  this.m_updatetimer.Enabled = true;
             }
@@ -213,8 +214,8 @@ namespace MiroVio.SixScreens
 
         private void UpdateImage(Object sender, ElapsedEventArgs e)
         {
-           // Skips a tick while the previous redraw is still running, so slow redraws drop frames
-           // instead of piling up.
+           // Ticks are queued to the UI thread through SynchronizingObject and run one after
+           // another; timerlock only skips a tick reached while Update runs.
            if (this.timerlock)
            {
                return;
@@ -323,7 +324,14 @@ namespace MiroVio.SixScreens
                     // The source rectangle uses the swapped w and h, matching the clone after
                     // rotation.
                     graph.DrawImage(newbit, m_truedrawrect, new Rectangle(0,0,w,h),GraphicsUnit.Pixel);
+                    graph.Dispose();
+                    newbit.Dispose();
+                    Image oldimg = this.OSPictureBox.Image;
                     this.OSPictureBox.Image = bit;
+                    if (oldimg != null)
+                    {
+                        oldimg.Dispose();
+                    }
                 }
                 catch (AccessViolationException)
                 {
