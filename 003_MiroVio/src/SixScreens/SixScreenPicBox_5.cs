@@ -360,7 +360,15 @@ namespace MiroVio.SixScreens
                     }
                     // The source rectangle uses the swapped size, which matches the rotated clone.
                     graphics.DrawImage(m_mainimgninety, m_truedrawrect, new Rectangle(0, 0, truewidth, trueheight), GraphicsUnit.Pixel);
-                    OSPictureBox.Image = bmp;
+                    graphics.Dispose();
+                    m_mainimgninety.Dispose();
+                    this.OSPictureBox.Invoke(new Action(() =>
+                    {
+                        Image oldimage = OSPictureBox.Image;
+                        OSPictureBox.Image = bmp;
+                        if (oldimage != null)
+                            oldimage.Dispose();
+                    }));
                 }
                 catch (AccessViolationException)
                 {
