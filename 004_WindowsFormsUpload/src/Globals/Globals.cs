@@ -17,7 +17,7 @@ namespace WindowsFormsUpload.Globals
         public static bool UseGroupSignature = true;
 
         /// <summary>
-        /// Endpoint of the Aliyun storage service; it is also passed to the OBS client below.
+        /// Endpoint of the Aliyun storage service; it is passed to the OSS client below.
         /// </summary>
         public static string ossPath = "oss-cn-qingdao.aliyuncs.com";
         public static string GlobalIP = "www.portal.example";
@@ -53,7 +53,7 @@ namespace WindowsFormsUpload.Globals
 
         public static Interfaces.DsAliyunSDK ossClient = new Interfaces.DsAliyunSDK(ossPath,
             RibbonMain.protocol+(GlobalIP.EndsWith("/") ? GlobalIP.Substring(0, GlobalIP.Length - 1) : GlobalIP));
-        public static Interfaces.CalvaLin obsClient = new Interfaces.CalvaLin(ossPath,
+        public static Interfaces.CalvaLin obsClient = new Interfaces.CalvaLin(obsPath,
             RibbonMain.protocol + (GlobalIP.EndsWith("/") ? GlobalIP.Substring(0, GlobalIP.Length - 1) : GlobalIP));
     }
 
