@@ -97,7 +97,7 @@ namespace WindowsFormsUpload.Interface
             try
             {
                 HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(RibbonMain.protocol+
-                    Globals.Globals.GlobalIP + "/evredor_yy/login/doLogin?random_num=292181&user=" + name + "&pwd=" + password + "&sys_type=2&user_mac="+mac);
+                    Globals.Globals.GlobalIP + "/evredor_yy/login/doLogin?random_num=292181&user=" + Uri.EscapeDataString(name) + "&pwd=" + Uri.EscapeDataString(password) + "&sys_type=2&user_mac="+mac);
 
                 if (RibbonMain.protocol.ToLower().StartsWith("https", System.StringComparison.OrdinalIgnoreCase))
                 {
