@@ -230,7 +230,11 @@ namespace WindowsFormsUpload.Interfaces
             try
             {
                 string strqs = "";
-                OBSClient.uploadFile(sourceFilePath, targetFilePath, null, ref strqs,  "",  "");
+                if (!OBSClient.uploadFile(sourceFilePath, targetFilePath, null, ref strqs,  "",  ""))
+                {
+                    errMsg = strqs;
+                    ret = -1;
+                }
             }
             catch (Exception ex)
             {
