@@ -212,10 +212,15 @@ namespace TaldeVia
                         case EnumUploadType.UploadTypeDirectory:
                             // The list, FileCount and errMsg are passed by ref. A non-success
                             // result stops the run with code 5.
+                            int dirStart = uploadInfoList.Count;
                             if (UploadInfoUtil.GetUploadInfos(filepath, ref uploadInfoList, ref FileCount, ref errMsg, fileguid, "") != (int)EnumErrorCode.ErrorSucc)
                             {
                                 method_ret = (int)(EnumErrorCode.ErrorOther);
                                 throw new Exception("GetUploadInfos: " + filepath + ", errMsg:" + errMsg);
+                            }
+                            foreach (UploadInfo dirInfo in uploadInfoList.Skip(dirStart))
+                            {
+                                dsObs.allsize = dsObs.allsize + new System.IO.FileInfo(dirInfo.FilePath).Length;
                             }
 
                             break;
