@@ -478,10 +478,13 @@ namespace TaldeVia.Utils
 
                 completeUpload(targetObject, uploadID, fSize, xmlstring, ref temMsg);
                 
-                //删除xml
-                File.Delete(Path.GetTempPath() + "\\" + uploadID + ".xml");
-                file_node.ParentNode.RemoveChild(file_node);
-                DSyunXml.Save(Path.GetTempPath() + "\\DSuploading.xml");
+                if (temMsg == "")
+                {
+                    //删除xml
+                    File.Delete(Path.GetTempPath() + "\\" + uploadID + ".xml");
+                    file_node.ParentNode.RemoveChild(file_node);
+                    DSyunXml.Save(Path.GetTempPath() + "\\DSuploading.xml");
+                }
 
                 if (temMsg != "")
                 {
@@ -779,7 +782,7 @@ namespace TaldeVia.Utils
                 reqget.KeepAlive = false;
                 reqget.Method = "GET";
                 reqget.Proxy = null;
-                reqget.Headers.Add("");
+                reqget.Headers.Add("Cookie", CookieInfo);
 
                 response = reqget.GetResponse() as HttpWebResponse;
                 Stream receivestream = response.GetResponseStream();
