@@ -416,6 +416,11 @@ namespace WindowsFormsUpload.Interfaces
             //策略的头部+"\n"+请求的类型+"\n"  + "\n"    +从主机开始之后的整个URL
             string TimeStr = "";
             string Signature = this.get_assign(policy_head, policy_foot, ref TimeStr, false);
+            if (string.IsNullOrEmpty(Signature))
+            {
+                errMsg = "获取签名失败";
+                return uploadID;
+            }
             request.Date = DateTime.Parse(TimeStr);
             request.Headers.Add("Authorization:OBS " + this.OBSAccessKeyId + ":" + Signature);
            
@@ -467,6 +472,11 @@ namespace WindowsFormsUpload.Interfaces
             //先签名
             string TimeStr = "";
             string Signature = this.get_assign(policy_head, policy_foot, ref TimeStr, false);
+            if (string.IsNullOrEmpty(Signature))
+            {
+                errMsg = "获取签名失败";
+                return false;
+            }
 
             //再上传
             string uri = string.Format(RibbonMain.protocol + "{0}.{1}/{2}?partNumber={3}&uploadId={4}", this._OBSbucketName, this._host, targetObject, partNum + 1, uploadID);
@@ -609,7 +619,10 @@ namespace WindowsFormsUpload.Interfaces
                 return fileETag;
             }
             else
+            {
+                errMsg = "获取签名失败";
                 return "";
+            }
         }
 
         /// <summary> 
