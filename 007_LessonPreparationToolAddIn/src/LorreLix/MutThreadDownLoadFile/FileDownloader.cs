@@ -399,6 +399,7 @@ namespace LorreLix.MutThreadDownLoadFile
                         using (StreamReader sr = new StreamReader(raf))
                         {
                             string ss = sr.ReadToEnd();
+                            downloadSize = 0;
                             // Resume data looks like "1:400;2:400;3:200": 1-based thread id, then
                             // bytes already done in that block.
                             string[] ps = ss.Split(';');
@@ -470,7 +471,7 @@ namespace LorreLix.MutThreadDownLoadFile
                                     err = "连接超时！";
                                     return -1;
                                 }
-                                threads[i] = new DownloadThread(this, downloadUrl, saveFile, block, data[i + 1], i + 1, "");
+                                threads[i] = new DownloadThread(this, downloadUrl, saveFile, block, data[i + 1], i + 1, Cookiemsg);
                                 threads[i].cfgFile = cfgFile.Trim();
                                 threads[i].ThreadRun();
                             }
