@@ -86,8 +86,9 @@ namespace LorreLixDll
             try
             {
 
-                // The lock also covers the wait on Result below, so a second StartDown or
-                // GetDownInfo call waits until this download ends.
+                // The lock covers only adding and queueing the task; the wait on Result below
+                // runs outside it.
+                IWorkItemResult wir = null;
                 lock (_oLock)
                 {
                     iuii++;
@@ -107,11 +108,13 @@ namespace LorreLixDll
                         // Clearing data makes download2 read the resume file, or start every block
                         // at 0.
                         ii.data.Clear();
+                        _LTask.Add(ii);
                     }
                     // Reading Result waits for the work item to finish, so the string returned is
                     // the callback's err.
-                    strInfo = iWorkItemsGroup.QueueWorkItem(_DWorkItemCallback, ii).Result.ToString();
+                    wir = iWorkItemsGroup.QueueWorkItem(_DWorkItemCallback, ii);
                 }
+                strInfo = wir.Result.ToString();
             }
             catch (Exception ex)
             {
@@ -126,6 +129,7 @@ namespace LorreLixDll
         {
             string strInfo = "";
             FileDownloader ii = null;
+            IWorkItemResult wir = null;
             try
             {
 
@@ -145,10 +149,12 @@ namespace LorreLixDll
                         }
                         InfoLog.write("添加第-" + iuii + "-下载任务！", true);
                         ii.data.Clear();
+                        _LTask.Add(ii);
                     }
-                    // Waits for the queued download to finish, as in the overload above.
-                    strInfo = iWorkItemsGroup.QueueWorkItem(_DWorkItemCallback, ii).Result.ToString();
+                    // The wait on Result below is for the queued download to finish, as in the overload above.
+                    wir = iWorkItemsGroup.QueueWorkItem(_DWorkItemCallback, ii);
                 }
+                strInfo = wir.Result.ToString();
             }
             catch (Exception ex)
             {
