@@ -186,15 +186,14 @@ namespace LessonPreparationToolAddIn.Model
                 // succeed while another process holds the file.
                 using (Stream st = new FileStream(s_Path + d_image_path[temp_name + "_first"], FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
-                    // The Bitmap is built from a stream that is closed right after. GDI+ may need
-                    // the stream for the life of a Bitmap made from a stream, so drawing these
-                    // images later can fail.
-                    B_image_first = new Bitmap(st);
+                    // The Bitmap is copied from the stream's image, so it does not depend on the
+                    // stream that is closed right after.
+                    B_image_first = CopyBitmap(st);
                     st.Close();
                 }
                 using (Stream st1 = new FileStream(s_Path + d_image_path[temp_name + "_press"], FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
-                    B_image_current = new Bitmap(st1);
+                    B_image_current = CopyBitmap(st1);
                     st1.Close();
                 }
                 #endregion
@@ -205,12 +204,12 @@ namespace LessonPreparationToolAddIn.Model
                 // can swap between them when the login state changes.
                 using (Stream st = new FileStream(s_Path + d_image_path["登录_normal"], FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
-                    B_image_login = new Bitmap(st);
+                    B_image_login = CopyBitmap(st);
                     st.Close();
                 }
                 using (Stream st1 = new FileStream(s_Path + d_image_path["登出"], FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
-                    B_image_signout = new Bitmap(st1);
+                    B_image_signout = CopyBitmap(st1);
                     st1.Close();
                 }
             }
@@ -220,12 +219,20 @@ namespace LessonPreparationToolAddIn.Model
             {
                 using (Stream st = new FileStream(s, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
-                    B_image = new Bitmap(st);
+                    B_image = CopyBitmap(st);
                     st.Close();
                 }
             }
         }
 
+
+        private static Bitmap CopyBitmap(Stream st)
+        {
+            using (Bitmap tmp = new Bitmap(st))
+            {
+                return new Bitmap(tmp);
+            }
+        }
 
         /// <summary>  
         /// 按钮id
