@@ -728,7 +728,10 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
           {                                                                                         //759
             try                                                                                     //760
             {                                                                                       //761
-              result = new Bitmap(stream);                                                          //762
+              using (Bitmap loaded = new Bitmap(stream))
+              {
+                result = new Bitmap(loaded);                                                        //762
+              }
               stream.Close();                                                                       //763
               stream.Dispose();                                                                     //764
             }                                                                                       //765
