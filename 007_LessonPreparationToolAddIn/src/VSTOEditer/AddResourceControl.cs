@@ -196,8 +196,8 @@ namespace LessonPreparationToolAddIn.VSTOEditer
                         catch (Exception ex)
                         {
                             curSlide = p.Slides.Add(p.Slides.Count + 1, PPT.PpSlideLayout.ppLayoutTitle);
-                            curSlide.Select();
                         }
+                        curSlide.Select();
                         s = curSlide.Shapes;
                         while (s.Count > 0)
                         {
@@ -503,13 +503,13 @@ namespace LessonPreparationToolAddIn.VSTOEditer
                 {
                     //添加UiCommand数据
                     part = ppt.CustomerData.Add();
-                    // _path is placed into the XML unencoded, so a path containing '<' or '&'
-                    // makes LoadXML throw and the picture is left without data or a name.
-                    part.LoadXML(string.Format("<SZGJ>{0}</SZGJ>", _path));
+                    // _path is XML-escaped before it is placed into the XML, so characters such
+                    // as '<' or '&' are kept as text.
+                    part.LoadXML(string.Format("<SZGJ>{0}</SZGJ>", System.Security.SecurityElement.Escape(_path)));
                 }
                 else
                 {
-                    part = Globals.ThisAddIn.Application.ActivePresentation.CustomXMLParts.Add(string.Format("<SZGJ>{0}</SZGJ>", _path), Type.Missing);
+                    part = Globals.ThisAddIn.Application.ActivePresentation.CustomXMLParts.Add(string.Format("<SZGJ>{0}</SZGJ>", System.Security.SecurityElement.Escape(_path)), Type.Missing);
                 }
                 pic.Name = string.Format("__PHCDSTK__{0}", part.Id);
                 pic.Select(Microsoft.Office.Core.MsoTriState.msoTrue);
