@@ -197,10 +197,10 @@ namespace LessonPreparationToolAddIn.VSTOEditer
             {
                 InfoLog.write("开始插入图片", true);
                 shp = sps.AddPicture(_path, MsoTriState.msoFalse, MsoTriState.msoTrue, rect.Left, rect.Top, rect.Width, rect.Height);
-                // A relative path, so it resolves against the process's current working directory.
+                // Resolved against the add-in's base directory, not the process's working directory.
                 // If the file is missing an exception is thrown, and the picture already added
                 // stays on the slide untagged.
-                string xxmlstr = System.IO.File.ReadAllText("zalranex_image_xxml.xml");
+                string xxmlstr = System.IO.File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "zalranex_image_xxml.xml"));
                 var pptCustomXMLPart = shp.CustomerData.Add();
                 pptCustomXMLPart.LoadXML("<tbsIlink  xmlns=\"http://www.vendor.example\">" + xxmlstr + "</tbsIlink>");
                 // The part id is kept in the shape title so the part can be found again from the
