@@ -406,6 +406,7 @@ namespace LessonPreparationToolAddIn.View.Login
                 {
                     InfoLog.write("document.xml不存在 路径：" + text4, true);
                 }
+                text3 = "outnet";
                 string text5 = SystemConfigInfo.s_AppDataPath + "\\EDU_KT\\PT\\Data\\" + text3 + "\\server_info.xml";
                 bool flag7 = File.Exists(text5);
                 if (flag7)
