@@ -271,7 +271,7 @@ namespace LessonPreparationToolAddIn.View
             try
             {
                 //先给学段和班级各赋一个默认值
-                string gradeId = string.IsNullOrEmpty(lstSchemeProcess.Stage_id) ? ObvoTor.UserInfo.s_stage_id : lstSchemeProcess.Stage_id;
+                string gradeId = (lstSchemeProcess == null || string.IsNullOrEmpty(lstSchemeProcess.Stage_id)) ? ObvoTor.UserInfo.s_stage_id : lstSchemeProcess.Stage_id;
                 DsTreeNodeBK m_dtn = _lstcb.TagObject as DsTreeNodeBK;
 
 
@@ -341,7 +341,7 @@ namespace LessonPreparationToolAddIn.View
             string WebMsg = string.Empty;
             string urlstr = string.Empty;
             string postData = string.Empty;
-            string gradeId = string.IsNullOrEmpty(lstSchemeProcess.Stage_id) ? ObvoTor.UserInfo.s_stage_id : lstSchemeProcess.Stage_id;
+            string gradeId = (lstSchemeProcess == null || string.IsNullOrEmpty(lstSchemeProcess.Stage_id)) ? ObvoTor.UserInfo.s_stage_id : lstSchemeProcess.Stage_id;
 
             DsTreeNodeBK m_dtn = _lstcb.TagObject as DsTreeNodeBK;
 
@@ -519,6 +519,7 @@ namespace LessonPreparationToolAddIn.View
                     // before each upload starts, so the flag guards each upload separately.
                     if (value == 100 && !this.bFinsh)
                     {
+                        this.bFinsh = true;
                         m_dtn = _lstcb.TagObject as DsTreeNodeBK;
                         // The name is stripped of a .ppt/.pptx suffix the same way as in
                         // SureButtonClick.
@@ -594,7 +595,7 @@ namespace LessonPreparationToolAddIn.View
                             sb.Append("\"identityid\": \"" + ObvoTor.UserInfo.s_identity_id + "\",");
                             sb.Append("\"resourcemapid\": \"\",");
                             sb.Append("\"subjectid\": \"" + _currentSubject.SubjectId + "\",");
-                            string gradeId = string.IsNullOrEmpty(lstSchemeProcess.Stage_id) ? ObvoTor.UserInfo.s_stage_id : lstSchemeProcess.Stage_id;
+                            string gradeId = (lstSchemeProcess == null || string.IsNullOrEmpty(lstSchemeProcess.Stage_id)) ? ObvoTor.UserInfo.s_stage_id : lstSchemeProcess.Stage_id;
                             // For a new upload the stage comes from the teaching process or the
                             // user profile. When the dialog was opened with a model, that model's
                             // Gradeid is used instead.
@@ -1296,7 +1297,7 @@ namespace LessonPreparationToolAddIn.View
             try
             {
                 BB_List bbList = KMBK(subject.SubjectId);
-                if (bbList.success)
+                if (bbList != null && bbList.success)
                 {
                     if (bbList != null && bbList.version_list != null)
                     {
@@ -1316,8 +1317,11 @@ namespace LessonPreparationToolAddIn.View
                 {
                     errMsg = "获取版本为空！或者你还没有被分配到该科目，请和教师端管理员联系处理看";
                     InfoLog.write("获取KM出错:" + errMsg, true);
-                    StaticFunctionHelper.MyMessageBox(errMsg, null);
-                    sp_load.Visibility = Visibility.Hidden;
+                    this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(delegate
+                    {
+                        StaticFunctionHelper.MyMessageBox(errMsg, null);
+                        sp_load.Visibility = Visibility.Hidden;
+                    }));
                 }
             }
             catch (Exception err)
