@@ -155,10 +155,9 @@ namespace LessonPreparationToolAddIn.View.WpfView.Model
         {
             foreach (var item in this.Children)
             {
-                // Every descendant takes this node's own IsChecked, so nodes below a child end up
-                // matching this node rather than the child's value.
-                item.IsChecked = this.IsChecked;
-                item.SetChildrenChecked(this.IsChecked);
+                // Every descendant takes the given state.
+                item.IsChecked = isChecked;
+                item.SetChildrenChecked(isChecked);
             }
         }
 
