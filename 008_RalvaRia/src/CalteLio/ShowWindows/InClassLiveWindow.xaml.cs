@@ -254,6 +254,13 @@ namespace RalvaRia.CalteLio.ShowWindows
                                 }
                             }
                         }
+                        else if (m_tcpclient.Client.Poll(0, SelectMode.SelectRead) && m_tcpclient.Available == 0)
+                        {
+                            System.Diagnostics.Trace.WriteLine("Socket 连接已断开 读取线程结束");
+                            m_Stream.Close();
+                            m_tcpclient.Close();
+                            return;
+                        }
                     }
                     catch (SocketException oE)
                     {
@@ -355,13 +362,17 @@ namespace RalvaRia.CalteLio.ShowWindows
 
             //将现有的的内存块锁定到Bitmap相同指针大小的地方
             GCHandle handle = GCHandle.Alloc(rgb, GCHandleType.Pinned);
-            int scan = (int)handle.AddrOfPinnedObject();
+            IntPtr scan = handle.AddrOfPinnedObject();
             scan += (height - 1) * stride;
             //类型转化为Bitmap
-            var b = new Bitmap(width, height, -stride, System.Drawing.Imaging.PixelFormat.Format24bppRgb,
-                (IntPtr)scan);
+            Bitmap result;
+            using (var b = new Bitmap(width, height, -stride, System.Drawing.Imaging.PixelFormat.Format24bppRgb,
+                (IntPtr)scan))
+            {
+                result = new Bitmap(b);
+            }
             handle.Free();
-            return b;
+            return result;
         }
 
         public static byte[] I420ToRGB(byte[] src, int width, int height)
