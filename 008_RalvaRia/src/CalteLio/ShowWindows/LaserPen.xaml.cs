@@ -36,6 +36,7 @@ namespace RalvaRia.CalteLio.ShowWindows
             ptNum = 35;
             t.Elapsed += new ElapsedEventHandler(RemovePt);
             t.AutoReset = true;
+            this.Closed += (s, e) => { t.Stop(); t.Dispose(); };
         }
         public void SetPoint(string control, Point pt)
         {
