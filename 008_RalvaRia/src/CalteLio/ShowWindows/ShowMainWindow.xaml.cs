@@ -247,8 +247,9 @@ using RalvaRia.CalteLio.Tools;
                     m_tcpclient.Close();
                     m_tcpclient = null;
                 }
-                m_tcpclient = (TcpClient)data;
-                NetworkStream ns = m_tcpclient.GetStream();
+                TcpClient client = (TcpClient)data;
+                m_tcpclient = client;
+                NetworkStream ns = client.GetStream();
 
                 byte source = 0;
                 byte num = 0;
@@ -634,7 +635,7 @@ using RalvaRia.CalteLio.Tools;
                     catch (Exception exception)
                     {
                         ns.Close();
-                        m_tcpclient.Close();
+                        client.Close();
                         DSUtil.InfoLog.write("出错原因：" + exception.Message + exception.StackTrace, true);
                         break;
                     }
