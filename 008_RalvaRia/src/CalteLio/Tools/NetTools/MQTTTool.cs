@@ -373,7 +373,7 @@ namespace RalvaRia.CalteLio.Tools.NetTools
 
                                 if ((SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_classTestMainWindow != null) || (SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_classTestMainForm != null))
                                 {
-                                    if (((SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_classTestMainWindow != null) && (SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_classTestMainWindow.Visibility != Visibility.Visible))||
+                                    if (((SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_classTestMainWindow != null) && !IsShownOnUI(SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_classTestMainWindow))||
                                         (SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_classTestMainForm != null) && (SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_classTestMainForm.Visible == false))
                                     {
                                         msg = "未创建考试";
@@ -452,7 +452,7 @@ namespace RalvaRia.CalteLio.Tools.NetTools
                                     break;
                                 }
 
-                                if ((SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_classTestMainWindow != null)&&(SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_classTestMainWindow.Visibility == Visibility.Visible) ||
+                                if ((SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_classTestMainWindow != null)&&IsShownOnUI(SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_classTestMainWindow) ||
                                     (SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_classTestMainForm != null)&& (SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_classTestMainForm.Visible == true))
                                 {
                                     if (SystemConfigInfo.s_bUseForm)
@@ -479,7 +479,7 @@ namespace RalvaRia.CalteLio.Tools.NetTools
                                 }
 
                                 // 单选题关闭
-                                if (SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_multiChoiceTestWindow.Visibility == Visibility.Visible)
+                                if (IsShownOnUI(SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_multiChoiceTestWindow))
                                 {
                                     SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_multiChoiceTestWindow.Dispatcher.Invoke(new Action(() =>
                                      {
@@ -488,7 +488,7 @@ namespace RalvaRia.CalteLio.Tools.NetTools
                                 }
 
                                 // 填空题关闭
-                                if (SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_subquestionWindow.Visibility == Visibility.Visible)
+                                if (IsShownOnUI(SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_subquestionWindow))
                                 {
                                     SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_subquestionWindow.Dispatcher.Invoke(new Action(() =>
                                      {
@@ -872,6 +872,10 @@ namespace RalvaRia.CalteLio.Tools.NetTools
                                 foreach (JToken item in fileitems)
                                 {
                                     string fname = JObject.Parse(item.ToString())[DSTranslation.TYPE_CLASSLIVE_SHOWBIGPICTURE_SNAME_KEY].ToString();
+                                    if (GetPathInDownFolder(fname) == null)
+                                    {
+                                        continue;
+                                    }
                                     string showwindowfromtype = JObject.Parse(item.ToString())[DSTranslation.RANDOM_SELECT_SELECTTYPE_KEY].ToString();
                                     string locatenum = JObject.Parse(item.ToString())[DSTranslation.TYPE_CLASSLIVE_SHOWBIGPICTURE_LOCATION_KEY].ToString();
 
@@ -996,7 +1000,7 @@ namespace RalvaRia.CalteLio.Tools.NetTools
                                 break;
 
                             case DSTranslation.NATURE_CLASS_RANDOM:
-                                if ((ManageWindows.m_staticmanagewindows.m_randomSelectionWindow == null) || (ManageWindows.m_staticmanagewindows.m_randomSelectionWindow.Visibility != Visibility.Visible))
+                                if ((ManageWindows.m_staticmanagewindows.m_randomSelectionWindow == null) || !IsShownOnUI(ManageWindows.m_staticmanagewindows.m_randomSelectionWindow))
                                 {
                                     break;
                                 }
@@ -1060,7 +1064,7 @@ namespace RalvaRia.CalteLio.Tools.NetTools
                                     break;
                                 }
 
-                                if ((ManageWindows.m_staticmanagewindows.m_timerWindow.Visibility != Visibility.Visible) && (ManageWindows.m_staticmanagewindows.m_mainwindow != null))
+                                if (!IsShownOnUI(ManageWindows.m_staticmanagewindows.m_timerWindow) && (ManageWindows.m_staticmanagewindows.m_mainwindow != null))
                                 {
                                     ManageWindows.m_staticmanagewindows.m_mainwindow.Dispatcher.Invoke(new Action(() =>
                                     {
@@ -1371,6 +1375,14 @@ namespace RalvaRia.CalteLio.Tools.NetTools
                 return null;
             }
             return fullpath;
+        }
+
+        /// <summary>
+        /// 在窗口所属线程上判断窗口是否可见
+        /// </summary>
+        private static bool IsShownOnUI(UIElement element)
+        {
+            return (bool)element.Dispatcher.Invoke(new Func<bool>(() => element.Visibility == Visibility.Visible));
         }
 
         /// <summary>
