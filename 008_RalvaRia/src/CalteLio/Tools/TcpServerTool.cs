@@ -154,6 +154,7 @@ namespace RalvaRia.CalteLio.Tools
         /// <param name="data">TcpClient</param>
         public void GetMegFromTCPClient(Object data)
         {
+        waitType:
             if (m_type.Equals("dwppt") ||
                 m_type.Equals("dwword") ||
                 m_type.Equals("dwslideshow")) //事件到达，没有数据时，持续阻塞该Tcp。
@@ -192,7 +193,11 @@ namespace RalvaRia.CalteLio.Tools
             {
                 Thread.Sleep(100);
                 Console.WriteLine("开启TCP监听：外围线程，监听Tcp开始。");
-                GetMegFromTCPClient(data);
+                if (!ReferenceEquals(data, m_tcpclient))
+                {
+                    return; //连接已被新连接替换
+                }
+                goto waitType;
             }
         }
 
