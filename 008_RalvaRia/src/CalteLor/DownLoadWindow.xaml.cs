@@ -124,13 +124,19 @@ namespace RalvaRia.CalteLor
                         string errmsg = DSDownLoad.StartDown(downurl, savefile, 4
                                     , "", mguid.ToString(), curtime, pTaskbust, model.Title, "", "");
                         // A non-empty errmsg is the only failure signal from StartDown. The window
-                        // is not closed here either.
+                        // is closed here on the UI thread.
                         if (!string.IsNullOrEmpty(errmsg))
                         {
                             InfoLog.write("获取视频=errmsg=" + errmsg, true);
                             succes = false;
                             if (ObvoTor.StaticVariableEnum.jsUploadModel != null)
                                 ObvoTor.StaticVariableEnum.jsUploadModel.ClearALL();
+                            this.Dispatcher.Invoke(
+                           System.Windows.Threading.DispatcherPriority.Normal,
+                           new ThreadStart(delegate ()
+                           {
+                               Close();
+                           }));
                         }
                     }
                     catch (Exception mee)
@@ -211,6 +217,7 @@ namespace RalvaRia.CalteLor
                                 }
                                 catch (Exception ee)
                                 {
+                                    succes = false;
                                     InfoLog.write("转存视频失败=" + ee.Message, true);
                                 }
                             }
@@ -218,8 +225,8 @@ namespace RalvaRia.CalteLor
                             {
                                 InfoLog.write("获取视频=ee.Message=" + ee.Message, true);
                             }
-                            // The window closes whether or not the copy succeeded; succes stays
-                            // true here, so callers cannot tell a failed copy from a good one.
+                            // The window closes whether or not the copy succeeded; a failed copy
+                            // sets succes to false, so callers can tell it from a good one.
                             Close();
                         }));
 
