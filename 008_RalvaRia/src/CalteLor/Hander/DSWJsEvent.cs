@@ -245,6 +245,15 @@ namespace RalvaRia.CalteLor.Hander
             {
                 System.Threading.Thread th = new System.Threading.Thread(delegate()
                 {
+                    if (string.IsNullOrEmpty(FileName) || FileName.Length < 2)
+                    {
+                        DSUtil.InfoLog.write("资源文件名不合法:" + FileName, true);
+                        strdownProce = "";
+                        this.strBeginClass = "";
+                        strEditPPT = "";
+                        bPPTOpen = false;
+                        return;
+                    }
                     string subPath = FileName.Substring(0, 2);
                     string strBasePath = ObvoTor.SystemConfigInfo.s_MaterialPath + "\\temp\\resource\\" + subPath;
                     string targetresFile = strBasePath + @"\" + FileName;
@@ -473,6 +482,7 @@ namespace RalvaRia.CalteLor.Hander
 
                 if (msg.size.ToString() == "100")
                 {
+                    bToolOpen = false;
                     if (msg.tag.Contains(".pptx"))//在备课加载过程中
                     {
                         lock ((object)this.bPPTOpen)
@@ -530,7 +540,10 @@ namespace RalvaRia.CalteLor.Hander
                                     }
                                     try
                                     {
-                                        System.IO.File.Copy(msg.tag, destfile);
+                                        if (IsInsideFolder(destfile, spath))
+                                        {
+                                            System.IO.File.Copy(msg.tag, destfile);
+                                        }
                                     }
 
                                     catch (Exception ex)
@@ -656,7 +669,7 @@ namespace RalvaRia.CalteLor.Hander
                                     str = "文件正在准备";
                                 }
 
-                                DSUtil.InfoLog.write("上课打开图片：BOpen" + ObvoTor.StaticVariableEnum.jsUploadModel.BOpen.ToString() + ";ctClassType:" + ObvoTor.StaticVariableEnum.ctClassType.ToString()+";strBeginClass:"+strBeginClass+";strEditPPT:"+strEditPPT, true);
+                                DSUtil.InfoLog.write("上课打开图片：BOpen" + ObvoTor.StaticVariableEnum.jsUploadModel?.BOpen.ToString() + ";ctClassType:" + ObvoTor.StaticVariableEnum.ctClassType.ToString()+";strBeginClass:"+strBeginClass+";strEditPPT:"+strEditPPT, true);
                             }
                             else
                             {
@@ -676,7 +689,7 @@ namespace RalvaRia.CalteLor.Hander
                                 {
                                     str = "文件正在准备";
                                 }
-                                DSUtil.InfoLog.write("上课打开PPT：BOpen" + ObvoTor.StaticVariableEnum.jsUploadModel.BOpen.ToString() + ";ctClassType:" + ObvoTor.StaticVariableEnum.ctClassType.ToString() + ";strBeginClass:" + strBeginClass + ";strEditPPT:" + strEditPPT, true); strdownProce = "";
+                                DSUtil.InfoLog.write("上课打开PPT：BOpen" + ObvoTor.StaticVariableEnum.jsUploadModel?.BOpen.ToString() + ";ctClassType:" + ObvoTor.StaticVariableEnum.ctClassType.ToString() + ";strBeginClass:" + strBeginClass + ";strEditPPT:" + strEditPPT, true); strdownProce = "";
                             }
 
                             plw.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, new System.Threading.ThreadStart(delegate
@@ -708,6 +721,11 @@ namespace RalvaRia.CalteLor.Hander
                                    )
                                 {
                                     DownFile(strfilename, strResTitel, "");
+                                }
+                                else
+                                {
+                                    strBeginClass = "";
+                                    bPPTOpen = false;
                                 }
                             }
                         }
