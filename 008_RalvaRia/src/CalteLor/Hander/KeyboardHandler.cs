@@ -38,7 +38,7 @@ namespace RalvaRia.CalteLor.Hander
                 {
                     // Ctrl+F5 must be the only modifier held. With Ctrl+Shift+F5 the flags differ,
                     // so it falls through to a normal reload.
-                    if (modifiers == CefEventFlags.ControlDown)
+                    if ((modifiers & (CefEventFlags.ControlDown | CefEventFlags.ShiftDown | CefEventFlags.AltDown)) == CefEventFlags.ControlDown)
                         browser.Reload(true);
                     else
                         browser.Reload();
