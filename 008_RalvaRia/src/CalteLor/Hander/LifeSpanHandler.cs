@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Windows.Input;
 using CefSharp;
@@ -19,6 +20,12 @@ namespace RalvaRia.CalteLor.Hander
         /// Set to zero in the constructor and not read anywhere in this class.
         /// </summary>
         private IntPtr intPtr;
+
+        [DllImport("user32.dll")]
+        private static extern IntPtr GetWindow(IntPtr hWnd, uint uCmd);
+
+        [DllImport("user32.dll")]
+        private static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int X, int Y, int cx, int cy, uint uFlags);
 
         /// <summary>
         /// 构造函数
@@ -198,6 +205,15 @@ namespace RalvaRia.CalteLor.Hander
                     // CEF builds the pop-up as a child of ctrl, filling its client area, instead
                     // of opening its own top-level window.
                     windowInfo.SetAsChild(ctrl.Handle, rect.Left, rect.Top, rect.Right, rect.Bottom);
+                    ctrl.Resize += (s, args) =>
+                    {
+                        // GW_CHILD = 5, SWP_NOZORDER = 0x0004
+                        var child = GetWindow(ctrl.Handle, 5);
+                        if (child != IntPtr.Zero)
+                        {
+                            SetWindowPos(child, IntPtr.Zero, 0, 0, ctrl.ClientSize.Width, ctrl.ClientSize.Height, 0x0004);
+                        }
+                    };
                 }));
                 // With newBrowser null and a false return, CEF creates the pop-up itself inside
                 // the window given by windowInfo.
