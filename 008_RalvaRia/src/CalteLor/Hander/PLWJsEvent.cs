@@ -211,6 +211,7 @@ namespace RalvaRia.CalteLor.Hander
                     {
                         InfoLog.write("下载文件检查报错:" + ex.Message, true);
                         InfoLog.write("资源文件路径处理失败:" + ex.Message, true);
+                        bPPTOpen = false;
                         return;
                     }
 
