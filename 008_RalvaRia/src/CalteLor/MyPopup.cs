@@ -33,9 +33,10 @@ namespace RalvaRia.CalteLor
         {
             try
             {
-                CefSharp.WinForms.ChromiumWebBrowser source = e.NewFocus as CefSharp.WinForms.ChromiumWebBrowser;
+                System.Windows.Media.Visual focused = e.NewFocus as System.Windows.Media.Visual;
+                System.Windows.Interop.HwndSource source = focused == null ? null : PresentationSource.FromVisual(focused) as System.Windows.Interop.HwndSource;
 
-                // If the newly focused element is a browser,
+                // If the newly focused element is hosted in a window,
                 // activate its window
                 if (source != null)
                 {
