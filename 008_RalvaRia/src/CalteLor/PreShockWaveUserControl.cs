@@ -190,7 +190,7 @@ namespace RalvaRia.CalteLor
                 string functionName = root.Attributes["functioname"].Value;
                 if (functionName.CompareTo("setWidth") == 0)//设置的是宽度
                 {
-                    root = xmlDoc.SelectSingleNode("string");
+                    root = xmlDoc.SelectSingleNode("//string");
                     // A value that is not a whole number makes Int32.Parse throw before any field
                     // or size changes.
                     this.swfWidth = Int32.Parse(root.InnerText);
@@ -199,7 +199,7 @@ namespace RalvaRia.CalteLor
                 }
                 else if (functionName.CompareTo("setHight") == 0)//设置的是高度
                 {
-                    root = xmlDoc.SelectSingleNode("string");
+                    root = xmlDoc.SelectSingleNode("//string");
                     this.swfHeight = Int32.Parse(root.InnerText);
                     this.Height = this.swfHeight;
                     // The same 40 extra as in SetMovie keeps the window taller than the movie.
@@ -249,7 +249,7 @@ namespace RalvaRia.CalteLor
             {
                 string extendStr = "";
                 if (typeStr.Equals("resource"))
-                    extendStr = "<extendParmer xml:space=\"preserve\"></extendParmer>";
+                    extendStr = "<resourceid></resourceid><extendParmer xml:space=\"preserve\"></extendParmer>";
                 else
                     extendStr = "<extendParmer xml:space=\"preserve\"></extendParmer>";
                 System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
