@@ -188,7 +188,7 @@ namespace RalvaRia.CalteLor
                 string functionName = root.Attributes["functioname"].Value;
                 if (functionName.CompareTo("setWidth") == 0)//设置的是宽度
                 {
-                    root = xmlDoc.SelectSingleNode("string");
+                    root = xmlDoc.SelectSingleNode("//string");
                     // A non-numeric value throws here, so swfWidth and both sizes stay as they
                     // were.
                     this.swfWidth = Int32.Parse(root.InnerText);
@@ -197,7 +197,7 @@ namespace RalvaRia.CalteLor
                 }
                 else if (functionName.CompareTo("setHight") == 0)//设置的是高度
                 {
-                    root = xmlDoc.SelectSingleNode("string");
+                    root = xmlDoc.SelectSingleNode("//string");
                     this.swfHeight = Int32.Parse(root.InnerText);
                     this.Height = this.swfHeight;
                     // The window stays 40 taller than the control, matching SetMovie.
@@ -247,7 +247,7 @@ namespace RalvaRia.CalteLor
             {
                 string extendStr =  "";
                 if (typeStr.Equals("resource"))
-                    extendStr = "<extendParmer xml:space=\"preserve\"></extendParmer>";
+                    extendStr = "<extendParmer xml:space=\"preserve\"></extendParmer><resourceid/>";
                 else
                     extendStr = "<extendParmer xml:space=\"preserve\"></extendParmer>";
                 System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
