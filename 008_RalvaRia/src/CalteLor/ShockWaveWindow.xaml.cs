@@ -163,14 +163,14 @@ namespace RalvaRia.CalteLor
                 // Path is optional and defaults to an empty string.
                 string resource_path = xnode.Attributes["Path"] != null ? xnode.Attributes["Path"].Value : "";
                 type_code = type_code.ToLower();
-                // The Obj, Data, Move and Size nodes are all looked up as document roots. If one
+                // The Data, Move and Size nodes are looked up as children of the Obj root. If one
                 // is missing, the access that follows throws, and the outer catch logs it.
-                xnode = xdoc.SelectSingleNode("Data");
+                xnode = xdoc.SelectSingleNode("Obj/Data");
                 string data_str = xnode.InnerText;
                 xdocVideoData.LoadXml(data_str);
-                xnode = xdoc.SelectSingleNode("Move");
+                xnode = xdoc.SelectSingleNode("Obj/Move");
                 string move = xnode.InnerText;
-                xnode = xdoc.SelectSingleNode("Size");
+                xnode = xdoc.SelectSingleNode("Obj/Size");
                 // Convert.ToInt32 throws on text that is not numeric. The outer catch logs it.
                 int width = Convert.ToInt32(xnode.Attributes["Width"].Value);
                 int height = Convert.ToInt32(xnode.Attributes["Height"].Value);
@@ -188,7 +188,7 @@ namespace RalvaRia.CalteLor
                 // Encoding.Default is the system ANSI code page, so characters it cannot represent
                 // do not survive the round trip through Base64.
                 string strfiledata = Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(data_str));
-                string resdata = "<ResTree id=\"" + strfiledata + "\" resize=\"true\" ext=\"" + ext + "\" playtype=\"" + strPlayValue + "\" filename=\"" + resource_name + ".html\" historyfilename=\"" + resource_name;
+                string resdata = "<ResTree id=\"" + strfiledata + "\" resize=\"true\" ext=\"" + ext + "\" playtype=\"" + strPlayValue + "\" filename=\"" + resource_name + ".html\" historyfilename=\"" + resource_name + "\" />";
                 // Every click gets its own new GUID folder under TEMP, so file names from earlier
                 // clicks never collide with this one.
                 string tmppathshock = Environment.GetEnvironmentVariable("TEMP") + "\\" + System.Guid.NewGuid().ToString();
