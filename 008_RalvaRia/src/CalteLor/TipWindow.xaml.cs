@@ -26,8 +26,16 @@ namespace RalvaRia.CalteLor
 
         private void SureButtonClick(object sender, RoutedEventArgs e)
         {
-            // Yes and confirm share this handler, so the caller cannot tell which was clicked; all
-            // three buttons close the same way.
+            // Yes and confirm share this handler, so the caller cannot tell which was clicked; only
+            // this button sets a positive dialog result.
+            try
+            {
+                this.DialogResult = true;
+            }
+            catch (System.InvalidOperationException)
+            {
+                // A window opened with Show() has no dialog result.
+            }
             this.Close();
             this.Dispose();
         }
