@@ -329,7 +329,7 @@ namespace RalvaRia
                 {
                     // A failed copy is only logged, and the assistant is still started with
                     // current.
-                    System.IO.File.Copy(fileurl, current);
+                    System.IO.File.Copy(fileud, current);
                 }
                 catch (Exception ex)
                 {
