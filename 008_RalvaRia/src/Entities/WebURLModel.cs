@@ -202,8 +202,8 @@ namespace RalvaRia.Entities
 
         public string StrBoradURL
         {
-            set { boradURL = value; }
-            get { return boradURL; }
+            set { strBoradURL = value; }
+            get { return strBoradURL; }
         }
         public WebURLModel()
         {
