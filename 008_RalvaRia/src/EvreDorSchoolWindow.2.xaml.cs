@@ -392,32 +392,32 @@ namespace RalvaRia
 
             if (uiObj.Tag.Equals(DSResource.DSLanguage.GetValue("top_min_name")))
             {
-                uiObj.Source = new BitmapImage(new Uri(@"/RalvaRia;component/Images/Res/Main/min_btn_click.png"));
+                uiObj.Source = new BitmapImage(new Uri(@"/RalvaRia;component/Images/Res/Main/min_btn_click.png", UriKind.Relative));
             }
             else if (uiObj.Tag.Equals(DSResource.DSLanguage.GetValue("top_max_name")))
             {
                 if (strStyle == DSResource.DSLanguage.GetValue("top_normal_style"))
                 {
-                    uiObj.Source = new BitmapImage(new Uri(@"/RalvaRia;component/Images/Res/Main/max_btn_click.png"));
+                    uiObj.Source = new BitmapImage(new Uri(@"/RalvaRia;component/Images/Res/Main/max_btn_click.png", UriKind.Relative));
                 }
                 else if (strStyle == DSResource.DSLanguage.GetValue("top_max_style"))
                 {
-                    uiObj.Source = new BitmapImage(new Uri(@"/RalvaRia;component/Images/Res/Main/recovery_btn_click.png"));
+                    uiObj.Source = new BitmapImage(new Uri(@"/RalvaRia;component/Images/Res/Main/recovery_btn_click.png", UriKind.Relative));
                 }
             }
             else if (uiObj.Tag.Equals(DSResource.DSLanguage.GetValue("top_close_name")))
             {
-                uiObj.Source = new BitmapImage(new Uri(@"/RalvaRia;component/Images/Res/Main/close_btn_click.png"));
+                uiObj.Source = new BitmapImage(new Uri(@"/RalvaRia;component/Images/Res/Main/close_btn_click.png", UriKind.Relative));
             }
             else
             {
                 if (uiObj.Tag.Equals(DSResource.DSLanguage.GetValue("top_set_name")))
                 {
-                    uiObj.Source = new BitmapImage(new Uri(@"/RalvaRia;component/Images/Res/Main/setting_btn_click.png"));
+                    uiObj.Source = new BitmapImage(new Uri(@"/RalvaRia;component/Images/Res/Main/setting_btn_click.png", UriKind.Relative));
                 }
                 else if (uiObj.Tag.Equals(DSResource.DSLanguage.GetValue("top_skin_name")))
                 {
-                    uiObj.Source = new BitmapImage(new Uri(@"/RalvaRia;component/Images/Res/Main/skin_btn_click.png"));
+                    uiObj.Source = new BitmapImage(new Uri(@"/RalvaRia;component/Images/Res/Main/skin_btn_click.png", UriKind.Relative));
                 }
             }
         }
