@@ -557,6 +557,7 @@ namespace RalvaRia
 						Directory.CreateDirectory(SystemConfigInfo.s_MaterialPath + StringTable.Get(76048) + text3);
 					}
 					File.Create(text4).Close();
+					string text8 = text4;
 					string text5 = Guid.NewGuid().ToString();
 					text4 = string.Concat(new string[]
 					{
@@ -574,7 +575,7 @@ namespace RalvaRia
 					}
 					try
 					{
-						File.Copy(text4, text6);
+						File.Copy(text8, text6);
 					}
 					catch (Exception ex)
 					{
