@@ -64,7 +64,14 @@ namespace RalvaRia
                 while (true)
                 {
                     // Receive blocks until a datagram arrives. The payload is read as UTF-8 text.
-                    string RecvStr1 = System.Text.Encoding.UTF8.GetString(uc.Receive(ref ipPoint));
+                    byte[] RecvBytes = uc.Receive(ref ipPoint);
+                    // Only datagrams from this computer are read: from its loopback or from an
+                    // address of its host name, where a second start and the lesson windows send.
+                    if (!IPAddress.IsLoopback(ipPoint.Address) && Array.IndexOf(Dns.GetHostAddresses(Dns.GetHostName()), ipPoint.Address) < 0)
+                    {
+                        continue;
+                    }
+                    string RecvStr1 = System.Text.Encoding.UTF8.GetString(RecvBytes);
                     InfoLog.write("receive : " + RecvStr1);
                     if (!String.IsNullOrEmpty(RecvStr1))
                     {
@@ -157,7 +164,7 @@ namespace RalvaRia
                             if (s_lock)
                             {
                                 InfoLog.write("lock");
-                                return;
+                                continue;
                             }
                             s_lock = true;
                             // Background priority lets pending input and rendering run before the
@@ -171,7 +178,7 @@ namespace RalvaRia
                             if (s_lock)
                             {
                                 InfoLog.write("lock");
-                                return;
+                                continue;
                             }
                             s_lock = true;
                             Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Threading.ThreadStart(delegate
@@ -183,7 +190,7 @@ namespace RalvaRia
                             if (s_lock)
                             {
                                 InfoLog.write("lock");
-                                return;
+                                continue;
                             }
                             s_lock = true;
                             Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Threading.ThreadStart(delegate
@@ -195,7 +202,7 @@ namespace RalvaRia
                             if (s_lock)
                             {
                                 InfoLog.write("lock");
-                                return;
+                                continue;
                             }
                             s_lock = true;
                             Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Threading.ThreadStart(delegate
@@ -207,7 +214,7 @@ namespace RalvaRia
                             if (s_lock)
                             {
                                 InfoLog.write("lock");
-                                return;
+                                continue;
                             }
                             s_lock = true;
                             Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Threading.ThreadStart(delegate
@@ -220,7 +227,7 @@ namespace RalvaRia
                             if (s_lock)
                             {
                                 InfoLog.write("lock");
-                                return;
+                                continue;
                             }
                             s_lock = true;
                             Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Threading.ThreadStart(delegate
@@ -232,7 +239,7 @@ namespace RalvaRia
                             if (s_lock)
                             {
                                 InfoLog.write("lock");
-                                return;
+                                continue;
                             }
                             s_lock = true;
                             Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Threading.ThreadStart(delegate
@@ -244,7 +251,7 @@ namespace RalvaRia
                             if (s_lock)
                             {
                                 InfoLog.write("lock");
-                                return;
+                                continue;
                             }
                             s_lock = true;
                             Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Threading.ThreadStart(delegate
