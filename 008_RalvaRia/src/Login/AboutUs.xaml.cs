@@ -163,9 +163,10 @@ namespace RalvaRia.Login
                     return;
                 }
 
-                // This expects an object whose "data" is an array of objects that each have
-                // "content" and "date". Any other shape throws and is only logged.
-                JArray jsons = (JArray)((JObject)JsonConvert.DeserializeObject(SYS.s_strBuildLog))["data"];
+                // This accepts an object whose "data" is an array of objects, or a single such
+                // object; each has "content" and "date". Any other shape throws and is only logged.
+                JObject root = (JObject)JsonConvert.DeserializeObject(SYS.s_strBuildLog);
+                JArray jsons = root["data"] as JArray ?? new JArray(root);
                 string log = "";
                 foreach (JObject js in jsons)
                 {
