@@ -97,7 +97,7 @@ namespace RalvaRia.Login
                         if (nIndex == nodeSeq.Count - 1)
                         {
                             bisSame = true;
-                            subNode.SetAttribute("PassWord", DesCodec.m_desCodec.DESEnCode(pwd, DesCodec.m_desCodec.DES_Key));
+                            subNode.SetAttribute("PassWord", rememberPwd ? DesCodec.m_desCodec.DESEnCode(pwd, DesCodec.m_desCodec.DES_Key) : "");
                             if (!isQRlogin)
                             {
                                 subNode.SetAttribute("RemeberPwd", rememberPwd ? "TRUE" : "FALSE");
@@ -124,7 +124,7 @@ namespace RalvaRia.Login
                 {
                     XmlElement subElement = doc.CreateElement("Login");
                     subElement.SetAttribute("LoginName", username);
-                    subElement.SetAttribute("PassWord", DesCodec.m_desCodec.DESEnCode(pwd, DesCodec.m_desCodec.DES_Key));
+                    subElement.SetAttribute("PassWord", rememberPwd ? DesCodec.m_desCodec.DESEnCode(pwd, DesCodec.m_desCodec.DES_Key) : "");
                     subElement.SetAttribute("RemeberPwd", rememberPwd ? "TRUE" : "FALSE");
                     subElement.SetAttribute("AutoLogin", autoLogin ? "TRUE" : "FALSE");
                     subElement.SetAttribute("IsYuAccountLogin", m_isYuAccountLogin ? "TRUE" : "FALSE");
