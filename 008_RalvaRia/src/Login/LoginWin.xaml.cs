@@ -584,10 +584,12 @@ namespace RalvaRia.Login
 
                 if (GetUserInfo())
                 {
-                    // Only identity "3" may continue; any other identity returns here without
-                    // clearing m_bLogining or calling SetLoginingState(false).
+                    // Only identity "3" may continue; any other identity clears m_bLogining,
+                    // calls SetLoginingState(false) and returns here.
                     if (UserInfo.s_identity_id != "3")
                     {
+                        m_bLogining = false;
+                        SetLoginingState(false);
                         this.Dispatcher.Invoke(new Action(() =>
                         {
                             RunIsTeachering();
@@ -645,8 +647,8 @@ namespace RalvaRia.Login
                 // and only that key is read back.
                 para.Content = new Newtonsoft.Json.Linq.JArray(arraycontent).ToString();
                 string resContent2 = WebUtil.HttpWebRequestAPI(para);
-                // A non-empty Errormsg leaves res at its initial true, so a transport error here
-                // is reported as success and the login continues without a refreshed URL map.
+                // A non-empty Errormsg sets res to false, so a transport error here is reported
+                // as a failure and the login stops.
                 if (para.Errormsg.Trim().Equals(""))
                 {
                     Newtonsoft.Json.Linq.JObject ret = Newtonsoft.Json.Linq.JObject.Parse(resContent2);
@@ -671,6 +673,11 @@ namespace RalvaRia.Login
                         InfoLog.write("获取配置信息返回失败:" + result);
                         res = false;
                     }
+                }
+                else
+                {
+                    InfoLog.write("获取配置信息返回失败:" + para.Errormsg);
+                    res = false;
                 }
             }
             catch (System.Exception error)
