@@ -195,14 +195,23 @@ namespace RalvaRia.Login
 
                         string strjson = "";
                         // Each package folder must hold ReceiveMessage.json with CourseName and
-                        // CourseID. If one is missing or unparsable, the exception stops the loop
-                        // before BLPackage is refilled, and the list stays empty after the Clear
-                        // above.
-                        StaticFunctionHelper.ReadTxtFile(tempfullname + "\\ReceiveMessage.json", ref strjson);
+                        // CourseID. If one is missing or unparsable, that package is skipped and
+                        // the remaining packages are still listed.
+                        string strCourseName;
+                        string strCourseID;
+                        try
+                        {
+                            StaticFunctionHelper.ReadTxtFile(tempfullname + "\\ReceiveMessage.json", ref strjson);
 
-                        Newtonsoft.Json.Linq.JObject json = Newtonsoft.Json.Linq.JObject.Parse(strjson);
-                        string strCourseName = json["CourseName"].ToString();
-                        string strCourseID = json["CourseID"].ToString();
+                            Newtonsoft.Json.Linq.JObject json = Newtonsoft.Json.Linq.JObject.Parse(strjson);
+                            strCourseName = json["CourseName"].ToString();
+                            strCourseID = json["CourseID"].ToString();
+                        }
+                        catch (Exception ee)
+                        {
+                            InfoLog.write("OfflineImportResources Tc_OnCheckBoxChanged :" + ee.Message + "\r\n" + ee.StackTrace, true);
+                            continue;
+                        }
 
                         PackageUserControl pc = new PackageUserControl();
                         pc.strPackageName = strCourseName;
