@@ -126,7 +126,8 @@ namespace RalvaRia.Login
                                                                             "outer_prococol",
                                                                             "outer_ip",
                                                                             "outer_port",
-                                                                            "ishbcloud"
+                                                                            "ishbcloud",
+                                                                            "iscloud"
                                                                         }
                                                           , new string[]
                                                                         {
@@ -135,7 +136,9 @@ namespace RalvaRia.Login
                                                                             innet_serverObj.loginport,
                                                                             outnet_serverObj.protocol,
                                                                             outnet_serverObj.loginip,
-                                                                            outnet_serverObj.loginport,""
+                                                                            outnet_serverObj.loginport,
+                                                                            outnetIP.ToLower(),
+                                                                            innetIP.ToLower()
                                                                         });
 
                     // Only the aliyun button turns on cloud mode. The juyuyun and juxiaoban
