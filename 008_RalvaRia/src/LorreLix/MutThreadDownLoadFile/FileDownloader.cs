@@ -395,7 +395,7 @@ namespace LorreLix.MutThreadDownLoadFile
                                 // when the download started and then reads its current length from
                                 // the checkpoint file, so it continues where the failed thread
                                 // stopped.
-                                threads[i] = new DownloadThread(this, downloadUrl, saveFile, block, data[(i + 1)], (i + 1),"");
+                                threads[i] = new DownloadThread(this, downloadUrl, saveFile, block, data[(i + 1)], (i + 1), Cookiemsg);
                                 threads[i].cfgFile = cfgFile.Trim();
                                 threads[i].SetDownLengthFromCFGFile();
                                 threads[i].thread_block = tempblock;//更改线程下载的块大小 2017.01.12
@@ -426,6 +426,8 @@ namespace LorreLix.MutThreadDownLoadFile
             {
               if (threads[i] != null)
                 downSize += threads[i].downLength;
+              else
+                downSize += ((threads.Length == (i + 1)) && threads.Length >= 2) ? fileSize - (block * i) : block;
 
             }
           }
