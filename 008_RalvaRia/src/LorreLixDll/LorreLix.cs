@@ -114,6 +114,7 @@ namespace LorreLixDll
                         RalvaRia.ObteRix.InfoLog.write("其他线程:" + iuii, true);
                         myinfo.data.Clear();
                     }
+                    _LTask.Add(myinfo);
                     iWorkItemsGroup.QueueWorkItem(_DWorkItemCallback, myinfo);
                 }
             }
@@ -134,6 +135,7 @@ namespace LorreLixDll
             {
                 lock (_oLock)
                 {
+                    _LTask.Add(loader);
                     iWorkItemsGroup.QueueWorkItem(_DWorkItemCallback, loader);
                 }
             }
@@ -168,6 +170,7 @@ namespace LorreLixDll
                         RalvaRia.ObteRix.InfoLog.write("其他线程:" + iuii, true);
                         myinfo.data.Clear();
                     }
+                    _LTask.Add(myinfo);
                     iWorkItemsGroup.QueueWorkItem(_DWorkItemCallback, myinfo);
                 }
             }
@@ -240,7 +243,7 @@ namespace LorreLixDll
                     int speade = (int)((ii.downloadSize * 1.0 / ii.getFileSize() * 1.0) * 100);
                     // Speed counts only bytes fetched since PreSize; 307200 new bytes over 10 s
                     // gives 30 KB/S.
-                    resultstr = "已下载" + string.Format("{0}%，下载速度{1}KB/S，{2}", "", speade, (int)((ii.downloadSize * 1.0 - ii.PreSize) / 1024 * 1.0 / ts3.TotalSeconds), "");
+                    resultstr = "已下载" + string.Format("{0}%，下载速度{1}KB/S，{2}", speade, (int)((ii.downloadSize * 1.0 - ii.PreSize) / 1024 * 1.0 / ts3.TotalSeconds), "");
                     resultstr = resultstr + "</br>";
                     RalvaRia.ObteRix.InfoLog.write(
                         string.Format("文件大小:{0} 已下载大小:{1} 已下载时间:{2} 下载速度:{3} 之前下载的大小:{4}"
