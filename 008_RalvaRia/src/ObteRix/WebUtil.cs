@@ -182,7 +182,7 @@ namespace RalvaRia.ObteRix
 
                 request.Proxy = null;
 
-                request.Headers.Add(HttpRequestHeader.AcceptEncoding, "gzip, deflate, br");
+                request.Headers.Add(HttpRequestHeader.AcceptEncoding, "gzip");
 
                 //设置请求的超时时间
                 request.Timeout = model.Outtimer;
