@@ -149,11 +149,11 @@ namespace RalvaRia.PelleMex.DSPLWindow
                 m_maxpath.Visibility = Visibility.Collapsed;
                 m_restorepath.Visibility = Visibility.Visible;
                 System.Windows.Forms.Screen screen = System.Windows.Forms.Screen.FromHandle(Handle);
-                this.Left = screen.WorkingArea.Left;
-                this.Top = screen.WorkingArea.Top;
-                this.Width = screen.WorkingArea.Width;
-                this.Height = screen.WorkingArea.Height;
-                this.MaxHeight = screen.WorkingArea.Height;
+                this.Left = screen.WorkingArea.Left / ObvoTor.StaticVariableEnum.s_scale;
+                this.Top = screen.WorkingArea.Top / ObvoTor.StaticVariableEnum.s_scale;
+                this.Width = screen.WorkingArea.Width / ObvoTor.StaticVariableEnum.s_scale;
+                this.Height = screen.WorkingArea.Height / ObvoTor.StaticVariableEnum.s_scale;
+                this.MaxHeight = screen.WorkingArea.Height / ObvoTor.StaticVariableEnum.s_scale;
                 this.WindowState = System.Windows.WindowState.Maximized;
             }
             else if (this.WindowState == System.Windows.WindowState.Maximized)
@@ -198,11 +198,11 @@ namespace RalvaRia.PelleMex.DSPLWindow
                     m_maxpath.Visibility = Visibility.Collapsed;
                     m_restorepath.Visibility = Visibility.Visible;
                     System.Windows.Forms.Screen screen = System.Windows.Forms.Screen.FromHandle(Handle);
-                    this.Left = screen.WorkingArea.Left;
-                    this.Top = screen.WorkingArea.Top;
-                    this.Width = screen.WorkingArea.Width;
-                    this.Height = screen.WorkingArea.Height;
-                    this.MaxHeight = screen.WorkingArea.Height;
+                    this.Left = screen.WorkingArea.Left / ObvoTor.StaticVariableEnum.s_scale;
+                    this.Top = screen.WorkingArea.Top / ObvoTor.StaticVariableEnum.s_scale;
+                    this.Width = screen.WorkingArea.Width / ObvoTor.StaticVariableEnum.s_scale;
+                    this.Height = screen.WorkingArea.Height / ObvoTor.StaticVariableEnum.s_scale;
+                    this.MaxHeight = screen.WorkingArea.Height / ObvoTor.StaticVariableEnum.s_scale;
                     this.WindowState = System.Windows.WindowState.Maximized;
                 }
                 else if (this.WindowState == System.Windows.WindowState.Maximized)
@@ -258,27 +258,28 @@ namespace RalvaRia.PelleMex.DSPLWindow
                     if (this.state == System.Windows.WindowState.Maximized)
                     {
                         System.Windows.Forms.Screen screen = System.Windows.Forms.Screen.FromHandle(Handle);
-                        System.Windows.Point pt = System.Windows.Input.Mouse.GetPosition(e.Source as FrameworkElement);
+                        System.Windows.Point pt = System.Windows.Input.Mouse.GetPosition(this);
                         //双分屏模式用是windows分辨率的一半用
-                        int wla = screen.WorkingArea.Width;//一体机实际分辨率
+                        double wla = screen.WorkingArea.Width / ObvoTor.StaticVariableEnum.s_scale;//一体机实际分辨率
+                        double wlef = screen.WorkingArea.Left / ObvoTor.StaticVariableEnum.s_scale;
                         // This keeps the cursor at the same relative spot on the restored window.
                         // For example, pt.X 800 on a 1600-wide screen with a 1200-wide rcnormal
                         // gives wl 600, so Left becomes 200.
                         double wl = (pt.X / wla) * (rcnormal.Width);//鼠标按下位置和全屏宽度的比例乘上之前存储的窗口宽度         
                         if (pt.X > wl)
                         {
-                            this.Left = pt.X - wl;
+                            this.Left = wlef + pt.X - wl;
                         }
                         else
                         {
-                            this.Left = wl - pt.X;
+                            this.Left = wlef + wl - pt.X;
                         }
                         this.state = System.Windows.WindowState.Normal;
                         this.Width = rcnormal.Width;
                         this.Height = rcnormal.Height;
                         // The restored window is placed at the top edge so the title bar stays
                         // under the cursor.
-                        this.Top = 0;
+                        this.Top = screen.WorkingArea.Top / ObvoTor.StaticVariableEnum.s_scale;
                         m_maxpath.Visibility = Visibility.Visible;
                         m_restorepath.Visibility = Visibility.Collapsed;
                         this.WindowState = System.Windows.WindowState.Normal;
