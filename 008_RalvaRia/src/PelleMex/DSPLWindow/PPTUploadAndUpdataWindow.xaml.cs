@@ -264,9 +264,12 @@ namespace RalvaRia.PelleMex.DSPLWindow
                 if (!string.IsNullOrEmpty(errorMessage))
                 {
                     InfoLog.write("PPT上传失败Ppt : " + errorMessage, true);
-                    StaticFunctionHelper.MyMessageBox("PPT上传失败Ppt: " + errorMessage, this);
-                    //说明上传失败
-                    this.Close();
+                    this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Threading.ThreadStart(() =>
+                    {
+                        StaticFunctionHelper.MyMessageBox("PPT上传失败Ppt: " + errorMessage, this);
+                        //说明上传失败
+                        this.Close();
+                    }));
                 }
                 else
                 {
