@@ -61,6 +61,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
         private string strResID;
         private string pngData;
         private string urlData;
+        private readonly object pptOpenLock = new object();
         public SubjectToolEditWindow()
         {
             _width = 1200;
@@ -339,7 +340,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                 // the flag again after StartDown returns.
                 if (Convert.ToInt16(msg.size) == 100)
                 {
-                    lock ((object)bPPTOpen)
+                    lock (pptOpenLock)
                     {
                         if (!bPPTOpen)
                         {
@@ -566,12 +567,11 @@ namespace RalvaRia.PelleMex.DSPLWindow
                 var responseMessage = string.Empty;
                 WindowsFormsUpload.Interfaces.SignatureReturn returnResult = null;
                 string Cookie = "";
-                string url = "http://{0}/Communication_DS/GetSignatureInfo.ashx";
-                // The server address is left as a {0} placeholder here. The JSON array is built
-                // inline, and its closing bracket is cut off by the Substring before
-                // LastRequestTime is appended.
-                url = url + "?signatureDetailInfos=[{{\"FileName\":\"" + string.Format("{0}\",\"OssKey\":\"{1}", tempResult.FileName, tempResult.OssKey) + "\"}]";
-                url = url.Substring(0, url.Length - 1) + "&LastRequestTime=0";
+                string url = SystemConfigInfo.s_server + "/Communication_DS/GetSignatureInfo.ashx";
+                // The server address is taken from the configured server. The JSON array is built
+                // inline, and LastRequestTime is appended after it.
+                url = url + "?signatureDetailInfos=[{\"FileName\":\"" + string.Format("{0}\",\"OssKey\":\"{1}", tempResult.FileName, tempResult.OssKey) + "\"}]";
+                url = url + "&LastRequestTime=0";
                 if (WebUtil.get_assign(url, ref responseMessage, ref Cookie, true, false) != 3)
                 {
                     InfoLog.write("GetSignatureInfo : Failed -----> ", true);
@@ -646,6 +646,15 @@ namespace RalvaRia.PelleMex.DSPLWindow
                        {
                            string errMsg=string.Empty;
                            string strResID = InsertRes(total, ref errMsg);
+                           if (string.IsNullOrEmpty(strResID))
+                           {
+                               if (processring != null)
+                               {
+                                   processring.IsActive = false;
+                               }
+                               DSUtil.StaticFunctionHelper.MyMessageBox(errMsg, this);
+                               return;
+                           }
                            // All PowerPoint work in this block is wrapped in its own try. A
                            // failure while picking the slide is only logged, and the picture
                            // insert below still runs with sps possibly null.
@@ -713,18 +722,21 @@ namespace RalvaRia.PelleMex.DSPLWindow
                                        slidespptss.Select();
                                    }
                                    sps = slidespptss.Shapes;
-                                   // The same front-of-collection deletion runs on the current
-                                   // slide. A shape such as a picture or placeholder at index 1 is
-                                   // removed, and deletion continues until a primitive shape is
-                                   // found first.
-                                   while (sps.Count > 0)
+                                   // On the current slide only empty text placeholders are
+                                   // removed, walking down from the highest index as AddinToolAPI
+                                   // does.
+                                   for (int i = slidespptss.Shapes.Count; i > 0; i--)
                                    {
-                                       Shape shape = slidespptss.Shapes[1];
+                                       Shape shape = slidespptss.Shapes[i];
                                        if (shape.AutoShapeType != MsoAutoShapeType.msoShapeNotPrimitive)
                                        {
                                            break;
                                        }
-                                       shape.Delete();
+                                       if (shape.HasTextFrame == MsoTriState.msoTrue)
+                                       {
+                                           if (shape.TextFrame.HasText == MsoTriState.msoFalse)
+                                               shape.Delete();
+                                       }
                                    }
 
                                }
@@ -878,7 +890,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
             sbBuilder.Append("<createUserGradelineID>" + "" + "</createUserGradelineID>");
             sbBuilder.Append("<createUserSubjectID>" + "" + "</createUserSubjectID>");
             sbBuilder.Append("<editorFlag>" + string.Empty + "</editorFlag>");
-            sbBuilder.Append("<fileSaveEnd>");
+            sbBuilder.Append("</fileSave>");
             string xmlStr = sbBuilder.ToString();
             #endregion
             sbBuilder.Clear();
