@@ -184,8 +184,8 @@ namespace RalvaRia.PelleMex.DSPLWindow
                 string totalxml = "{\"Respath\":\"" + strpath
                     + "\",\"Restype\":\"" + strHtmlAndFlv
                     + "\",\"Renamevalue\":" + value
-                    + "" + "\",\"Resname\":\"" + resource_name
-                    + "\",\"strSRC\":\"" +resource_name ;
+                    + "" + ",\"Resname\":\"" + resource_name
+                    + "\",\"strSRC\":\"" +resource_name + "\"}";
 
                 // A fresh GUID directory under %tmp% is used for each call, so an existing file
                 // here can only be a GUID collision.
@@ -359,6 +359,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                     // by DoUpload before each upload.
                     if (value == 100 && !bFinsh)
                     {
+                        bFinsh = true;
                         string errMsg = string.Empty;
                         // An empty ID means registering the resource failed. The message is shown,
                         // and nothing is inserted into the slide.
