@@ -149,7 +149,7 @@ namespace RalvaRia.PelleMex.DSPreLessonAssistant
         {
             string customstr = StaticFunctionHelper.strTobase64(StaticFunctionHelper.ObjectToJson(new RalvaRia.CalteLor.DsCommModel.JsUploadModel()
             {
-                Resourcename = SDEKPath.Substring(SDEKPath.LastIndexOf("\\")),
+                Resourcename = SDEKPath.Substring(SDEKPath.LastIndexOf("\\") + 1),
                 Localfilepath = SDEKPath
             }));
             string type = EDITDESK;
