@@ -226,6 +226,7 @@ namespace RalvaRia.PelleMex.DSPreLessonAssistant
                     bool find = false;
                     // Scans newest first and removes the first match, so each request gets at most
                     // one reply. A second reply with the same GUID falls through to MessagePoster.
+                    lock (DsUdpData.m_already_send_msgs)
                     for (int i = DsUdpData.m_already_send_msgs.Count - 1; i > -1; i--)
                     {
                         DsUdpData.DSMSG send_msg = DsUdpData.m_already_send_msgs[i];
@@ -348,6 +349,7 @@ namespace RalvaRia.PelleMex.DSPreLessonAssistant
             }
             catch (Exception ex)
             {
+                m_bRunning = false;
                 InfoLog.write("[DsUdpSend][StartSendMessage]Exception" + ex.Message + ex.StackTrace, true);
             }
         }
