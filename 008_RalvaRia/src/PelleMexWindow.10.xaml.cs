@@ -192,9 +192,8 @@ namespace RalvaRia
                 //创建临时目录
                 if (System.IO.Directory.Exists(temppath))
                 {
-                    // Directory.Delete without recursion throws if dstemp holds any file, and the
-                    // outer catch then ends the whole download.
-                    System.IO.Directory.Delete(temppath);
+                    // dstemp is removed with all of its contents before the new run.
+                    System.IO.Directory.Delete(temppath, true);
                     DSUtil.InfoLog.write("清除临时文件：" + temppath, true);
                 }
                 DSUtil.StaticFunctionHelper.CompressString2File(sourceFile, temppath);
@@ -354,12 +353,12 @@ namespace RalvaRia
                 string temppath = System.Environment.GetEnvironmentVariable("TMP") + "\\dstemp";
                 string sourceFile = savefile + "\\" + msg.strfilename;
 
-                // If the lookup fails, or the download returns -1, only an alert is shown;
-                // sourceFile keeps its default value, and the pack-and-capture steps below still
-                // run.
+                // If the lookup fails, or the download returns -1, an alert is shown and the
+                // pack-and-capture steps below are skipped.
                 if (!serilist.success)
                 {
                     new SyreMex.Windows.DsAlertWindow("提示", "您选择的课件不存在，请重新选择课件！", "确认").ShowDialog();
+                    return;
                 }
                 else
                 {
@@ -399,13 +398,13 @@ namespace RalvaRia
                     {
                        
                         del_flag = true;
-                        // Here s is already a full %TMP% path, yet it is appended after the file
-                        // name.
-                        sourceFile = savefile + "\\" + msg.strfilename + "\\" + s;
+                        // Here s is already a full %TMP% path to the downloaded video.
+                        sourceFile = s;
                     }
                     else
                     {
                         new SyreMex.Windows.DsAlertWindow("提示", "课件获取错误,请重新获取！", "确认").ShowDialog();
+                        return;
                     }
                 }
 
@@ -413,7 +412,7 @@ namespace RalvaRia
                 //创建临时目录
                 if (System.IO.Directory.Exists(temppath))
                 {
-                    System.IO.Directory.Delete(temppath);
+                    System.IO.Directory.Delete(temppath, true);
                     DSUtil.InfoLog.write("清除临时文件：" + temppath, true);
                 }
                 DSUtil.StaticFunctionHelper.CompressString2File(sourceFile, temppath);
