@@ -198,6 +198,8 @@ namespace RalvaRia
                                                 }
                                                 catch (Exception ee)
                                                 {
+                                                    InfoLog.write(("保存PPT时出现异常:") + ee.Message);
+                                                    continue;
                                                 }
                                             }
                                         }
@@ -361,7 +363,8 @@ namespace RalvaRia
                                     }
                                     catch (Exception ee)
                                     {
-
+                                        InfoLog.write(("保存PPT时出现异常:") + ee.Message);
+                                        return;
                                     }
                                     break;
                                 case CloseStates.NO: break;
@@ -436,7 +439,8 @@ namespace RalvaRia
                                     }
                                     catch (Exception ee)
                                     {
-
+                                        InfoLog.write(("保存PPT时出现异常:") + ee.Message);
+                                        return;
                                     }
                                     break;
                                 case CloseStates.NO: break;
@@ -451,7 +455,8 @@ namespace RalvaRia
                     else if (type == CloseType.ALL)//所有
                     {
                         // Closing all works on a snapshot array for the same reason as above. Each
-                        // control has its own try, so a failure on one does not stop the rest.
+                        // control has its own try, so a failure on one does not stop the rest; a
+                        // failed save ends the close and the window stays open.
                         UserControl[] ALL_uc = new UserControl[tab.list_Control.Count];
                         tab.list_Control.CopyTo(ALL_uc);
                         foreach (UserControl _uc in ALL_uc)
@@ -519,7 +524,8 @@ namespace RalvaRia
                                                 }
                                                 catch (Exception ee)
                                                 {
-
+                                                    InfoLog.write(("保存PPT时出现异常:") + ee.Message);
+                                                    return;
                                                 }
                                         }
                                         try
