@@ -141,7 +141,7 @@ namespace RalvaRia
                                                 // RecordSaved comes before the dialog and
                                                 // RecoverSaved comes after a successful SaveAs. If
                                                 // the user cancels the dialog or SaveAs throws,
-                                                // RecoverSaved is never reached.
+                                                // RecoverSaved is also called and the close is cancelled.
                                                 tab.RecordSaved();
                                             }
 
@@ -192,9 +192,19 @@ namespace RalvaRia
                                                     tab.RecoverSaved();
                                                 }
                                             }
+                                            else
+                                            {
+                                                try { if (tab != null) { tab.RecoverSaved(); } } catch { }
+                                                e.Cancel = true;
+                                                return;
+                                            }
                                         }
-                                        catch (Exception)
+                                        catch (Exception ex)
                                         {
+                                            InfoLog.write("保存文件出现异常：" + ex.Message, true);
+                                            try { if (tab != null) { tab.RecoverSaved(); } } catch { }
+                                            e.Cancel = true;
+                                            return;
                                         }
                                     }
                                     else if (closeStates != CloseStates.NO)
@@ -253,11 +263,13 @@ namespace RalvaRia
                     InfoLog.write("窗口关闭流程--使用取消按钮--结束", true);
                 }
 
+                uint ppt_pid = 0;
                 try
                 {
                     if (tab != null)
                     {
                         PowerPoint.Application app = tab.pptApp;
+                        GetPptWindowProcessId((IntPtr)app.HWND, out ppt_pid);
                     }
                 }
                 catch
@@ -416,7 +428,7 @@ namespace RalvaRia
                             Process[] Objprocess = Process.GetProcesses();
                             for (int n = 0; n < Objprocess.Length; n++)
                             {
-                                if (Objprocess[n].ProcessName.ToLower().Contains("powerpnt"))
+                                if (Objprocess[n].ProcessName.ToLower().Contains("powerpnt") && Objprocess[n].Id == (int)ppt_pid)
                                 {
                                     InfoLog.write("关闭ppt进程", true);
 
@@ -457,6 +469,9 @@ namespace RalvaRia
 
         #endregion
 
+        [DllImport("user32.dll", EntryPoint = "GetWindowThreadProcessId")]
+        private static extern uint GetPptWindowProcessId(IntPtr hWnd, out uint processId);
+
         /// <summary>
         /// 退出app--
         /// </summary>
@@ -468,6 +483,15 @@ namespace RalvaRia
             Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(delegate ()
             {
                 InfoLog.write("主app监听关闭ppt后退出", true);
+
+                uint ppt_pid = 0;
+                try
+                {
+                    GetPptWindowProcessId((IntPtr)tab.pptApp.HWND, out ppt_pid);
+                }
+                catch
+                {
+                }
 
                 try
                 {
@@ -516,12 +540,12 @@ namespace RalvaRia
 
                 InfoLog.write("主app监听关闭ppt后退出--退出成功", true);
 
-                // Kills every process whose name contains "powerpnt", with no break, whether or
-                // not it belongs to this window.
+                // Kills the "powerpnt" process that owns this window's PowerPoint window, when its
+                // id was found.
                 System.Diagnostics.Process[] Objprocess = System.Diagnostics.Process.GetProcesses();
                 for (int n = 0; n < Objprocess.Length; n++)
                 {
-                    if (Objprocess[n].ProcessName.ToLower().Contains("powerpnt"))
+                    if (Objprocess[n].ProcessName.ToLower().Contains("powerpnt") && Objprocess[n].Id == (int)ppt_pid)
                     {
                         InfoLog.write("关闭ppt进程，进程名为：" + Objprocess[n].ProcessName, true);
 
@@ -853,7 +877,7 @@ namespace RalvaRia
                 string cur_file_name = cur_control.Pres.Name;
 
                 // Same three-way handling as on window close. An already-saved file closes
-                // directly, Save or NO closes after the prompt, and any other prompt result
+                // directly, NO or a completed Save closes after the prompt, and any other result
                 // returns and keeps the tab.
                 if (cur_control.Pres.Saved == MsoTriState.msoTrue)
                 {
@@ -934,9 +958,23 @@ namespace RalvaRia
                                     tab.RecoverSaved();
                                 }
                             }
+                            else
+                            {
+                                if (tab != null)
+                                {
+                                    tab.RecoverSaved();
+                                }
+                                return;
+                            }
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            InfoLog.write("PelleMex--保存文件出现异常：" + ex.Message, true);
+                            if (tab != null)
+                            {
+                                tab.RecoverSaved();
+                            }
+                            return;
                         }
 
                         tab.ParsingMessage("Message_Type_Close_Button", _guid.ToString(),
