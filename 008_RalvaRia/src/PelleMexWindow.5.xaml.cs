@@ -328,6 +328,7 @@ namespace RalvaRia
                         this.StateChanged -= Window_StateChanged;
                         this.WindowState = WindowState.Normal;
                         this.StateChanged += Window_StateChanged;
+                        UpdateLayout();
                         MoveWindow(set_handle, (int)((set_win.M_Frame.ActualWidth * StaticVariableEnum.s_scale) - (110) * (StaticVariableEnum.s_scale)), (int)((210) * (StaticVariableEnum.s_scale)), (int)((80) * (StaticVariableEnum.s_scale)), (int)((40) * (StaticVariableEnum.s_scale)), true);
                         if (Win32APIS.IsWindowVisible(set_handle))
                         {
