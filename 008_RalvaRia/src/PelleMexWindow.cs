@@ -447,8 +447,8 @@ namespace RalvaRia
 				try
 				{
 					// An empty presentation stops the class from starting. If reading Slides.Count
-					// throws, the error is only logged and the flow goes on to open the class
-					// window.
+					// throws, e.g. the current tab holds no presentation, the same alert is shown
+					// and no class is started.
 					if (pPTUserControl.Pres.Slides.Count == 0)
 					{
 						DsAlertWindow dsAlertWindow = new DsAlertWindow("提示", "当前课件没有可以显示的幻灯片", "确闻");
@@ -459,6 +459,8 @@ namespace RalvaRia
 				catch (Exception ex)
 				{
 					RalvaRia.ObteRix.InfoLog.write("SlidesCount_Error:" + ex.Message, true);
+					new DsAlertWindow("提示", "当前课件没有可以显示的幻灯片", "确闻").ShowDialog();
+					return;
 				}
 				teach_mainwindow = new RalvaRia.SyreMex.Windows.TeachingMainWindows();
 				// m_bShowSelectClassWindow is true only while a class-selection dialog is open. A
@@ -518,6 +520,11 @@ namespace RalvaRia
 							RalvaRia.ObteRix.InfoLog.write("Openslideshow_Error1:" + ex.Message, true);
 							DsAlertWindow dsAlertWindow = new DsAlertWindow("提示", "当前课件没有可以显示的幻灯片", "确闻");
 							dsAlertWindow.ShowDialog();
+							if (tab != null)
+							{
+								tab.RecoverSaved();
+							}
+							return;
 						}
 					}
 					else if (button.Tag.Equals("cur_end"))
@@ -551,6 +558,11 @@ namespace RalvaRia
 							RalvaRia.ObteRix.InfoLog.write("Openslideshow_Error1:" + ex.Message, true);
 							DsAlertWindow dsAlertWindow = new DsAlertWindow("提示", "当前课件没有可以显示的幻灯片", "确闻");
 							dsAlertWindow.ShowDialog();
+							if (tab != null)
+							{
+								tab.RecoverSaved();
+							}
+							return;
 						}
 					}
 					if (tab != null)
