@@ -404,10 +404,10 @@ uint lParam); // second message parameter
                     }
                 }
                 if (pptCount == 1) {
-                    // With a single presentation only the current control is checked. If the
-                    // current control is not a PPTUserControl, nothing is prompted or marked for
-                    // that presentation.
-                    PPTUserControl pptC = tab.cur_control as PPTUserControl;
+                    // With a single presentation the current control is checked first. If the
+                    // current control is not a PPTUserControl, the one presentation in the list is
+                    // used instead.
+                    PPTUserControl pptC = tab.cur_control as PPTUserControl ?? tab.list_Control.OfType<PPTUserControl>().FirstOrDefault();
 
                     if (pptC != null) {
                         string ss = tab.pptApp.Name;
@@ -424,9 +424,9 @@ uint lParam); // second message parameter
                             }
 
                             // The single-presentation path identifies the document to the tab host
-                            // by the Tag of _cur_btn, while the multi-presentation path uses each
-                            // control's Guid.
-                            tab.ParsingMessage("document_unmodifiabled", (_cur_btn).Tag.ToString(), "", true);
+                            // by the Tag of _cur_btn when it is the current control, and otherwise
+                            // by its Guid, as the multi-presentation path does.
+                            tab.ParsingMessage("document_unmodifiabled", (pptC == tab.cur_control ? (_cur_btn).Tag.ToString() : pptC.Guid.ToString()), "", true);
                         } else {
                             // When the window is hidden no dialog is shown, but the presentation
                             // is still marked saved and reported below, so unsaved changes are
@@ -490,7 +490,9 @@ uint lParam); // second message parameter
                                                 tab.RecoverSaved();
                                             }
                                         }
-                                    } catch (Exception) {
+                                    } catch (Exception ex) {
+                                        InfoLog.write("课件另存为失败：" + ex.Message);
+                                        System.Windows.MessageBox.Show("课件保存失败：" + ex.Message);
                                     }
                                 }
                             }
@@ -505,7 +507,7 @@ uint lParam); // second message parameter
                             }
                             // The tab host is told the document is no longer modifiable only after
                             // the Saved flag is set.
-                            tab.ParsingMessage("document_unmodifiabled", (_cur_btn).Tag.ToString(), "", true);
+                            tab.ParsingMessage("document_unmodifiabled", (pptC == tab.cur_control ? (_cur_btn).Tag.ToString() : pptC.Guid.ToString()), "", true);
                         }
                         #endregion
                     }
@@ -597,7 +599,9 @@ uint lParam); // second message parameter
                                                         tab.RecoverSaved();
                                                     }
                                                 }
-                                            } catch (Exception) {
+                                            } catch (Exception ex) {
+                                                InfoLog.write("课件另存为失败：" + ex.Message);
+                                                System.Windows.MessageBox.Show("课件保存失败：" + ex.Message);
                                             }
                                         }
                                     }
