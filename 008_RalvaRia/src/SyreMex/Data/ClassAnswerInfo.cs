@@ -50,7 +50,7 @@ namespace RalvaRia.SyreMex.Data
             }
             // The result is right answers as a percentage of rows whose Stu_End_Time is not "0":
             // 12 right over 20 such rows gives 60.0.
-            return Math.Round(ok * 100.0 / mark, 3);
+            return mark == 0 ? 0 : Math.Round(ok * 100.0 / mark, 3);
         }
 
         internal static double Max_Score(List<StuAnswerInfos> Stu_List, Dictionary<int, string> correctAns)
@@ -70,7 +70,7 @@ namespace RalvaRia.SyreMex.Data
             {
                 DSUtil.InfoLog.write("班牌在线批阅最高分：" + ex.Message, true);
             }
-            return Math.Round(datalist.Max(), 3);
+            return datalist.Count == 0 ? 0 : Math.Round(datalist.Max(), 3);
         }
 
         internal static double Min_Score(List<StuAnswerInfos> Stu_List, Dictionary<int, string> correctAns)
@@ -110,7 +110,7 @@ namespace RalvaRia.SyreMex.Data
             // Rows with Dtys of 0 are left out of the divisor but not out of the count of right
             // answers.
             var chosenall = Stu_List.Where(t => t.Question_ID.Equals(ID) && !t.Dtys.Equals(0)).Count();
-            return Math.Round(((chosen) * 100.0) / (chosenall), 3);
+            return chosenall == 0 ? 0 : Math.Round(((chosen) * 100.0) / (chosenall), 3);
         }
 
         public static double ScoreRight_AcodPerson(List<StuAnswerInfos> Stu_List, Dictionary<int, string> CorrectAns, string Name, int PersonCount)
@@ -166,7 +166,7 @@ namespace RalvaRia.SyreMex.Data
 
         internal static double Max_Time(List<StuAnswerInfos> stu_List)
         {
-            return Math.Round(stu_List.Select(t => t.Dtys).Max(), 3);
+            return stu_List.Count == 0 ? 0 : Math.Round(stu_List.Select(t => t.Dtys).Max(), 3);
         }
     }
 }
