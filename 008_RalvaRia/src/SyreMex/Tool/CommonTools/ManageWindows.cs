@@ -984,30 +984,29 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
                         // below does not run while other status messages wait.
                         Monitor.Exit(locker);
 
-                        // Visibility is read from the background task; the refresh itself is
-                        // queued onto the window's dispatcher with BeginInvoke and runs later on
-                        // the UI thread.
-                        if (Visibility.Visible == m_staticmanagewindows.m_classmembershowwindow.Visibility)
+                        // Visibility is read inside the refresh, which is queued onto the
+                        // window's dispatcher with BeginInvoke and runs later on the UI thread.
+                        m_staticmanagewindows.m_classmembershowwindow.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            m_staticmanagewindows.m_classmembershowwindow.Dispatcher.BeginInvoke(new Action(() =>
+                            if (Visibility.Visible == m_staticmanagewindows.m_classmembershowwindow.Visibility)
                             {
                                 m_classmembershowwindow.SetData(true);
-                            }));
-                        }
+                            }
+                        }));
 
-                        if (Visibility.Visible == m_staticmanagewindows.m_votewindow.Visibility)
+                        // Queued through the class member window's dispatcher; the windows
+                        // share the UI thread, so the vote window's list is rebuilt there.
+                        m_staticmanagewindows.m_classmembershowwindow.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            // Queued through the class member window's dispatcher; the windows
-                            // share the UI thread, so the vote window's list is rebuilt there.
-                            m_staticmanagewindows.m_classmembershowwindow.Dispatcher.BeginInvoke(new Action(() =>
+                            if (Visibility.Visible == m_staticmanagewindows.m_votewindow.Visibility)
                             {
                                 m_staticmanagewindows.m_votewindow.AddStulist();
-
-                            }));
-                        }
+                            }
+                        }));
                     }
                     catch (Exception ex)
                     {
+                        if (Monitor.IsEntered(locker)) Monitor.Exit(locker);
                         InfoLog.write("机器人笔状态转换出错：" + ex.Message + "，堆栈：" + ex.StackTrace, true);
                     }
                 });
@@ -1086,6 +1085,7 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
                 }
                 catch (Exception ex)
                 {
+                    if (Monitor.IsEntered(locker)) Monitor.Exit(locker);
                     InfoLog.write("机器人笔状态转换出错：" + ex.Message + "，堆栈：" + ex.StackTrace, true);
                 }
             });
@@ -1158,6 +1158,7 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
                 }
                 catch (Exception ex)
                 {
+                    if (Monitor.IsEntered(locker)) Monitor.Exit(locker);
                     InfoLog.write("机器人笔状态转换出错：" + ex.Message + "，堆栈：" + ex.StackTrace, true);
                 }
             });
@@ -1223,8 +1224,8 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
             // "person_id"; missing fields throw and are only logged.
             try
             {
-                // Taken before parsing, so a message that fails to parse still reaches the catch
-                // while holding the lock.
+                // Taken before parsing, so a message that fails to parse reaches the catch, which
+                // releases it.
                 Monitor.Enter(locker);
 
                 JToken dev = JObject.Parse(json)["device_status"];
@@ -1354,11 +1355,13 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
 
 
 
-                // The lock is held through all window notifications above and released only here.
+                // The lock is held through all window notifications above and released here, or
+                // in the catch when a step above throws.
                 Monitor.Exit(locker);
             }
             catch (Exception ex)
             {
+                if (Monitor.IsEntered(locker)) Monitor.Exit(locker);
                 InfoLog.write("机器人笔状态转换出错：" + ex.Message, true);
             }
         }
@@ -1370,9 +1373,11 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
         public void UpdateOnLineStuList(string json)
         {
             // Handles a full snapshot in "online_student_list"; each entry must carry "person_id".
-            // This method does not take the lock.
+            // The lock is held while the student lists change.
             try
             {
+                Monitor.Enter(locker);
+
                 List<JToken> list = JObject.Parse(json)["online_student_list"].ToList();
                 // In robot-pen and cloud classrooms the online list is kept and the snapshot is
                 // added on top, so a student already present can end up listed twice.
@@ -1380,6 +1385,10 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
                 {
                     InfoLog.write("清空在线列表", true);
                     SysInfoData.m_staticsysinfodata.m_onlinestulist.Clear();
+                    foreach (StudentInfo stu in SysInfoData.m_staticsysinfodata.m_allstulist)
+                    {
+                        stu.Online = false;
+                    }
                 }
 
                 foreach (JToken j in list)
@@ -1390,8 +1399,8 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
                         // in m_allstulist is skipped.
                         if (JObject.Parse(j.ToString())["person_id"].ToString().Equals(SysInfoData.m_staticsysinfodata.m_allstulist[i].Person_ID))
                         {
-                            // Students missing from the snapshot keep their current Online flag;
-                            // only listed students are set online.
+                            // Listed students are set online; when the online list was cleared
+                            // above, all other students were set offline there.
                             SysInfoData.m_staticsysinfodata.m_allstulist[i].Online = true;
                             SysInfoData.m_staticsysinfodata.m_onlinestulist.Add(SysInfoData.m_staticsysinfodata.m_allstulist[i]);
                             break;
@@ -1400,6 +1409,8 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
                 }
 
                 SysInfoData.m_staticsysinfodata.m_allstulist.Sort(SortCompareName);
+
+                Monitor.Exit(locker);
 
                 if (Visibility.Visible == m_staticmanagewindows.m_classmembershowwindow.Visibility)
                 {
@@ -1440,6 +1451,7 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
             }
             catch (Exception ex)
             {
+                if (Monitor.IsEntered(locker)) Monitor.Exit(locker);
                 InfoLog.write($"Error：{ex.Message}", true);
             }
         }
@@ -1818,8 +1830,8 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
 
 
         /// <summary>
-        /// Reads only the first two bytes and concatenates their decimal values; bytes 82 and 80
-        /// give "8280". A file shorter than two bytes throws inside the try and gives false.
+        /// Reads only the first two bytes and concatenates their decimal values; bytes 82 and 73
+        /// give "8273". A file shorter than two bytes throws inside the try and gives false.
         /// </summary>
         public bool IsWebP(string fileName)
         {
@@ -1832,7 +1844,7 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
                 try
                 {
                     string temp = string.Empty + br.ReadByte().ToString() + br.ReadByte().ToString();
-                    if (temp == "8280")
+                    if (temp == "8273")
                     {
                         isWebp = true;
                     }
