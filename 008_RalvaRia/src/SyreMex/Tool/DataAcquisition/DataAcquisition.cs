@@ -45,8 +45,8 @@ namespace RalvaRia.SyreMex.Tool.DataAcquisition
             //临时路径
             m_uploadtaskpath = Application.StartupPath + @"\Burying Point Data\UploadTask";
             m_filespath = Application.StartupPath + @"\Burying Point Data\Files";
-            m_parampath = Application.StartupPath + @"\Burying Point Data\Param";
-            m_taskdatapath = Application.StartupPath + @"\Burying Point Data\TaskData";
+            m_parampath = Application.StartupPath + @"\Burying Point Data\Param\";
+            m_taskdatapath = Application.StartupPath + @"\Burying Point Data\TaskData\";
             SetWorkThread();
         }
         private void SetWorkThread()
