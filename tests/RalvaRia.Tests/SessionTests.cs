@@ -33,9 +33,10 @@ namespace RalvaRia.Tests
         // SystemConfigInfo.mqtt_ip; once its subscription to "teachassist" stands it marks the
         // session connected in SysInfoData and says hello on "server" (JsonType.ReqLogin, 0). A
         // student's "voiceset" message published on "teachassist" then reaches the client's
-        // dispatch on opercommand, which stores the listening group in SysInfoData (no main window is
-        // open, so none is told). Mono compiles that dispatch whole, and it names the lesson windows
-        // held by ManageWindows and WPF members (Dispatcher.Invoke(Action), UIElement.Visibility…):
+        // dispatch on opercommand, run on the application's dispatcher, which stores the listening
+        // group in SysInfoData (no main window is open, so none is told). Mono compiles that dispatch
+        // whole, and it names the lesson windows held by ManageWindows and WPF members
+        // (Application.Current, Dispatcher.Invoke(Action), UIElement.Visibility…):
         // they resolve to the test-only look-alikes of tests/MonoLayout copied beside the tests.
         // (WindowsBase: see MonoLayoutBinding.)
         [Fact]

@@ -83,6 +83,10 @@ namespace RalvaRia.SyreMex.Tool.NetTools
 
         private void ReconnectMQTTServer(Object sender, System.Timers.ElapsedEventArgs e)
         {
+            if (Interlocked.CompareExchange(ref m_timelock, 1, 0) != 0)
+            {
+                return;
+            }
             //尝试连接服务器 
             try
             {
@@ -133,6 +137,10 @@ namespace RalvaRia.SyreMex.Tool.NetTools
                 }
                
             }
+            finally
+            {
+                Interlocked.Exchange(ref m_timelock, 0);
+            }
         }
 
         private void Mqttclient_Mqttmsgunsubscribed(object sender, MqttMsgUnsubscribedEventArgs e)
@@ -160,7 +168,7 @@ namespace RalvaRia.SyreMex.Tool.NetTools
             {
                 JObject jobjresult_login_name = JObject.Parse(Encoding.UTF8.GetString(e.Message));
                 string opercommand1 = jobjresult_login_name[@"opercommand"].ToString(); //操作类型
-                PublishReceived(e);
+                Application.Current.Dispatcher.BeginInvoke(new Action(() => PublishReceived(e)));
             }
         }
         private void PublishReceived(object info)

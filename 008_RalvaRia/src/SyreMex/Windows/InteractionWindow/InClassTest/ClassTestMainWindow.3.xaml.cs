@@ -323,9 +323,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                     if (jobject3["flag"].ToString().ToUpper().Equals("Y"))
                     {
                         Console.WriteLine("UploadAnswers:课堂总结-收齐答案：成功");
+                        base.Dispatcher.Invoke(new Action(this.OnUploadAnswersSucceeded));
                         lock (this.obj)
                         {
-                            base.Dispatcher.Invoke(new Action(this.OnUploadAnswersSucceeded));
                             MQTTTool.m_staticmqtttool.SendMsgToTopic("cmd/Output/SD", JsonTool.m_staticjsontool.SendStatisticsInfos(""));
                             MQTTTool.m_staticmqtttool.SendMsgToTopic("cmd/Output/TE", JsonTool.m_staticjsontool.SendStatisticsInfos(""));
                         }
@@ -384,10 +384,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                 // m_delayTimer is started from this worker thread rather than through the
                 // Dispatcher.
                 this.m_delayTimer.Start();
-                lock (this.obj)
-                {
-                    base.Dispatcher.Invoke(new Action(this.UpdateAfterAnswersSent));
-                }
+                base.Dispatcher.Invoke(new Action(this.UpdateAfterAnswersSent));
                 base.Dispatcher.Invoke(new ThreadStart(this.OnSendAllDataFinished), new object[0]);
             }
             catch (Exception ex)
