@@ -416,15 +416,15 @@ namespace RalvaRia.SyreMex.Tool.NetTools
                         }
 
                         m_RobotSinglewindowsList.Add(macAddr);
-                        // Visibility is read before the null test, so a null window throws here
-                        // and the catch logs it instead of the null check applying.
-                        if (ManageWindows.m_staticmanagewindows.m_PaperPenClassSubQuestionWindow.Visibility == System.Windows.Visibility.Visible &&
-                            ManageWindows.m_staticmanagewindows.m_PaperPenClassSubQuestionWindow != null)
+                        // The null test runs before Visibility is read, so a window not yet
+                        // created is skipped and the next one is tried.
+                        if (ManageWindows.m_staticmanagewindows.m_PaperPenClassSubQuestionWindow != null &&
+                            ManageWindows.m_staticmanagewindows.m_PaperPenClassSubQuestionWindow.Visibility == System.Windows.Visibility.Visible)
                         {
                             ManageWindows.m_staticmanagewindows.m_PaperPenClassSubQuestionWindow.PenDoSubjectiveSubmissionReceived(macAddr, 512);
                         }
-                        else if (ManageWindows.m_staticmanagewindows.m_subquestionWindow.Visibility == System.Windows.Visibility.Visible &&
-                            ManageWindows.m_staticmanagewindows.m_subquestionWindow != null)
+                        else if (ManageWindows.m_staticmanagewindows.m_subquestionWindow != null &&
+                            ManageWindows.m_staticmanagewindows.m_subquestionWindow.Visibility == System.Windows.Visibility.Visible)
                         {
                             ManageWindows.m_staticmanagewindows.m_subquestionWindow.PenDoSubjectiveSubmissionReceived(macAddr, 512,false);
                         }
@@ -1121,12 +1121,12 @@ namespace RalvaRia.SyreMex.Tool.NetTools
                         byte[] Address = new byte[0x12];
                         for (int k = 0; k < bytesMacAddr.Length; k++)
                         {
-                            // Only '0'-'9', uppercase 'A'-'F' and '-' are copied, so
-                            // colon-separated or lowercase addresses never reach 17 kept
+                            // Only '0'-'9', uppercase 'A'-'F', '-' and ':' are copied, so
+                            // lowercase addresses never reach 17 kept
                             // characters and are never whitelisted.
                             if ((bytesMacAddr[k] >= 0x30 && bytesMacAddr[k] <= 0x39) ||
                                 (bytesMacAddr[k] >= 0x41 && bytesMacAddr[k] <= 0x46) ||
-                                bytesMacAddr[k] == 0x2D)
+                                bytesMacAddr[k] == 0x2D || bytesMacAddr[k] == 0x3A)
                             {
                                 Address[macIndex] = bytesMacAddr[k];
                                 macIndex++;
