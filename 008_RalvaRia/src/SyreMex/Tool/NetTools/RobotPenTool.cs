@@ -356,7 +356,7 @@ namespace RalvaRia.SyreMex.Tool.NetTools
                 string sMac = Marshal.PtrToStringAnsi(strDeviceMac);
                 InfoLog.write("学生下线:" + ManageWindows.m_staticmanagewindows.FindNameByMac(sMac), true);
                 Console.WriteLine("下线：" + sMac);
-                lock (PenPaperobj3)
+                lock (PenPaperobj2)
                 {
                     // The loop runs backwards, so RemoveAt does not shift entries that are still
                     // to be checked. Only the first match is removed.
