@@ -28,8 +28,8 @@ namespace RalvaRia.SyreMex.Windows
         //新课件下载队列
         public static BlockingCollection<UCDownItem> bcDownTask = new BlockingCollection<UCDownItem>();
         /// <summary>
-        /// Only blDownItem is bound to the list box; NotifyProce locks obj while it walks that
-        /// list.
+        /// Only blDownItem is bound to the list box; Add and Remove lock obj, and NotifyProce
+        /// walks a copy taken under obj, so the UI thread is not waited on while obj is held.
         /// </summary>
         public List<UCDownItem> LDowns = new List<UCDownItem>();
         public BindingList<UCDownItem> blDownItem = new BindingList<UCDownItem>();//用于listbox绑定的collection
@@ -85,17 +85,19 @@ namespace RalvaRia.SyreMex.Windows
         {
             try
             {
+                List<UCDownItem> items;
                 lock (obj)
                 {
-                    foreach (UCDownItem item in blDownItem)
+                    items = new List<UCDownItem>(blDownItem);
+                }
+                foreach (UCDownItem item in items)
+                {
+                    if (string.Equals(msg.AppendParam, item.DownModel.strGUID))
                     {
-                        if (string.Equals(msg.AppendParam, item.DownModel.strGUID))
+                        item.SetPercent((float)msg.size);
+                        if (msg.size == 100)
                         {
-                            item.SetPercent((float)msg.size);
-                            if (msg.size == 100)
-                            {
-                                item.BComplete = true;
-                            }
+                            item.BComplete = true;
                         }
                     }
                 }
@@ -113,7 +115,10 @@ namespace RalvaRia.SyreMex.Windows
         /// </summary>
         private void UCDown_DeleteTaskEvent(UCDownItem item)
         {
-            blDownItem.Remove(item);
+            lock (obj)
+            {
+                blDownItem.Remove(item);
+            }
             item.DownModel.Downloader.bExitDown = true;
             item.DeleteTaskEvent -= UCDown_DeleteTaskEvent;
             item.StartOrStopTaskTaskEvent -= UCDown_StartOrStopTaskTaskEvent;
@@ -146,7 +151,10 @@ namespace RalvaRia.SyreMex.Windows
                     // blDownItem is bound to the list box, so it is changed only on the UI thread.
                     this.Dispatcher.Invoke(new Action(() =>
                     {
-                        blDownItem.Add(DownItem);
+                        lock (obj)
+                        {
+                            blDownItem.Add(DownItem);
+                        }
                     }));
 
                     // The file is stored as ID.Extension under a folder named by the first two
