@@ -771,8 +771,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                                                 {
                                                     m_TeaHistoryData.Add(jsonstr);
                                                 }
-                                                //笔划结束，恢复可以绘画
-                                                m_candraw = true;
+                                                //笔划结束，按当前选中的工具恢复绘画状态
+                                                m_candraw = this.m_Btn_Arrow.Dispatcher.Invoke(() => this.m_Btn_Arrow.Background != this.SelectedBackgroundColor);
                                                 string s_x = JObject.Parse(jsonstr)["scale_x"].ToString();
                                                 string s_y = JObject.Parse(jsonstr)["scale_y"].ToString();
                                                 this.m_isTeaDrawing = false;
@@ -1398,16 +1398,17 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                     }
                     //队列中还剩余数据
                     //移除教师端剩余元素
+                    string removed;
                     while (m_TeaData.Count > 0)
                     {
                         //移除元素
-                        m_TeaData.Take();
+                        m_TeaData.TryTake(out removed);
                     }
                     //移除学生端剩余元素
                     while (m_StuData.Count > 0)
                     {
                         //移除元素
-                        m_StuData.Take();
+                        m_StuData.TryTake(out removed);
                     }
                     //界面初始化数据
                     this.SetArrowSelected(true);
@@ -2279,11 +2280,11 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                         myRotation = System.Windows.Media.Imaging.Rotation.Rotate90;
                         break;
                     //旋转180度
-                    case "Left side, bottom (Rotate 180 CW)":
+                    case "Bottom, right side (Rotate 180)":
                         myRotation = System.Windows.Media.Imaging.Rotation.Rotate180;
                         break;
                     //旋转270度（反90度）
-                    case "Left side, top (Mirror vertical and rotate 270 CW)":
+                    case "Left side, bottom (Rotate 270 CW)":
                         myRotation = System.Windows.Media.Imaging.Rotation.Rotate270;
                         break;
                     default:
