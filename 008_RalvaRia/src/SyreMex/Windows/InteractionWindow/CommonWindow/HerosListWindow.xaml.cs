@@ -75,6 +75,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
         /// </summary>
         public void ReFreshData(string rightans)
         {
+            ClearSlots();
             if (m_isGroupSend)
             {
                 var rightAns = this.ManageGroupInfo(rightans);
@@ -88,8 +89,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                            items.AverageTime
                            select items;
                 // On an empty ranking the text fields are cleared, and the loop below then runs
-                // zero times. Appraisal panels made visible by an earlier call are not hidden
-                // again.
+                // zero times. Appraisal panels from an earlier call were already hidden by
+                // ClearSlots.
                 if (rightAns1 == null|| rightAns1.Count()==0)
                 {
                     m_champion.Text = m_second.Text = m_third.Text = "";
@@ -269,6 +270,24 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                     i++;
                 }
             }
+        }
+        /// <summary>
+        /// Empties every podium and herostack slot and hides the appraisal panels as the window
+        /// first shows them: podium panels collapsed, list panels hidden.
+        /// </summary>
+        private void ClearSlots()
+        {
+            m_champion.Text = m_second.Text = m_third.Text = "";
+            m_champion.Tag = m_second.Tag = m_third.Tag = "";
+            foreach (System.Windows.Controls.Label label in herostack.Children)
+            {
+                label.Content = "";
+                label.Tag = "";
+            }
+            Panel_Appraise_first.Visibility = Panel_Appraise_second.Visibility = Panel_Appraise_third.Visibility = Visibility.Collapsed;
+            Panel_Appraise_fourth.Visibility = Panel_Appraise_fifth.Visibility = Panel_Appraise_sixth.Visibility = Visibility.Hidden;
+            Panel_Appraise_seventh.Visibility = Panel_Appraise_eighth.Visibility = Visibility.Hidden;
+            Panel_Appraise_ninth.Visibility = Panel_Appraise_tenth.Visibility = Visibility.Hidden;
         }
         /// <summary>
         /// 管理组内成员答题情况
