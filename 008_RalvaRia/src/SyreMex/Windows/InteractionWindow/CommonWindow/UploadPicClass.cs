@@ -182,7 +182,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                                     _Fileinfoid = existinfo.fileinfoid;
                                 }
                                 //上传统计数据
-                                UpdateStatisticData(_Filename, _Fileinfoid);
+                                UpdateStatisticData(filename, _Fileinfoid);
                             }
                         }
                     }
