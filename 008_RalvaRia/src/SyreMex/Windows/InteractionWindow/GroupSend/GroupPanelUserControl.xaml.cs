@@ -65,22 +65,25 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.GroupSend
 		/// <param name="sel"></param>
 		public int SetAllSelect(Boolean sel)
         {
+			int setNum = 0;
 			try
             {
-                // Every child is cast to StuPictrueItem, so a panel filled by AddTxt throws on the
-                // first text child and is logged; the count is still returned.
+                // Only StuPictrueItem children are set; text blocks added by AddTxt are skipped.
                 foreach (var child in Wrap_StuItem.Children)
                 {
-					((StuPictrueItem)child).CheckItem.IsChecked = sel;
+					StuPictrueItem item = child as StuPictrueItem;
+					if (item == null)
+						continue;
+					item.CheckItem.IsChecked = sel;
+					setNum++;
                 }
 			}
             catch (Exception ex)
             {
 				InfoLog.write("GroupPanelUserControl->SetAllSelect Exception:" + ex.Message + "-" + ex.StackTrace, true);
 			}
-			// Count includes all children, text blocks too, and is returned even after a failed
-			// cast.
-			return Wrap_StuItem.Children.Count;
+			// Count includes only the picture items that were set.
+			return setNum;
 		}
 		/// <summary>
 		/// 获取当前是否全选状态
