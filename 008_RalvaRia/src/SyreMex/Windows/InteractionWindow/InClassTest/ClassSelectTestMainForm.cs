@@ -535,7 +535,17 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                     {
                         m_sendType = 0; ///全班发送 （若为分组与单个发送，在调用入口时均修改了发送状态）
                     }
+                    String currntFun = CommonTools.ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun;
+                    if (!currntFun.Equals(""))
+                    {
+                        DsAlertWindow linewBusy = new DsAlertWindow("提示", currntFun + "正在进行中", "确定");
+                        CommonTools.ManageWindows.m_staticmanagewindows.m_alertwindow = linewBusy;
+                        linewBusy.ShowDialog();
+                        this.ClearGroupInfo();
+                        return;
+                    }
                     bool m_bFlag = false;
+                    string srcTestId = m_classTestId;
 
 
                     // A sender whose text is "已发送" marks a paper that has already been sent. It
@@ -584,7 +594,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                     JObject parser_ClassTest_obj = JObject.Parse(m_classtestinfo_select_json);
                     string flashURL = parser_ClassTest_obj["Url"].ToString();
                     String statisicalPageURL = parser_ClassTest_obj["StatisticPageUrl"].ToString();
-                    m_statisticalPageURL = SystemConfigInfo.s_server + statisicalPageURL;
+                    m_statisticalPageURL = SystemConfigInfo.s_server + (srcTestId == m_classTestId ? statisicalPageURL : statisicalPageURL.Replace(srcTestId, m_classTestId));
 
                     ShowWaitWindow();
                     // strURL is set before ResetCEF because a newly built browser control loads
@@ -637,9 +647,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                     }
 
                     // Only an empty CurrntFun lets this form claim the main window. Otherwise a
-                    // dialog names the running function and the method returns. By that point the
-                    // paper is already published, the session counter has been incremented, the
-                    // log entry has been added and the browser has been reloaded.
+                    // dialog names the running function and the method returns. An active function
+                    // is also checked at the top of this method, before anything is published.
                     if (CommonTools.ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun.Equals(""))
                     {
                         CommonTools.ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun = m_function_type;
