@@ -287,6 +287,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
             // A non-null sender that is not "FUNC_126" runs the normal publish path and also sends
             // the start-class-test message.
             OnClick_Determinebtn(new object(), null);
+            ClearGroupInfo();
         }
 
         private void M_GroupSendWindow_SelectGroupWindowCloseHandler()
@@ -314,6 +315,44 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                         DsAlertWindow alert = new DsAlertWindow("提示", "学生未全部登陆不能进行" + this.m_function_type + "！", "确定");
                         ManageWindows.m_staticmanagewindows.m_alertwindow = alert;                   
                         alert.ShowDialog();
+                        return;
+                    }
+
+                    // Only one interactive function can hold CurrntFun at a time. If another one
+                    // is running, this method shows an alert and returns before the server
+                    // publish and the history record below.
+                    if (!ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun.Equals(""))
+                    {
+                        if (m_function_type == "测验")
+                        {
+                            if (ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun.Equals("测验"))
+                            {
+                                DsAlertWindow alert = new DsAlertWindow("提示", "正在进行班级测验，请先结束", "确定");
+                                ManageWindows.m_staticmanagewindows.m_alertwindow = alert;
+                                alert.ShowDialog();
+                            }
+                            else
+                            {
+                                DsAlertWindow alert = new DsAlertWindow("提示", ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun + "正在进行，班级测验功能不可用", "确定");
+                                ManageWindows.m_staticmanagewindows.m_alertwindow = alert;
+                                alert.ShowDialog();
+                            }
+                        }
+                        else if (m_function_type == "撤销测验")
+                        {
+                            if (ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun.Equals("撤销测验"))
+                            {
+                                DsAlertWindow alert = new DsAlertWindow("提示", "正在进行选题，请先结束", "确定");
+                                ManageWindows.m_staticmanagewindows.m_alertwindow = alert;
+                                alert.ShowDialog();
+                            }
+                            else
+                            {
+                                DsAlertWindow alert = new DsAlertWindow("提示", ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun + "正在进行，选题功能不可用", "确定");
+                                ManageWindows.m_staticmanagewindows.m_alertwindow = alert;
+                                alert.ShowDialog();
+                            }
+                        }
                         return;
                     }
 
@@ -384,47 +423,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                         SysInfoData.m_staticsysinfodata.m_selectQuestion_json.Add(nowjobject.ToString());
                     }
 
-                    // Only one interactive function can hold CurrntFun at a time. If another one
-                    // is running, this method shows an alert and returns. By then the server
-                    // publish and the history record above have already happened.
-                    if (ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun.Equals(""))
-                    {
-                        ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun = m_function_type;
-                    }
-                    else
-                    {
-                        if (m_function_type == "测验")
-                        {
-                            if (ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun.Equals("测验"))
-                            {
-                                DsAlertWindow alert = new DsAlertWindow("提示", "正在进行班级测验，请先结束", "确定");
-                                ManageWindows.m_staticmanagewindows.m_alertwindow = alert;
-                                alert.ShowDialog();
-                            }
-                            else
-                            {
-                                DsAlertWindow alert = new DsAlertWindow("提示", ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun + "正在进行，班级测验功能不可用", "确定");
-                                ManageWindows.m_staticmanagewindows.m_alertwindow = alert;
-                                alert.ShowDialog();
-                            }
-                        }
-                        else if (m_function_type == "撤销测验")
-                        {
-                            if (ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun.Equals("撤销测验"))
-                            {
-                                DsAlertWindow alert = new DsAlertWindow("提示", "正在进行选题，请先结束", "确定");
-                                ManageWindows.m_staticmanagewindows.m_alertwindow = alert;
-                                alert.ShowDialog();
-                            }
-                            else
-                            {
-                                DsAlertWindow alert = new DsAlertWindow("提示", ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun + "正在进行，选题功能不可用", "确定");
-                                ManageWindows.m_staticmanagewindows.m_alertwindow = alert;
-                                alert.ShowDialog();
-                            }
-                        }
-                        return;
-                    }
+                    // CurrntFun was checked free above, so this function now claims it.
+                    ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun = m_function_type;
 
                     //主动打开辅助功能
                     ManageWindows.m_staticmanagewindows.RemovePCBroadCast();
