@@ -12,11 +12,11 @@ namespace PlatformServer
     {
         const string Json = "application/json; charset=utf-8";
 
-        /// <summary>The value of name in a form body name=value&amp;… (the caller does not encode its JSON values).</summary>
+        /// <summary>The URL-decoded value of name in a form body name=value&amp;….</summary>
         static string Field(string form, string name)
         {
             Match m = Regex.Match(form, "(?:^|&)" + name + "=([^&]*)");
-            return m.Success ? Uri.UnescapeDataString(m.Groups[1].Value) : "";
+            return m.Success ? System.Net.WebUtility.UrlDecode(m.Groups[1].Value) : "";
         }
 
         static void Status(Exchange ex, bool ok, string data = "")

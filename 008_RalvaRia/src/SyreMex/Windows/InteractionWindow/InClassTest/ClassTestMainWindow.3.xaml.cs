@@ -290,8 +290,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
             string text = SystemConfigInfo.s_server + "/sschool/ans/hero_test/submit.action";
             string str = jArray.ToString();
             string str2 = this.stu_answer_json_jarray.ToString();
-            // The JSON arrays are concatenated into a form-encoded body without URL encoding. A
-            // '&', '=' or '+' inside any value would change how the server splits the fields.
+            // The JSON arrays are URL encoded before being concatenated into the form body, so a
+            // '&', '=' or '+' inside them does not change how the server splits the fields.
             string text2 = string.Concat(new string[]
             {
                 "person_id=",
@@ -299,9 +299,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                 "&subject_id=",
                 s_subject_id,
                 "&question=",
-                str,
+                System.Net.WebUtility.UrlEncode(str),
                 "&stu_answer=",
-                str2,
+                System.Net.WebUtility.UrlEncode(str2),
                 "&test_paper_id=",
                 ClassroomTestHWBRecTool.m_CTHWBRTool.m_CurrentTestPaperID
             });
