@@ -291,10 +291,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                     // answers merged. currentStudentList is then indexed by question number, which
                     // assumes one entry per question in question order.
                     List<StuAnswerInfos> currentStudentList = classAnswerInfo.Stu_List.Where(c => c.Student_Name.Equals(item.Student_Name)).ToList();
-                    // This is break, not continue, so the first listed student with no answers
-                    // ends the loop and later students get no statistics row.
+                    // A listed student with no answers is skipped and gets no statistics row.
                     if (currentStudentList.Count == 0)
-                        break;
+                        continue;
                     int stuAns_Count = currentStudentList.Where(c => !c.Stu_Ans.Equals("")).Count();
                     int right_Count = 0;
                     int wrong_Count = 0;
@@ -458,8 +457,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                                 InfoLog.write("***---sharptimer重新启动---***",true);
                                 m_22timer = new System.Timers.Timer();
                                 // AutoReset is false, so Elapsed fires once, 4000 ms after start;
-                                // any further attempts come from the handler's own retry loop, not
-                                // from the timer.
+                                // any further attempts come from the handler starting the timer
+                                // again after a failed upload.
                                 m_22timer.AutoReset = false;
                                 m_22timer.Enabled = true;
                                 m_22timer.Interval = 4000;
@@ -493,11 +492,10 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
             InfoLog.write("***---sharptimer执行---***", true);
             if (!UploadAnswers())
             {
-               System.Threading.Thread.Sleep(500);
-               // Retries by calling itself after a 500 ms pause, so the timer's thread stays busy
-               // until UploadAnswers returns true; each failure adds a stack frame, so a long run
-               // of failed uploads deepens the stack without limit.
-               M_22timer_Elapsed(null,null);//递归
+               // Retries by starting the same timer again with a 500 ms interval, so no thread
+               // is held and no stack frame is added between attempts.
+               m_22timer.Interval = 500;
+               m_22timer.Start();
             }
             else
             {
