@@ -45,6 +45,41 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                         m_listbox.SelectedIndex = 0;
                         return;
                     }
+                    //互动窗口弹出的时候,会提示
+                    if (!ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun.Equals(""))
+                    {
+                        if (m_function_type == "互动答题")
+                        {
+                            if (ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun.Equals("互动答题"))
+                            {
+                                DsAlertWindow dsAlert = new DsAlertWindow("提示框", "当前教师端已有正在作答的互动答题。\n请先关闭后再发起。", "确定");
+                                ManageWindows.m_staticmanagewindows.m_alertwindow = dsAlert;
+                                dsAlert.ShowDialog();
+                            }
+                            else
+                            {
+                                DsAlertWindow dsAlert = new DsAlertWindow("提示框", ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun + "正在作答。\n请先关闭后再发起。", "确定");
+                                ManageWindows.m_staticmanagewindows.m_alertwindow = dsAlert;
+                                dsAlert.ShowDialog();
+                            }
+                        }
+                        else if (m_function_type == "抢答")
+                        {
+                            if (ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun.Equals("抢答"))
+                            {
+                                DsAlertWindow dsAlert = new DsAlertWindow("提示框", "当前教师端已有正在作答的抢答题。\n请先关闭后再发起。", "确定");
+                                ManageWindows.m_staticmanagewindows.m_alertwindow = dsAlert;
+                                dsAlert.ShowDialog();
+                            }
+                            else
+                            {
+                                DsAlertWindow dsAlert = new DsAlertWindow("提示框", ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun + "正在作答。\n请先关闭后再发起。", "确定");
+                                ManageWindows.m_staticmanagewindows.m_alertwindow = dsAlert;
+                                dsAlert.ShowDialog();
+                            }
+                        }
+                        return;
+                    }
                     bool selectAll = false;
                     if (sender != null && sender.ToString() == "StackPanel")//没选人，同时操作两个项(互动答题和抢答)
                     {
@@ -103,44 +138,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                         SysInfoData.m_staticsysinfodata.m_SelectQuestion_Count++;
                         SysInfoData.m_staticsysinfodata.m_selectQuestion_json.Add(jobject0.ToString());
                     }
-                    //互动窗口弹出的时候,会提示
                     if (ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun.Equals(""))
                     {
                         ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun = m_function_type;
-                    }
-                    else
-                    {
-                        if (m_function_type == "互动答题")
-                        {
-                            if (ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun.Equals("互动答题"))
-                            {
-                                DsAlertWindow dsAlert = new DsAlertWindow("提示框", "当前教师端已有正在作答的互动答题。\n请先关闭后再发起。", "确定");
-                                ManageWindows.m_staticmanagewindows.m_alertwindow = dsAlert;
-                                dsAlert.ShowDialog();
-                            }
-                            else
-                            {
-                                DsAlertWindow dsAlert = new DsAlertWindow("提示框", ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun + "正在作答。\n请先关闭后再发起。", "确定");
-                                ManageWindows.m_staticmanagewindows.m_alertwindow = dsAlert;
-                                dsAlert.ShowDialog();
-                            }
-                        }
-                        else if (m_function_type == "抢答")
-                        {
-                            if (ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun.Equals("抢答"))
-                            {
-                                DsAlertWindow dsAlert = new DsAlertWindow("提示框", "当前教师端已有正在作答的抢答题。\n请先关闭后再发起。", "确定");
-                                ManageWindows.m_staticmanagewindows.m_alertwindow = dsAlert;
-                                dsAlert.ShowDialog();
-                            }
-                            else
-                            {
-                                DsAlertWindow dsAlert = new DsAlertWindow("提示框", ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun + "正在作答。\n请先关闭后再发起。", "确定");
-                                ManageWindows.m_staticmanagewindows.m_alertwindow = dsAlert;
-                                dsAlert.ShowDialog();
-                            }
-                        }
-                        return;
                     }
                     // The PC broadcast is removed before the round goes out.
                     ManageWindows.m_staticmanagewindows.RemovePCBroadCast();
