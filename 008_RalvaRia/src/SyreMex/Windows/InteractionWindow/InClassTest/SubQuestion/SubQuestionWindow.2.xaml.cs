@@ -271,7 +271,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                             {
                                 return 1;
                             }
-                            else
+                            else if (item1.time < item2.time)
                             {
                                 return -1;
                             }
