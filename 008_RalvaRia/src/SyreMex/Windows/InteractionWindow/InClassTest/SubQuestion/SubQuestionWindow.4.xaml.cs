@@ -63,7 +63,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                 // cleared.
                 if (this.Visibility == System.Windows.Visibility.Hidden) //隐藏
                     return;
-                m_stupanel.Dispatcher.BeginInvoke(new Action(delegate { m_stupanel.Children.Clear();  }));
+                m_stupanel.Dispatcher.Invoke(new Action(delegate { m_stupanel.Children.Clear();  }));
                 // The explain window's parallel lists are emptied together so that they start in
                 // step for the new set of answers.
                 ManageWindows.m_staticmanagewindows.m_Subexplainwindow.PicList.Clear();
@@ -98,9 +98,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                     l.picName = pic;   
 
                     // Invoke, not BeginInvoke, so each student is added to the panel before the
-                    // loop moves to the next entry. The panel clear above was queued with
-                    // BeginInvoke earlier on the same dispatcher, so it runs before these
-                    // additions.
+                    // loop moves to the next entry. The panel clear above also uses Invoke on
+                    // the same dispatcher, so it runs before these additions.
                     m_stupanel.Dispatcher.Invoke(new Action(l.UpdatestupanelEvent));  
                 };
 
