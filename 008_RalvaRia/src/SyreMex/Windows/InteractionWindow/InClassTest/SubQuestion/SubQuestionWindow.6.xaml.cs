@@ -135,7 +135,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                     // are skipped.
                     if (i >= m_WaitingList.Count)
                         continue;
-                    if (m_WaitingList[i].upload_person == user && m_WaitingList[i].isupload == false)
+                    if (m_WaitingList[i].upload_person == user && m_WaitingList[i].isupload == false
+                        && !m_UplodingList.Contains(m_WaitingList[i]))
                     {
                         MQTTTool.m_staticmqtttool.SendMsgToTopic(m_WaitingList[i].upload_person, JsonTool.m_staticjsontool.SendStartUpload(m_WaitingList[i].m_picList));
                         m_UplodingList.Add(m_WaitingList[i]);
