@@ -140,7 +140,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                 // a picture.
                 do
                 {
-                    index = index == last ? 0 : index + 1;
+                    index = index >= last ? 0 : index + 1;
                 } while (((StuPictrueItem)m_stupanel.Children[index]).Picture == null);
             }
 
@@ -278,12 +278,15 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
 
                     m_SubmissionTotal = m_RBsubmitsum.Count;
 
-                    m_personprogress.Value = m_SubmissionTotal;
-                    // The denominator is the number of connected boards, not the number of listed
-                    // students.
-                    m_personblock.Text = "进度：" + m_SubmissionTotal + "/" + HandWriteBoardTool.m_HandWriteBoardTool.m_BoardCollection.Count;
-                    m_Submittedtextblock.Text = "已提交（" + m_SubmissionTotal + "）";
-                    m_NoSubmittedtextblock.Text = "未提交（" + (m_stuPictureItems.Count - m_SubmissionTotal) + "）";
+                    m_stupanel.Dispatcher.Invoke(new Action(() =>
+                    {
+                        m_personprogress.Value = m_SubmissionTotal;
+                        // The denominator is the number of connected boards, not the number of listed
+                        // students.
+                        m_personblock.Text = "进度：" + m_SubmissionTotal + "/" + HandWriteBoardTool.m_HandWriteBoardTool.m_BoardCollection.Count;
+                        m_Submittedtextblock.Text = "已提交（" + m_SubmissionTotal + "）";
+                        m_NoSubmittedtextblock.Text = "未提交（" + (m_stuPictureItems.Count - m_SubmissionTotal) + "）";
+                    }));
                 }
             }
             catch (Exception ex)
