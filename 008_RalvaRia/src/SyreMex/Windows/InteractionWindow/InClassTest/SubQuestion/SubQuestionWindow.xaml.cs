@@ -495,14 +495,15 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                             // slot by slot from panel order. A name already in m_randomuser is
                             // replaced by random picks.
                             string text = "";
+                            this.m_randomuser = "";
                             for (int k = 0; k < SyreMex.Data.SysInfoData.m_staticsysinfodata.m_groupsetingnum; k++)
                             {
                                 string item = (this.m_stupanel.Children[k] as StuPictrueItem).StuUser;
                                 this.m_answersed = true;
                                 int num = 0;
                                 // Retries stop after 100 random draws, so a duplicate can still be
-                                // added when few unused names remain. m_randomuser is not cleared
-                                // first, so names from the previous tick also count as taken.
+                                // added when few unused names remain. m_randomuser is cleared
+                                // first, so only names picked in this tick count as taken.
                                 while (this.m_randomuser.Split(new char[]
                                 {
                                     ','
