@@ -294,6 +294,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.CollectP
                 catch (Exception ex)
                 {
                     InfoLog.write("新的照片处理发生问题error:" + ex.Message + "\r\n" + ex.StackTrace, true);
+                    m_timer.Start();
                 }
 
 
