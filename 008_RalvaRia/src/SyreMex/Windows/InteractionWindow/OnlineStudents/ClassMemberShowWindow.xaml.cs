@@ -500,7 +500,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.OnlineStudents
             {
                 if (SystemConfigInfo.s_bUseForm)
                 {
-                    if (setGroup != null)
+                    if (setGroup != null && setGroup.Visible)
                     {
                         // Flag set before closing the Form so the code after its ShowDialog skips
                         // reloading and republishing the groups.
@@ -836,7 +836,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.OnlineStudents
                     }
                     else
                     {
-                        w_setgroup.Visibility = Visibility.Visible;
+                        w_setgroup.Visibility = Visibility.Hidden;
                         w_setgroup.Owner = this;
                         w_setgroup.ShowDialog();
                         // Groups are reloaded and published only when the WPF dialog reports a
@@ -896,7 +896,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.OnlineStudents
             {
                 if (SystemConfigInfo.s_bUseForm)
                 {
-                    if (setGroup != null)
+                    if (setGroup != null && setGroup.Visible)
                     {
                         bMqttClose = true;
                         this.setGroup.Dispose();
