@@ -14,7 +14,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.OnlineStudents
     public partial class SetGroupWindow : Window
     {
         /// <summary>
-        /// Created and filled in on each Loaded, replacing whatever was in root_lesson before it.
+        /// Created and filled in on each Loaded and again each time the hidden window is shown
+        /// (the earlier one disposed), replacing whatever was in root_lesson before it.
         /// </summary>
         private DSCEFControl m_coursecefcontrol;
         
@@ -82,8 +83,11 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.OnlineStudents
 
         private void Window_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-           
-            
+            if ((bool)e.NewValue && this.IsLoaded)
+            {
+                m_coursecefcontrol?.Dispose();
+                Window_Loaded(sender, null);
+            }
         }
         private void Grid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
