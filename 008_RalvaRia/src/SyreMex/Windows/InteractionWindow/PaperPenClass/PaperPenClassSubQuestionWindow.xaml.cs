@@ -417,7 +417,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.PaperPenClass
                     {
                         return 1;
                     }
-                    else
+                    else if (item1.time < item2.time)
                     {
                         return -1;
                     }
