@@ -203,7 +203,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.PushScreen
                     StuShowItem sender = this.GetPushScreenUser(user);
                     sender.IsChecked = false;
                     this.ChangeCheckedState(sender.StuID, false);
-                    this.SI_StudentClickEventHandler("", sender.StuID, user, true, sender, false, false);
+                    this.SI_StudentClickEventHandler("", sender.StuID, user, true, sender, true, false);
                 }
             }
             catch (Exception ex)
