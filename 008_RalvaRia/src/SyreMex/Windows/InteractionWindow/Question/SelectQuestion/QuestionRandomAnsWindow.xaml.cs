@@ -499,11 +499,11 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question.SelectQuestion
                             {
                                 try
                                 {
-                                    // This check matters when randomList is empty, which can
-                                    // happen in whole-class mode where ison is forced true without
-                                    // any match. In that case RandKey is 1 and Count is 0, so the
-                                    // tick leaves the display unchanged.
-                                    if (RandKey <= randomList.Count)
+                                    // The tick changes nothing when randomList is empty (whole-class
+                                    // mode, where ison is forced true without any match: RandKey 1,
+                                    // Count 0) or when the timer was switched off (paused) after the
+                                    // tick was queued.
+                                    if (RandKey <= randomList.Count && m_randomTimer.Enabled)
                                     {
                                         m_nametext.Visibility = Visibility.Visible;
                                         m_namegrid.Visibility = Visibility.Collapsed;
