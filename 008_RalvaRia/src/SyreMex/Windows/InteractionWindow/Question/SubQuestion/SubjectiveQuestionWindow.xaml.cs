@@ -496,7 +496,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question.SubQuestion
                         po.user = user;
                         po.name = name;
                         po.item = picture;
-                        po.time = ResoponsTime.ToString("{:F2}");
+                        po.time = ResoponsTime.ToString("F2");
                         m_PicQueue.Enqueue(po);
                         if(m_PicQueue.Count == 1 && !m_bIsAdding)
                             Task.Run(() => AddPic());
@@ -517,7 +517,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question.SubQuestion
                                 m_stunamelab.Visibility = Visibility.Collapsed;
                                 m_stunamelab.Text = name + Environment.NewLine + ResoponsTime + "秒";
                                 m_nametextblock.Text = name;
-                                m_timetextblock.Text = ResoponsTime.ToString("{:F2}") + "秒";
+                                m_timetextblock.Text = ResoponsTime.ToString("F2") + "秒";
                                 m_stupicname = JObject.Parse(picture.ToString())["picname"].ToString();
                                 m_resoponstime = ResoponsTime;
                                 m_commonbtn.Content = "结束抢答";
@@ -549,7 +549,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question.SubQuestion
                         {
                             m_stunamelab.Text = name;
                             m_nametextblock.Text = name;
-                            m_timetextblock.Text = ResoponsTime.ToString("{:F2}") + "秒";
+                            m_timetextblock.Text = ResoponsTime.ToString("F2") + "秒";
                             m_namegrid.Visibility = Visibility.Visible;
                             m_timegrid.Visibility = Visibility.Visible;
                             if (!ObvoTor.SystemConfigInfo.s_IsOffline)
@@ -657,6 +657,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question.SubQuestion
                 {
                     InfoLog.write("@@@==AddPic StuPictrueItem==false" + ins.Message + "==" + ins.StackTrace, true);   
                     m_bIsAdding = false;
+                    this.Dispatcher.BeginInvoke(new Action(AddPic));
                 }
 
                 if (m_isGroupSend)
@@ -691,6 +692,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question.SubQuestion
                     {
                         InfoLog.write("@@@==AddPic ==false" + ex.Message + "==" + ex.StackTrace, true);
                         m_bIsAdding = false;
+                        AddPic();
                     }
                 }
                 else
@@ -733,8 +735,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question.SubQuestion
                                     strTime = JObject.Parse(json)["time"].ToString();
 
                                 UploadStruct p = new UploadStruct();
-                                p.upload_person = strTime;
-                                p.upload_time = m_resoponstime.ToString("{:F2}");
+                                p.upload_person = user;
+                                p.upload_time = m_resoponstime.ToString("F2");
                                 p.m_picList = new JArray();
                                 p.m_picList.Add(bitmapString);
                                 if (bitmapString != this.m_stupicname)
