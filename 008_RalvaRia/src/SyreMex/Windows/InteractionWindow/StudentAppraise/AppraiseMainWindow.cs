@@ -1114,6 +1114,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.StudentAppraise
                             item.Comments_Num = Int32.Parse(jo["comment"].ToString());
                             item.IsChanged = true;
                             string medalids = jo["medalids"].ToString();
+                            item.Medal_String = "";
                             if (medalids != "")
                             {
                                 string[] medalids1 = medalids.Split(Convert.ToChar(","));
@@ -1126,9 +1127,10 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.StudentAppraise
                                         item.Medal_String += medalname + ",";
                                     }
                                 }
-                                item.Medal_String.Substring(0, item.Medal_String.Length - 1);
+                                item.Medal_String = item.Medal_String.TrimEnd(Convert.ToChar(","));
                             }
                             string commentids = jo["comments"].ToString();
+                            item.Comments_String = "";
                             // 传评语id
                             if (commentids != "")
                             {
@@ -1143,7 +1145,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.StudentAppraise
 
                                     }
                                 }
-                                item.Comments_String.Substring(0, item.Comments_String.Length - 1);
+                                item.Comments_String = item.Comments_String.TrimEnd(Convert.ToChar(","));
                             }
                             index++;
                             break;
@@ -1177,6 +1179,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.StudentAppraise
                                 item.Comments_Num = Int32.Parse(jo["comment"].ToString());
                                 item.IsChanged = true;
                                 string medalids = jo["medalids"].ToString();
+                                item.Medal_String = "";
                                 if (medalids != "")
                                 {
                                     string[] medalids1 = medalids.Split(Convert.ToChar(","));
@@ -1189,9 +1192,10 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.StudentAppraise
                                             item.Medal_String += medalname + ",";
                                         }
                                     }
-                                    item.Medal_String.Substring(0, item.Medal_String.Length - 1);
+                                    item.Medal_String = item.Medal_String.TrimEnd(Convert.ToChar(","));
                                 }
                                 string commentids = jo["comments"].ToString();
+                                item.Comments_String = "";
                                 // 传评语id
                                 if (commentids != "")
                                 {
@@ -1205,7 +1209,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.StudentAppraise
                                             item.Comments_String += comment + ",";
                                         }
                                     }
-                                    item.Comments_String.Substring(0, item.Comments_String.Length - 1);
+                                    item.Comments_String = item.Comments_String.TrimEnd(Convert.ToChar(","));
                                 }
                                 index++;
                                 break;
