@@ -416,11 +416,12 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.StudentAppraise.UserPages
         {
             try
             {
-                // Clears every card and every shared item. SelectNum is not reset here; only its
+                // Clears every card and every shared item. SelectNum is reset to zero and its
                 // checkbox is cleared.
                 m_bIsMultiSelect = false;
                 Btn_MultiStudent.Visibility = Visibility.Visible;
                 Grid_Select.Visibility = Visibility.Collapsed;
+                SelectNum = 0;
                 CheckBox_SelectAll.IsChecked = false;
                 Panel_Select.Visibility = Visibility.Collapsed;
                 Panel_SwitchType.Visibility = Visibility.Visible;
