@@ -22,8 +22,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.StudentAppraise.UserPages.S
         private string m_source_selected;
         public MarkPage()
         {
-            m_source_unselected = "image/StudentAppraise/UserPages/ZW_score.png";
-            m_source_selected = "image/StudentAppraise/UserPages/ZW_score1.png";
+            m_source_unselected = "pack://application:,,,/image/StudentAppraise/UserPages/ZW_score.png";
+            m_source_selected = "pack://application:,,,/image/StudentAppraise/UserPages/ZW_score1.png";
             InitializeComponent();
         }
         private void OnClickMark(object sender, MouseButtonEventArgs e)
