@@ -22,8 +22,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.StudentAppraise.UserPages.S
         public int m_Num;
         public StarPage()
         {
-            m_source_unselected = "image/StudentAppraise/UserPages/xing.xing.noa.png";
-            m_source_selected = "image/StudentAppraise/UserPages/xing.xing.noa2.png";
+            m_source_unselected = "pack://application:,,,/image/StudentAppraise/UserPages/xing.xing.noa.png";
+            m_source_selected = "pack://application:,,,/image/StudentAppraise/UserPages/xing.xing.noa2.png";
             InitializeComponent();
         }
         private void onClickStar(object sender, MouseButtonEventArgs e)
