@@ -246,10 +246,10 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.StudentAppraise.UserPages
                     this.SelectStudentHandler?.Invoke(1, this.Stu_User);
                     this.Dispatcher.Invoke(new Action(delegate {
 
-                        // new Uri needs an absolute URI; these relative paths throw
-                        // UriFormatException, and because the work runs through Dispatcher.Invoke,
-                        // the exception reaches the caller.
-                        Img_Select.Source = new BitmapImage(new Uri(m_source_selected));
+                        // These paths are relative URIs resolved against the application base;
+                        // because the work runs through Dispatcher.Invoke, any exception reaches
+                        // the caller.
+                        Img_Select.Source = new BitmapImage(new Uri(m_source_selected, UriKind.Relative));
                         Bor_Select.Visibility = Visibility.Visible;
                         Bor_UnSelect.Visibility = Visibility.Hidden;
 
@@ -260,7 +260,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.StudentAppraise.UserPages
                     this.SelectStudentHandler?.Invoke(0, this.Stu_User);
                     this.Dispatcher.Invoke(new Action(delegate {
 
-                        Img_Select.Source = new BitmapImage(new Uri(m_source_unselected));
+                        Img_Select.Source = new BitmapImage(new Uri(m_source_unselected, UriKind.Relative));
                         Bor_Select.Visibility = Visibility.Hidden;
                         Bor_UnSelect.Visibility = Visibility.Visible;
 
