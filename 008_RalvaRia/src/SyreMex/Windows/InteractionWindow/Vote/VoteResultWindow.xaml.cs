@@ -478,7 +478,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
                             m_voteitempersons[j] = m_voteitempersons[j] + name + "%";
                         }
                     }
-                    if (ManageWindows.m_staticmanagewindows.m_votepersonswindow.Visibility == Visibility.Visible)
+                    if (ManageWindows.m_staticmanagewindows.m_votepersonswindow.Dispatcher.Invoke(() => ManageWindows.m_staticmanagewindows.m_votepersonswindow.Visibility) == Visibility.Visible)
                     {
                         // The update is queued to the persons window's own dispatcher and only
                         // applied when that window is showing the option just voted for, so an
