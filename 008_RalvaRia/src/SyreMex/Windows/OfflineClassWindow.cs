@@ -112,7 +112,7 @@ namespace RalvaRia.SyreMex.Windows
             try
             {
                 // Re-entrancy guard. The flag is raised before any shared state is touched and
-                // lowered only after the session data is fully prepared, so a second click
+                // lowered once the session data is prepared or preparing fails, so a second click
                 // meanwhile returns at once.
                 if (m_bisAskStartClass)//已经在登录验证中
                     return;
@@ -284,6 +284,7 @@ namespace RalvaRia.SyreMex.Windows
             catch (Exception ex)
             {
                 InfoLog.write("准备上课基本信息时出错：" + ex.Message, true);
+                m_bisAskStartClass = false;
             }
 
         }
