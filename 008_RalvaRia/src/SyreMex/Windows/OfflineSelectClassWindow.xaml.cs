@@ -598,7 +598,7 @@ namespace RalvaRia.SyreMex.Windows
                     string classInfo = string.Empty;
                     StaticFunctionHelper.ReadTxtFile(uploadDataFileContent + "\\ClassInfo.txt", ref classInfo);
                     ClassInfoModel = StaticFunctionHelper.Serializerjson(classInfo, typeof(ListClsssInfor)) as ListClsssInfor;
-                    string targetPath = SysInfoData.m_staticsysinfodata.m_OfflineBuildpath + strTeaName + "\\" + strTeaId + "\\" + Guid.NewGuid() + "\\" + strCourseName; //课程包存放地址
+                    string targetPath = SysInfoData.m_staticsysinfodata.m_OfflineBuildpath + strTeaName + "-" + strTeaId + "\\" + Guid.NewGuid(); //课程包存放地址
                     CopyDir(uploadDataFileContent, targetPath);
                     //设置相关参数
                     this.Dispatcher.Invoke(new Action(
