@@ -741,6 +741,7 @@ namespace WindowsFormsUpload.Interfaces
                     return ETagStr;
                 }
 
+                errMsg = "获取签名失败。";
                 return "";
             }
             catch (Exception e)
