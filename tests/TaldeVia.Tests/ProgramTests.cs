@@ -66,6 +66,24 @@ namespace TaldeVia.Tests
         }
 
         [Fact]
+        public void DirectoryFilesCountInTheTotalOfThePercentLines()
+        {
+            Directory.CreateDirectory(Path.Combine(dir, "pages"));
+            File.WriteAllText(Path.Combine(dir, "pages", "p1.html"), "page one");
+            File.WriteAllText(Path.Combine(dir, "pages", "p2.html"), "page two");
+            File.WriteAllText(Path.Combine(dir, "b.txt"), "hello");
+            string cfg = Path.Combine(dir, "upload.xml");
+            File.WriteAllText(cfg, "<files><file filepath=\"" + Path.Combine(dir, "b.txt") + "\" fileguid=\"cd34\"/>"
+                + "<file filepath=\"" + Path.Combine(dir, "pages") + "\" fileguid=\"ef56\"/></files>");
+
+            var (code, lines) = Run("p1", "i1", StandInToken.Login(port), "http://127.0.0.1:" + port, "127.0.0.1:" + port, cfg, "0");
+
+            Assert.Equal(400 & 0xFF, code);
+            Assert.All(lines, line => Assert.InRange(int.Parse(line), 0, 100));
+            Assert.Equal("100", lines.Last());
+        }
+
+        [Fact]
         public void StorageHostWithoutDomainPrints104()
         {
             string cfg = Path.Combine(dir, "upload.xml");
