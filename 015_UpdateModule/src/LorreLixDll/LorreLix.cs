@@ -104,6 +104,7 @@ namespace LorreLixDll
              string returnStr= "";//放在锁外返回错误信息
 
             FileDownloader fd = null;
+            IWorkItemResult wir = null;
             try
             {
                 lock (_oLock)
@@ -131,13 +132,15 @@ namespace LorreLixDll
                             // Clearing data makes download2 rebuild it from cfgFile, or from
                             // zeros.
                             fd.data.Clear();
+                            _LTask.Add(fd);
                         }
                     
-                    // Result waits for the work item to complete. StartDown therefore returns only
-                    // after the download ends, and it holds _oLock the whole time.
-                    returnStr = iWorkItemsGroup.QueueWorkItem(_DWorkItemCallback, fd).Result.ToString();
+                    wir = iWorkItemsGroup.QueueWorkItem(_DWorkItemCallback, fd);
                  
                 }
+                // Result waits for the work item to complete, outside _oLock. StartDown therefore
+                // returns only after the download ends.
+                returnStr = wir.Result.ToString();
 
 
             }
@@ -161,6 +164,7 @@ namespace LorreLixDll
             {
                 lock (_oLock)
                 {
+                    _LTask.Add(loader);
                     iWorkItemsGroup.QueueWorkItem(_DWorkItemCallback, loader);
                 }
             }
@@ -196,6 +200,7 @@ namespace LorreLixDll
                         UpdateModule.InfoLog.write("其他线程:" + iuii, true);
                         myinfo.data.Clear();
                     }
+                    _LTask.Add(myinfo);
                     iWorkItemsGroup.QueueWorkItem(_DWorkItemCallback, myinfo);
                 }
             }
