@@ -358,9 +358,11 @@ namespace LorreLix.MutThreadDownLoadFile
                     {
                         using (StreamReader tmp = new StreamReader(src))
                         {
-                            // The saved counts are added to downloadSize and copied to PreSize.
-                            // This lets the speed calculation leave out bytes from earlier runs.
+                            // downloadSize starts again from the saved counts, which are copied
+                            // to PreSize. This lets the speed calculation leave out bytes from
+                            // earlier runs.
                             string[] strTemp = tmp.ReadToEnd().Split(';');
+                            downloadSize = 0;
 
                             foreach (string x in strTemp)
                             {
