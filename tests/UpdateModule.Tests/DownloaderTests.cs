@@ -17,6 +17,9 @@ namespace UpdateModule.Tests
         private readonly List<string> _cookies = new List<string>();
         // Set by a test: the first request for each segment (its range end) gets half its bytes, then the connection drops.
         private HashSet<long> _dropped;
+        // Set by a test: segment requests for update.zip wait (at most 2 s, below the segment timeout) until another file is asked for.
+        private ManualResetEvent _otherFileAsked;
+        private bool _heldUntilOtherFile;
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "UpdateModuleTests-" + Guid.NewGuid().ToString("N"));
         private readonly string _url;
 
@@ -58,6 +61,10 @@ namespace UpdateModule.Tests
                             }
                             ctx.Response.StatusCode = 206;
                         }
+                        if (_otherFileAsked != null && !ctx.Request.Url.AbsolutePath.EndsWith("/update.zip"))
+                            _otherFileAsked.Set();
+                        else if (_otherFileAsked != null && range != null)
+                            _heldUntilOtherFile = _otherFileAsked.WaitOne(2000);
                         ctx.Response.ContentLength64 = to - from + 1;
                         if (drop)
                         {
@@ -134,6 +141,23 @@ namespace UpdateModule.Tests
             Assert.Equal(100, progress.Last());
             Assert.False(File.Exists(savePath + ".cfg"));
             Assert.All(_cookies, c => Assert.Equal("token=t1", c));
+        }
+
+        [Fact]
+        public void SecondDownloadRunsWhileTheFirstIsUnderWay()
+        {
+            _otherFileAsked = new ManualResetEvent(false);
+            var loader = new LorreLixDll.LorreLix(2);
+            var first = new Thread(() => loader.StartDown(_url, _dir + "\\update.zip", 4, "", Guid.NewGuid().ToString(), DateTime.Now, null, "", "", ""));
+            first.Start();
+            Assert.True(SpinWait.SpinUntil(() => { lock (_ranges) return _ranges.Count > 0; }, 10000));
+
+            string err = loader.StartDown(_url.Replace("update.zip", "patch.zip"), _dir + "\\patch.zip", 4, "", Guid.NewGuid().ToString(), DateTime.Now, null, "", "", "");
+            first.Join();
+
+            Assert.Equal("", err);
+            Assert.True(_heldUntilOtherFile);
+            Assert.Equal(_content, File.ReadAllBytes(_dir + "\\update.zip"));
         }
 
         public void Dispose()
