@@ -230,6 +230,21 @@ namespace MiroVio.SixScreens
            this.timerlock = false;
         }
 
+        private void SetImage(Bitmap bit)
+        {
+            if (this.OSPictureBox.InvokeRequired)
+            {
+                this.OSPictureBox.Invoke(new Action<Bitmap>(this.SetImage), bit);
+                return;
+            }
+            Image old = this.OSPictureBox.Image;
+            this.OSPictureBox.Image = bit;
+            if (old != null)
+            {
+                old.Dispose();
+            }
+        }
+
 
         /// <summary>
         /// Under .NET 4 an AccessViolationException from reading native memory can only be caught
@@ -325,7 +340,9 @@ namespace MiroVio.SixScreens
                     // The source rectangle uses the swapped w and h, matching the clone after
                     // rotation.
                     graph.DrawImage(newbit, m_truedrawrect, new Rectangle(0,0,w,h),GraphicsUnit.Pixel);
-                    this.OSPictureBox.Image = bit;
+                    graph.Dispose();
+                    newbit.Dispose();
+                    this.SetImage(bit);
                 }
                 catch (AccessViolationException)
                 {
