@@ -94,6 +94,7 @@ namespace MiroVio.FourScreens
         private Boolean timerlock = false;//进行刷新的时候是否上锁
         private Bitmap m_mainimg = null;//图像数据处理变量
         private FrameBufferData m_framebufferdata = null;//客户端刷新数据
+        private readonly object m_framelock = new object();
         private System.Timers.Timer m_updatetimer = null;//定时刷新计时器
         /// <summary>
         /// Checked against 2 when a close arrives and reset to 0 on every close.
@@ -216,19 +217,22 @@ namespace MiroVio.FourScreens
             // Only the latest pointer and numbers are kept; pixels are not copied here, so the
             // buffer behind date must still be valid when the next timer tick reads it. Update
             // reads x as the buffer's byte length.
-            if (m_framebufferdata == null)
+            lock (m_framelock)
             {
-                m_framebufferdata = new FrameBufferData();
+                if (m_framebufferdata == null)
+                {
+                    m_framebufferdata = new FrameBufferData();
+                }
+                m_framebufferdata.data = date;
+                m_framebufferdata.x = x;
+                m_framebufferdata.y = y;
+                m_framebufferdata.w = w;
+                m_framebufferdata.h = h;
+                m_framebufferdata.left = left;
+                m_framebufferdata.top = top;
+                m_framebufferdata.right = right;
+                m_framebufferdata.bottom = bottom;
             }
-            m_framebufferdata.data = date;
-            m_framebufferdata.x = x;
-            m_framebufferdata.y = y;
-            m_framebufferdata.w = w;
-            m_framebufferdata.h = h;
-            m_framebufferdata.left = left;
-            m_framebufferdata.top = top;
-            m_framebufferdata.right = right;
-            m_framebufferdata.bottom = bottom;
         }
         //开启传屏逻辑
         internal void StartPushScreen(string IP)
@@ -245,7 +249,7 @@ namespace MiroVio.FourScreens
             }
             timerlock = false;//锁打开
             m_mainimg = null;
-            m_framebufferdata = null;
+            lock (m_framelock) m_framebufferdata = null;
             m_truedrawrect = new Rectangle(0, 0, 0, 0);
             m_IP = IP;
             //开启客户端线程
