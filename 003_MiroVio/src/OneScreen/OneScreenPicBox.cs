@@ -83,12 +83,15 @@ namespace MiroVio.OneScreen
             Trace.WriteLine("接收到c++的回调指令:" + tick);
 
             /**画背景色**/
-            if (tick.Equals("onDisconnect"))
+            if (tick.Equals("onDisconnect") && IsHandleCreated)
             {
-                var img1 = new Bitmap(OSPictureBox.Width, OSPictureBox.Height);
-                var g1 = Graphics.FromImage(img1);
-                g1.Clear(Color.Black);
-                OSPictureBox.Image = img1;
+                BeginInvoke((MethodInvoker)delegate
+                {
+                    var img1 = new Bitmap(OSPictureBox.Width, OSPictureBox.Height);
+                    var g1 = Graphics.FromImage(img1);
+                    g1.Clear(Color.Black);
+                    OSPictureBox.Image = img1;
+                });
             }
         }
 
@@ -139,17 +142,20 @@ namespace MiroVio.OneScreen
             // Only the pointer and the numbers are kept; nothing is copied. The pixels are read on
             // a later timer tick, so the native buffer must still hold the frame then. One object
             // is reused, so a tick always sees the latest frame.
-            if (m_framebufferdata == null)
-                m_framebufferdata = new FrameBufferData();
-            m_framebufferdata.data = date;
-            m_framebufferdata.x = x;
-            m_framebufferdata.y = y;
-            m_framebufferdata.w = w;
-            m_framebufferdata.h = h;
-            m_framebufferdata.left = left;
-            m_framebufferdata.top = top;
-            m_framebufferdata.right = right;
-            m_framebufferdata.bottom = bottom;
+            lock (m_framelock)
+            {
+                if (m_framebufferdata == null)
+                    m_framebufferdata = new FrameBufferData();
+                m_framebufferdata.data = date;
+                m_framebufferdata.x = x;
+                m_framebufferdata.y = y;
+                m_framebufferdata.w = w;
+                m_framebufferdata.h = h;
+                m_framebufferdata.left = left;
+                m_framebufferdata.top = top;
+                m_framebufferdata.right = right;
+                m_framebufferdata.bottom = bottom;
+            }
         }
 
 
@@ -157,6 +163,7 @@ namespace MiroVio.OneScreen
         private Bitmap m_mainimg = null;
 
         private FrameBufferData m_framebufferdata = null;
+        private readonly object m_framelock = new object();
 
         private Timer m_updatetimer = null;
 
@@ -212,7 +219,7 @@ namespace MiroVio.OneScreen
             }
             timerlock = false;
             m_mainimg = null;
-            m_framebufferdata = null;
+            lock (m_framelock) m_framebufferdata = null;
             m_truedrawrect = new Rectangle(0, 0, 0, 0);//推送重开，需要重刷视频尺寸参数
             m_IP = IP;
             SetIP(IP);
