@@ -73,6 +73,7 @@ namespace MiroVio.SixScreens
         /// 屏幕信息
         /// </summary>
         private FrameBufferData m_framebufferdata = null;
+        private readonly object m_framelock = new object();
 
         #region 定时器变量（刷新画面相关）
         /// <summary>
@@ -140,12 +141,15 @@ namespace MiroVio.SixScreens
             Trace.WriteLine("接收到c++的回调指令:" + tick);
             // The black frame is sized to the panel as it is now. The next redraw replaces it if
             // frames keep arriving.
-            if (tick.Equals("onDisconnect"))
+            if (tick.Equals("onDisconnect") && this.IsHandleCreated)
             {
-                Bitmap bmp = new Bitmap(this.OSPictureBox.Width, this.OSPictureBox.Height);
-                Graphics graphics = Graphics.FromImage(bmp);
-                graphics.Clear(Color.Black);
-                OSPictureBox.Image = bmp;
+                this.BeginInvoke((MethodInvoker)delegate
+                {
+                    Bitmap bmp = new Bitmap(this.OSPictureBox.Width, this.OSPictureBox.Height);
+                    Graphics graphics = Graphics.FromImage(bmp);
+                    graphics.Clear(Color.Black);
+                    OSPictureBox.Image = bmp;
+                });
             }
         }
 
@@ -189,18 +193,21 @@ namespace MiroVio.SixScreens
         /// </summary>
         private void GetUpdateDate(IntPtr date, int x, int y, int w, int h, int left, int top, int right, int bottom)
         {
-            if (m_framebufferdata == null)
-                m_framebufferdata = new FrameBufferData();
-            // Update reads the x argument as the byte count of this buffer.
-            m_framebufferdata.data = date;
-            m_framebufferdata.x = x;
-            m_framebufferdata.y = y;
-            m_framebufferdata.w = w;
-            m_framebufferdata.h = h;
-            m_framebufferdata.left = left;
-            m_framebufferdata.top = top;
-            m_framebufferdata.right = right;
-            m_framebufferdata.bottom = bottom;
+            lock (this.m_framelock)
+            {
+                if (m_framebufferdata == null)
+                    m_framebufferdata = new FrameBufferData();
+                // Update reads the x argument as the byte count of this buffer.
+                m_framebufferdata.data = date;
+                m_framebufferdata.x = x;
+                m_framebufferdata.y = y;
+                m_framebufferdata.w = w;
+                m_framebufferdata.h = h;
+                m_framebufferdata.left = left;
+                m_framebufferdata.top = top;
+                m_framebufferdata.right = right;
+                m_framebufferdata.bottom = bottom;
+            }
         }
 
         #endregion
@@ -228,7 +235,7 @@ namespace MiroVio.SixScreens
             // Clearing the bitmap lets the next frame recreate it at the new screen size. Clearing
             // the frame data keeps ticks idle until the first update arrives.
             this.m_mainimg = null;
-            this.m_framebufferdata = null;
+            lock (this.m_framelock) this.m_framebufferdata = null;
             this.m_truedrawrect = new Rectangle(0, 0, 0, 0);
 
             m_IP = IP;
