@@ -25,6 +25,7 @@ namespace MiroVio.SixScreens
         private System.Timers.Timer m_updatetimer = null;
         private Bitmap m_mainimg = null;
         private FrameBufferData m_framebufferdata = null;
+        private readonly object m_framelock = new object();
         private Rectangle m_truedrawrect = new Rectangle(0, 0, 0, 0);
         private bool timerlock = false;
         private int  m_errorcount = 0;
@@ -104,12 +105,15 @@ namespace MiroVio.SixScreens
         private void CSCallbackFunction_DEBUG(string tick)
         {
             System.Diagnostics.Trace.WriteLine("接收到c++的回调指令:" + tick);
-            if (tick.Equals("onDisconnect"))
+            if (tick.Equals("onDisconnect") && this.IsHandleCreated)
             {
-                Bitmap bitm = new Bitmap(this.OSPictureBox.Width, this.OSPictureBox.Height);
-                Graphics graph = Graphics.FromImage(bitm);
-                graph.Clear(Color.Black);
-                this.OSPictureBox.Image = bitm;
+                this.BeginInvoke((MethodInvoker)delegate
+                {
+                    Bitmap bitm = new Bitmap(this.OSPictureBox.Width, this.OSPictureBox.Height);
+                    Graphics graph = Graphics.FromImage(bitm);
+                    graph.Clear(Color.Black);
+                    this.OSPictureBox.Image = bitm;
+                });
             }
         }
 
@@ -163,19 +167,22 @@ namespace MiroVio.SixScreens
         /// </summary>
         private void GetUpdateDate(IntPtr date, int x, int y, int w, int h, int left, int top, int right, int bottom)
         {
-            if (this.m_framebufferdata == null)
+            lock (this.m_framelock)
             {
-                this.m_framebufferdata = new FrameBufferData();
+                if (this.m_framebufferdata == null)
+                {
+                    this.m_framebufferdata = new FrameBufferData();
+                }
+                this.m_framebufferdata.data = date;
+                this.m_framebufferdata.x    = x;
+                this.m_framebufferdata.y    = y;
+                this.m_framebufferdata.w    = w;
+                this.m_framebufferdata.h    = h;
+                this.m_framebufferdata.left  = left;
+                this.m_framebufferdata.top   = top;
+                this.m_framebufferdata.right = right;
+                this.m_framebufferdata.bottom = bottom;
             }
-            this.m_framebufferdata.data = date;
-            this.m_framebufferdata.x    = x;
-            this.m_framebufferdata.y    = y;
-            this.m_framebufferdata.w    = w;
-            this.m_framebufferdata.h    = h;
-            this.m_framebufferdata.left  = left;
-            this.m_framebufferdata.top   = top;
-            this.m_framebufferdata.right = right;
-            this.m_framebufferdata.bottom = bottom;
         }
 
 
@@ -197,7 +204,7 @@ namespace MiroVio.SixScreens
             this.timerlock = false;
             // Clearing m_mainimg makes the first frame of this session size it again.
             this.m_mainimg = null;
-            this.m_framebufferdata = null;
+            lock (this.m_framelock) this.m_framebufferdata = null;
             this.m_truedrawrect = new Rectangle(0, 0, 0, 0);
             this.m_IP = IP;
             SetIP(this.m_IP);
