@@ -992,15 +992,17 @@ namespace MiroVio.EltaNix {
         /// <summary>
         /// Enlarges one tile to the full window width, with its label in a taller band below. The
         /// other tiles keep their place and are covered, because this tile and its label are raised
-        /// above them. The size is taken from the current Width and Height, not from the cached
-        /// size DynamicSize uses.
+        /// above them. The size is taken from the size DynamicSize stored, so a zoom made while the
+        /// form is minimized still fits the restored form.
         /// </summary>
         private void Zoom_Big(string local, string name) {
+            int fullWidth = Screen_Event_Tool.MainTrueWidth == 0 ? Width : Screen_Event_Tool.MainTrueWidth;
+            int fullHeight = Screen_Event_Tool.MainTrueHeight == 0 ? Height : Screen_Event_Tool.MainTrueHeight;
             // Worked example at 1920 x 1080: littleHLine 7 and labelHeight2 90. The tile becomes
             // 1920 x 983, and the label sits at y 983 with a height of 90, leaving 7 pixels below
             // it.
-            int littleHLine = Height / (6 * 24);
-            int labelHeight2 = Height / 12;
+            int littleHLine = fullHeight / (6 * 24);
+            int labelHeight2 = fullHeight / 12;
 
             BackgroundImage = Resources.PushScreen;
 
@@ -1012,21 +1014,21 @@ namespace MiroVio.EltaNix {
                             // tiles and the backdrop as soon as it grows.
                             RemoteScreen_1.BringToFront();
                             RemoteScreen_1.Location = new Point(0, 0);
-                            RemoteScreen_1.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                            RemoteScreen_1.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                         }));
                     }
                     else {
                         RemoteScreen_1.BringToFront();
                         RemoteScreen_1.Location = new Point(0, 0);
-                        RemoteScreen_1.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                        RemoteScreen_1.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                     }
                     if (RemoteLabel_1.InvokeRequired) {
                         RemoteLabel_1.BeginInvoke(new MethodInvoker(() => {
                             // The label is raised after its tile, so it lies on top of the
                             // enlarged tile and stays readable.
                             RemoteLabel_1.BringToFront();
-                            RemoteLabel_1.Location = new Point(0, Height - littleHLine - labelHeight2);
-                            RemoteLabel_1.Size = new Size(Width, labelHeight2);
+                            RemoteLabel_1.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                            RemoteLabel_1.Size = new Size(fullWidth, labelHeight2);
                             // The enlarged view uses an 18-point label font. Zoom_Small and
                             // DynamicSize put it back to 11 points.
                             RemoteLabel_1.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point, 134);
@@ -1034,8 +1036,8 @@ namespace MiroVio.EltaNix {
                     }
                     else {
                         RemoteLabel_1.BringToFront();
-                        RemoteLabel_1.Location = new Point(0, Height - littleHLine - labelHeight2);
-                        RemoteLabel_1.Size = new Size(Width, labelHeight2);
+                        RemoteLabel_1.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                        RemoteLabel_1.Size = new Size(fullWidth, labelHeight2);
                         RemoteLabel_1.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point, 134);
                     }
                     break;
@@ -1044,26 +1046,26 @@ namespace MiroVio.EltaNix {
                         RemoteScreen_2.BeginInvoke(new MethodInvoker(() => {
                             RemoteScreen_2.BringToFront();
                             RemoteScreen_2.Location = new Point(0, 0);
-                            RemoteScreen_2.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                            RemoteScreen_2.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                         }));
                     }
                     else {
                         RemoteScreen_2.BringToFront();
                         RemoteScreen_2.Location = new Point(0, 0);
-                        RemoteScreen_2.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                        RemoteScreen_2.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                     }
                     if (RemoteLabel_2.InvokeRequired) {
                         RemoteLabel_2.BeginInvoke(new MethodInvoker(() => {
                             RemoteLabel_2.BringToFront();
-                            RemoteLabel_2.Location = new Point(0, Height - littleHLine - labelHeight2);
-                            RemoteLabel_2.Size = new Size(Width, labelHeight2);
+                            RemoteLabel_2.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                            RemoteLabel_2.Size = new Size(fullWidth, labelHeight2);
                             RemoteLabel_2.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point, 134);
                         }));
                     }
                     else {
                         RemoteLabel_2.BringToFront();
-                        RemoteLabel_2.Location = new Point(0, Height - littleHLine - labelHeight2);
-                        RemoteLabel_2.Size = new Size(Width, labelHeight2);
+                        RemoteLabel_2.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                        RemoteLabel_2.Size = new Size(fullWidth, labelHeight2);
                         RemoteLabel_2.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point, 134);
                     }
                     break;
@@ -1072,26 +1074,26 @@ namespace MiroVio.EltaNix {
                         RemoteScreen_3.BeginInvoke(new MethodInvoker(() => {
                             RemoteScreen_3.BringToFront();
                             RemoteScreen_3.Location = new Point(0, 0);
-                            RemoteScreen_3.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                            RemoteScreen_3.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                         }));
                     }
                     else {
                         RemoteScreen_3.BringToFront();
                         RemoteScreen_3.Location = new Point(0, 0);
-                        RemoteScreen_3.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                        RemoteScreen_3.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                     }
                     if (RemoteLabel_3.InvokeRequired) {
                         RemoteLabel_3.BeginInvoke(new MethodInvoker(() => {
                             RemoteLabel_3.BringToFront();
-                            RemoteLabel_3.Location = new Point(0, Height - littleHLine - labelHeight2);
-                            RemoteLabel_3.Size = new Size(Width, labelHeight2);
+                            RemoteLabel_3.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                            RemoteLabel_3.Size = new Size(fullWidth, labelHeight2);
                             RemoteLabel_3.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point, 134);
                         }));
                     }
                     else {
                         RemoteLabel_3.BringToFront();
-                        RemoteLabel_3.Location = new Point(0, Height - littleHLine - labelHeight2);
-                        RemoteLabel_3.Size = new Size(Width, labelHeight2);
+                        RemoteLabel_3.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                        RemoteLabel_3.Size = new Size(fullWidth, labelHeight2);
                         RemoteLabel_3.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point, 134);
                     }
                     break;
@@ -1100,26 +1102,26 @@ namespace MiroVio.EltaNix {
                         RemoteScreen_4.BeginInvoke(new MethodInvoker(() => {
                             RemoteScreen_4.BringToFront();
                             RemoteScreen_4.Location = new Point(0, 0);
-                            RemoteScreen_4.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                            RemoteScreen_4.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                         }));
                     }
                     else {
                         RemoteScreen_4.BringToFront();
                         RemoteScreen_4.Location = new Point(0, 0);
-                        RemoteScreen_4.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                        RemoteScreen_4.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                     }
                     if (RemoteLabel_4.InvokeRequired) {
                         RemoteLabel_4.BeginInvoke(new MethodInvoker(() => {
                             RemoteLabel_4.BringToFront();
-                            RemoteLabel_4.Location = new Point(0, Height - littleHLine - labelHeight2);
-                            RemoteLabel_4.Size = new Size(Width, labelHeight2);
+                            RemoteLabel_4.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                            RemoteLabel_4.Size = new Size(fullWidth, labelHeight2);
                             RemoteLabel_4.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point, 134);
                         }));
                     }
                     else {
                         RemoteLabel_4.BringToFront();
-                        RemoteLabel_4.Location = new Point(0, Height - littleHLine - labelHeight2);
-                        RemoteLabel_4.Size = new Size(Width, labelHeight2);
+                        RemoteLabel_4.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                        RemoteLabel_4.Size = new Size(fullWidth, labelHeight2);
                         RemoteLabel_4.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point, 134);
                     }
                     break;
@@ -1128,26 +1130,26 @@ namespace MiroVio.EltaNix {
                         RemoteScreen_5.BeginInvoke(new MethodInvoker(() => {
                             RemoteScreen_5.BringToFront();
                             RemoteScreen_5.Location = new Point(0, 0);
-                            RemoteScreen_5.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                            RemoteScreen_5.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                         }));
                     }
                     else {
                         RemoteScreen_5.BringToFront();
                         RemoteScreen_5.Location = new Point(0, 0);
-                        RemoteScreen_5.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                        RemoteScreen_5.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                     }
                     if (RemoteLabel_5.InvokeRequired) {
                         RemoteLabel_5.BeginInvoke(new MethodInvoker(() => {
                             RemoteLabel_5.BringToFront();
-                            RemoteLabel_5.Location = new Point(0, Height - littleHLine - labelHeight2);
-                            RemoteLabel_5.Size = new Size(Width, labelHeight2);
+                            RemoteLabel_5.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                            RemoteLabel_5.Size = new Size(fullWidth, labelHeight2);
                             RemoteLabel_5.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point, 134);
                         }));
                     }
                     else {
                         RemoteLabel_5.BringToFront();
-                        RemoteLabel_5.Location = new Point(0, Height - littleHLine - labelHeight2);
-                        RemoteLabel_5.Size = new Size(Width, labelHeight2);
+                        RemoteLabel_5.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                        RemoteLabel_5.Size = new Size(fullWidth, labelHeight2);
                         RemoteLabel_5.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point, 134);
                     }
                     break;
@@ -1156,26 +1158,26 @@ namespace MiroVio.EltaNix {
                         RemoteScreen_6.BeginInvoke(new MethodInvoker(() => {
                             RemoteScreen_6.BringToFront();
                             RemoteScreen_6.Location = new Point(0, 0);
-                            RemoteScreen_6.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                            RemoteScreen_6.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                         }));
                     }
                     else {
                         RemoteScreen_6.BringToFront();
                         RemoteScreen_6.Location = new Point(0, 0);
-                        RemoteScreen_6.Size = new Size(Width, Height - littleHLine - labelHeight2);
+                        RemoteScreen_6.Size = new Size(fullWidth, fullHeight - littleHLine - labelHeight2);
                     }
                     if (RemoteLabel_6.InvokeRequired) {
                         RemoteLabel_6.BeginInvoke(new MethodInvoker(() => {
                             RemoteLabel_6.BringToFront();
-                            RemoteLabel_6.Location = new Point(0, Height - littleHLine - labelHeight2);
-                            RemoteLabel_6.Size = new Size(Width, labelHeight2);
+                            RemoteLabel_6.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                            RemoteLabel_6.Size = new Size(fullWidth, labelHeight2);
                             RemoteLabel_6.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point, 134);
                         }));
                     }
                     else {
                         RemoteLabel_6.BringToFront();
-                        RemoteLabel_6.Location = new Point(0, Height - littleHLine - labelHeight2);
-                        RemoteLabel_6.Size = new Size(Width, labelHeight2);
+                        RemoteLabel_6.Location = new Point(0, fullHeight - littleHLine - labelHeight2);
+                        RemoteLabel_6.Size = new Size(fullWidth, labelHeight2);
                         RemoteLabel_6.Font = new Font("微软雅黑", 18f, FontStyle.Bold, GraphicsUnit.Point, 134);
                     }
                     break;
@@ -1183,21 +1185,22 @@ namespace MiroVio.EltaNix {
         }
 
         /// <summary>
-        /// Puts the tile at position local back into its grid cell. It uses the same formulas as
-        /// DynamicSize, but with the current Width and Height. The two layouts match only while the
-        /// window is still the size DynamicSize cached. The z-order is left alone; callers raise or
-        /// lower the tile themselves.
+        /// Puts the tile at position local back into its grid cell. It uses the same formulas and
+        /// the same stored size as DynamicSize. The z-order is left alone; callers raise or lower
+        /// the tile themselves.
         /// </summary>
         private void Zoom_Small(string local, string name) {
+            int fullWidth = Screen_Event_Tool.MainTrueWidth == 0 ? Width : Screen_Event_Tool.MainTrueWidth;
+            int fullHeight = Screen_Event_Tool.MainTrueHeight == 0 ? Height : Screen_Event_Tool.MainTrueHeight;
             // At 1920 x 1080 these give the same values as DynamicSize: gaps of 7, label height
             // 45, cells 635 x 491, and a row 2 height 3 pixels shorter.
-            int littleHLine = Height / (6 * 24);
-            int littleVLine = Width / (8 * 32);
-            int labelHeight = Height / 24;
+            int littleHLine = fullHeight / (6 * 24);
+            int littleVLine = fullWidth / (8 * 32);
+            int labelHeight = fullHeight / 24;
 
-            int trueWidth = (Width - 2 * littleVLine) / 3;
-            int trueHeight = (Height - littleHLine) / 2 - labelHeight;
-            int trueLittleHLine = (Height - littleHLine) / (12 * 24);
+            int trueWidth = (fullWidth - 2 * littleVLine) / 3;
+            int trueHeight = (fullHeight - littleHLine) / 2 - labelHeight;
+            int trueLittleHLine = (fullHeight - littleHLine) / (12 * 24);
 
             // This always switches the form background back to the grid image, even when another
             // tile may still be enlarged.
