@@ -132,7 +132,8 @@ namespace RalvaRia.CalteLio.ShowWindows
                     m_tcpclient.Close();
                     m_tcpclient = null;
                 }
-                m_tcpclient = (TcpClient)data;
+                TcpClient client = (TcpClient)data;
+                m_tcpclient = client;
 
                 //通过工具类接收对象之后，开始拆分粘黏包，
 
@@ -254,11 +255,11 @@ namespace RalvaRia.CalteLio.ShowWindows
                                 }
                             }
                         }
-                        else if (m_tcpclient.Client.Poll(0, SelectMode.SelectRead) && m_tcpclient.Available == 0)
+                        else if (client.Client.Poll(0, SelectMode.SelectRead) && client.Available == 0)
                         {
                             System.Diagnostics.Trace.WriteLine("Socket 连接已断开 读取线程结束");
                             m_Stream.Close();
-                            m_tcpclient.Close();
+                            client.Close();
                             return;
                         }
                     }
@@ -266,7 +267,7 @@ namespace RalvaRia.CalteLio.ShowWindows
                     {
                         System.Diagnostics.Trace.WriteLine("Socket端 主动退出 读取线程结束");
                         m_Stream.Close();
-                        m_tcpclient.Close();
+                        client.Close();
                         return;
                     }
                     catch (Exception oE)
@@ -274,7 +275,7 @@ namespace RalvaRia.CalteLio.ShowWindows
                         System.Diagnostics.Trace.WriteLine("Socket 被动退出 读取线程结束 ");
                         System.Diagnostics.Trace.WriteLine(oE.Message);
                         m_Stream.Close();
-                        m_tcpclient.Close();
+                        client.Close();
                         return;
                     }
                 }
