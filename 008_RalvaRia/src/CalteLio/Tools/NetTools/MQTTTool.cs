@@ -986,7 +986,7 @@ namespace RalvaRia.CalteLio.Tools.NetTools
                                     break;
                                 }
 
-                                if ((ManageWindows.m_staticmanagewindows.m_randomSelectionWindow.Visibility != Visibility.Visible) && (ManageWindows.m_staticmanagewindows.m_mainwindow != null))
+                                if (!IsShownOnUI(ManageWindows.m_staticmanagewindows.m_randomSelectionWindow) && (ManageWindows.m_staticmanagewindows.m_mainwindow != null))
                                 {
                                     ManageWindows.m_staticmanagewindows.m_mainwindow.Dispatcher.Invoke(new Action(() =>
                                     {
@@ -1049,7 +1049,7 @@ namespace RalvaRia.CalteLio.Tools.NetTools
                             case DSTranslation.NATURE_CLASS_RANDOM_CLOSE:
                                 if (ManageWindows.m_staticmanagewindows.m_randomSelectionWindow != null)
                                 {
-                                    if (ManageWindows.m_staticmanagewindows.m_randomSelectionWindow.Visibility == Visibility.Visible)
+                                    if (IsShownOnUI(ManageWindows.m_staticmanagewindows.m_randomSelectionWindow))
                                     {
                                         ManageWindows.m_staticmanagewindows.m_randomSelectionWindow.Dispatcher.Invoke(new Action(()=>
                                         {
