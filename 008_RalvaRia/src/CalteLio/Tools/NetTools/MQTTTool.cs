@@ -45,6 +45,11 @@ namespace RalvaRia.CalteLio.Tools.NetTools
         private System.Timers.Timer m_timer;
 
         /// <summary>
+        /// 0代表当前timer允许启动，1代表不允许启动
+        /// </summary>
+        private int m_timelock = 0;
+
+        /// <summary>
         /// 截图次数
         /// </summary>
         public byte m_screennum;
@@ -122,6 +127,10 @@ namespace RalvaRia.CalteLio.Tools.NetTools
         /// <param name="e"></param>
         private void ReconnectMQTTServer(object source, ElapsedEventArgs e)
         {
+            if (System.Threading.Interlocked.CompareExchange(ref m_timelock, 1, 0) != 0)
+            {
+                return;
+            }
             try
             {
                 m_mqttclient = new MqttClient(SystemConfigInfo.s_mqttserver_address.Split('/')[2]);
@@ -175,6 +184,10 @@ namespace RalvaRia.CalteLio.Tools.NetTools
                     InfoLog.write(DSTranslation.MQTTCLIENT_RESTART_CLOSECLIENT_EXCEPTION + ee.Message + DSTranslation.NEW_LINE + ee.StackTrace,true);
                 }
 
+            }
+            finally
+            {
+                System.Threading.Interlocked.Exchange(ref m_timelock, 0);
             }
 
 
