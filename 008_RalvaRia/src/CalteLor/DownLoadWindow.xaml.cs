@@ -223,6 +223,7 @@ namespace RalvaRia.CalteLor
                             }
                             catch (Exception ee)
                             {
+                                succes = false;
                                 InfoLog.write("获取视频=ee.Message=" + ee.Message, true);
                             }
                             // The window closes whether or not the copy succeeded; a failed copy
