@@ -792,6 +792,10 @@ namespace RalvaRia.CalteLor.Hander
                                 {
                                     DownFile(strfile, strResTitel, "");
                                 }
+                                else
+                                {
+                                    strBeginClass = "";
+                                }
                             } 
             }
             catch (Exception ex)
