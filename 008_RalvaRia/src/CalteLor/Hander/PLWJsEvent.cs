@@ -150,6 +150,12 @@ namespace RalvaRia.CalteLor.Hander
             {
                 Thread downThread = new Thread(() =>
                 {
+                    if (string.IsNullOrEmpty(FileName) || FileName.Length < 2)
+                    {
+                        InfoLog.write("资源文件名不合法:" + FileName, true);
+                        bPPTOpen = false;
+                        return;
+                    }
                     string flag = FileName.Substring(0, 2);//文件的区分确定
 
                     string strDownPath = SystemConfigInfo.s_MaterialPath + @"\" + flag;//下载路径
