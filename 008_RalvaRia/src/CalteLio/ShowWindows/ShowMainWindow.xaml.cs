@@ -631,6 +631,13 @@ using RalvaRia.CalteLio.Tools;
                                 }
                             }
                         }
+                        else if (client.Client.Poll(0, SelectMode.SelectRead) && client.Available == 0)
+                        {
+                            Console.WriteLine("连接已断开");
+                            ns.Close();
+                            client.Close();
+                            return;
+                        }
                     }
                     catch (Exception exception)
                     {
