@@ -116,5 +116,55 @@ namespace RalvaRia.Tests
                 SetMode("");
             }
         }
+
+        // While no mode is set, the server's thread for a connection waits for one; once the next
+        // pad's connection replaces it, that thread ends.
+        [Fact]
+        public void ReplacedConnectionStopsWaitingForAMode()
+        {
+            SetMode("");
+            FieldInfo current = typeof(TcpServerTool).GetField("m_tcpclient", Own);
+            var first = new TcpClient();
+            current.SetValue(TcpServerTool.m_tcpservertool, first);
+            var wait = new Thread(() => TcpServerTool.m_tcpservertool.GetMegFromTCPClient(first)) { IsBackground = true };
+            wait.Start();
+            current.SetValue(TcpServerTool.m_tcpservertool, new TcpClient());
+            try
+            {
+                Assert.True(wait.Join(5000), "the replaced connection's thread still waits");
+            }
+            finally
+            {
+                current.SetValue(TcpServerTool.m_tcpservertool, null);
+            }
+        }
+
+        // The show window's receive loop ends when the pad closes its connection without sending
+        // the disconnect message (source 9), while the window stays shown.
+        [Fact]
+        public void ReceiveLoopEndsWhenThePadGoesAway()
+        {
+            var window = (ShowMainWindow)FormatterServices.GetUninitializedObject(typeof(ShowMainWindow));
+            window.m_whileFlag = true;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                TcpClient teacher;
+                using (var pad = new TcpClient())
+                {
+                    pad.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+                    teacher = listener.AcceptTcpClient();
+                }
+                var read = new Thread(() => window.GetMegFromTCPClient(teacher)) { IsBackground = true };
+                read.Start();
+                Assert.True(read.Join(5000), "the receive loop still runs after the pad went away");
+            }
+            finally
+            {
+                window.m_whileFlag = false;
+                listener.Stop();
+            }
+        }
     }
 }
