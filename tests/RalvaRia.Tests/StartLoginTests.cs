@@ -151,7 +151,7 @@ namespace RalvaRia.Tests
         /// thread (access_token, doLoginWithToken, appinfo, FinishLogin). Returns the window once the
         /// login and its follow-up thread are done.
         /// </summary>
-        object Login(string account, string password)
+        object Login(string account, string password, bool wait = true)
         {
             Start();
             object login = LoginWindow();
@@ -160,7 +160,7 @@ namespace RalvaRia.Tests
             user.GetType().GetProperty("Text").SetValue(user, account);
             pwd.GetType().GetProperty("Password").SetValue(pwd, password);
             Call(login, "OnLoginEvent", null, null);
-            WaitForLogin(login);
+            if (wait) WaitForLogin(login);
             return login;
         }
 
@@ -263,6 +263,22 @@ namespace RalvaRia.Tests
             Assert.Equal(DateTime.Now.Year + "-1", SysInfoData.m_staticsysinfodata.m_xqID);
         }
 
+        // An account that is not a teacher's is refused, and the dialog leaves its logging-in state
+        // (the button's text, the loading ring), so another account can be tried.
+        [Fact]
+        public void ANonTeacherLoginIsRefusedAndTheDialogLeavesItsLoggingInState()
+        {
+            object login = Login("student1", "pwd2", false);
+            object button = login.GetType().GetField("m_loginBtnContent", Any).GetValue(login);
+            PropertyInfo text = button.GetType().GetProperty("Text");
+            for (int i = 0; i < 200 && (string)text.GetValue(button) != "登录"; i++)
+                Thread.Sleep(50);
+
+            Assert.Equal("登录", text.GetValue(button));
+            Assert.Equal("2", UserInfo.s_identity_id);
+            Assert.False((bool)login.GetType().GetField("m_bLoginSuccess").GetValue(login));
+        }
+
         /// <summary>PPTUploadWindow.DoUpload (the lesson-package upload) after the login: through
         /// DSFileUp.StartUp to the object storage named by the login's storage settings.</summary>
         bool UploadAsThePackageWindow(string file, string fileId, ref string error)
@@ -316,6 +332,46 @@ namespace RalvaRia.Tests
             var students = ((System.Collections.IEnumerable)Call(picker, "GetStuList", item)).Cast<StudentInfo>().ToList();
 
             Assert.Equal(new[] { "Student One", "Student Two" }, students.Select(s => s.Student_Name));
+        }
+
+        // A second start forwards its argument to the running copy over UDP, to the local host name
+        // as App.Main sends it. A lock-guarded command that comes while the lock is held is refused,
+        // and the running copy's listener goes on reading the forwards that follow.
+        [Fact]
+        public void TheRunningCopyReadsForwardsAfterOneRefusedWhileLocked()
+        {
+            object window = New("RalvaRia.EvreDorSchoolWindow");
+            FieldInfo locked = window.GetType().GetField("s_lock");
+            var listener = new System.Net.Sockets.UdpClient(0);
+            Set(window, "uc", listener);
+            var thread = new Thread(() => Call(window, "listen")) { IsBackground = true };
+            var secondStart = new System.Net.Sockets.UdpClient();
+            Action<string> forward = text =>
+            {
+                byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text);
+                secondStart.Send(bytes, bytes.Length, Dns.GetHostName(), ((IPEndPoint)listener.Client.LocalEndPoint).Port);
+            };
+            try
+            {
+                locked.SetValue(null, false);
+                thread.Start();
+                forward("BT_UPLOADLOG");
+                for (int i = 0; i < 100 && !(bool)locked.GetValue(null); i++) Thread.Sleep(50);
+                forward("BT_CLEARCACHE");
+                for (int i = 0; i < 100 && listener.Available > 0; i++) Thread.Sleep(50);
+                Thread.Sleep(300);
+                locked.SetValue(null, false);
+                forward("BT_UPLOADLOG");
+                for (int i = 0; i < 100 && !(bool)locked.GetValue(null); i++) Thread.Sleep(50);
+
+                Assert.True((bool)locked.GetValue(null), "the forward after the refused one was not read");
+            }
+            finally
+            {
+                listener.Close();
+                secondStart.Close();
+                locked.SetValue(null, false);
+            }
         }
     }
 }
