@@ -69,6 +69,25 @@ namespace RalvaRia.Tests
             }
         }
 
+        // The bridge to the lesson assistant and the add-in (DsUdpSend) sends each message to its
+        // port on 127.0.0.1. A message whose send fails (its port left unset) is dropped, and the
+        // next message still goes out.
+        [Fact]
+        public void AssistantBridgeSendsOnAfterASendFails()
+        {
+            using (var assistant = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
+            {
+                var bridge = new RalvaRia.PelleMex.DSPreLessonAssistant.DsUdpSend();
+                bridge.SendMessage(new RalvaRia.PelleMex.DSPreLessonAssistant.DsUdpData.DSMSG { COMMAND = "openDisk", GUID = "g1", CUSTOM = "a" });
+                bridge.SendMessage(new RalvaRia.PelleMex.DSPreLessonAssistant.DsUdpData.DSMSG { COMMAND = "openDisk", GUID = "g2", CUSTOM = "b",
+                    TARGETPORT = ((System.Net.IPEndPoint)assistant.Client.LocalEndPoint).Port });
+                assistant.Client.ReceiveTimeout = 5000;
+                var from = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
+
+                Assert.Equal("openDisk$g2$b", System.Text.Encoding.UTF8.GetString(assistant.Receive(ref from)));
+            }
+        }
+
         static FieldInfo Field(string name)
         {
             return typeof(PPTUploadWindow).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
