@@ -2,6 +2,7 @@ using RalvaRia.SyreMex.Data;
 using RalvaRia.SyreMex.Windows.UserControls;
 using RalvaRia.ObteRix;
 using System;
+using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Media;
 
@@ -95,9 +96,10 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.GroupSend
 			Boolean b = true;
 			try
 			{
-				foreach (var child in Wrap_StuItem.Children)
+				// Like SetAllSelect, only StuPictrueItem children are checked.
+				foreach (StuPictrueItem child in Wrap_StuItem.Children.OfType<StuPictrueItem>())
 				{
-					Boolean? r = ((StuPictrueItem)child).CheckItem.IsChecked;
+					Boolean? r = child.CheckItem.IsChecked;
 					// Only an explicit false breaks the all-selected state; an indeterminate null
 					// check box still counts as selected.
 					if (r == false)
@@ -120,7 +122,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.GroupSend
 			// returned.
 			Dispatcher.Invoke(() =>
 			{
-				num = Wrap_StuItem.Children.Count;
+				num = Wrap_StuItem.Children.OfType<StuPictrueItem>().Count();
 			});
 			return num;
 		}
@@ -129,9 +131,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.GroupSend
 			System.Collections.Generic.List<StuPictrueItem> list = new System.Collections.Generic.List<StuPictrueItem>();
 			try
 			{
-				// Like SetAllSelect, a text child ends the loop in the catch, leaving only the
-				// items gathered before it.
-				foreach (StuPictrueItem child in Wrap_StuItem.Children)
+				// Like SetAllSelect, text blocks added by AddTxt are skipped.
+				foreach (StuPictrueItem child in Wrap_StuItem.Children.OfType<StuPictrueItem>())
 				{
 					list.Add(child);
 				}
@@ -144,8 +145,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.GroupSend
 		}
 		public void AddTxt(String str)
         {
-			// BeginInvoke queues the add without waiting, so a GetItemNum call right after may not
-			// count this text yet.
+			// BeginInvoke queues the add without waiting; GetItemNum counts no text blocks.
 			Dispatcher.BeginInvoke(new Action(() =>
 			{
 				try
