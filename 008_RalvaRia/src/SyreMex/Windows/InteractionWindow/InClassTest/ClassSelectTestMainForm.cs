@@ -495,7 +495,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
             foreach (String str in groupids)
             {
                 // The ids are appended, not replaced. ClearGroupInfo empties the array after each
-                // send so that groups from one send do not carry into the next.
+                // send or stopped start so that groups from one send do not carry into the next.
                 this.m_GroupIdJarr.Add(str);
             }
             OnClick_Determinebtn(new object(), null);///入口调用
@@ -526,6 +526,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                         DsAlertWindow linew = new DsAlertWindow("提示", "该班级还没有学生上课，无法发起" + m_function_type + "!",  "确定");
                         CommonTools.ManageWindows.m_staticmanagewindows.m_alertwindow = linew;
                         linew.ShowDialog();
+                        this.ClearGroupInfo();
                         return;
                     }
                     // Only a real button click supplies both a sender and event args, so only then
@@ -580,6 +581,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                             DsAlertWindow linew = new DsAlertWindow("提示", "试卷" + m_function_type + "发布状态未取消!", "确定");
                             CommonTools.ManageWindows.m_staticmanagewindows.m_alertwindow = linew;
                             linew.ShowDialog();
+                            this.ClearGroupInfo();
                             return;
                         }
                     }
