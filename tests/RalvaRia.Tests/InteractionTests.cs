@@ -22,8 +22,9 @@ namespace RalvaRia.Tests
 {
     /// <summary>
     /// The non-WPF pieces the classroom interactions rest on: the explain-together TCP relay
-    /// client (CustomTCPClient), the picture upload to the school server (UploadPicClass) and the
-    /// class test's answer-picture upload (ClassTestMainWindow), against stubs/PlatformServer on 127.0.0.1.
+    /// client (CustomTCPClient) and photo turn, the picture upload to the school server
+    /// (UploadPicClass) and the class test's answer-picture upload (ClassTestMainWindow), against
+    /// stubs/PlatformServer on 127.0.0.1.
     /// </summary>
     public class InteractionTests : IDisposable
     {
@@ -131,6 +132,25 @@ namespace RalvaRia.Tests
             {
                 LogManager.GetRepository().ResetConfiguration();
                 standIn.Dispose();
+            }
+        }
+
+        // A photo taken upside down (EXIF orientation 3) or turned left (8) is turned back when
+        // explained together: the orientation MetadataExtractor describes maps to its rotation.
+        [Fact]
+        public void ExplainTogetherTurnsAPhotoByItsExifOrientation()
+        {
+            object window = FormatterServices.GetUninitializedObject(typeof(ExplainTogether));
+            MethodInfo turn = typeof(ExplainTogether).GetMethod("GetTurn", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (var want in new[] { Tuple.Create((byte)3, "Rotate180"), Tuple.Create((byte)8, "Rotate270") })
+            {
+                // A JPEG holding only an Exif IFD0 (little-endian TIFF) with the orientation tag 0x0112.
+                string path = Path.Combine(dir, want.Item1 + ".jpg");
+                File.WriteAllBytes(path, new byte[] { 0xFF, 0xD8, 0xFF, 0xE1, 0, 34, (byte)'E', (byte)'x', (byte)'i', (byte)'f', 0, 0,
+                    (byte)'I', (byte)'I', 0x2A, 0, 8, 0, 0, 0, 1, 0, 0x12, 0x01, 3, 0, 1, 0, 0, 0, want.Item1, 0, 0, 0, 0, 0, 0, 0, 0xFF, 0xD9 });
+                string description = MetadataExtractor.ImageMetadataReader.ReadMetadata(path).Where(d => d.Name == "Exif IFD0")
+                    .SelectMany(d => d.Tags).Single(t => t.Name == "Orientation").Description;
+                Assert.Equal(want.Item2, turn.Invoke(window, new object[] { description }).ToString());
             }
         }
 

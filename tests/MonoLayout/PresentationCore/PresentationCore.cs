@@ -1,6 +1,7 @@
-// Test-only look-alikes of the WPF types (PresentationCore) that 008's lesson windows and the
-// console's MQTT dispatch name, so Mono can compile that dispatch; not the real library. An element
-// keeps the visibility it is given (a window shown is visible); nothing else of them runs.
+// Test-only look-alikes of the WPF types (PresentationCore) that 008's lesson windows, the
+// explain-together photo turn and the console's MQTT dispatch name, so Mono can compile them;
+// not the real library. An element keeps the visibility it is given (a window shown is
+// visible); nothing else of them runs.
 namespace System.Windows
 {
     public enum Visibility { Visible, Hidden, Collapsed }
@@ -22,5 +23,5 @@ namespace System.Windows
 }
 namespace System.Windows.Ink { public class IncrementalStrokeHitTester { } }
 namespace System.Windows.Media { public class MediaPlayer { } public class RotateTransform { } public class ScaleTransform { } public class SolidColorBrush { } public class ImageBrush { } }
-namespace System.Windows.Media.Imaging { public class BitmapSource { } }
+namespace System.Windows.Media.Imaging { public class BitmapSource { } public enum Rotation { Rotate0, Rotate90, Rotate180, Rotate270 } }
 namespace System.Windows.Media.Animation { public class DoubleAnimation { } }
