@@ -1323,9 +1323,9 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                 string url = SystemConfigInfo.s_server + "/bId/recognition/v2/resource/AnswerInfo";
                 string ques = ((object)ques_data_arry).ToString();
                 string data = ((object)student_datas).ToString();
-                // The JSON arrays are placed into the form body without URL encoding, so
-                // characters such as '&' or '+' inside them reach the server as form syntax.
-                string strContent = "teacher_id=" + person_id + "&subject_id=" + subjectid + "&ques_answer=" + ques + "&stu_answer=" + data + "&ques_id_char=" + m_CurrentTestPaperID;
+                // The JSON arrays are URL encoded in the form body, so characters such as '&' or
+                // '+' inside them do not change how the server splits the fields.
+                string strContent = "teacher_id=" + person_id + "&subject_id=" + subjectid + "&ques_answer=" + HttpUtility.UrlEncode(ques) + "&stu_answer=" + HttpUtility.UrlEncode(data) + "&ques_id_char=" + m_CurrentTestPaperID;
                 try
                 {
                     HttpParamsModel model = new HttpParamsModel();
