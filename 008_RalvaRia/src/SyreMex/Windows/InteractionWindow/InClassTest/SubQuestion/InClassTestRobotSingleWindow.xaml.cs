@@ -509,6 +509,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                     HandWriteBoardTool.m_HandWriteBoardTool.m_PenDoPenTool.EVENT_PenDoInfoHandler -=
                         EVENT_PenDoInfoHandler;
                 }
+                StuPictrueItem.CubmitChangeInfoHandler -= StuPictrueItem_CubmitChangeInfoHandler;
             }
             catch (Exception ex)
             {
