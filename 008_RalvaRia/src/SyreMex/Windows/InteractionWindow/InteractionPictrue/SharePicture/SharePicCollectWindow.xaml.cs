@@ -277,6 +277,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.SharePic
                 catch (Exception ex)
                 {
                     InfoLog.write("添加学生图片到界面发生异常:" + ex.Message + "\n" + ex.StackTrace);
+                    this.Dispatcher.BeginInvoke(new Action(AddPic));
                 }
 
                 if (isgroupSend)
