@@ -323,7 +323,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question.SubQuestion
                         Random r = new Random();
                         int index = r.Next(1, List_onlinestu.Count + 1);
                         Trace.WriteLine(index.ToString());
-                        if (index <= List_onlinestu.Count)
+                        if (index <= List_onlinestu.Count && m_randomTimer.Enabled)
                         {
                             m_namegrid.Visibility = Visibility.Collapsed;
                             m_timegrid.Visibility = Visibility.Collapsed;
