@@ -442,6 +442,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                 {
                     this.m_stupanel.Dispatcher.BeginInvoke(new Action(delegate()
                     {
+                        // A tick queued before the pause picks no one once the timer is off.
+                        if (!this.m_randomTimer.Enabled)
+                            return;
                         this.m_answersed = true;
                         bool flag = false;
                         // flag is true only when the operate window is not maximized and the
