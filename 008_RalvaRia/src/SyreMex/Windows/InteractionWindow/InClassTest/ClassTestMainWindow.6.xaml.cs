@@ -76,6 +76,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
             // Runs the start button's logic (StartBtn_Click) with a placeholder sender and null
             // event args; it reads neither beyond the sender's null check.
             StartBtn_Click(new object(), null); 
+            ClearGroupInfo();
         }
         /// <summary>
         /// тЁ│жЌГу╗ётЏътѕ?
