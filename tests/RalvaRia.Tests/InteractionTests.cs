@@ -154,6 +154,19 @@ namespace RalvaRia.Tests
             }
         }
 
+        // The class test's report gives each answering student a row, also when a student listed
+        // before them has not answered.
+        [Fact]
+        public void ClassTestReportHasARowForEachStudentWhoAnswered()
+        {
+            SysInfoData.m_staticsysinfodata.m_allstulist = new List<StudentInfo> { new StudentInfo { Student_Name = "张三" }, new StudentInfo { Student_Name = "李四" } };
+            var answers = new ClassAnswerInfo { CorrectAns = { { 0, "A" } }, QuestionDataList = { "q1" } };
+            answers.Stu_List.Add(new StuAnswerInfos { Student_Name = "李四", Question_ID = 0, Stu_Ans = "A", Dtys = 2, Stu_End_Time = "10:00:01" });
+            object window = FormatterServices.GetUninitializedObject(typeof(ClassTestMainWindow));
+            string report = (string)typeof(ClassTestMainWindow).GetMethod("SendJsonDataAcdQue", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { answers });
+            Assert.Equal(new[] { "李四" }, JObject.Parse(report)["stu_statistics"]["statistics"].Select(r => (string)r["student_name"]));
+        }
+
         static void WaitFor(Func<bool> done, int ms)
         {
             var until = DateTime.UtcNow.AddMilliseconds(ms);
