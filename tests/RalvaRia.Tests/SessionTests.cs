@@ -207,6 +207,29 @@ namespace RalvaRia.Tests
             Assert.Single(ClassAnswerInfo.CountWrong_AcodQues(answers, "C", 2));
         }
 
+        // A teacher-app sync sets a student's medals to the ones it names, in place of the earlier ones.
+        [Fact]
+        public void AppraiseSyncSetsTheMedalsItNames()
+        {
+            DataStatisticsController shared = DataStatisticsController.m_DataStatisticsController;
+            var stats = DataStatisticsController.m_DataStatisticsController = new DataStatisticsController();
+            try
+            {
+                var stu = new DataStatisticsItem { Stu_User = "s1", Medal_Num = 1, Medal_String = "金牌" };
+                stats.m_StuList.Add(stu);
+                stats.m_MedalDictionary[1] = "金牌";
+                stats.m_MedalDictionary[2] = "银牌";
+                var sync = new JObject { ["userID"] = "s1", ["score"] = 2, ["likenum"] = 0, ["alertnum"] = 0, ["star"] = 0, ["mark"] = 0, ["medal"] = 2, ["comment"] = 0, ["medalids"] = "1,2", ["comments"] = "" };
+                object window = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(RalvaRia.SyreMex.Windows.InteractionWindow.StudentAppraise.AppraiseMainWindow));
+                window.GetType().GetMethod("ReceiveData").Invoke(window, new object[] { new JObject { ["type"] = "1", ["Stus"] = new JArray(sync) }.ToString() });
+                Assert.Equal("金牌,银牌", stu.Medal_String);
+            }
+            finally
+            {
+                DataStatisticsController.m_DataStatisticsController = shared;
+            }
+        }
+
         // A vote's options collect the students who chose them.
         [Fact]
         public void VoteStatisticsCollectTheVoters()
