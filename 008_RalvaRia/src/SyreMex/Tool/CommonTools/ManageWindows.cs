@@ -1065,22 +1065,21 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
 
                     Monitor.Exit(locker);
 
-                    if (Visibility.Visible == m_staticmanagewindows.m_classmembershowwindow.Visibility)
+                    m_staticmanagewindows.m_classmembershowwindow.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        m_staticmanagewindows.m_classmembershowwindow.Dispatcher.BeginInvoke(new Action(() =>
+                        if (Visibility.Visible == m_staticmanagewindows.m_classmembershowwindow.Visibility)
                         {
                             m_classmembershowwindow.SetData(true);
-                        }));
-                    }
+                        }
+                    }));
 
-                    if (Visibility.Visible == m_staticmanagewindows.m_votewindow.Visibility)
+                    m_staticmanagewindows.m_classmembershowwindow.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        m_staticmanagewindows.m_classmembershowwindow.Dispatcher.BeginInvoke(new Action(() =>
+                        if (Visibility.Visible == m_staticmanagewindows.m_votewindow.Visibility)
                         {
                             m_staticmanagewindows.m_votewindow.AddStulist();
-
-                        }));
-                    }
+                        }
+                    }));
 
                 }
                 catch (Exception ex)
@@ -1138,22 +1137,21 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
 
                     Monitor.Exit(locker);
 
-                    if (Visibility.Visible == m_staticmanagewindows.m_classmembershowwindow.Visibility)
+                    m_staticmanagewindows.m_classmembershowwindow.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        m_staticmanagewindows.m_classmembershowwindow.Dispatcher.BeginInvoke(new Action(() =>
+                        if (Visibility.Visible == m_staticmanagewindows.m_classmembershowwindow.Visibility)
                         {
                             m_classmembershowwindow.SetData(true);
-                        }));
-                    }
+                        }
+                    }));
 
-                    if (Visibility.Visible == m_staticmanagewindows.m_votewindow.Visibility)
+                    m_staticmanagewindows.m_classmembershowwindow.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        m_staticmanagewindows.m_classmembershowwindow.Dispatcher.BeginInvoke(new Action(() =>
+                        if (Visibility.Visible == m_staticmanagewindows.m_votewindow.Visibility)
                         {
                             m_staticmanagewindows.m_votewindow.AddStulist();
-
-                        }));
-                    }
+                        }
+                    }));
 
                 }
                 catch (Exception ex)
