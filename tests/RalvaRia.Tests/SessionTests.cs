@@ -230,6 +230,20 @@ namespace RalvaRia.Tests
             }
         }
 
+        // A class test that no student has finished, in a class with no roster: the rate, the highest
+        // score and the longest time of its report are 0.
+        [Fact]
+        public void AClassTestWithoutAnswersReportsZero()
+        {
+            var none = new List<StuAnswerInfos>();
+            var key = new Dictionary<int, string> { { 1, "A" } };
+            SysInfoData.m_staticsysinfodata.m_allstulist = new List<StudentInfo>();
+            Func<string, object[], double> stat = (name, args) => (double)typeof(ClassAnswerInfo).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+            Assert.Equal(0.0, ClassAnswerInfo.Score_Rights(none, key));
+            Assert.Equal(0.0, stat("Max_Score", new object[] { none, key }));
+            Assert.Equal(0.0, stat("Max_Time", new object[] { none }));
+        }
+
         // A vote's options collect the students who chose them.
         [Fact]
         public void VoteStatisticsCollectTheVoters()
@@ -247,6 +261,39 @@ namespace RalvaRia.Tests
             Assert.Equal(new[] { s1, s2 }, vote.VoteItems[0].StuList);
             Assert.Empty(vote.VoteItems[1].StuList);
             Assert.Equal(2, stats.m_StuList.Count);
+        }
+
+        static readonly Type Windows = typeof(SysInfoData).Assembly.GetType("RalvaRia.SyreMex.Tool.CommonTools.ManageWindows", true);
+
+        // A status message without its device_status reaches the window registry's GetStuList, which
+        // logs it; a pen that comes online afterwards is still marked online.
+        [Fact]
+        public void AFaultyStatusMessageDoesNotHoldUpTheNextPenStatus()
+        {
+            object windows = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(Windows);
+            var stu = new StudentInfo { Student_Name = "张三", Person_ID = "1", Mac = "AA:BB:CC:DD:EE:01" };
+            SysInfoData.m_staticsysinfodata.m_allstulist = new List<StudentInfo> { stu };
+            Windows.GetMethod("GetStuList").Invoke(windows, new object[] { new JObject { ["online"] = true }.ToString() });
+            Windows.GetMethod("RobotPenStuChange").Invoke(windows, new object[] { new StudentData { MAC = stu.Mac }, "1" });
+            WaitFor(() => stu.Online, 5000);
+            Assert.True(stu.Online, "the pen status handler is still waiting");
+        }
+
+        // A student's WebP picture (a RIFF file) is taken for WebP, so it goes to the WebP decoder.
+        [Fact]
+        public void AWebPPictureIsTakenForWebP()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ralvaria-" + Guid.NewGuid().ToString("N") + ".webp");
+            File.WriteAllBytes(file, Encoding.ASCII.GetBytes("RIFF\x1a\0\0\0WEBPVP8 "));
+            try
+            {
+                object windows = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(Windows);
+                Assert.True((bool)Windows.GetMethod("IsWebP").Invoke(windows, new object[] { file }));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }
