@@ -368,7 +368,7 @@ namespace LessonPreparationToolAddIn.ObteRix
                 request.Accept = "*/*";
                 request.ContentType = "application/json;charset=UTF-8";
                 request.Proxy = null;
-                request.Headers.Add(HttpRequestHeader.AcceptEncoding, "GZIP,DEFLATE");
+                request.Headers.Add(HttpRequestHeader.AcceptEncoding, "GZIP");
                 request.Timeout = model.Outtimer;
                 request.UserAgent = DefaultUserAgent;
                 request.KeepAlive = true;
@@ -402,9 +402,7 @@ namespace LessonPreparationToolAddIn.ObteRix
 
                 InfoLog.write("Response Header.", true);
                 Stream receiveStrem = response.GetResponseStream();
-                // The reader is wrapped in GZipStream only when the server says gzip. A
-                // deflate-encoded body is read as raw bytes, even though Accept-Encoding also
-                // offers DEFLATE.
+                // The reader is wrapped in GZipStream only when the server says gzip.
                 if (response.ContentEncoding.ToLower().Contains("gzip"))
                 {
                     receiveStrem = new GZipStream(receiveStrem, CompressionMode.Decompress);
