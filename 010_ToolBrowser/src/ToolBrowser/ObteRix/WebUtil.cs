@@ -314,8 +314,7 @@ namespace ToolBrowser.ObteRix
                 request.Accept = @"text/javascript, application/javascript, application/ecmascript, application/x-ecmascript, */*; q=0.01";
                 request.ContentType = "application/x-www-form-urlencoded";
                 request.Proxy = null;
-                // This advertises br and deflate, but only gzip replies are decompressed below.
-                request.Headers.Add(HttpRequestHeader.AcceptEncoding, "gzip, deflate, br");
+                request.Headers.Add(HttpRequestHeader.AcceptEncoding, "gzip");
                 // Outtimer is in milliseconds, as HttpWebRequest.Timeout expects.
                 request.Timeout = model.Outtimer;
                 request.UserAgent = StaticParam.DefaultUserAgent;
