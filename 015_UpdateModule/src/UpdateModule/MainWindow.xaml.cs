@@ -1189,7 +1189,7 @@ namespace UpdateModule
                 httpWebRequest.Accept = "application/json, text/javascript, */*; q=0.01";
                 httpWebRequest.ContentType = "application/json;charset=utf-8";
                 httpWebRequest.Proxy = null;
-                httpWebRequest.Headers.Add(HttpRequestHeader.AcceptEncoding, "gzip,deflate,sdch");
+                httpWebRequest.Headers.Add(HttpRequestHeader.AcceptEncoding, "gzip");
                 httpWebRequest.Timeout = model.Outtimer;
                 httpWebRequest.UserAgent = DefaultUserAgent;
                 httpWebRequest.KeepAlive = true;
