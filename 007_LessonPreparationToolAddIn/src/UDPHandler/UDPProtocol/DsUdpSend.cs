@@ -107,6 +107,7 @@ namespace LessonPreparationToolAddIn.UDPHandler.UDPProtocol
             }
             catch (Exception ex)
             {
+                m_bRunning = false;
                 InfoLog.write("DsUdpSend.StartSendMessage    Message:" + ex.Message + "  堆栈:" + ex.StackTrace, true);
             }
         }
