@@ -182,8 +182,8 @@ namespace ToolBrowser.UDPHandler.UDPProtocol
 
                 bool found = false;
 
-                // Scans newest first and reads the list without its lock while the send loop may
-                // add to it.
+                // Scans newest first, under the lock the send loop takes to add to the list.
+                lock (DsUdpData.m_already_send_msgs)
                 for (int i = DsUdpData.m_already_send_msgs.Count - 1; i > -1; i--)
                 {
                     DsUdpData.DSMSG msg = (DsUdpData.DSMSG)DsUdpData.m_already_send_msgs[i];
@@ -324,6 +324,7 @@ namespace ToolBrowser.UDPHandler.UDPProtocol
             }
             catch (Exception ex)
             {
+                this.m_bRunning = false;
                 InfoLog.write("StartSendMessage异常：" + ex.Message+"\r\n"+ex.StackTrace, true);
             }
 
