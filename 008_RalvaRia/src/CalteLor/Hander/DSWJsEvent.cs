@@ -413,6 +413,8 @@ namespace RalvaRia.CalteLor.Hander
 
         public object obj = new object();
 
+        private readonly object pptOpenLock = new object();
+
         private static bool IsInsideFolder(string path, string folder)
         {
             string fullFolder = System.IO.Path.GetFullPath(string.IsNullOrEmpty(folder) ? "." : folder).TrimEnd('\\', '/') + "\\";
@@ -485,7 +487,7 @@ namespace RalvaRia.CalteLor.Hander
                     bToolOpen = false;
                     if (msg.tag.Contains(".pptx"))//在备课加载过程中
                     {
-                        lock ((object)this.bPPTOpen)
+                        lock (pptOpenLock)
                         {
                             if (SyreMex.Windows.DsAlertWindow.hwnd != IntPtr.Zero)
                             {
@@ -516,7 +518,7 @@ namespace RalvaRia.CalteLor.Hander
                     }
                     if (msg.tag.LastIndexOf(".dst") != -1)//在备课加载过程中
                     {
-                        lock ((object)this.bPPTOpen)
+                        lock (pptOpenLock)
                         {
                             if (SyreMex.Windows.DsAlertWindow.hwnd != IntPtr.Zero)
                             {
