@@ -40,6 +40,8 @@ namespace RalvaRia.CalteLor.Hander
         /// </summary>
         bool bPPTOpen;
 
+        private readonly object pptOpenLock = new object();
+
         public delegate void DDownFinsh(DownMsg msg);
 
         public DDownFinsh DownFinsh;
@@ -110,7 +112,7 @@ namespace RalvaRia.CalteLor.Hander
         {
             try
             {
-                lock ((object)bPPTOpen)
+                lock (pptOpenLock)
                 {
                     if (!bPPTOpen)
                     {
