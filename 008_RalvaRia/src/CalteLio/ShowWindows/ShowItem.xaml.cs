@@ -293,13 +293,13 @@ namespace RalvaRia.CalteLio.ShowWindows
             Rotation _type = Rotation.Rotate0;
             switch (type)
             {
-                case "Rotate 180":
+                case "Bottom, right side (Rotate 180)":
                     _type = Rotation.Rotate180;
                     break;
-                case "Rotate 90":
+                case "Right side, top (Rotate 90 CW)":
                     _type = Rotation.Rotate90;
                     break;
-                case "Rotate 270":
+                case "Left side, bottom (Rotate 270 CW)":
                     _type = Rotation.Rotate270;
                     break;
             }
