@@ -644,6 +644,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                    {
                        if (this.bFinsh == false)
                        {
+                           this.bFinsh = true;
                            string errMsg=string.Empty;
                            string strResID = InsertRes(total, ref errMsg);
                            if (string.IsNullOrEmpty(strResID))
