@@ -342,6 +342,7 @@ namespace RalvaRia.SyreMex.Windows
                     // total argument is passed to InsertRes as the uploaded file path.
                     if (value == 100 && !this.bFinsh)
                     {
+                        this.bFinsh = true;
                         string errMsg = string.Empty;
                         string strResourceId = InsertRes(total, ref errMsg);
                         if (string.IsNullOrEmpty(strResourceId))
