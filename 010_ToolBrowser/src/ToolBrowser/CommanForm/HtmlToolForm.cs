@@ -280,6 +280,7 @@ namespace ToolBrowser.CommanForm
                 // "total" argument is treated as the uploaded file's path.
                 if (value == 100 && !bFinsh)
                 {
+                    bFinsh = true;
                     string errMsg = string.Empty;
                     //调用信息资源上传方法
                     string s_resourceId = InsertRes(total, ref errMsg);
