@@ -287,6 +287,7 @@ namespace ToolBrowser.CommanForm
                 // false in DoUpload before each upload starts.
                 if (value == 100 && !bFinsh)
                 {
+                    bFinsh = true;
                     string errMsg1 = String.Empty;
                     string resid = InsertRes(total, ref errMsg1);
 
