@@ -1447,7 +1447,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.CollectP
                 {
                     if (i < m_WaitingList.Count)
                     {
-                        if (m_WaitingList[i].upload_person == user && m_WaitingList[i].isupload == false)
+                        if (m_WaitingList[i].upload_person == user && m_WaitingList[i].isupload == false
+                            && !m_UplodingList.Contains(m_WaitingList[i]))
                         {
                             MQTTTool.m_staticmqtttool.SendMsgToTopic(m_WaitingList[i].upload_person, JsonTool.m_staticjsontool.SendStartUpload(m_WaitingList[i].m_picList));
                             m_UplodingList.Add(m_WaitingList[i]);
