@@ -1932,7 +1932,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question.SubQuestion
                 {
                     if (i < m_WaitingList.Count)
                     {
-                        if (m_WaitingList[i].upload_person == user && !m_WaitingList[i].isupload)
+                        if (m_WaitingList[i].upload_person == user && !m_WaitingList[i].isupload
+                            && !m_UplodingList.Contains(m_WaitingList[i]))
                         {
                             MQTTTool.m_staticmqtttool.SendMsgToTopic(m_WaitingList[i].upload_person,
                             JsonTool.m_staticjsontool.SendStartUpload(m_WaitingList[i].m_picList));
