@@ -1211,7 +1211,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.SharePic
                     {
                         for (int i = 0; i < this.m_index; i++)
                         {
-                            if ((i < this.m_WaitingList.Count) && (this.m_WaitingList[i].upload_person == user) && (this.m_WaitingList[i].isupload == false))
+                            if ((i < this.m_WaitingList.Count) && (this.m_WaitingList[i].upload_person == user) && (this.m_WaitingList[i].isupload == false)
+                                && !this.m_UplodingList.Contains(this.m_WaitingList[i]))
                             {
                                 //发送上线命令
                                 MQTTTool.m_staticmqtttool.SendMsgToTopic(this.m_WaitingList[i].upload_person, JsonTool.m_staticjsontool.SendStartUpload(this.m_WaitingList[i].m_picList));
