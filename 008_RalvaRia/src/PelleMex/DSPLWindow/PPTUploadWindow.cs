@@ -438,7 +438,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
             try
             {
                 // An empty stage on the teaching process falls back to the user's own stage.
-                string _stage_id = string.IsNullOrEmpty(this.lstSchemeProcess.Stage_id) ? UserInfo.s_stage_id : this.lstSchemeProcess.Stage_id;
+                string _stage_id = (this.lstSchemeProcess == null || string.IsNullOrEmpty(this.lstSchemeProcess.Stage_id)) ? UserInfo.s_stage_id : this.lstSchemeProcess.Stage_id;
                 DsTreeNodeBK node = this._lstcb.TagObject;
 
                 u = SystemConfigInfo.s_server +
@@ -502,7 +502,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
             string err_msg = "";
             string url = "";
             //******************** 【 Prepare POST Data 】 **********************
-            string _stage_id = string.IsNullOrEmpty(this.lstSchemeProcess.Stage_id) ? UserInfo.s_stage_id : this.lstSchemeProcess.Stage_id;
+            string _stage_id = (this.lstSchemeProcess == null || string.IsNullOrEmpty(this.lstSchemeProcess.Stage_id)) ? UserInfo.s_stage_id : this.lstSchemeProcess.Stage_id;
             DsTreeNodeBK node = this._lstcb.TagObject;
 
             // 编辑该资源所属课时数据
@@ -1285,7 +1285,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
             {
                 BB_List ret = KMBK(subject.SubjectId);
 
-                if (ret.success)
+                if (ret != null && ret.success)
                 {
                     if (ret != null && ret.version_list != null)
                     {
@@ -1305,8 +1305,11 @@ namespace RalvaRia.PelleMex.DSPLWindow
                 {
                     tip = "获取教学版本方案信息失败！";
                     InfoLog.write("获取教学方案下的教材版本列表失败 reason：" + tip, true);
-                    StaticFunctionHelper.MyMessageBox(tip, this);
-                    this.sp_load.Visibility = Visibility.Collapsed;
+                    this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(delegate
+                    {
+                        StaticFunctionHelper.MyMessageBox(tip, this);
+                        this.sp_load.Visibility = Visibility.Collapsed;
+                    }));
                 }
             }
             catch (Exception ex)
