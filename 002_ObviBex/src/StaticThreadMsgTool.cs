@@ -200,8 +200,8 @@ namespace ObviBex
             Trace.WriteLine("随机生成的伪MAC码" + randommacone + "456789" + randommactwo);
 
             ReadCallbackWithoutNet(
-                DsUseParam.m_staticuseparam.m_serveraddress + "/evredor_yy/dzsblogin/doLogin?user=" + name +
-                "&pwd=" + secret + "&mac=" + randommacone + "456789" + randommactwo + "&type=3&sys_type=22&ClientID=" + clientid +
+                DsUseParam.m_staticuseparam.m_serveraddress + "/evredor_yy/dzsblogin/doLogin?user=" + Uri.EscapeDataString(name) +
+                "&pwd=" + Uri.EscapeDataString(secret) + "&mac=" + randommacone + "456789" + randommactwo + "&type=3&sys_type=22&ClientID=" + clientid +
                 "&scrname=" + scrname + "&check=" + scrcheck);
         }
 
