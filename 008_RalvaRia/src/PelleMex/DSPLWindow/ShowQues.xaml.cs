@@ -277,7 +277,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                 // MaxHeight at the working area of the monitor holding this window keeps it
                 // visible.
                 System.Windows.Forms.Screen screen = System.Windows.Forms.Screen.FromHandle(this.Handle);
-                this.MaxHeight = screen.WorkingArea.Height;
+                this.MaxHeight = screen.WorkingArea.Height / ObvoTor.StaticVariableEnum.s_scale;
                 this.WindowState = WindowState.Maximized;
             }
             else if (this.WindowState == System.Windows.WindowState.Maximized)
@@ -323,7 +323,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                     // Same maximize logic as Max_Btn_Click, triggered by a double-click on the
                     // title bar.
                     System.Windows.Forms.Screen screen = System.Windows.Forms.Screen.FromHandle(this.Handle);
-                    this.MaxHeight = screen.WorkingArea.Height;
+                    this.MaxHeight = screen.WorkingArea.Height / ObvoTor.StaticVariableEnum.s_scale;
                     this.WindowState = WindowState.Maximized;
                 }
                 else if (this.WindowState == System.Windows.WindowState.Maximized)
