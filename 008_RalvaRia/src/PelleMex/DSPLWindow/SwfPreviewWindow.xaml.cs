@@ -106,7 +106,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                 hostform.Child = control;
                 //设置最大高度
                 System.Windows.Forms.Screen screen = System.Windows.Forms.Screen.FromHandle(Handle);
-                this.MaxHeight = screen.WorkingArea.Height;
+                this.MaxHeight = screen.WorkingArea.Height / ObvoTor.StaticVariableEnum.s_scale;
                 this.UpdateLayout();
             }
             catch (Exception save)
