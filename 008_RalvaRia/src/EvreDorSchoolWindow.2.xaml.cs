@@ -47,11 +47,11 @@ namespace RalvaRia
                 rcnormal = new Rect(this.Left, this.Top, this.Width, this.Height);
                 this.UpdateLayout();
                 System.Windows.Forms.Screen srcnormal = System.Windows.Forms.Screen.FromHandle(this.Handle);
-                this.MaxHeight = srcnormal.WorkingArea.Height;
-                this.Left = srcnormal.WorkingArea.Left;
-                this.Top = srcnormal.WorkingArea.Top;
-                this.Width = srcnormal.WorkingArea.Width;
-                this.Height = srcnormal.WorkingArea.Height;
+                this.MaxHeight = srcnormal.WorkingArea.Height / ObvoTor.StaticVariableEnum.s_scale;
+                this.Left = srcnormal.WorkingArea.Left / ObvoTor.StaticVariableEnum.s_scale;
+                this.Top = srcnormal.WorkingArea.Top / ObvoTor.StaticVariableEnum.s_scale;
+                this.Width = srcnormal.WorkingArea.Width / ObvoTor.StaticVariableEnum.s_scale;
+                this.Height = srcnormal.WorkingArea.Height / ObvoTor.StaticVariableEnum.s_scale;
                 this.WindowState = System.Windows.WindowState.Maximized;
                 this.UpdateLayout();
             }
