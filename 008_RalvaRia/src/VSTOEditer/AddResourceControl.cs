@@ -305,8 +305,8 @@ namespace RalvaRia.VSTOEditer
                         catch (Exception)
                         {
                             slide = preste.Slides.Add(preste.Slides.Count + 1, PowerPoint.PpSlideLayout.ppLayoutTitle);
-                            slide.Select();
                         }
+                        slide.Select();
                         shapes = slide.Shapes;
                         while (shapes.Count > 0)
                         {
