@@ -522,8 +522,22 @@ namespace RalvaRia.SyreMex.Windows
                     }
                     // This is the large shell icon for the file type. It is cloned before
                     // conversion to a bitmap.
-                    ImageSource myImageSource1 = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(((System.Drawing.Icon)System.Drawing.Icon.FromHandle(StaticIconTool.GetJumboIcon(StaticIconTool.GetIconIndex(NextFile.FullName))).Clone()).ToBitmap().GetHbitmap(), IntPtr.Zero,
+                    IntPtr hJumboIcon = StaticIconTool.GetJumboIcon(StaticIconTool.GetIconIndex(NextFile.FullName));
+                    ImageSource myImageSource1;
+                    using (System.Drawing.Icon jumboIcon = (System.Drawing.Icon)System.Drawing.Icon.FromHandle(hJumboIcon).Clone())
+                    using (System.Drawing.Bitmap jumboBitmap = jumboIcon.ToBitmap())
+                    {
+                        IntPtr hJumboBitmap = jumboBitmap.GetHbitmap();
+                        try
+                        {
+                            myImageSource1 = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hJumboBitmap, IntPtr.Zero,
             System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        }
+                        finally
+                        {
+                            WindowsAPI.Win32APIS.DeleteObject(hJumboBitmap);
+                        }
+                    }
                     AddFileControl(myImageSource1, NextFile.Name);
                     DoEvents();
                     tempCount++;
@@ -1054,7 +1068,7 @@ namespace RalvaRia.SyreMex.Windows
                         // FileMode.Open throws if the file has vanished since the listing. That
                         // exception ends the whole loop in the outer catch, and the confirmation
                         // alert is not shown.
-                        using (FileStream stream = new FileStream(path, FileMode.Open))
+                        using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                         {
                             md5 = StaticFunctionHelper.Base64Md5(stream);
                         }
@@ -1122,7 +1136,7 @@ namespace RalvaRia.SyreMex.Windows
         /// <summary>
         /// Only failures are recorded. Successes are handled through ChangeProgressBar1. The lock
         /// serialises this handler with ClassReview and with the list clearing in
-        /// btnReupload_Click. Dispatcher.Invoke is needed because the BindingList is bound to
+        /// btnReupload_Click. Dispatcher.BeginInvoke is needed because the BindingList is bound to
         /// m_listbox and must be changed on the UI thread.
         /// </summary>
         private void DSFileUp_UpdateUIEvent(bool succ, string text, string fileID)
@@ -1133,7 +1147,7 @@ namespace RalvaRia.SyreMex.Windows
                 {
                     return;
                 }
-                this.Dispatcher.Invoke(new Action(() =>
+                this.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     UCUploadItem tmp = new UCUploadItem();
                     tmp.strName = fileID;
@@ -1504,7 +1518,7 @@ namespace RalvaRia.SyreMex.Windows
                     // strName holds the local full path, taken from the fileID of the failure
                     // event. The MD5 is recomputed because the file may have changed. This path
                     // skips the server existence check.
-                    using (FileStream stream = new FileStream(paths, FileMode.Open))
+                    using (FileStream stream = new FileStream(paths, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         md5 = StaticFunctionHelper.Base64Md5(stream);
                     }
