@@ -796,8 +796,11 @@ namespace RalvaRia.SyreMex.Windows
 							if (Panel_Container.Children[j] is RandomSelectGroupItem && ((RandomSelectGroupItem)Panel_Container.Children[j]).IsSelected)
 							{
 								StudentInfo m_SelectStudentInfo = ((RandomSelectGroupItem)Panel_Container.Children[j]).m_SelectStudentInfo;
-								// This assumes every selected group tile has a chosen student. A
-								// null here throws, and the whole action is logged and skipped.
+								// Selected group tiles without a chosen student are skipped.
+								if (m_SelectStudentInfo == null)
+								{
+									continue;
+								}
 								list.Add(m_SelectStudentInfo.Login_Name);
 								((RandomSelectGroupItem)Panel_Container.Children[j]).IsShowCrown = true;
 							}
@@ -851,6 +854,10 @@ namespace RalvaRia.SyreMex.Windows
 							if (Panel_Container.Children[j] is RandomSelectGroupItem && ((RandomSelectGroupItem)Panel_Container.Children[j]).IsSelected)
 							{
 								StudentInfo m_SelectStudentInfo = ((RandomSelectGroupItem)Panel_Container.Children[j]).m_SelectStudentInfo;
+								if (m_SelectStudentInfo == null)
+								{
+									continue;
+								}
 								list.Add(m_SelectStudentInfo.Login_Name);
 							}
 						}
@@ -907,6 +914,10 @@ namespace RalvaRia.SyreMex.Windows
 							if (Panel_Container.Children[j] is RandomSelectGroupItem && ((RandomSelectGroupItem)Panel_Container.Children[j]).IsSelected)
 							{
 								StudentInfo m_SelectStudentInfo = ((RandomSelectGroupItem)Panel_Container.Children[j]).m_SelectStudentInfo;
+								if (m_SelectStudentInfo == null)
+								{
+									continue;
+								}
 								list2.Add(m_SelectStudentInfo.Login_Name);
 								list.Add(m_SelectStudentInfo.Student_Name);
 							}
