@@ -75,7 +75,10 @@ namespace RalvaRia.SyreMex.Windows
 							StartRecScreen();
 
 							//把状态改为开始录屏
-							ManageWindows.m_staticmanagewindows.m_mainwindow.m_RecordingScreenstate = TeachingMainWindows.RecordingScreenTimerState.Start;
+							if (m_bIsRecording)
+							{
+								ManageWindows.m_staticmanagewindows.m_mainwindow.m_RecordingScreenstate = TeachingMainWindows.RecordingScreenTimerState.Start;
+							}
 						}
 
 						// The label is set before the decrement, so with the label starting at "3"
@@ -211,9 +214,6 @@ namespace RalvaRia.SyreMex.Windows
 				//拼接生成时间戳文件名
 				string fileName = "TFlag_" + strTime1 + "_" + strTime + ".avi";
 
-				//录屏视频计数器+1
-				SysInfoData.m_staticsysinfodata.m_Movie_Count = SysInfoData.m_staticsysinfodata.m_Movie_Count + 1;
-
 				//文件保存路径+文件名
 				string path = strSavePath + "/" + fileName;
 
@@ -228,6 +228,9 @@ namespace RalvaRia.SyreMex.Windows
 
 				//开始录屏
 				m_dsScreen.StartRecording(strSavePath + "/", fileName);
+
+				//录屏视频计数器+1
+				SysInfoData.m_staticsysinfodata.m_Movie_Count = SysInfoData.m_staticsysinfodata.m_Movie_Count + 1;
 
 				//标记为正在录屏
 				m_bIsRecording = true;
