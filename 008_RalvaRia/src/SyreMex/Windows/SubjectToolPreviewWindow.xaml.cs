@@ -191,10 +191,9 @@ namespace RalvaRia.SyreMex.Windows
                 // on the system locale. The file itself is written as UTF-8 below.
                 byte[] byte_content = System.Text.Encoding.Default.GetBytes(innerxml);
                 string insert_res_content = System.Convert.ToBase64String(byte_content);
-                // resource_name is inserted into the markup as-is, so quotes or angle brackets in
-                // it end up in the XML text.
+                // resource_name is escaped before it is inserted into the markup.
                 string xml_str = "<xml><Data>" + insert_res_content + "</Data><user login_type=\"" + login_type + "\" login_fullname=\"" + str_content_name +
-                   "\"><resource operation=\"add\" title=\"" + resource_name + "\" description=\"" + resource_name;
+                   "\"><resource operation=\"add\" title=\"" + System.Security.SecurityElement.Escape(resource_name) + "\" description=\"" + System.Security.SecurityElement.Escape(resource_name) + "\"/></user></xml>";
                 // Each insertion gets its own GUID-named folder under %TEMP%, so repeated inserts
                 // never collide on file names.
                 string path = Environment.GetEnvironmentVariable("temp") + "\\" + Guid.NewGuid().ToString();
@@ -265,11 +264,10 @@ namespace RalvaRia.SyreMex.Windows
                 // The request lists files as ["name|key"], followed by the media type and login
                 // name parameters.
                 url += "[" +
-                       string.Format("\"{0}|{1}\"", ossSigninfo.FileName, ossSigninfo.OssKey) +
-                   "],MEDIATYPE=1&LOGINNAME=";
-                // This drops the final character of the URL built so far and then appends "]".
+                       string.Format("\"{0}|{1}\"", ossSigninfo.FileName, ossSigninfo.OssKey) + ",";
+                // This drops the trailing comma and then appends "]" and the remaining parameters.
                 url = url.Substring(0, url.Length - 1);
-                url += "]";
+                url += "],MEDIATYPE=1&LOGINNAME=";
                 // 3 is the success code for both calls. A failure is only logged, and execution
                 // continues.
                 if (RalvaRia.ObteRix.WebUtil.get_assign(url, ref signatureUrl, ref retCode, true, false) != 3)
@@ -302,8 +300,8 @@ namespace RalvaRia.SyreMex.Windows
             string uploadResourceId = string.Empty;
             try
             {
-                string destPath = (ObvoTor.SystemConfigInfo.s_resource_path) + "/" + localUploadFileId.Substring(0, 2) + "/" + localUploadFileId + "." + extention;
-                string resourceFileName = localUploadFileId + "." + extention;
+                string destPath = (ObvoTor.SystemConfigInfo.s_resource_path) + "/" + localUploadFileId.Substring(0, 2) + "/" + localUploadFileId + "." + extention.TrimStart('.');
+                string resourceFileName = localUploadFileId + "." + extention.TrimStart('.');
                 var ossSigninfo = GetSingnatrue(resourceFileName, localUploadFileId);
 
                 string networkPath = ObvoTor.SystemConfigInfo.s_oss_url;
