@@ -209,13 +209,17 @@ namespace RalvaRia.SyreMex.Windows
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RefreshSettingWindowState(string quality)
         {
-            if (m_settingwin != null && m_settingwin.Visibility == Visibility.Visible)
+            ScreenBroadCastSettingWindow settingwin = m_settingwin;
+            if (settingwin != null)
             {
                 // Invoke marshals the update to the settings window's own thread, so callers on
                 // other threads can use this method.
-                m_settingwin.Dispatcher.Invoke(new Action(delegate ()
+                settingwin.Dispatcher.Invoke(new Action(delegate ()
                 {
-                    m_settingwin.SetData(SystemConfigInfo.m_RemeberScreenBroadCastQuality, quality);
+                    if (settingwin.Visibility == Visibility.Visible)
+                    {
+                        settingwin.SetData(SystemConfigInfo.m_RemeberScreenBroadCastQuality, quality);
+                    }
                 }));
             }
         }
@@ -536,6 +540,7 @@ namespace RalvaRia.SyreMex.Windows
                     InfoLog.write("点击班级统计下载按钮错误1:" + ex.Message + ":" + ex.StackTrace, true);
                 }
             });
+            thread.IsBackground = true;
             thread.Start();
         }
         /// <summary>
