@@ -208,9 +208,11 @@ namespace RalvaRia.SyreMex.Windows
             this.Dispatcher.Invoke(() =>
             {
                 DSImageUserControl dsimageuc = sender as DSImageUserControl;
-                // These handlers are added each time Loaded fires. If the control is reloaded, for
-                // example after a popup closes and reopens, the same handler may be attached more
-                // than once.
+                // These handlers are attached each time Loaded fires. Any earlier attachment is
+                // removed first, so a reloaded control, for example after a popup closes and
+                // reopens, holds each handler only once.
+                PrepareLesson.DsPpt.InputFileMessageEvent -= dsimageuc.InputFileMessageEvent;
+                PrepareLesson.DsPpt.UnInputFileMessageEvent -= dsimageuc.UnInputFileMessageEvent;
                 PrepareLesson.DsPpt.InputFileMessageEvent += dsimageuc.InputFileMessageEvent;
                 PrepareLesson.DsPpt.UnInputFileMessageEvent += dsimageuc.UnInputFileMessageEvent;
                 // Copies the current slide index across so the thumbnails start on the slide being
