@@ -332,14 +332,16 @@ namespace RalvaRia.SyreMex.Windows
                 {
                     strappendvalue = strAppendparam.Split('&');
                 }
+                string strResIDValue = strappendvalue != null && strappendvalue.Length > 0 ? StaticFunctionHelper.Base64ToStr(strappendvalue[0]) : string.Empty;
+                string strLinkURLValue = strappendvalue != null && strappendvalue.Length > 1 ? StaticFunctionHelper.Base64ToStr(strappendvalue[1]) : string.Empty;
                 if (subjectprewindow == null || subjectprewindow.IsDisposed)
                 {
                     subjectprewindow = new SubjectToolPreviewWindow();
                     subjectprewindow.resource_type = SourceType.DWS;
                     subjectprewindow.resource_path = savefile;
                     subjectprewindow.resource_name = msg.strfilename;
-                    subjectprewindow.strResID = StaticFunctionHelper.Base64ToStr(strappendvalue[0]);
-                    subjectprewindow.strLinkURL = StaticFunctionHelper.Base64ToStr(strappendvalue[1]);
+                    subjectprewindow.strResID = strResIDValue;
+                    subjectprewindow.strLinkURL = strLinkURLValue;
                     subjectprewindow.ShowActivated = true;
                     subjectprewindow.Owner = this;
                     subjectprewindow.Show();
@@ -349,8 +351,8 @@ namespace RalvaRia.SyreMex.Windows
                     subjectprewindow.resource_type = SourceType.DWS;
                     subjectprewindow.resource_path = savefile;
                     subjectprewindow.resource_name = msg.strfilename;
-                    subjectprewindow.strResID = StaticFunctionHelper.Base64ToStr(strappendvalue[0]);
-                    subjectprewindow.strLinkURL = StaticFunctionHelper.Base64ToStr(strappendvalue[1]);
+                    subjectprewindow.strResID = strResIDValue;
+                    subjectprewindow.strLinkURL = strLinkURLValue;
                     subjectprewindow.InintialMovie();
                     if (subjectprewindow.Visibility == Visibility.Hidden)
                     {
