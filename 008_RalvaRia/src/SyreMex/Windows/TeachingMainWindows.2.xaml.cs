@@ -137,11 +137,10 @@ namespace RalvaRia.SyreMex.Windows
                 // The global main-window reference is set here. The panel handlers below reach
                 // this window through it.
                 ManageWindows.m_staticmanagewindows.m_mainwindow = this;
-                // The size comes from the primary screen in pixels, via Windows Forms, and is
-                // applied as WPF units. On a 1920×1080 screen scaled to 150%, the window is set to
-                // 1920×1080 units, which is larger than the screen.
-                Width = Screen.PrimaryScreen.Bounds.Width;
-                Height = Screen.PrimaryScreen.Bounds.Height;
+                // The size comes from the primary screen in WPF device-independent units, so it
+                // matches the screen at any display scaling.
+                Width = SystemParameters.PrimaryScreenWidth;
+                Height = SystemParameters.PrimaryScreenHeight;
             }
             catch (Exception ss)
             {
@@ -301,10 +300,10 @@ namespace RalvaRia.SyreMex.Windows
                     if (ManageWindows.m_staticmanagewindows.m_ToolListForm == null || ManageWindows.m_staticmanagewindows.m_ToolListForm.IsDisposed)
                     {
                         // A new tool form is created when it is missing or disposed. This also
-                        // resets the course form to its first page, which throws if the course
-                        // form does not exist yet.
+                        // resets the course form to its first page, if the course form exists.
                         ManageWindows.m_staticmanagewindows.m_ToolListForm = new ToolListForm();
-                        ManageWindows.m_staticmanagewindows.m_CourseForm.ResetCEF("CoursePackage");
+                        if (ManageWindows.m_staticmanagewindows.m_CourseForm != null)
+                            ManageWindows.m_staticmanagewindows.m_CourseForm.ResetCEF("CoursePackage");
                     }
                     // The tool panel toggles on every click. Unlike course packages, it has no tab
                     // to compare against.
