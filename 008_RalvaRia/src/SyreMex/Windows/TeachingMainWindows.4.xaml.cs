@@ -318,12 +318,12 @@ namespace RalvaRia.SyreMex.Windows
                         if (null != m_strokesarray)
                         {
                             // Page indices are 1-based, so slot m_PageCurrent - 1 holds that page.
-                            // The canvas collection itself is stored here, not a copy.
-                            m_strokesarray[m_PageCurrent - 1] = m_inkcanvas.Strokes;
+                            // A copy of the canvas collection is stored here.
+                            m_strokesarray[m_PageCurrent - 1] = new StrokeCollection(m_inkcanvas.Strokes);
                             m_PageCurrent = slideIndex;
-                            // The last slide (slideIndex == slidesCount) and anything past it
-                            // always starts with an empty canvas and never restores saved ink.
-                            if (slideIndex < slidesCount)
+                            // Anything past the last slide (slideIndex > slidesCount) always
+                            // starts with an empty canvas and never restores saved ink.
+                            if (slideIndex <= slidesCount)
                             {
                                 // The array grows when the deck reports more slides than were
                                 // allocated. For example, length 10 with slidesCount 12 gives a
