@@ -100,9 +100,9 @@ namespace RalvaRia.SyreMex.Windows
                 // The "N" format gives 32 hex digits without hyphens, which is also used as the
                 // log file name.
                 SysInfoData.m_staticsysinfodata.m_StartClassID = System.Guid.NewGuid().ToString("N");
-                // Format "hh" is the 12-hour clock with no AM/PM marker, so 09:00 and 21:00 give
-                // the same text; this string also names the statistics folder below.
-                SysInfoData.m_staticsysinfodata.m_DTStartTime = DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss", System.Globalization.DateTimeFormatInfo.InvariantInfo);
+                // Format "HH" is the 24-hour clock, so 09:00 and 21:00 give different text; this
+                // string also names the statistics folder below.
+                SysInfoData.m_staticsysinfodata.m_DTStartTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.DateTimeFormatInfo.InvariantInfo);
 
                 //清空本地以前的临时数据
                 new Thread(DeleteClassFileByDays) { IsBackground = true }.Start();
