@@ -228,20 +228,24 @@ namespace RalvaRia.SyreMex.Windows
                         {
                             if (retjson["result"].ToString() == "1")  // 课堂是否已被结束
                             {
-                                // This dialog is created and shown modally on the worker thread,
-                                // not the Dispatcher. Declining exits, and confirming calls the
-                                // class-over handler.
-                                DsConfirmWindow windowAlert = new DsConfirmWindow("您已被老师请出本次课堂，若需重新连接请选择‘确定’", "提示", "");
-                                SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_alertwindow = windowAlert;
-                                windowAlert.ShowDialog();
-                                if (!windowAlert.Sure)
+                                // The heartbeat stops, so no later heartbeat shows this dialog
+                                // again, and the dialog is shown modally on the Dispatcher.
+                                // Declining exits, and confirming calls the class-over handler.
+                                m_classstateTimer.Stop();
+                                this.Dispatcher.Invoke(new Action(() =>
                                 {
-                                    OnClick_Exit(null, null);
-                                }
-                                else
-                                {
-                                    OnClick_m_ClessOverBtn(null, null);
-                                }
+                                    DsConfirmWindow windowAlert = new DsConfirmWindow("您已被老师请出本次课堂，若需重新连接请选择‘确定’", "提示", "");
+                                    SyreMex.Tool.CommonTools.ManageWindows.m_staticmanagewindows.m_alertwindow = windowAlert;
+                                    windowAlert.ShowDialog();
+                                    if (!windowAlert.Sure)
+                                    {
+                                        OnClick_Exit(null, null);
+                                    }
+                                    else
+                                    {
+                                        OnClick_m_ClessOverBtn(null, null);
+                                    }
+                                }));
                             }
                         }
                     }
