@@ -145,6 +145,7 @@ namespace RalvaRia.SyreMex.Windows
                     // When expanded, the strip is hidden and the minimized canvas is shown
                     // instead.
                     m_MinCanvas.Visibility = Visibility.Visible;
+                    m_MinMaxBtn.Visibility = Visibility.Visible;
                     sp_Button.Visibility = Visibility.Hidden;
                 }
 
