@@ -459,9 +459,10 @@ namespace RalvaRia.SyreMex.Windows
                     if (m_iscountdown)
                     {
                         // The digits are only re-read from the labels when the adjust panel is
-                        // showing, which is the state before the first start. On a resume after a
-                        // pause, the byte fields that the ticks left behind are used as they are.
-                        if (m_isadjustbtnvisible)
+                        // showing with its buttons enabled, which is the state before the first
+                        // start. On a resume after a pause, the byte fields that the ticks left
+                        // behind are used as they are.
+                        if (m_isadjustbtnvisible && m_isadjustbtnEnabled)
                         {
                             //记录用时
                             m_countdownonesecond = Convert.ToByte(m_countdownonesecondlabel.Content.ToString());
@@ -473,9 +474,9 @@ namespace RalvaRia.SyreMex.Windows
                             // adjust buttons allow is 59:59, which is 3599.
                             m_sumtime = m_countdownonesecond + m_countdowntensecond * 10 + m_countdownoneminute * 60 + m_countdowntenminute * 600;
                         }
-                        // A zero total is not started. The play icon is put back and nothing else
-                        // changes.
-                        if (m_sumtime == 0)
+                        // A zero total, or a resume with no time left, is not started. The play
+                        // icon is put back and nothing else changes.
+                        if (m_sumtime == 0 || (m_countdownonesecond == 0 && m_countdowntensecond == 0 && m_countdownoneminute == 0 && m_countdowntenminute == 0))
                         {
                             m_StartCanvas.Visibility = Visibility.Visible;
                             m_StopCanvs.Visibility = Visibility.Hidden;
