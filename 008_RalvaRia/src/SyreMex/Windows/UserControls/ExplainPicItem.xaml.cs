@@ -169,9 +169,19 @@ namespace RalvaRia.SyreMex.Windows.UserControls
             // The folder is sysfilepath + person + "/" + class + "/" + start time + "/讲解系统", so
             // each class session keeps its own download folder.
             string Directory = SysInfoData.m_staticsysinfodata.m_sysfilepath + name + "/" + classname + "/" + SysInfoData.m_staticsysinfodata.m_DTStartTime + "/" + func;
-            this.DownloadAnswer(Directory);
-            // The button is greyed and the alert shown even when DownloadAnswer failed, because
-            // that method only logs its errors.
+            try
+            {
+                this.DownloadAnswer(Directory);
+            }
+            catch (Exception)
+            {
+                DsAlertWindow failAlertWindow = new DsAlertWindow("下载", "下载失败", "OK");
+                ManageWindows.m_staticmanagewindows.m_alertwindow = failAlertWindow;
+                failAlertWindow.ShowDialog();
+                return;
+            }
+            // The button is greyed and the alert shown only when DownloadAnswer succeeded, because
+            // that method logs and then rethrows its errors.
             this.downloadback.Fill = new SolidColorBrush(Colors.Gray);
             DsAlertWindow dsAlertWindow = new DsAlertWindow("下载", "下载完成", "OK");
             ManageWindows.m_staticmanagewindows.m_alertwindow = dsAlertWindow;
@@ -205,6 +215,7 @@ namespace RalvaRia.SyreMex.Windows.UserControls
             catch (Exception e)
             {
                 InfoLog.write("块t下载图片失败：" + e.Message, true);
+                throw;
             }
         }
         /// <summary>
