@@ -141,16 +141,16 @@ namespace RalvaRia.SyreMex.Windows.UserControls
             // error is only logged.
             try
             {
-                m_colbtn_1.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/black.png")));
-                m_colbtn_2.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/grey.png")));
-                m_colbtn_3.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/red.png")));
-                m_colbtn_4.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/orange.png")));
-                m_colbtn_5.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/pink.png")));
-                m_colbtn_6.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/yellow.png")));
-                m_colbtn_7.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/green.png")));
-                m_colbtn_8.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/blue.png")));
-                m_colbtn_9.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/purplish.png")));
-                m_colbtn_10.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/white.png")));
+                m_colbtn_1.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/black.png", UriKind.Relative)));
+                m_colbtn_2.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/grey.png", UriKind.Relative)));
+                m_colbtn_3.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/red.png", UriKind.Relative)));
+                m_colbtn_4.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/orange.png", UriKind.Relative)));
+                m_colbtn_5.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/pink.png", UriKind.Relative)));
+                m_colbtn_6.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/yellow.png", UriKind.Relative)));
+                m_colbtn_7.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/green.png", UriKind.Relative)));
+                m_colbtn_8.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/blue.png", UriKind.Relative)));
+                m_colbtn_9.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/purplish.png", UriKind.Relative)));
+                m_colbtn_10.Background = new ImageBrush(new BitmapImage(new Uri("/CourseModel;component/Image/schoolteaching/white.png", UriKind.Relative)));
             }
             catch (Exception ex)
             {
