@@ -152,6 +152,10 @@ namespace RalvaRia.SyreMex.Windows.UserControls
                 // Invoke blocks the timer thread until the UI thread has run this, so ticks
                 // touching index run one at a time on the UI thread.
                 this.Dispatcher.Invoke(new Action(() => {
+                    if (!m_randomTimer.Enabled)
+                    {
+                        return;
+                    }
                     // The index wraps to the start here, and also when a later draw has built a
                     // shorter list than the previous one.
                     if (index >= m_sourceList.Count)
