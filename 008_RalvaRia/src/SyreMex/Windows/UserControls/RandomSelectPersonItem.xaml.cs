@@ -77,11 +77,11 @@ namespace RalvaRia.SyreMex.Windows.UserControls
 			        {
                         if (value == true)
                         {
-                            img_SelectBG.Source = new BitmapImage(new Uri("pack://application:,,,/images/SyreMex/SyreMex_RandomSelectStuList_Img_SelectedBG.png", UriKind.Relative));
+                            img_SelectBG.Source = new BitmapImage(new Uri("pack://application:,,,/images/SyreMex/SyreMex_RandomSelectStuList_Img_SelectedBG.png", UriKind.Absolute));
                         }
                         else
                         {
-                            img_SelectBG.Source = new BitmapImage(new Uri("pack://application:,,,/images/SyreMex/SyreMex_RandomSelectStuList_Img_NotSelectBG.png", UriKind.Relative));
+                            img_SelectBG.Source = new BitmapImage(new Uri("pack://application:,,,/images/SyreMex/SyreMex_RandomSelectStuList_Img_NotSelectBG.png", UriKind.Absolute));
                         }
 			        });
 			    }
