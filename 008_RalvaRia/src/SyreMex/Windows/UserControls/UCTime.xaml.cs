@@ -29,13 +29,21 @@ namespace RalvaRia.SyreMex.Windows.UserControls
                 return isStartTiming;
             }
 
-            // Every true assignment builds and starts a new one-second timer; false stops nothing,
-            // and only the last timer is kept in the field.
+            // Every assignment stops the current timer; a true assignment replaces it with a new
+            // one-second timer.
             set
             {
                 isStartTiming = value;
+                if (timer != null)
+                {
+                    timer.Stop();
+                }
                 if (isStartTiming)
                 {
+                    if (timer != null)
+                    {
+                        timer.Dispose();
+                    }
                     timer = new System.Timers.Timer(1000);
                     timer.Elapsed += Timer_Elapsed;
                     timer.Start();
