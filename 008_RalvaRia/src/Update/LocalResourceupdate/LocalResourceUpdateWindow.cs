@@ -580,6 +580,7 @@ namespace RalvaRia.Update.LocalResourceupdate
             catch (Exception e1)
             {
                 InfoLog.write("AutoUpdateWindow->CopyDirectory:" + e1.Message + "\r\n" + e1.StackTrace, true);
+                throw;
             }
         }
 
