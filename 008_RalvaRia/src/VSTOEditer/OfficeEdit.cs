@@ -143,10 +143,10 @@ namespace RalvaRia.VSTOEditer
             {
                 InfoLog.write("添加课件图片到PPT中", true);
                 shap = sps.AddPicture(_path, MsoTriState.msoFalse, MsoTriState.msoTrue, (float)rect.Left, (float)rect.Top, (float)rect.Width, (float)rect.Height);
-                // The relative path resolves against the process's current directory. If the file
+                // The file is read from the program's base directory. If the file
                 // is missing, the exception is logged, but the picture already added above stays
                 // on the slide, and the method returns it unselected.
-                string xmlContent = System.IO.File.ReadAllText(@"CustomPart.xml");
+                string xmlContent = System.IO.File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"CustomPart.xml"));
                 Microsoft.Office.Core.CustomXMLPart partNew = shap.CustomerData.Add();
                 // The file content is wrapped in a single diqPart root element, so the file may
                 // hold several top-level elements but must be well-formed XML inside that root.
