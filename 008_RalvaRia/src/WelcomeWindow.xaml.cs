@@ -619,6 +619,7 @@ namespace RalvaRia
             catch (Exception e)
             {
                 InfoLog.write("【下载出错】:" + e.Message + "\r\n" + e.StackTrace, true);
+                CheckThirdLogin();
             }
         }
         #endregion
@@ -1805,6 +1806,7 @@ namespace RalvaRia
             catch (Exception e)
             {
                 InfoLog.write("课件包更新错误" + e.Message + "\r\n" + e.StackTrace, true);
+                CheckThirdLogin();
             }
         }
         #endregion
