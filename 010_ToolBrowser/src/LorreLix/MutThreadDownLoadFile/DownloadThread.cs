@@ -153,8 +153,8 @@ namespace LorreLix.MutThreadDownLoadFile
 
                 try
                 {
-                    long startPos = 0;
-                    long endPos = 0;
+                    long startPos = (long)block * (threadId - 1) + downLength;
+                    long endPos = Math.Min((long)block * threadId - 1, downloader.getFileSize() - 1);
                     if (File.Exists(cfgFile))
                     {
                         using (StreamReader proReader = new StreamReader(
@@ -251,7 +251,7 @@ namespace LorreLix.MutThreadDownLoadFile
                                 outStream.Seek(startPos, SeekOrigin.Begin);
                                 // Checking LoopFlag each chunk lets a global cancel stop the copy
                                 // between 1 KB reads.
-                                while (FileDownloader.LoopFlag && (offset = inStream.Read(buffer, 0, buffer.Length)) > 0)
+                                while (FileDownloader.LoopFlag && _bFlag && (offset = inStream.Read(buffer, 0, buffer.Length)) > 0)
                                 {
                                     outStream.Write(buffer, 0, offset);
                                     // The shared downloader total goes up as each chunk is
