@@ -270,14 +270,13 @@ namespace LorreLix.MutThreadDownLoadFile
                         using (StreamReader sr = new StreamReader(fs))
                         {
                             string[] array = sr.ReadToEnd().Split(';');
+                            downloadSize = 0;
                             foreach (string c in array)
                             {
                                 // Each entry must be "id:length" with numeric parts. An empty or
                                 // malformed file throws here, and download2 then returns -1.
                                 data.Add(int.Parse(c.Split(':')[0]), long.Parse(c.Split(':')[1]));
-                                // downloadSize starts from the saved lengths and is not reset
-                                // first, so calling this twice on the same object counts the saved
-                                // bytes twice.
+                                // downloadSize is rebuilt from the saved lengths on each call.
                                 downloadSize += long.Parse(c.Split(':')[1]);
                                 InfoLog.write("计算配置文件大小:" + downloadSize, true);
                             }
@@ -358,7 +357,7 @@ namespace LorreLix.MutThreadDownLoadFile
                                     err = "文件下载失败次数过多，请检查服务器端网络是否可用";
                                     return -1;
                                 }
-                                threads[i] = new DownloadThread(this, downloadUrl, saveFile, block, data[i + 1], (i + 1), "");
+                                threads[i] = new DownloadThread(this, downloadUrl, saveFile, block, data[i + 1], (i + 1), Cookiemsg);
                                 threads[i].cfgFile = cfgFile.Trim();
                                 threads[i].ThreadRun();
                             }
