@@ -83,6 +83,7 @@ namespace LorreLixDll
             catch (Exception e)
             {
                 InfoLog.write("文件下载发生异常：异常信息" + e.Message, true);
+                res = e.Message;
             }
            return res;
         }
@@ -100,6 +101,7 @@ namespace LorreLixDll
         {
             string rs = "";
             FileDownloader fileDownload = null;
+            IWorkItemResult wir = null;
 
             try
             {
@@ -126,11 +128,12 @@ namespace LorreLixDll
                         // from zeros.
                         fileDownload.data.Clear();
                     }
+                    _LTask.Add(fileDownload);
                     // Reading Result blocks until the queued download finishes, and this happens
-                    // inside the lock. StartDown therefore runs one download at a time and returns
-                    // the error text, or "" on success.
-                    rs = this.iWorkItemsGroup.QueueWorkItem(this._DWorkItemCallback, fileDownload).Result.ToString();
+                    // outside the lock. StartDown returns the error text, or "" on success.
+                    wir = this.iWorkItemsGroup.QueueWorkItem(this._DWorkItemCallback, fileDownload);
                 }
+                rs = wir.Result.ToString();
             }
             catch (Exception e)
             {
