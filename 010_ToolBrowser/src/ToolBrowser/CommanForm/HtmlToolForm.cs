@@ -261,9 +261,10 @@ namespace ToolBrowser.CommanForm
             catch (Exception ex)
             {
                 InfoLog.write("同目录下文件上传" + ex.Message + "\r\n" + ex.StackTrace, true);
+                errMsg = "文件上传失败：" + ex.Message;
             }
-            // An exception thrown inside the try is only logged and leaves errMsg empty, so in
-            // that case this still returns true.
+            // An exception thrown inside the try is logged and sets errMsg, so in that case this
+            // returns false.
             return string.IsNullOrEmpty(errMsg);
         }
         public string TittleStr
@@ -284,6 +285,18 @@ namespace ToolBrowser.CommanForm
                     string errMsg = string.Empty;
                     //调用信息资源上传方法
                     string s_resourceId = InsertRes(total, ref errMsg);
+                    if (string.IsNullOrEmpty(s_resourceId))
+                    {
+                        this.Invoke(new Action(() =>
+                        {
+                            if (wait != null && !wait.IsDisposed)
+                            {
+                                wait.Close();
+                            }
+                        }));
+                        StaticFunctionHelper.MyMessageBox("上传失败！", this);
+                        return;
+                    }
 
 
                     try
