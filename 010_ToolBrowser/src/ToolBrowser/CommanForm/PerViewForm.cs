@@ -255,13 +255,16 @@ namespace ToolBrowser.CommanForm
                             // OwnerWindow must be a SubjectToolForm or a SourceMaterialForm.
                             // Anything else, or null, throws in the else branch, and the exception
                             // is only logged.
-                            SubjectToolForm sform = OwnerWindow as SubjectToolForm;
-                            if (null != sform)
-                                sform.NotifyProce(msg);
-                            else
-                                (OwnerWindow as SourceMaterialForm).NotifyProce(msg);
+                            this.Invoke(new MethodInvoker(delegate ()
+                            {
+                                SubjectToolForm sform = OwnerWindow as SubjectToolForm;
+                                if (null != sform)
+                                    sform.NotifyProce(msg);
+                                else
+                                    (OwnerWindow as SourceMaterialForm).NotifyProce(msg);
 
-                            this.Close();
+                                this.Close();
+                            }));
                         }
                     }
                 }
