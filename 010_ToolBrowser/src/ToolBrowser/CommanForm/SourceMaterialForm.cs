@@ -154,6 +154,7 @@ namespace ToolBrowser.CommanForm
                 catch (Exception x)
                 {
                     InfoLog.write("NotifyProce文件还没写入,copy出错:" + x.Message, true);
+                    return;
                 }
                 // This switches on msg.strResType, not on the local strResType parsed from the
                 // path. Types not listed here are copied but never reported.
@@ -247,8 +248,15 @@ namespace ToolBrowser.CommanForm
                 //删除上次使用的文件
                 if (Directory.Exists(temp))
                 {
-                    Directory.Delete(temp);
-                    InfoLog.write("清空temp文件夹" + temp, true);
+                    try
+                    {
+                        Directory.Delete(temp);
+                        InfoLog.write("清空temp文件夹" + temp, true);
+                    }
+                    catch (Exception dx)
+                    {
+                        InfoLog.write("清空temp文件夹失败" + temp + "：" + dx.Message, true);
+                    }
                 }
                 // The source is written into temp before the tool starts. The tool receives the
                 // temp path as its only argument.
@@ -303,6 +311,11 @@ namespace ToolBrowser.CommanForm
                 if (File.Exists(sourceFile))
                 {
                     File.Delete(sourceFile);
+                }
+                if (paramArr == null)
+                {
+                    InfoLog.write("SourceMaterialForm: AppendParam为空", true);
+                    return;
                 }
                 string err = "";
                 // Uploading on a worker thread keeps the UI free. linkURL and imgFile are form
@@ -412,6 +425,7 @@ namespace ToolBrowser.CommanForm
             catch (Exception ex)
             {
                 InfoLog.write("InsertResourceForm , 上传文件到OSS描述：" + ex.Message + ";开始异常" + ex.StackTrace, true);
+                errMsg = ex.Message;
             }
             return string.IsNullOrEmpty(errMsg);
         }
