@@ -146,6 +146,12 @@ namespace ToolBrowser.Hander
 			{
 				Thread thread = new Thread((ThreadStart)delegate
 				{
+					if (FileName == null || FileName.Length < 2)
+					{
+						InfoLog.write("DowonFileError invalid file name:" + FileName, useLog: true);
+						bPPTOpen = false;
+						return;
+					}
 					string str = FileName.Substring(0, 2);
 					string path = SystemConfigInfo.s_MaterialPath + "\\" + str;
 					string text = path + "\\" + FileName;
@@ -194,6 +200,7 @@ namespace ToolBrowser.Hander
 					{
 						InfoLog.write("DowonFileError" + ex2.Message, useLog: true);
 						InfoLog.write("DowonFileError" + ex2.Message, useLog: true);
+						bPPTOpen = false;
 						return;
 					}
 					string guid = Guid.NewGuid().ToString();
