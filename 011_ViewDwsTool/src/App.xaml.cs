@@ -37,7 +37,7 @@ namespace ViewDwsTool
         {
             // A missing file or data that is not gzip throws here. Main calls this before its try
             // block, so that exception is not caught.
-            using (FileStream fileStream = new FileStream(fileName, FileMode.Open))
+            using (FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
                 using (MemoryStream output = new MemoryStream())
                 {
