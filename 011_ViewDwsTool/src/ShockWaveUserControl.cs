@@ -264,9 +264,9 @@ namespace ViewDwsTool
 
                 int max_width, max_height;
 
-                // WorkingArea.Width / WorkingArea.Height is integer division, so 1920 / 1040 gives
-                // 1. At s_scale 1 that makes max_width 1920 − 30 = 1890 and max_height 1010.
-                max_width = (int)(SystemInformation.WorkingArea.Width - SystemInformation.WorkingArea.Width / SystemInformation.WorkingArea.Height * (30 * s_scale) / s_scale);
+                // At s_scale 1 a 1920×1040 working area makes max_width 1920 − 30 = 1890 and
+                // max_height 1010.
+                max_width = (int)((SystemInformation.WorkingArea.Width - 30 * s_scale) / s_scale);
 
                 max_height = (int)((SystemInformation.WorkingArea.Height - 30 * s_scale) / s_scale);
 
