@@ -210,12 +210,12 @@ namespace ViewDwsTool
                 int total_timelength = Convert.ToInt32(node.Attributes["totaltime"].Value);
 
                 string rmname = "";
-                if (resname.Equals("Movie"))
+                if (resname.Equals("movie"))
                 {
                     sResType = "Movie";
                 }
                 else
-                    if (resname.Equals("Default")) 
+                    if (resname.Equals("default")) 
                 {
                     sResType = "Display";
                 }
@@ -233,7 +233,9 @@ namespace ViewDwsTool
                                        + resource_name + @"""/>"
                                    + @"</objects>"
                                    + @"<label>"
-                                   + resource_name;
+                                   + resource_name
+                                   + @"</label>"
+                                   + @"</package>";
 
                 string path1 = Environment.GetEnvironmentVariable("TEMP");
                 // The name is fixed, so each call replaces the file written by the previous one.
