@@ -117,8 +117,8 @@ namespace LorreLix.MutThreadDownLoadFile
 
                             //读取CFG文件数据，获取下载长度，根据下载长度设置curPos开始下载。。。。。
 
-                            long curPos = 0;
-                            long endPos = 0;
+                            long curPos = (this.block * (threadId - 1)) + this.downLength;
+                            long endPos = Math.Min((this.block * threadId) - 1, downloader.getFileSize() - 1);
 
                             // When a progress file exists, the value saved for this thread id
                             // replaces the downLength given to the constructor.
