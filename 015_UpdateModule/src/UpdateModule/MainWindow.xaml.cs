@@ -451,6 +451,8 @@ namespace UpdateModule
                 catch (Exception ehd)
                 {
                     InfoLog.write("MainWindow_ERROR_010：" + ehd.Message + "，位置：" + ehd.StackTrace, true);
+                    UpdateFailed();
+                    return;
                 }
 
                 try
@@ -535,6 +537,8 @@ namespace UpdateModule
                 catch (Exception efg)
                 {
                     InfoLog.write("MainWindow_ERROR_013：" + efg.Message + "，位置：" + efg.StackTrace, true);
+                    UpdateFailed();
+                    return;
                 }
 
                 //更新本地版本号和构建号
