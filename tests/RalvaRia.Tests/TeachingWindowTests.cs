@@ -2,6 +2,9 @@ using System;
 using System.Net;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Input;
 using Newtonsoft.Json.Linq;
 using RalvaRia.ObvoTor;
 using RalvaRia.SyreMex.Windows;
@@ -30,6 +33,43 @@ namespace RalvaRia.Tests
                     .Invoke(window, new object[] { "{\"class_id\":\"" + Guid.NewGuid().ToString("N") + "\",\"online_num\":3}" });
                 Assert.Equal(before + 1, ReportedClasses());
             }
+        }
+
+        // The add-in's page messages reach SlideShowNextClick (TeachingMainWindows.4), which keeps
+        // each slide's ink; the deck has 3 slides (StartWindow sized the store for them).
+        static TeachingMainWindows ShowOnSlide(int slide, InkCanvas canvas)
+        {
+            var window = (TeachingMainWindows)FormatterServices.GetUninitializedObject(typeof(TeachingMainWindows));
+            typeof(TeachingMainWindows).GetField("m_inkcanvas", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(window, canvas);
+            typeof(TeachingMainWindows).GetField("m_strokesarray", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(window, new StrokeCollection[3]);
+            typeof(TeachingMainWindows).GetField("m_PageCurrent", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(window, slide);
+            return window;
+        }
+
+        // Ink drawn on slide 1 is there again after a visit to slide 2, which was never shown before.
+        [Fact]
+        public void InkOfASlideComesBackAfterANewSlide()
+        {
+            var canvas = new InkCanvas();
+            TeachingMainWindows window = ShowOnSlide(1, canvas);
+            canvas.Strokes.Add(new Stroke(new StylusPointCollection { new StylusPoint(5, 7) }));
+            window.SlideShowNextClick(2, 3);
+            Assert.Empty(canvas.Strokes);
+            window.SlideShowNextClick(1, 3);
+            Assert.Single(canvas.Strokes);
+        }
+
+        // Ink drawn on the last slide is there again when the teacher comes back to it.
+        [Fact]
+        public void InkOfTheLastSlideComesBack()
+        {
+            var canvas = new InkCanvas();
+            TeachingMainWindows window = ShowOnSlide(1, canvas);
+            window.SlideShowNextClick(3, 3);
+            canvas.Strokes.Add(new Stroke(new StylusPointCollection { new StylusPoint(5, 7) }));
+            window.SlideShowNextClick(1, 3);
+            window.SlideShowNextClick(3, 3);
+            Assert.Single(canvas.Strokes);
         }
 
         /// <summary>How many classes the stand-in keeps a report for, as it answers a report of class "probe".</summary>

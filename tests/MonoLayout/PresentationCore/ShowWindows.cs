@@ -1,6 +1,7 @@
 // Test-only look-alikes of the WPF types (PresentationCore) that 008's show window, its items, its
-// laser pen and its spotlight name, so Mono can run the show window's handling of the pad's input;
-// not the real library. Strokes and their points are kept as given; the mouse button is never held.
+// laser pen and its spotlight name (and the teaching window's slide ink), so Mono can run the show
+// window's handling of the pad's input; not the real library. Strokes and their points are kept as
+// given (a copy of a stroke list holds the same strokes); the mouse button is never held.
 namespace System.Windows.Input
 {
     public enum MouseButtonState { Released, Pressed }
@@ -30,7 +31,11 @@ namespace System.Windows.Ink
         public Input.StylusPointCollection StylusPoints { get; set; }
         public DrawingAttributes DrawingAttributes { get; set; }
     }
-    public class StrokeCollection : Collections.ObjectModel.Collection<Stroke> { }
+    public class StrokeCollection : Collections.ObjectModel.Collection<Stroke>
+    {
+        public StrokeCollection() { }
+        public StrokeCollection(Collections.Generic.IEnumerable<Stroke> strokes) : base(new Collections.Generic.List<Stroke>(strokes)) { }
+    }
 }
 namespace System.Windows.Media
 {
