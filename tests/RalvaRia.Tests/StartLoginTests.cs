@@ -373,5 +373,32 @@ namespace RalvaRia.Tests
                 locked.SetValue(null, false);
             }
         }
+        // The update package cannot be fetched because its folder cannot be made (a file stands at
+        // the folder's path): the welcome window goes on to the start's countdown all the same.
+        [Fact]
+        public void AnUpdatePackageThatCannotBeFetchedStillLeadsIntoTheProgram()
+        {
+            string oldUpdatePath = SystemConfigInfo.m_sysupdatepath;
+            bool oldThirdLogin = SystemConfigInfo.s_bUseThirdLogin;
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "sysupdate"), "");
+            object welcome = New("RalvaRia.WelcomeWindow");
+            var countdown = new System.Timers.Timer(60000);
+            Set(welcome, "m_timer", countdown);
+            try
+            {
+                SystemConfigInfo.m_sysupdatepath = Path.Combine(dir, "sysupdate", "update") + "/";
+                SystemConfigInfo.s_bUseThirdLogin = false;
+                Call(welcome, "DownloadUpdateModule", server.BaseUrl + "resources.zip");
+
+                Assert.True(countdown.Enabled, "the welcome window stays on its screen");
+            }
+            finally
+            {
+                countdown.Dispose();
+                SystemConfigInfo.m_sysupdatepath = oldUpdatePath;
+                SystemConfigInfo.s_bUseThirdLogin = oldThirdLogin;
+            }
+        }
     }
 }
