@@ -400,5 +400,38 @@ namespace RalvaRia.Tests
                 SystemConfigInfo.s_bUseThirdLogin = oldThirdLogin;
             }
         }
+
+        // A resource folder of the local resource update cannot be copied into the cache (a file
+        // stands at its path): the new resource version is not recorded, so the update runs again.
+        [Fact]
+        public void AResourceFolderThatCannotBeCopiedLeavesTheResourceVersionAsItWas()
+        {
+            string oldConfig = SystemConfigInfo.s_ConfigXmlPath, oldVersion = SystemConfigInfo.m_localResourceVersion;
+            string temp = Path.Combine(dir, "temp") + "/", cache = Path.Combine(dir, "cache") + "/";
+            Directory.CreateDirectory(Path.Combine(temp, "ab12"));
+            File.WriteAllText(Path.Combine(temp, "ab12", "page.html"), "<p>1</p>");
+            Directory.CreateDirectory(Path.Combine(cache, "ab"));
+            File.WriteAllText(Path.Combine(cache, "ab", "ab12"), "");
+            File.WriteAllText(Path.Combine(dir, "config.xml"), "<config resource_version=\"1.0.0\" />");
+            object window = New("RalvaRia.Update.LocalResourceupdate.LocalResourceUpdateWindow");
+            Set(window, "TEMP_PATH", temp);
+            Set(window, "RESOURCE_PATH", cache);
+            Set(window, "m_maxVersion", "1.0.1");
+            Set(window, "m_memo", New("System.Windows.Controls.TextBox, PresentationFramework"));
+            try
+            {
+                SystemConfigInfo.s_ConfigXmlPath = Path.Combine(dir, "config.xml");
+                SystemConfigInfo.m_localResourceVersion = "1.0.0";
+                Call(window, "HandleFile");
+
+                Assert.Equal("1.0.0", SystemConfigInfo.m_localResourceVersion);
+                Assert.Contains("resource_version=\"1.0.0\"", File.ReadAllText(SystemConfigInfo.s_ConfigXmlPath));
+            }
+            finally
+            {
+                SystemConfigInfo.s_ConfigXmlPath = oldConfig;
+                SystemConfigInfo.m_localResourceVersion = oldVersion;
+            }
+        }
     }
 }
