@@ -153,14 +153,20 @@ namespace ToolBrowser.CommanForm
         {
             try
             {
+                // A name shorter than two characters has no subfolder; Insert is enabled again.
+                if (FileName == null || FileName.Length < 2)
+                {
+                    InfoLog.write("下载文件名无效====" + FileName, true);
+                    btn_insert.Enabled = true;
+                    return;
+                }
                 // The download runs on a worker thread so the UI stays responsive; NotifyProce and
                 // the error path below are therefore reached off the UI thread.
                 System.Threading.Thread t = new System.Threading.Thread(delegate ()
                {
                    // The first two characters of the file name pick the subfolder, both locally
                    // and on the server, e.g. "ab1234.ppt" goes to "<material>/ab" and
-                   // "<server>/<resource path>/ab/ab1234.ppt". A name shorter than two characters
-                   // throws here, and the exception is not caught inside the thread.
+                   // "<server>/<resource path>/ab/ab1234.ppt".
                    string strpath1 = FileName.Substring(0, 2);
                    string strpath = ObvoTor.SystemConfigInfo.s_MaterialPath + "/" + strpath1;
                    string strReslutpath = strpath + "/" + FileName;
