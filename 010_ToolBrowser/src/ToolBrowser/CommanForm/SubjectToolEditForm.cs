@@ -275,6 +275,7 @@ namespace ToolBrowser.CommanForm
                     btn_insert.Enabled = true;
                 }));
                 InfoLog.write("资源保存出错！" + e.Message + "|" + e.StackTrace, true);
+                errMsg = "资源保存出错！" + e.Message;
             }
             // Returns true only when neither the upload nor an exception left a message.
             return String.IsNullOrEmpty(errMsg);
@@ -290,6 +291,19 @@ namespace ToolBrowser.CommanForm
                     bFinsh = true;
                     string errMsg1 = String.Empty;
                     string resid = InsertRes(total, ref errMsg1);
+                    if (String.IsNullOrEmpty(resid))
+                    {
+                        this.Invoke(new Action(() =>
+                        {
+                            if (wait != null && !wait.IsDisposed)
+                            {
+                                wait.Close();
+                            }
+                            btn_insert.Enabled = true;
+                        }));
+                        StaticFunctionHelper.MyMessageBox(errMsg1, this);
+                        return;
+                    }
 
                     try
                     {
@@ -433,7 +447,7 @@ namespace ToolBrowser.CommanForm
 
 
                 // Disabled to block a second insert while the page data is saved and uploaded. The
-                // failure paths in DoUpload enable it again.
+                // failure paths in DoUpload and a missing resource id enable it again.
                 this.btn_insert.Enabled = false;
                 InitialJS();
             }
