@@ -295,9 +295,9 @@ namespace ToolBrowser.Tests
         static PPT.Hyperlink Link(PPT.Shape shape) { return shape.ActionSettings[PPT.PpMouseActivation.ppMouseClick].Hyperlink; }
 
         /// <summary>Waits for the shape whose click link fits on any slide of the deck.</summary>
-        PPT.Shape Inserted(Func<string, bool> link)
+        PPT.Shape Inserted(Func<string, bool> link, int seconds = 30)
         {
-            for (int i = 0; i < 300; i++)
+            for (int i = 0; i < seconds * 10; i++)
             {
                 try
                 {
@@ -376,6 +376,24 @@ namespace ToolBrowser.Tests
 
             PPT.Shape material = Inserted(link => link.EndsWith("\\Picture.png"));
             Assert.Equal("Picture", Link(material).ScreenTip);
+            Assert.Equal(data, File.ReadAllBytes(Link(material).Address));
+        }
+
+        /// <summary>A pick whose file name decodes to one character is passed over; the next pick still downloads.</summary>
+        [Fact]
+        public void MaterialPickWithAOneCharacterNameLeavesTheNextPickWorking()
+        {
+            byte[] data = Serve("ef56ab.png");
+            var pinfo = (PLWJsEvent)session.OpenAndGetBridge(Form1.SC_INFOID, "pinfo");
+            pinfo.DownInfo("png", StaticFunctionHelper.strTobase64("e"), StaticFunctionHelper.strTobase64("Short"));
+            // Asked again until the library is free for the next pick.
+            PPT.Shape material = null;
+            for (int i = 0; i < 50 && material == null; i++)
+            {
+                pinfo.DownInfo("png", StaticFunctionHelper.strTobase64("ef56ab.png"), StaticFunctionHelper.strTobase64("Later"));
+                try { material = Inserted(link => link.EndsWith("\\Later.png"), 2); } catch (TimeoutException) { }
+            }
+            Assert.NotNull(material);
             Assert.Equal(data, File.ReadAllBytes(Link(material).Address));
         }
 
