@@ -471,7 +471,7 @@ namespace LorreLix.MutThreadDownLoadFile
                         }
 
                         // Each pass rebuilds the progress line from every slot. A null slot is
-                        // saved as block bytes, which means complete.
+                        // saved as its full segment length, which means complete.
                         if (threads[i] != null)
                         {
                             str += threads[i].threadId + ":" + threads[i].downLength + ";";
@@ -479,7 +479,7 @@ namespace LorreLix.MutThreadDownLoadFile
                         else
                         {
                             //为了线程未完成或出问题时续传                             
-                           str += (i+1) + ":" + block + ";";
+                           str += (i+1) + ":" + ((threads.Length == (i + 1) && threads.Length >= 2) ? fileSize - block * i : block) + ";";
                         }
 
                        
