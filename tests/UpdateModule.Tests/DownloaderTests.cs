@@ -126,6 +126,36 @@ namespace UpdateModule.Tests
         }
 
         [Fact]
+        public void SecondResumeAfterTheShorterLastSegmentWasDoneFetchesTheRest()
+        {
+            string savePath = _dir + "\\update.zip";
+            long block = (_content.Length + 3) / 4;
+            long last = _content.Length - 3 * block;
+            // An earlier run stopped with segments 2-4 complete; the last one is shorter than a block.
+            using (var fs = new FileStream(savePath, FileMode.Create))
+            {
+                fs.SetLength(_content.Length);
+                fs.Seek(block, SeekOrigin.Begin);
+                fs.Write(_content, (int)block, (int)(_content.Length - block));
+            }
+            File.WriteAllText(savePath + ".cfg", "1:0;2:" + block + ";3:" + block + ";4:" + last);
+            // The first resume is stopped at its first progress report, as when the updater is closed.
+            string err = "";
+            var stopping = new DownloadProgressListener { doSendMsg = msg => FileDownloader.StopThread() };
+            var first = new FileDownloader(_url, savePath, 4, "", Guid.NewGuid().ToString(), DateTime.Now, stopping, "", "", ref err);
+            Assert.Equal(0, first.download2(stopping, ref err));
+            first.threads[0].thread.Join();
+            var progress = new List<long>();
+
+            err = StartDown(savePath, progress);
+
+            Assert.Equal("", err);
+            Assert.Equal(_content, File.ReadAllBytes(savePath));
+            Assert.Equal(100, progress.Last());
+            Assert.False(File.Exists(savePath + ".cfg"));
+        }
+
+        [Fact]
         public void SegmentDroppedOnceResumesFromItsCountWithTheCookie()
         {
             _dropped = new HashSet<long>();
