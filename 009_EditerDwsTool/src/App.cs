@@ -35,7 +35,7 @@ public class App : Application, IComponentConnector
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static string DecompressFile2String(string fileName)
 	{
-		using FileStream source = new FileStream(fileName, FileMode.Open);
+		using FileStream source = new FileStream(fileName, FileMode.Open, FileAccess.Read);
 		using MemoryStream memoryStream = new MemoryStream();
 		Decompress(source, memoryStream);
 		return Encoding.UTF8.GetString(memoryStream.ToArray());
