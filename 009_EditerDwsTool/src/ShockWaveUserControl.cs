@@ -199,7 +199,7 @@ namespace EditerDwsTool
                 XmlNode xn = xd.SelectSingleNode("/flashCall");
                 string type = xn.Attributes["functionName"].Value;
                 // Measure the Primary Screen.
-                int maxWidth = (int)(SystemInformation.WorkingArea.Width - (SystemInformation.WorkingArea.Width / SystemInformation.WorkingArea.Height * 58 * s_scale) / s_scale);
+                int maxWidth = (int)((SystemInformation.WorkingArea.Width - 58 * s_scale) / s_scale);
                 int maxHeight = (int)((SystemInformation.WorkingArea.Height - 58 * s_scale) / s_scale);
                 // The movie reports width and height in separate calls. Each call updates only its
                 // own size and scale.
