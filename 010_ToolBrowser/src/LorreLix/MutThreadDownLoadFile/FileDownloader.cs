@@ -371,10 +371,10 @@ namespace LorreLix.MutThreadDownLoadFile
                         }
                         else
                         {
-                            // A slot with no thread is written as a full block. On the next resume
-                            // the saved offset is then not below the block size, so that part is
+                            // A slot with no thread is written as its full part length. On the next
+                            // resume the saved offset is then not below that length, so that part is
                             // skipped.
-                            temp += (i + 1) + ":" + block + ";";
+                            temp += (i + 1) + ":" + ((threads.Length == (i + 1) && threads.Length >= 2) ? fileSize - block * i : block) + ";";
                         }
                     }
                     res = temp;
