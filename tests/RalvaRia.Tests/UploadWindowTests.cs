@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using RalvaRia.ObvoTor;
@@ -123,6 +124,30 @@ namespace RalvaRia.Tests
             object shown = text.GetValue(progress);
             Assert.StartsWith("已上传:100%", (string)shown.GetType().GetProperty("Text").GetValue(shown));
             RefusedSignatureIsAnError(window, "DoUpload", video, "mp4");
+        }
+
+        // The cloud upload of the personal files folder while one of its files is open in another
+        // program (opened for reading, others may read it too): the folder's other files are
+        // uploaded all the same.
+        [Fact]
+        public void AFileOpenInAnotherProgramDoesNotStopTheFolderUpload()
+        {
+            string open, other;
+            Write("open.txt", out open);
+            Directory.CreateDirectory(Path.Combine(dir, "sub"));
+            byte[] bytes = Write(Path.Combine("sub", "other.txt"), out other);
+            object window = FormatterServices.GetUninitializedObject(typeof(RalvaRia.SyreMex.Windows.PersonalFilesWindow));
+            window.GetType().GetField("m_filepath", Any).SetValue(window, dir);
+            using (new FileStream(open, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                window.GetType().GetMethod("OnMouseClickFileBtn", Any).Invoke(window, new object[] { null, null });
+            }
+            string appfile = Path.Combine(standIn.Storage, "appfile");
+            Func<bool> stored = () => Directory.Exists(appfile) && Directory.GetFiles(appfile, "*.txt").Any(f => File.ReadAllBytes(f).SequenceEqual(bytes));
+            for (int waited = 0; waited < 30000 && !stored(); waited += 100)
+                System.Threading.Thread.Sleep(100);
+
+            Assert.True(stored(), "the folder's other file was not uploaded");
         }
     }
 }

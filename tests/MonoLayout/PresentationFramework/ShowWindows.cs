@@ -18,6 +18,7 @@ namespace System.Windows
         public double Height { get { return Value<double>("Height"); } set { Store("Height", value); } }
         public double ActualWidth { get { return Width; } }
         public double ActualHeight { get { return Height; } }
+        public object Tag { get { return Value<object>("Tag"); } set { Store("Tag", value); } }
     }
 }
 namespace System.Windows.Controls
