@@ -332,7 +332,7 @@ namespace LorreLix.MutThreadDownLoadFile
             tempblock = block;
           
           // A thread starts only when its saved length is below its own block and the file is not
-          // yet complete; otherwise its slot stays null and is later recorded as a full block.
+          // yet complete; otherwise its slot stays null and is later recorded as its full block.
           if (data[i + 1] < tempblock && downloadSize < fileSize) {
                         threads[i] = new DownloadThread(this, downloadUrl, saveFile, block, data[(i + 1)], (i + 1), Cookiemsg);
                         threads[i].cfgFile = cfgFile.Trim();
@@ -406,7 +406,7 @@ namespace LorreLix.MutThreadDownLoadFile
                         if (threads[i] != null)
                             msg += threads[i].threadId + ":" + threads[i].downLength + ";";
                         else
-                            msg += (i + 1) + ":" + block + ";";
+                            msg += (i + 1) + ":" + (((threads.Length == (i + 1)) && threads.Length >= 2) ? fileSize - (block * i) : block) + ";";
                       
                     }
 
