@@ -220,16 +220,14 @@ namespace LessonPreparationToolAddIn.View.Login
                 // Blank or whitespace-only input returns isNull true with every string left null.
                 // A null argument throws here and is logged, and the default value is returned
                 // with isNull false.
-                bool flag = ipserver.Trim().Equals("");
-                if (flag)
+                if (ipserver.Trim().Equals(""))
                 {
                     result.isNull = true;
                     return result;
                 }
                 ipserver = ipserver.Trim();
                 string value;
-                bool flag2 = ipserver.StartsWith("http://") || ipserver.StartsWith("https://");
-                if (flag2)
+                if (ipserver.StartsWith("http://") || ipserver.StartsWith("https://"))
                 {
                     int num = ipserver.IndexOf("://");
                     result.protocol = ipserver.Substring(0, num + 3);
@@ -248,16 +246,14 @@ namespace LessonPreparationToolAddIn.View.Login
                     ':'
                 });
                 result.isNull = false;
-                bool flag3 = array.Length == 1;
-                if (flag3)
+                if (array.Length == 1)
                 {
                     result.loginip = array[0];
                     result.loginport = "";
                 }
                 else
                 {
-                    bool flag4 = array.Length == 2;
-                    if (flag4)
+                    if (array.Length == 2)
                     {
                         result.loginip = array[0];
                         result.loginport = array[1];
@@ -279,8 +275,7 @@ namespace LessonPreparationToolAddIn.View.Login
         {
             try
             {
-                bool flag = File.Exists(SystemConfigInfo.s_ConfigXmlPath);
-                if (flag)
+                if (File.Exists(SystemConfigInfo.s_ConfigXmlPath))
                 {
                     XmlDocument xmlDocument = new XmlDocument();
                     xmlDocument.Load(SystemConfigInfo.s_ConfigXmlPath);
@@ -341,27 +336,23 @@ namespace LessonPreparationToolAddIn.View.Login
                 string document = WebUtil.HttpWebRequestAPI(httpParamsModel);
                 // The body is parsed only when the request reported no error. A "data" value other
                 // than "true" or "false" leaves s_isCloud as it was.
-                bool flag = httpParamsModel.Errormsg.Trim().Equals("");
-                if (flag)
+                if (httpParamsModel.Errormsg.Trim().Equals(""))
                 {
                     // This assumes the response is a JSON object with a "data" member. Anything
                     // else throws and is swallowed by the outer catch.
                     string text2 = ((JObject)JsonConvert.DeserializeObject(document))["data"].ToString();
-                    bool flag2 = text2.Equals("true");
-                    if (flag2)
+                    if (text2.Equals("true"))
                     {
                         SystemConfigInfo.s_isCloud = true;
                     }
                     else
                     {
-                        bool flag3 = text2.Equals("false");
-                        if (flag3)
+                        if (text2.Equals("false"))
                         {
                             SystemConfigInfo.s_isCloud = false;
                         }
                     }
-                    bool flag4 = File.Exists(SystemConfigInfo.s_ConfigXmlPath);
-                    if (flag4)
+                    if (File.Exists(SystemConfigInfo.s_ConfigXmlPath))
                     {
                         XmlDocument xmlDocument = new XmlDocument();
                         xmlDocument.Load(SystemConfigInfo.s_ConfigXmlPath);
@@ -380,8 +371,7 @@ namespace LessonPreparationToolAddIn.View.Login
                 // The AppData path is fixed under the EDU_KT\PT\Data tree, with one folder per
                 // network side.
                 string text4 = SystemConfigInfo.s_AppDataPath + "\\EDU_KT\\PT\\Data\\" + text3 + "\\server_info.xml";
-                bool flag6 = File.Exists(text4);
-                if (flag6)
+                if (File.Exists(text4))
                 {
                     XmlDocument xmlDocument2 = new XmlDocument();
                     xmlDocument2.Load(text4);
@@ -408,8 +398,7 @@ namespace LessonPreparationToolAddIn.View.Login
                 }
                 text3 = "outnet";
                 string text5 = SystemConfigInfo.s_AppDataPath + "\\EDU_KT\\PT\\Data\\" + text3 + "\\server_info.xml";
-                bool flag7 = File.Exists(text5);
-                if (flag7)
+                if (File.Exists(text5))
                 {
                     XmlDocument xmlDocument3 = new XmlDocument();
                     xmlDocument3.Load(text5);
