@@ -769,8 +769,7 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
           int num = Convert.ToInt32(registryKey.GetValue("MediaSubType", 0));                       //795
           // The connection name must be longer than three characters and start with the Ethernet
           // label. This check comes before the MediaSubType check and takes priority over it.
-          bool flag = text3.Length > 3 && text3.Substring(0, 3) == "以太网";                          //796
-          if (flag)                                                                                 //797
+          if (text3.Length > 3 && text3.Substring(0, 3) == "以太网")                                //797
           {                                                                                         //798
             text = "以太网";                                                                        //799
           }                                                                                         //800
@@ -785,14 +784,12 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
         }                                                                                           //809
         // A description containing "Wireless" overrides the registry classification, including an
         // Ethernet match.
-        bool flag2 = networkInterface.Description.ToString().Contains("Wireless");                  //810
-        if (flag2)                                                                                  //811
+        if (networkInterface.Description.ToString().Contains("Wireless"))                           //811
         {                                                                                           //812
           text = "无线";                                                                            //813
         }                                                                                           //814
         // Adapters with no physical address, such as loopback, are skipped.
-        bool flag3 = networkInterface.GetPhysicalAddress().ToString() != "";                        //815
-        if (flag3)                                                                                  //816
+        if (networkInterface.GetPhysicalAddress().ToString() != "")                                 //816
         {                                                                                           //817
           list.Add(text + networkInterface.GetPhysicalAddress().ToString());                        //818
         }                                                                                           //819
@@ -805,31 +802,26 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       {                                                                                             //826
         // The checks are independent, so one entry could be added to more than one list. The
         // priority chain below decides which one is returned.
-        bool flag4 = list[i].Contains("以太网");                                                   //827
-        if (flag4)                                                                                  //828
+        if (list[i].Contains("以太网"))                                                             //828
         {                                                                                           //829
           list2.Add(list[i]);                                                                       //830
         }                                                                                           //831
-        bool flag5 = list[i].Contains("本地连接");                                                  //832
-        if (flag5)                                                                                  //833
+        if (list[i].Contains("本地连接"))                                                           //833
         {                                                                                           //834
           list3.Add(list[i]);                                                                       //835
         }                                                                                           //836
-        bool flag6 = list[i].Contains("无线");                                                      //837
-        if (flag6)                                                                                  //838
+        if (list[i].Contains("无线"))                                                               //838
         {                                                                                           //839
           list4.Add(list[i]);                                                                       //840
         }                                                                                           //841
-        bool flag7 = list[i].Contains("SYSTEM");                                                    //842
-        if (flag7)                                                                                  //843
+        if (list[i].Contains("SYSTEM"))                                                             //843
         {                                                                                           //844
           list5.Add(list[i]);                                                                       //845
         }                                                                                           //846
       }                                                                                             //847
       List<string> list6 = new List<string>();                                                      //848
-      bool flag8 = list2.Count > 0;                                                                 //849
       string result;                                                                                //850
-      if (flag8) //优先取侧面的以太网mac地址           //851
+      if (list2.Count > 0) //优先取侧面的以太网mac地址           //851
       {                                                                                             //852
         list6.Add(list2[0]);                                                                        //853
         // TrimStart removes any leading characters from the label's character set, not the label
@@ -838,16 +830,14 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       }                                                                                             //855
       else                                                                                          //856
       {                                                                                             //857
-        bool flag10 = list3.Count > 0;                                                              //866
-        if (flag10) //本地连接           //867
+        if (list3.Count > 0) //本地连接           //867
         {                                                                                           //868
           list6.Add(list3[0]);                                                                      //869
           result = list3[0].TrimStart("本地连接".ToCharArray());                                    //870
         }                                                                                           //871
         else                                                                                        //864
         {                                                                                           //865
-          bool flag9 = list4.Count > 0;                                                             //858
-          if (flag9) //无线           //859
+          if (list4.Count > 0) //无线           //859
           {                                                                                         //860
             list6.Add(list4[0]);                                                                    //861
             result = list4[0].TrimStart("无线".ToCharArray());                                      //862
