@@ -33,9 +33,9 @@ namespace ObviBex
                     MyClient.BaseAddress = new Uri(DsUseParam.m_staticuseparam.m_serveraddress);
                     var responseTask = MyClient.GetAsync(m_gettimeURL);
                     var responseString = responseTask.Result.Content.ReadAsStringAsync().Result;
-                    if (((object)JObject.Parse(responseString)["success"]).ToString().Equals("True"))
+                    if (JObject.Parse(responseString)["success"].ToString().Equals("True"))
                     {
-                        string Servertime = ((object)JObject.Parse(responseString)["cur_time"]).ToString();
+                        string Servertime = JObject.Parse(responseString)["cur_time"].ToString();
                         // Stripping separators turns the server time into a digit string, and the
                         // five appended zeros pad it to the same 19-digit layout as the local
                         // "yyyyMMddHHmmssfffff" string, so both parse with the same DateTime format.
@@ -102,7 +102,7 @@ namespace ObviBex
                     MyClient.BaseAddress = new Uri(DsUseParam.m_staticuseparam.m_serveraddress);
                     // Tabs, line breaks and every space are removed from the JSON text, including
                     // spaces inside string values such as ts.
-                    string str = ((object)arr).ToString();
+                    string str = arr.ToString();
                     //去除换行符
                     str = Regex.Replace(str, @"[\r\n\t]", "");
                     //去除空格
