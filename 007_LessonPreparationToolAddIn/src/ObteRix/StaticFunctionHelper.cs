@@ -982,8 +982,7 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       // The value always has seven digits. The random UInt32 modulo 9,000,000 falls in
       // 0–8,999,999, and adding 1,000,000 gives 1,000,000–9,999,999. Example: 4,000,000,123 %
       // 9,000,000 = 4,000,123, which gives "5000123".
-      string text = (1000000 + (int)(BitConverter.ToUInt32(randomBytes, 0) % 9000000u)).ToString();
-      return text;                                                                                  //1001
+      return (1000000 + (int)(BitConverter.ToUInt32(randomBytes, 0) % 9000000u)).ToString();        //1001
     }                                                                                               //1002
 
     [MethodImpl(MethodImplOptions.NoInlining)]                                                      //1003
