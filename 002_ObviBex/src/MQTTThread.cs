@@ -625,8 +625,7 @@ namespace ObviBex
         /// <returns></returns>
         private string[] GetTrueMessage(string msg)
         {
-            string[] result = msg.Split('/');
-            return result;
+            return msg.Split('/');
         }
 
 
