@@ -236,8 +236,7 @@ namespace LessonPreparationToolAddIn.View.WpfView
                 }
 
                 string errMsg = string.Empty;
-                bool flag = this.DoUpload(temppath, localUploadFileId, extention, ref errMsg);
-                if (!flag)
+                if (!this.DoUpload(temppath, localUploadFileId, extention, ref errMsg))
                 {
                     InfoLog.write("DoUpload失败：原因为" + errMsg, true);
                     errMsg = "资源上传失败!";
