@@ -229,9 +229,9 @@ namespace LessonPreparationToolAddIn.View.Login
                 string value;
                 if (ipserver.StartsWith("http://") || ipserver.StartsWith("https://"))
                 {
-                    int num = ipserver.IndexOf("://");
-                    result.protocol = ipserver.Substring(0, num + 3);
-                    value = ipserver.Substring(num + 3);
+                    int separatorIndex = ipserver.IndexOf("://");
+                    result.protocol = ipserver.Substring(0, separatorIndex + 3);
+                    value = ipserver.Substring(separatorIndex + 3);
                 }
                 else
                 {
@@ -241,22 +241,22 @@ namespace LessonPreparationToolAddIn.View.Login
                 // A host with no colon yields one part, and "host:port" yields two. Three or more
                 // parts match neither branch, so loginip and loginport stay null while isNull is
                 // false.
-                string[] array = value.Split(new char[]
+                string[] parts = value.Split(new char[]
                 {
                     ':'
                 });
                 result.isNull = false;
-                if (array.Length == 1)
+                if (parts.Length == 1)
                 {
-                    result.loginip = array[0];
+                    result.loginip = parts[0];
                     result.loginport = "";
                 }
                 else
                 {
-                    if (array.Length == 2)
+                    if (parts.Length == 2)
                     {
-                        result.loginip = array[0];
-                        result.loginport = array[1];
+                        result.loginip = parts[0];
+                        result.loginport = parts[1];
                     }
                 }
             }
@@ -280,30 +280,30 @@ namespace LessonPreparationToolAddIn.View.Login
                     XmlDocument xmlDocument = new XmlDocument();
                     xmlDocument.Load(SystemConfigInfo.s_ConfigXmlPath);
                     XmlElement documentElement = xmlDocument.DocumentElement;
-                    string attribute = documentElement.GetAttribute("user_address_prococol_53_3_0");
-                    string attribute2 = documentElement.GetAttribute("user_addresss_ip_53_3_0");
-                    string attribute3 = documentElement.GetAttribute("user_addresss_port_53_3_0");
-                    string attribute4 = documentElement.GetAttribute("user_address_prococol_24_3_0");
-                    string attribute5 = documentElement.GetAttribute("user_addresss_ip_24_3_0");
-                    string attribute6 = documentElement.GetAttribute("user_addresss_port_24_3_0");
-                    string attribute7 = documentElement.GetAttribute("isCloud");
-                    string attribute8 = documentElement.GetAttribute("isSchool");
-                    string text = "";
+                    string innerProtocol = documentElement.GetAttribute("user_address_prococol_53_3_0");
+                    string innerIp = documentElement.GetAttribute("user_addresss_ip_53_3_0");
+                    string innerPort = documentElement.GetAttribute("user_addresss_port_53_3_0");
+                    string outerProtocol = documentElement.GetAttribute("user_address_prococol_24_3_0");
+                    string outerIp = documentElement.GetAttribute("user_addresss_ip_24_3_0");
+                    string outerPort = documentElement.GetAttribute("user_addresss_port_24_3_0");
+                    string isCloud = documentElement.GetAttribute("isCloud");
+                    string isSchool = documentElement.GetAttribute("isSchool");
+                    string innerAddress = "";
                     // An address is shown only when both protocol and host are stored. Port is
                     // optional, and a half-filled entry shows as an empty box.
-                    if (attribute != "" && attribute2 != "")
+                    if (innerProtocol != "" && innerIp != "")
                     {
-                        text = attribute + attribute2 + ((attribute3 == "") ? "" : (":" + attribute3));
+                        innerAddress = innerProtocol + innerIp + ((innerPort == "") ? "" : (":" + innerPort));
                     }
-                    string text2 = "";
-                    if (attribute4 != "" && attribute5 != "")
+                    string outerAddress = "";
+                    if (outerProtocol != "" && outerIp != "")
                     {
-                        text2 = attribute4 + attribute5 + ((attribute6 == "") ? "" : (":" + attribute6));
+                        outerAddress = outerProtocol + outerIp + ((outerPort == "") ? "" : (":" + outerPort));
                     }
                     // The boxes are overwritten even when the stored values are empty, so stale
                     // text never remains.
-                    this.InnetText.Text = text;
-                    this.OutnetText.Text = text2;
+                    this.InnetText.Text = innerAddress;
+                    this.OutnetText.Text = outerAddress;
                 }
                 else
                 {
@@ -327,10 +327,10 @@ namespace LessonPreparationToolAddIn.View.Login
                 ThreadObj threadObj = (ThreadObj)obj;
                 // s_server was assigned above before the thread started, so this queries whichever
                 // server was selected, inner or outer.
-                string text = SystemConfigInfo.s_server + "/file/primary/isCloud";
+                string isCloudUrl = SystemConfigInfo.s_server + "/file/primary/isCloud";
                 HttpParamsModel httpParamsModel = new HttpParamsModel
                 {
-                    Url = text,
+                    Url = isCloudUrl,
                     Outtimer = 10000
                 };
                 string document = WebUtil.HttpWebRequestAPI(httpParamsModel);
@@ -340,14 +340,14 @@ namespace LessonPreparationToolAddIn.View.Login
                 {
                     // This assumes the response is a JSON object with a "data" member. Anything
                     // else throws and is swallowed by the outer catch.
-                    string text2 = ((JObject)JsonConvert.DeserializeObject(document))["data"].ToString();
-                    if (text2.Equals("true"))
+                    string isCloudData = ((JObject)JsonConvert.DeserializeObject(document))["data"].ToString();
+                    if (isCloudData.Equals("true"))
                     {
                         SystemConfigInfo.s_isCloud = true;
                     }
                     else
                     {
-                        if (text2.Equals("false"))
+                        if (isCloudData.Equals("false"))
                         {
                             SystemConfigInfo.s_isCloud = false;
                         }
@@ -366,15 +366,15 @@ namespace LessonPreparationToolAddIn.View.Login
                         InfoLog.write("document.xml不存在 路径：" + SystemConfigInfo.s_ConfigXmlPath + ",请重新安装插件重试一次!", true);
                     }
                 }
-                string text3 = "";
-                text3 = "innet";
+                string netSide = "";
+                netSide = "innet";
                 // The AppData path is fixed under the EDU_KT\PT\Data tree, with one folder per
                 // network side.
-                string text4 = SystemConfigInfo.s_AppDataPath + "\\EDU_KT\\PT\\Data\\" + text3 + "\\server_info.xml";
-                if (File.Exists(text4))
+                string innetInfoPath = SystemConfigInfo.s_AppDataPath + "\\EDU_KT\\PT\\Data\\" + netSide + "\\server_info.xml";
+                if (File.Exists(innetInfoPath))
                 {
                     XmlDocument xmlDocument2 = new XmlDocument();
-                    xmlDocument2.Load(text4);
+                    xmlDocument2.Load(innetInfoPath);
                     XmlElement documentElement = xmlDocument2.DocumentElement;
                     // ServerUrl records the configured inner address even when the outer one was
                     // selected. EntryServer switches to the cloud address whenever the server
@@ -390,18 +390,18 @@ namespace LessonPreparationToolAddIn.View.Login
                     {
                         documentElement.SetAttribute("EntryServer", SystemConfigInfo.s_innet_server);
                     }
-                    xmlDocument2.Save(text4);
+                    xmlDocument2.Save(innetInfoPath);
                 }
                 else
                 {
-                    InfoLog.write("document.xml不存在 路径：" + text4, true);
+                    InfoLog.write("document.xml不存在 路径：" + innetInfoPath, true);
                 }
-                text3 = "outnet";
-                string text5 = SystemConfigInfo.s_AppDataPath + "\\EDU_KT\\PT\\Data\\" + text3 + "\\server_info.xml";
-                if (File.Exists(text5))
+                netSide = "outnet";
+                string outnetInfoPath = SystemConfigInfo.s_AppDataPath + "\\EDU_KT\\PT\\Data\\" + netSide + "\\server_info.xml";
+                if (File.Exists(outnetInfoPath))
                 {
                     XmlDocument xmlDocument3 = new XmlDocument();
-                    xmlDocument3.Load(text5);
+                    xmlDocument3.Load(outnetInfoPath);
                     XmlElement documentElement2 = xmlDocument3.DocumentElement;
                     // The outer address is written here. It is read from the static set in
                     // OnSettingSure, not recomputed from threadObj.
@@ -416,11 +416,11 @@ namespace LessonPreparationToolAddIn.View.Login
                     {
                         documentElement2.SetAttribute("EntryServer", SystemConfigInfo.s_outnet_server);
                     }
-                    xmlDocument3.Save(text5);
+                    xmlDocument3.Save(outnetInfoPath);
                 }
                 else
                 {
-                    InfoLog.write("document.xml不存在 路径：" + text5, true);
+                    InfoLog.write("document.xml不存在 路径：" + outnetInfoPath, true);
                 }
             }
             catch (Exception ex)
