@@ -158,8 +158,8 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
         {                                                                                           //110
           // Regex.Split on "___" cuts the value at every occurrence, so a value that itself
           // contains "___" is cut short at index 1.
-          string[] array = System.Text.RegularExpressions.Regex.Split(info, "___", System.Text.RegularExpressions.RegexOptions.IgnoreCase); //111
-          string key = array[0];                                                                    //112
+          string[] parts = System.Text.RegularExpressions.Regex.Split(info, "___", System.Text.RegularExpressions.RegexOptions.IgnoreCase); //111
+          string key = parts[0];                                                                    //112
           if (StaticParam.DirUploadInfo.ContainsKey(key))                                           //113
           {                                                                                         //114
             result = true;                                                                          //115
@@ -170,7 +170,7 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
           }                                                                                         //120
           // info is replaced by the value part whether or not the key was found, so callers must
           // look at the return value and not just whether info changed.
-          info = array[1];                                                                          //121
+          info = parts[1];                                                                          //121
         }                                                                                           //122
         else                                                                                        //123
         {                                                                                           //124
@@ -189,16 +189,16 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
     {                                                                                               //137
       byte[] buffer = Convert.FromBase64String(imgStr.Replace("data:image/png;base64,", ""));      //138
       string environmentVariable = Environment.GetEnvironmentVariable("Temp");                      //139
-      string text = environmentVariable + "\\" + Guid.NewGuid().ToString() + ".png";                //140
+      string imagePath = environmentVariable + "\\" + Guid.NewGuid().ToString() + ".png";           //140
       // CreateNew throws if the file already exists. The GUID name is what keeps this from
       // happening in practice.
-      FileStream fileStream = new FileStream(text, FileMode.CreateNew);                             //141
+      FileStream fileStream = new FileStream(imagePath, FileMode.CreateNew);                        //141
       BinaryWriter binaryWriter = new BinaryWriter(fileStream);                                     //142
       binaryWriter.Write(buffer);                                                                   //143
       binaryWriter.Flush();                                                                         //144
       binaryWriter.Close();                                                                         //145
       fileStream.Close();                                                                           //146
-      return text;                                                                                  //147
+      return imagePath;                                                                             //147
     }                                                                                               //148
 
     [MethodImpl(MethodImplOptions.NoInlining)]                                                      //150
@@ -238,29 +238,29 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
     [MethodImpl(MethodImplOptions.NoInlining)]                                                      //182
     public static string GetPictureFile(string imgStr, string folder = "")                          //183
     {                                                                                               //184
-      string text = "";                                                                             //185
+      string imagePath = "";                                                                        //185
       byte[] buffer = Convert.FromBase64String(imgStr.Replace("data:image/png;base64,", ""));      //186
       string environmentVariable = Environment.GetEnvironmentVariable("Temp");                      //187
       if (string.IsNullOrEmpty(folder))                                                             //188
       {                                                                                             //189
-        text = environmentVariable + "\\" + Guid.NewGuid().ToString() + ".png";                    //190
+        imagePath = environmentVariable + "\\" + Guid.NewGuid().ToString() + ".png";               //190
       }                                                                                             //191
       else                                                                                          //192
       {                                                                                             //193
-        string text2 = environmentVariable + "\\" + folder;                                         //194
-        if (!Directory.Exists(text2))                                                               //195
+        string folderPath = environmentVariable + "\\" + folder;                                    //194
+        if (!Directory.Exists(folderPath))                                                          //195
         {                                                                                           //196
-          Directory.CreateDirectory(text2);                                                         //197
+          Directory.CreateDirectory(folderPath);                                                    //197
         }                                                                                           //198
-        text = text2 + "\\" + Guid.NewGuid().ToString() + ".png";                                   //199
+        imagePath = folderPath + "\\" + Guid.NewGuid().ToString() + ".png";                         //199
       }                                                                                             //200
-      FileStream fileStream = new FileStream(text, FileMode.CreateNew);                             //201
+      FileStream fileStream = new FileStream(imagePath, FileMode.CreateNew);                        //201
       BinaryWriter binaryWriter = new BinaryWriter(fileStream);                                     //202
       binaryWriter.Write(buffer);                                                                   //203
       binaryWriter.Flush();                                                                         //204
       binaryWriter.Close();                                                                         //205
       fileStream.Close();                                                                           //206
-      return text;                                                                                  //207
+      return imagePath;                                                                             //207
     }                                                                                               //208
 
     [MethodImpl(MethodImplOptions.NoInlining)]                                                      //210
@@ -271,10 +271,10 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
         DataContractJsonSerializer dataContractJsonSerializer = new DataContractJsonSerializer(obj.GetType()); //215
         MemoryStream memoryStream = new MemoryStream();                                             //216
         dataContractJsonSerializer.WriteObject(memoryStream, obj);                                  //217
-        byte[] array = new byte[memoryStream.Length];                                               //218
+        byte[] jsonBytes = new byte[memoryStream.Length];                                           //218
         memoryStream.Position = 0L;                                                                 //219
-        memoryStream.Read(array, 0, (int)memoryStream.Length);                                      //220
-        string @string = System.Text.Encoding.UTF8.GetString(array);                                //221
+        memoryStream.Read(jsonBytes, 0, (int)memoryStream.Length);                                  //220
+        string @string = System.Text.Encoding.UTF8.GetString(jsonBytes);                            //221
         return @string;                                                                             //222
       }                                                                                             //223
       catch (Exception ex)                                                                          //224
@@ -393,12 +393,12 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       byte[] block = new byte[1024];                                                                //412
       while (true)                                                                                  //413
       {                                                                                             //414
-        int num = compressedzipStream.Read(block, 0, block.Length);                                 //415
-        if (num <= 0)                                                                               //416
+        int bytesRead = compressedzipStream.Read(block, 0, block.Length);                           //415
+        if (bytesRead <= 0)                                                                         //416
         {                                                                                           //417
           break;                                                                                    //418
         }                                                                                           //419
-        outBuffer.Write(block, 0, num);                                                             //420
+        outBuffer.Write(block, 0, bytesRead);                                                       //420
       }                                                                                             //421
       compressedzipStream.Close();                                                                  //422
       return outBuffer.ToArray();                                                                   //423
@@ -410,10 +410,10 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       using (System.IO.Compression.GZipStream gZipStream = new System.IO.Compression.GZipStream(source, System.IO.Compression.CompressionMode.Decompress, true)) //432
       {                                                                                             //433
         byte[] buffer = new byte[1024];                                                             //434
-        int num;                                                                                    //435
-        while ((num = gZipStream.Read(buffer, 0, buffer.Length)) > 0)                               //436
+        int bytesRead;                                                                              //435
+        while ((bytesRead = gZipStream.Read(buffer, 0, buffer.Length)) > 0)                         //436
         {                                                                                           //437
-          dest.Write(buffer, 0, num);                                                               //438
+          dest.Write(buffer, 0, bytesRead);                                                         //438
         }                                                                                           //439
       }                                                                                             //440
     }                                                                                               //441
@@ -437,10 +437,10 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       using (System.IO.Compression.GZipStream gZipStream = new System.IO.Compression.GZipStream(dest, System.IO.Compression.CompressionMode.Compress, true)) //442
       {                                                                                             //443
         byte[] buffer = new byte[1024];                                                             //444
-        int num;                                                                                    //445
-        while ((num = source.Read(buffer, 0, buffer.Length)) > 0)                                   //446
+        int bytesRead;                                                                              //445
+        while ((bytesRead = source.Read(buffer, 0, buffer.Length)) > 0)                             //446
         {                                                                                           //447
-          gZipStream.Write(buffer, 0, num);                                                         //448
+          gZipStream.Write(buffer, 0, bytesRead);                                                   //448
         }                                                                                           //449
       }                                                                                             //450
     }                                                                                               //451
@@ -501,14 +501,14 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       string text = filename;                                                                       //552
       WindowsFormsUpload.Interfaces.OssSignatureInfo ossSignatureInfo = new WindowsFormsUpload.Interfaces.OssSignatureInfo(); //553
       ossSignatureInfo.FileName = text;                                                             //555
-      string text2 = SystemConfigInfo.s_resource_path;                                              //557
+      string ossPath = SystemConfigInfo.s_resource_path;                                            //557
       try                                                                                           //558
       {                                                                                             //559
         // A file name shorter than two characters makes Substring throw. The catch below then
         // returns an object with FileName set and an empty signature.
-        text2 = text2 + @"/" + text.Substring(0, 2) + @"/" + text;                                  //560
+        ossPath = ossPath + @"/" + text.Substring(0, 2) + @"/" + text;                              //560
         // A leading '/' is removed so the key does not start with an empty segment.
-        ossSignatureInfo.OssKey = string.Format("oss://{0}/{1}", SystemConfigInfo.s_bucket_name, (text2.StartsWith(@"/") ? text2.Substring(1) : text2)); //561
+        ossSignatureInfo.OssKey = string.Format("oss://{0}/{1}", SystemConfigInfo.s_bucket_name, (ossPath.StartsWith(@"/") ? ossPath.Substring(1) : ossPath)); //561
         ossSignatureInfo.FileId = fileGUID;                                                         //562
         ossSignatureInfo.OssSignature = string.Empty;                                               //563
         string source = string.Empty;                                                               //564
@@ -516,13 +516,13 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
         string str = "";                                                                            //566
         // The request text is a set of ';'-separated parts. The trailing ';' is removed and '?' is
         // added, so the final shape is "Namespace....;JsonPar:[name,key]?".
-        string text3 = "Namespace." + "WindowsFormsUpload.Interface.GetWebMessage.GetSignatureInfos()," + "WindowsFormsUpload.dll" + ";";  //567
-        text3 = text3 + "JsonPar:" + string.Format("[\"{0}\",\"{1}\"]", ossSignatureInfo.FileName, ossSignatureInfo.OssKey) + ";";         //568
-        text3 = text3.Substring(0, text3.Length - 1);                                               //569
-        text3 += "?";                                                                               //570
+        string signatureRequest = "Namespace." + "WindowsFormsUpload.Interface.GetWebMessage.GetSignatureInfos()," + "WindowsFormsUpload.dll" + ";"; //567
+        signatureRequest = signatureRequest + "JsonPar:" + string.Format("[\"{0}\",\"{1}\"]", ossSignatureInfo.FileName, ossSignatureInfo.OssKey) + ";"; //568
+        signatureRequest = signatureRequest.Substring(0, signatureRequest.Length - 1);              //569
+        signatureRequest += "?";                                                                    //570
         // A return value of 3 is treated as success for both calls. Other values are only logged,
         // and the code carries on.
-        if (WebUtil.get_assign(text3, ref source, ref str, true, false) != 3)                       //571
+        if (WebUtil.get_assign(signatureRequest, ref source, ref str, true, false) != 3)            //571
         {                                                                                           //572
           InfoLog.write("获取签名返回值失败", true);                                                //573
         }                                                                                           //574
@@ -568,10 +568,10 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
         // Encoding chain: JSON, trimmed, then UTF-8 Base64, then GZip, then Base64 again. The
         // browser has to reverse it in that order. The result also has to stay under the Windows
         // limit of 32,767 characters for a command line.
-        string text = GZipCompressString(strTobase64(ObjectToJson(pro2).Trim()));                   //610
+        string encodedConfig = GZipCompressString(strTobase64(ObjectToJson(pro2).Trim()));          //610
         ProcessStartInfo startInfo = new ProcessStartInfo                                           //611
         {                                                                                           //611
-          Arguments = text,                                                                         //611
+          Arguments = encodedConfig,                                                                //611
           FileName = SystemConfigInfo.s_Path + "\\CefDSWeb.exe"                                     //612
         };                                                                                          //611
         ThisAddIn.cef_process = new Process();                                                      //614
@@ -769,7 +769,8 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
           int num = Convert.ToInt32(registryKey.GetValue("MediaSubType", 0));                       //795
           // The connection name must be longer than three characters and start with the Ethernet
           // label. This check comes before the MediaSubType check and takes priority over it.
-          if (text3.Length > 3 && text3.Substring(0, 3) == "以太网")                                //797
+          bool flag = text3.Length > 3 && text3.Substring(0, 3) == "以太网";                          //796
+          if (flag)                                                                                 //797
           {                                                                                         //798
             text = "以太网";                                                                        //799
           }                                                                                         //800
@@ -784,12 +785,14 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
         }                                                                                           //809
         // A description containing "Wireless" overrides the registry classification, including an
         // Ethernet match.
-        if (networkInterface.Description.ToString().Contains("Wireless"))                           //811
+        bool flag2 = networkInterface.Description.ToString().Contains("Wireless");                  //810
+        if (flag2)                                                                                  //811
         {                                                                                           //812
           text = "无线";                                                                            //813
         }                                                                                           //814
         // Adapters with no physical address, such as loopback, are skipped.
-        if (networkInterface.GetPhysicalAddress().ToString() != "")                                 //816
+        bool flag3 = networkInterface.GetPhysicalAddress().ToString() != "";                        //815
+        if (flag3)                                                                                  //816
         {                                                                                           //817
           list.Add(text + networkInterface.GetPhysicalAddress().ToString());                        //818
         }                                                                                           //819
@@ -802,26 +805,31 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       {                                                                                             //826
         // The checks are independent, so one entry could be added to more than one list. The
         // priority chain below decides which one is returned.
-        if (list[i].Contains("以太网"))                                                             //828
+        bool flag4 = list[i].Contains("以太网");                                                   //827
+        if (flag4)                                                                                  //828
         {                                                                                           //829
           list2.Add(list[i]);                                                                       //830
         }                                                                                           //831
-        if (list[i].Contains("本地连接"))                                                           //833
+        bool flag5 = list[i].Contains("本地连接");                                                  //832
+        if (flag5)                                                                                  //833
         {                                                                                           //834
           list3.Add(list[i]);                                                                       //835
         }                                                                                           //836
-        if (list[i].Contains("无线"))                                                               //838
+        bool flag6 = list[i].Contains("无线");                                                      //837
+        if (flag6)                                                                                  //838
         {                                                                                           //839
           list4.Add(list[i]);                                                                       //840
         }                                                                                           //841
-        if (list[i].Contains("SYSTEM"))                                                             //843
+        bool flag7 = list[i].Contains("SYSTEM");                                                    //842
+        if (flag7)                                                                                  //843
         {                                                                                           //844
           list5.Add(list[i]);                                                                       //845
         }                                                                                           //846
       }                                                                                             //847
       List<string> list6 = new List<string>();                                                      //848
+      bool flag8 = list2.Count > 0;                                                                 //849
       string result;                                                                                //850
-      if (list2.Count > 0) //优先取侧面的以太网mac地址           //851
+      if (flag8) //优先取侧面的以太网mac地址           //851
       {                                                                                             //852
         list6.Add(list2[0]);                                                                        //853
         // TrimStart removes any leading characters from the label's character set, not the label
@@ -830,14 +838,16 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       }                                                                                             //855
       else                                                                                          //856
       {                                                                                             //857
-        if (list3.Count > 0) //本地连接           //867
+        bool flag10 = list3.Count > 0;                                                              //866
+        if (flag10) //本地连接           //867
         {                                                                                           //868
           list6.Add(list3[0]);                                                                      //869
           result = list3[0].TrimStart("本地连接".ToCharArray());                                    //870
         }                                                                                           //871
         else                                                                                        //864
         {                                                                                           //865
-          if (list4.Count > 0) //无线           //859
+          bool flag9 = list4.Count > 0;                                                             //858
+          if (flag9) //无线           //859
           {                                                                                         //860
             list6.Add(list4[0]);                                                                    //861
             result = list4[0].TrimStart("无线".ToCharArray());                                      //862
@@ -873,14 +883,14 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       int emSize = 10;                                                                              //900
       // The text is measured on a 400×200 scratch bitmap, and drawing uses a 400×200 layout
       // rectangle that is clipped to the measured bitmap.
-      int num = 400;                                                                                //901
-      int num2 = 200;                                                                               //902
+      int measureWidth = 400;                                                                       //901
+      int measureHeight = 200;                                                                      //902
       System.Drawing.Font font = new System.Drawing.Font("新宋体", (float)emSize, FontStyle.Regular); //905
       SolidBrush solidBrush = new SolidBrush(Color.Black);                                          //906
       StringFormat format = new StringFormat(StringFormatFlags.NoClip);                             //907
       try                                                                                           //908
       {                                                                                             //909
-        using (Bitmap image = new Bitmap(num, num2))                                                //910
+        using (Bitmap image = new Bitmap(measureWidth, measureHeight))                              //910
         {                                                                                           //911
           using (Graphics graphics = Graphics.FromImage(image))                                     //912
           {                                                                                         //913
@@ -893,7 +903,7 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
             using (Graphics graphics2 = Graphics.FromImage(image2))                                 //918
             {                                                                                       //919
               graphics2.Clear(Color.White);                                                         //920
-              RectangleF rect = new RectangleF(0f, 0f, (float)num, (float)num2);                    //921
+              RectangleF rect = new RectangleF(0f, 0f, (float)measureWidth, (float)measureHeight);  //921
               graphics2.DrawString(labeltext, font, solidBrush, rect);                              //922
             }                                                                                       //923
             // The final height is the taller of the image and the text. Example: a 100×50 image
@@ -1006,13 +1016,13 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       PreLessonAssistantHandler.InitUdp();                                                          //1048
       // The message body is encoded the same way as the browser arguments: UTF-8 to Base64, then
       // GZip, then Base64 again. The receiver has to undo these steps in reverse order.
-      string text = GZipCompressString(strTobase64(msg));                                           //1049
+      string encodedMsg = GZipCompressString(strTobase64(msg));                                     //1049
       LessonPreparationToolAddIn.UDPHandler.UDPProtocol.DsUdpData.DSMSG dsmsg = default(LessonPreparationToolAddIn.UDPHandler.UDPProtocol.DsUdpData.DSMSG); //1050
       dsmsg.COMMAND = cmd;                                                                          //1055
       // A fresh GUID is generated for each message, so two messages with the same command and body
       // still get different identifiers.
       dsmsg.GUID = Guid.NewGuid().ToString();                                                       //1056
-      dsmsg.CUSTOM = text;                                                                          //1057
+      dsmsg.CUSTOM = encodedMsg;                                                                    //1057
       // The target endpoint is read from StaticParam at send time, not captured when the add-in
       // starts.
       dsmsg.TARGETPORT = StaticParam.IEndPoint;                                                     //1058
@@ -1026,7 +1036,7 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       {                                                                                             //1066
         // Only the last path segment is used below, so the extracted copy keeps the source file
         // name inside its own temporary folder.
-        string[] array = srcPath.Split('\\');                                                       //1067
+        string[] pathParts = srcPath.Split('\\');                                                   //1067
         FileStream fileStream = new FileStream(srcPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite); //1068
         BinaryReader binaryReader = new BinaryReader(fileStream, Encoding.Default);                 //1069
         // Files that do not start with the five-character "BJCAA" header are passed through
@@ -1040,42 +1050,42 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
           return false;                                                                             //1075
         }                                                                                           //1076
         // The header layout is 5 header characters plus two Int32 values, 13 bytes in all, which
-        // is why every later offset starts at 13. num is the size of each of the two leading
-        // blocks. num2 is the size of a trailing section that is left out of the output.
-        int num = binaryReader.ReadInt32();                                                         //1077
-        int num2 = binaryReader.ReadInt32();                                                        //1078
-        fileStream.Seek((long)(-(long)num2), SeekOrigin.End);                                       //1079
-        // The trailing num2 characters are read and thrown away. This step only moves the stream
-        // position.
-        new string(binaryReader.ReadChars(num2));                                                   //1080
-        string text = System.Environment.GetEnvironmentVariable("Temp") + "\\" + Guid.NewGuid();    //1081
-        DirectoryInfo directoryInfo = new DirectoryInfo(text);                                      //1082
+        // is why every later offset starts at 13. blockSize is the size of each of the two leading
+        // blocks. trailerSize is the size of a trailing section that is left out of the output.
+        int blockSize = binaryReader.ReadInt32();                                                   //1077
+        int trailerSize = binaryReader.ReadInt32();                                                 //1078
+        fileStream.Seek((long)(-(long)trailerSize), SeekOrigin.End);                                //1079
+        // The trailing trailerSize characters are read and thrown away. This step only moves the
+        // stream position.
+        new string(binaryReader.ReadChars(trailerSize));                                            //1080
+        string outputPath = System.Environment.GetEnvironmentVariable("Temp") + "\\" + Guid.NewGuid(); //1081
+        DirectoryInfo directoryInfo = new DirectoryInfo(outputPath);                                //1082
         directoryInfo.Create();                                                                     //1083
         // The GUID-named folder keeps copies of files with the same name from colliding, and
         // CreateNew below still fails if the file already exists.
-        text = text + "\\" + array[array.Length - 1];                                               //1084
-        // The output is the second block, then the first block, then the rest. Example: with num =
-        // 100, num2 = 20 and a 1000-byte file, bytes 113–212 are written first, then bytes 13–112,
-        // then bytes 213–979 (767 bytes). The last 20 bytes are dropped.
-        fileStream.Seek((long)(13 + num), SeekOrigin.Begin);                                        //1085
-        byte[] array2 = binaryReader.ReadBytes(num);                                                //1086
-        FileStream fileStream2 = new FileStream(text, FileMode.CreateNew);                          //1087
+        outputPath = outputPath + "\\" + pathParts[pathParts.Length - 1];                           //1084
+        // The output is the second block, then the first block, then the rest. Example: with
+        // blockSize = 100, trailerSize = 20 and a 1000-byte file, bytes 113–212 are written first,
+        // then bytes 13–112, then bytes 213–979 (767 bytes). The last 20 bytes are dropped.
+        fileStream.Seek((long)(13 + blockSize), SeekOrigin.Begin);                                  //1085
+        byte[] block = binaryReader.ReadBytes(blockSize);                                           //1086
+        FileStream fileStream2 = new FileStream(outputPath, FileMode.CreateNew);                    //1087
         BinaryWriter binaryWriter = new BinaryWriter(fileStream2);                                  //1088
-        binaryWriter.Write(array2);                                                                 //1089
+        binaryWriter.Write(block);                                                                  //1089
         fileStream.Seek((long)(13), SeekOrigin.Begin);                                              //1090
-        array2 = binaryReader.ReadBytes(num);                                                       //1091
-        binaryWriter.Write(array2);                                                                 //1092
-        fileStream.Seek((long)(13 + (num * 2)), SeekOrigin.Begin);                                  //1093
+        block = binaryReader.ReadBytes(blockSize);                                                  //1091
+        binaryWriter.Write(block);                                                                  //1092
+        fileStream.Seek((long)(13 + (blockSize * 2)), SeekOrigin.Begin);                            //1093
         // The length of the remainder is the file length minus the header, the trailer and both
-        // swapped blocks. If num or num2 is larger than the file allows, the count goes negative
-        // and ReadBytes throws, and the outer catch returns false.
-        array2 = binaryReader.ReadBytes((int)fileStream.Length - 13 - num2 - (num * 2));            //1094
-        binaryWriter.Write(array2);                                                                 //1095
+        // swapped blocks. If blockSize or trailerSize is larger than the file allows, the count goes
+        // negative and ReadBytes throws, and the outer catch returns false.
+        block = binaryReader.ReadBytes((int)fileStream.Length - 13 - trailerSize - (blockSize * 2)); //1094
+        binaryWriter.Write(block);                                                                  //1095
         fileStream.Close();                                                                         //1096
         binaryReader.Close();                                                                       //1097
         fileStream2.Close();                                                                        //1098
         binaryWriter.Close();                                                                       //1099
-        realPath = text;                                                                            //1100
+        realPath = outputPath;                                                                      //1100
         return true;                                                                                //1101
       }                                                                                             //1102
       catch                                                                                         //1103
