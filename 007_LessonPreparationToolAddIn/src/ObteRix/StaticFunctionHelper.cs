@@ -274,8 +274,7 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
         byte[] jsonBytes = new byte[memoryStream.Length];                                           //218
         memoryStream.Position = 0L;                                                                 //219
         memoryStream.Read(jsonBytes, 0, (int)memoryStream.Length);                                  //220
-        string @string = System.Text.Encoding.UTF8.GetString(jsonBytes);                            //221
-        return @string;                                                                             //222
+        return System.Text.Encoding.UTF8.GetString(jsonBytes);                                      //222
       }                                                                                             //223
       catch (Exception ex)                                                                          //224
       {                                                                                             //225
@@ -498,15 +497,14 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
     [MethodImpl(MethodImplOptions.NoInlining)]                                                      //549
     public static WindowsFormsUpload.Interfaces.OssSignatureInfo GetSingnatrue(string filename, string fileGUID) //550
     {                                                                                               //551
-      string text = filename;                                                                       //552
       WindowsFormsUpload.Interfaces.OssSignatureInfo ossSignatureInfo = new WindowsFormsUpload.Interfaces.OssSignatureInfo(); //553
-      ossSignatureInfo.FileName = text;                                                             //555
+      ossSignatureInfo.FileName = filename;                                                         //555
       string ossPath = SystemConfigInfo.s_resource_path;                                            //557
       try                                                                                           //558
       {                                                                                             //559
         // A file name shorter than two characters makes Substring throw. The catch below then
         // returns an object with FileName set and an empty signature.
-        ossPath = ossPath + @"/" + text.Substring(0, 2) + @"/" + text;                              //560
+        ossPath = ossPath + @"/" + filename.Substring(0, 2) + @"/" + filename;                      //560
         // A leading '/' is removed so the key does not start with an empty segment.
         ossSignatureInfo.OssKey = string.Format("oss://{0}/{1}", SystemConfigInfo.s_bucket_name, (ossPath.StartsWith(@"/") ? ossPath.Substring(1) : ossPath)); //561
         ossSignatureInfo.FileId = fileGUID;                                                         //562
