@@ -233,16 +233,16 @@ namespace MiroVio.FourScreens
             try
             {
                 IntPtr data = fb.data;
-                int num = fb.x;
-                int num2 = fb.y;
-                int num3 = fb.w;
-                int num4 = fb.h;
+                int size = fb.x;
+                int y = fb.y;
+                int w = fb.w;
+                int h = fb.h;
                 // A quarter turn either way (1, 3, -1, -3) swaps width and height for fitting and
                 // for the source rectangle.
                 if (m_angle == 1 || m_angle == 3 || m_angle == -1 || m_angle == -3)
                 {
-                    num3 = fb.h;
-                    num4 = fb.w;
+                    w = fb.h;
+                    h = fb.w;
                 }
                 int left = fb.left;
                 int top = fb.top;
@@ -258,30 +258,30 @@ namespace MiroVio.FourScreens
                 // 1920x1080 frame in 792x466: 1920*466 >= 792*1080, so width fills, height =
                 // 792*1080/1920 = 445, Y = (466-445)/2 = 10. A zero dimension throws and is
                 // swallowed by the outer catch.
-                if (num3 * OSPictureBox.Height >= OSPictureBox.Width * num4)
+                if (w * OSPictureBox.Height >= OSPictureBox.Width * h)
                 {
                     m_truedrawrect.Width = OSPictureBox.Width;
-                    m_truedrawrect.Height = OSPictureBox.Width * num4 / num3;
+                    m_truedrawrect.Height = OSPictureBox.Width * h / w;
                     m_truedrawrect.X = 0;
                     m_truedrawrect.Y = (OSPictureBox.Height - m_truedrawrect.Height) / 2;
                 }
                 else
                 {
                     m_truedrawrect.Height = OSPictureBox.Height;
-                    m_truedrawrect.Width = OSPictureBox.Height * num3 / num4;
+                    m_truedrawrect.Width = OSPictureBox.Height * w / h;
                     m_truedrawrect.X = (OSPictureBox.Width - m_truedrawrect.Width) / 2;
                     m_truedrawrect.Y = 0;
                 }
                 // fb.x is used as the number of bytes to copy from data.
-                byte[] array = new byte[num];
+                byte[] frameBytes = new byte[size];
                 try
                 {
-                    Marshal.Copy(data, array, 0, num);
+                    Marshal.Copy(data, frameBytes, 0, size);
                     BitmapData bitmapData = m_mainimg.LockBits(new Rectangle(0, 0, m_mainimg.Width, m_mainimg.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppRgb);
                     // Caps the copy at the locked buffer size so a larger frame cannot write past
                     // the bitmap.
-                    int length = Math.Min(array.Length, Math.Abs(bitmapData.Stride) * bitmapData.Height);
-                    Marshal.Copy(array, 0, bitmapData.Scan0, length);
+                    int length = Math.Min(frameBytes.Length, Math.Abs(bitmapData.Stride) * bitmapData.Height);
+                    Marshal.Copy(frameBytes, 0, bitmapData.Scan0, length);
                     m_mainimg.UnlockBits(bitmapData);
                     Bitmap image = new Bitmap(OSPictureBox.Width, OSPictureBox.Height);
                     Graphics graphics;
@@ -312,7 +312,7 @@ namespace MiroVio.FourScreens
                             bitmap.RotateFlip(RotateFlipType.Rotate90FlipNone);
                             break;
                     }
-                    graphics.DrawImage(bitmap, m_truedrawrect, new Rectangle(0, 0, num3, num4), GraphicsUnit.Pixel);
+                    graphics.DrawImage(bitmap, m_truedrawrect, new Rectangle(0, 0, w, h), GraphicsUnit.Pixel);
                     graphics.Dispose();
                     bitmap.Dispose();
                     BeginInvoke((MethodInvoker)delegate
