@@ -447,7 +447,7 @@ namespace LessonPreparationToolAddIn.View.Login
             // Mouse capture is released first so the message sent to the parent form's handle is
             // handled by the window, not held by this control.
             Win32APIS.ReleaseCapture();
-            Win32APIS.SendMessage(this.ParentForm.Handle, 274, 61458, 0);
+            Win32APIS.SendMessage(this.ParentForm.Handle, Win32APIS.WM_SYSCOMMAND, Win32APIS.SC_MOVE + Win32APIS.HTCAPTION, 0);
         }
 
 

@@ -52,7 +52,7 @@ namespace LessonPreparationToolAddIn.View.Login.CustomUserControl
         private void UserControl_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             Win32APIS.ReleaseCapture();
-            Win32APIS.SendMessage(ParentForm.Handle, 0x0112, 0xF012, 0);
+            Win32APIS.SendMessage(ParentForm.Handle, Win32APIS.WM_SYSCOMMAND, Win32APIS.SC_MOVE + Win32APIS.HTCAPTION, 0);
         }
     }
 }
