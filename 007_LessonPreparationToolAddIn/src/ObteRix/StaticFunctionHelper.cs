@@ -691,17 +691,17 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       {                                                                                             //724
         ParameterExpression parameterExpression;                                                    //725
         parameterExpression = Expression.Parameter(typeof(TIn), "p");                               //726
-        List<MemberBinding> list = new List<MemberBinding>();                                       //727
+        List<MemberBinding> bindings = new List<MemberBinding>();                                   //727
         foreach (PropertyInfo propertyInfo in typeof(TOut).GetProperties())                         //728
         {                                                                                           //729
           if (propertyInfo.CanWrite)                                                                //730
           {                                                                                         //731
             MemberExpression expression = Expression.Property(parameterExpression, typeof(TIn).GetProperty(propertyInfo.Name)); //732
             MemberBinding item = Expression.Bind(propertyInfo, expression);                         //733
-            list.Add(item);                                                                         //734
+            bindings.Add(item);                                                                     //734
           }                                                                                         //735
         }                                                                                           //736
-        return Expression.Lambda<Func<TIn, TOut>>(Expression.MemberInit(Expression.New(typeof(TOut)), list.ToArray()), new ParameterExpression[]             //739
+        return Expression.Lambda<Func<TIn, TOut>>(Expression.MemberInit(Expression.New(typeof(TOut)), bindings.ToArray()), new ParameterExpression[]         //739
         {                                                                                           //739
         parameterExpression                                                                         //739
         }).Compile();                                                                               //739
