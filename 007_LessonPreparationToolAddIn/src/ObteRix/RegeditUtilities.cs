@@ -37,19 +37,19 @@ namespace LessonPreparationToolAddIn.ObteRix
 
         public static int SetRegistryValue(WRegisterRootKeyType rootKeyType, string keyPath, string keyValueName, string keyValue)
         {
-            int num = 0;
+            int result = 0;
             try
             {
                 if (!SetRegistryValue(GetRootRegisterKey(rootKeyType).OpenSubKey(keyPath, true), keyValueName, keyValue))
                 {
-                    num = -1;
+                    result = -1;
                 }
             }
             catch (Exception)
             {
-                num = -1;
+                result = -1;
             }
-            return num;
+            return result;
         }
     }
 }
