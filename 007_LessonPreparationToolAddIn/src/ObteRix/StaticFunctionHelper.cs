@@ -883,7 +883,7 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
       // rectangle that is clipped to the measured bitmap.
       int measureWidth = 400;                                                                       //901
       int measureHeight = 200;                                                                      //902
-      System.Drawing.Font font = new System.Drawing.Font("新宋体", (float)emSize, FontStyle.Regular); //905
+      System.Drawing.Font font = new System.Drawing.Font("新宋体", emSize, FontStyle.Regular);        //905
       SolidBrush solidBrush = new SolidBrush(Color.Black);                                          //906
       StringFormat format = new StringFormat(StringFormatFlags.NoClip);                             //907
       try                                                                                           //908
@@ -901,7 +901,7 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
             using (Graphics graphics2 = Graphics.FromImage(image2))                                 //918
             {                                                                                       //919
               graphics2.Clear(Color.White);                                                         //920
-              RectangleF rect = new RectangleF(0f, 0f, (float)measureWidth, (float)measureHeight);  //921
+              RectangleF rect = new RectangleF(0f, 0f, measureWidth, measureHeight);                //921
               graphics2.DrawString(labeltext, font, solidBrush, rect);                              //922
             }                                                                                       //923
             // The final height is the taller of the image and the text. Example: a 100×50 image
@@ -1052,7 +1052,7 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
         // blocks. trailerSize is the size of a trailing section that is left out of the output.
         int blockSize = binaryReader.ReadInt32();                                                   //1077
         int trailerSize = binaryReader.ReadInt32();                                                 //1078
-        fileStream.Seek((long)(-(long)trailerSize), SeekOrigin.End);                                //1079
+        fileStream.Seek(-(long)trailerSize, SeekOrigin.End);                                        //1079
         // The trailing trailerSize characters are read and thrown away. This step only moves the
         // stream position.
         new string(binaryReader.ReadChars(trailerSize));                                            //1080
@@ -1065,15 +1065,15 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
         // The output is the second block, then the first block, then the rest. Example: with
         // blockSize = 100, trailerSize = 20 and a 1000-byte file, bytes 113–212 are written first,
         // then bytes 13–112, then bytes 213–979 (767 bytes). The last 20 bytes are dropped.
-        fileStream.Seek((long)(13 + blockSize), SeekOrigin.Begin);                                  //1085
+        fileStream.Seek(13 + blockSize, SeekOrigin.Begin);                                          //1085
         byte[] block = binaryReader.ReadBytes(blockSize);                                           //1086
         FileStream fileStream2 = new FileStream(outputPath, FileMode.CreateNew);                    //1087
         BinaryWriter binaryWriter = new BinaryWriter(fileStream2);                                  //1088
         binaryWriter.Write(block);                                                                  //1089
-        fileStream.Seek((long)(13), SeekOrigin.Begin);                                              //1090
+        fileStream.Seek(13, SeekOrigin.Begin);                                                      //1090
         block = binaryReader.ReadBytes(blockSize);                                                  //1091
         binaryWriter.Write(block);                                                                  //1092
-        fileStream.Seek((long)(13 + (blockSize * 2)), SeekOrigin.Begin);                            //1093
+        fileStream.Seek(13 + (blockSize * 2), SeekOrigin.Begin);                                    //1093
         // The length of the remainder is the file length minus the header, the trailer and both
         // swapped blocks. If blockSize or trailerSize is larger than the file allows, the count goes
         // negative and ReadBytes throws, and the outer catch returns false.
