@@ -836,11 +836,11 @@ namespace LessonPreparationToolAddIn.ObteRix
                             // int.Parse throws on a non-numeric value, which aborts the rest of
                             // the config read through the outer catch. Values other than 0 to 3
                             // leave m_TeachingType unchanged.
-                            int flag = int.Parse(root.GetAttribute("teachingType"));
-                            if (flag == 0) StaticVariableEnum.m_TeachingType = TeachingType.QuareLia;
-                            else if (flag == 1) StaticVariableEnum.m_TeachingType = TeachingType.QuateLin;
-                            else if (flag == 2) StaticVariableEnum.m_TeachingType = TeachingType.RentaVia;
-                            else if (flag == 3) StaticVariableEnum.m_TeachingType = TeachingType.SelsaNex;
+                            int teachingType = int.Parse(root.GetAttribute("teachingType"));
+                            if (teachingType == 0) StaticVariableEnum.m_TeachingType = TeachingType.QuareLia;
+                            else if (teachingType == 1) StaticVariableEnum.m_TeachingType = TeachingType.QuateLin;
+                            else if (teachingType == 2) StaticVariableEnum.m_TeachingType = TeachingType.RentaVia;
+                            else if (teachingType == 3) StaticVariableEnum.m_TeachingType = TeachingType.SelsaNex;
                         }
                     }
 
