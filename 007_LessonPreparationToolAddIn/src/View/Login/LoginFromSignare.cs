@@ -422,7 +422,7 @@ namespace LessonPreparationToolAddIn.View.Login
         {
             Image img = null;
             string responseResult = "";
-            bool flag = false;
+            bool photoLoaded = false;
             string postUrl = SystemConfigInfo.s_server + "/api/v1.0/getTeacherFile?teacher_id=" + UserInfo.s_person_id
                 + "&order_id=" + UserInfo.s_identity_id;
             try
@@ -512,7 +512,7 @@ namespace LessonPreparationToolAddIn.View.Login
                             img = new Bitmap(fs);//将文件转化为Image
                             fs.Close();
                             fs.Dispose();
-                            flag = true;
+                            photoLoaded = true;
                         }
                         else if (DownloadPic(SystemConfigInfo.s_PhotoSavePath + "/" + teacherFile, url) == 0)//原来不存在,但是下载成功了
                         {
@@ -521,17 +521,17 @@ namespace LessonPreparationToolAddIn.View.Login
                             img = new Bitmap(fs);//将文件转化为Image
                             fs.Close();
                             fs.Dispose();
-                            flag = true;
+                            photoLoaded = true;
                         }
                         else//原来不存在，也没有下载成功
                         {
-                            flag = false;
+                            photoLoaded = false;
                             UseDefaultPhoto();
                         }
 
                         // The teacher photo path is only replaced when a local file was read.
                         // Every failure path sets it to the default photo instead.
-                        if (flag)
+                        if (photoLoaded)
                         {
                             UserInfo.s_teacher_photo = SystemConfigInfo.s_PhotoSavePath + "/" + teacherFile;
                         }
