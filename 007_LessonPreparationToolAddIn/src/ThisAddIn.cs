@@ -1146,16 +1146,16 @@ namespace LessonPreparationToolAddIn
                                         rc.Visible = true;
                                     }
                                 }
-                                bool flag = false;
+                                bool anyItemVisible = false;
                                 foreach (RibbonControl rc in rg.Items)
                                 {
                                     if (rc.Visible)
                                     {
-                                        flag = true;
+                                        anyItemVisible = true;
                                         break;
                                     }
                                 }
-                                rg.Visible = flag;
+                                rg.Visible = anyItemVisible;
                                 if (rg.Label.Equals(EvreDorCustom.CUSTOMAPPLE))
                                 {
                                     rg.Visible = false;
@@ -1383,16 +1383,16 @@ namespace LessonPreparationToolAddIn
                                 rc.Visible = true;
                             }
                         }
-                        bool flag = false;
+                        bool anyItemVisible = false;
                         foreach (RibbonControl rc in rg.Items)
                         {
                             if (rc.Visible)
                             {
-                                flag = true;
+                                anyItemVisible = true;
                                 break;
                             }
                         }
-                        rg.Visible = flag;
+                        rg.Visible = anyItemVisible;
                         if (rg.Label.Equals(EvreDorCustom.CUSTOMAPPLE))
                         {
                             rg.Visible = false;
@@ -1470,16 +1470,16 @@ namespace LessonPreparationToolAddIn
                                     }
                                     // A group is visible only if at least one of its items is
                                     // visible after the pass above.
-                                    bool flag1 = false;
+                                    bool anyItemVisible = false;
                                     foreach (RibbonControl rc in rg.Items)
                                     {
                                         if (rc.Visible)
                                         {
-                                            flag1 = true;
+                                            anyItemVisible = true;
                                             break;
                                         }
                                     }
-                                    rg.Visible = flag1;
+                                    rg.Visible = anyItemVisible;
                                 }
                                 break;
                             }
