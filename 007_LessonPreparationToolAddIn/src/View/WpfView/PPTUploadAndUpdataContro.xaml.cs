@@ -472,8 +472,8 @@ namespace LessonPreparationToolAddIn.View.WpfView
                                        // The cast throws if "success" is missing or not a boolean.
                                        // The outer catch then only logs, and no message box or
                                        // close happens.
-                                       bool toTheBingo = (bool)((JObject)(JsonConvert.DeserializeObject(jsonResult)))["success"];
-                                       if (!toTheBingo)
+                                       bool updated = (bool)((JObject)(JsonConvert.DeserializeObject(jsonResult)))["success"];
+                                       if (!updated)
                                        {
                                            strErrMessage = "更新资源失败！";
                                            InfoLog.write("更新资源失败.原因为:" + strErrMessage + "，地址为" + strUrl + "|提交信息为" + webStrQuest + "|" + "返回信息为" + jsonResult, true);
