@@ -49,10 +49,10 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                     {
                         // The answer list is built once and sent with type 3 to the TA, SD and TE
                         // topics, so all three device groups get the same result list.
-                        JArray jArray = new JArray();
+                        JArray heroArray = new JArray();
                         foreach (HeroInfo heroInfo in this.m_heroInfolist)
                         {
-                            JObject jObject = new JObject
+                            JObject heroJson = new JObject
                             {
                                 {
                                     "StuName",
@@ -67,37 +67,37 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                                     heroInfo.StuAnsTime
                                 }
                             };
-                            jArray.Add(jObject);
+                            heroArray.Add(heroJson);
                         }
-                        MQTTTool.m_staticmqtttool.SendMsgToTopic("cmd/Output/TA", JsonTool.m_staticjsontool.SendHeroListInfos(jArray, 3, ""));
-                        MQTTTool.m_staticmqtttool.SendMsgToTopic("cmd/Output/SD", JsonTool.m_staticjsontool.SendHeroListInfos(jArray, 3, ""));
-                        MQTTTool.m_staticmqtttool.SendMsgToTopic("cmd/Output/TE", JsonTool.m_staticjsontool.SendHeroListInfos(jArray, 3, ""));
-                        List<StuNameAndTimeItem> list = new List<StuNameAndTimeItem>();
-                        List<StuNameAndTimeItem> list2 = new List<StuNameAndTimeItem>();
+                        MQTTTool.m_staticmqtttool.SendMsgToTopic("cmd/Output/TA", JsonTool.m_staticjsontool.SendHeroListInfos(heroArray, 3, ""));
+                        MQTTTool.m_staticmqtttool.SendMsgToTopic("cmd/Output/SD", JsonTool.m_staticjsontool.SendHeroListInfos(heroArray, 3, ""));
+                        MQTTTool.m_staticmqtttool.SendMsgToTopic("cmd/Output/TE", JsonTool.m_staticjsontool.SendHeroListInfos(heroArray, 3, ""));
+                        List<StuNameAndTimeItem> notSubmittedItems = new List<StuNameAndTimeItem>();
+                        List<StuNameAndTimeItem> submittedItems = new List<StuNameAndTimeItem>();
                         // New StuNameAndTimeItem controls are copied from both panels. The
                         // originals are WPF children of this window and cannot be added to another
                         // panel while they are still parented here.
-                        foreach (StuNameAndTimeItem stuNameAndTimeItem2 in this.m_stupanel1.Children)
+                        foreach (StuNameAndTimeItem shownItem in this.m_stupanel1.Children)
                         {
-                            StuNameAndTimeItem item = new StuNameAndTimeItem
+                            StuNameAndTimeItem copy = new StuNameAndTimeItem
                             {
-                                StuName = stuNameAndTimeItem2.StuName,
-                                StuTime = stuNameAndTimeItem2.StuTime,
-                                StuSubCondition = stuNameAndTimeItem2.StuSubCondition,
+                                StuName = shownItem.StuName,
+                                StuTime = shownItem.StuTime,
+                                StuSubCondition = shownItem.StuSubCondition,
                                 Margin = new Thickness(0.0, 0.0, 14.0, 14.0)
                             };
-                            list.Add(item);
+                            notSubmittedItems.Add(copy);
                         }
-                        foreach (StuNameAndTimeItem stuNameAndTimeItem3 in this.m_stupanel2.Children)
+                        foreach (StuNameAndTimeItem shownItem in this.m_stupanel2.Children)
                         {
-                            StuNameAndTimeItem item2 = new StuNameAndTimeItem
+                            StuNameAndTimeItem copy = new StuNameAndTimeItem
                             {
-                                StuName = stuNameAndTimeItem3.StuName,
-                                StuTime = stuNameAndTimeItem3.StuTime,
-                                StuSubCondition = stuNameAndTimeItem3.StuSubCondition,
+                                StuName = shownItem.StuName,
+                                StuTime = shownItem.StuTime,
+                                StuSubCondition = shownItem.StuSubCondition,
                                 Margin = new Thickness(0.0, 0.0, 14.0, 14.0)
                             };
-                            list2.Add(item2);
+                            submittedItems.Add(copy);
                         }
                         if (SysInfoData.m_staticsysinfodata.m_bIsRobotPenClassRoom || SysInfoData.m_staticsysinfodata.m_bIsCloudClassRoom)
                         {
@@ -126,7 +126,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                         }
                         // SetData and Show must run before ResetData, because ResetData clears the
                         // state being passed in, such as m_heroInfolist.
-                        ManageWindows.m_staticmanagewindows.m_multiChoiceTestWindow.SetData(this.questionType, this.m_RightAns, this.strURL, this.m_heroInfolist, this.m_personprogress.Value, this.m_personprogress.Maximum, list, list2);
+                        ManageWindows.m_staticmanagewindows.m_multiChoiceTestWindow.SetData(this.questionType, this.m_RightAns, this.strURL, this.m_heroInfolist, this.m_personprogress.Value, this.m_personprogress.Maximum, notSubmittedItems, submittedItems);
                         ManageWindows.m_staticmanagewindows.m_multiChoiceTestWindow.Show();
                         if (ManageWindows.m_staticmanagewindows.m_multiChoiceTestWindow.WindowState == WindowState.Minimized)
                         {
