@@ -228,99 +228,99 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
             this.m_canUseInterface = false;
             string s_person_id = UserInfo.s_person_id;
             string s_subject_id = UserInfo.s_subject_id;
-            JArray jArray = new JArray();
+            JArray questions = new JArray();
             foreach (TopUploadInfo topUploadInfo in this.TopUploadsList)
             {
-                JObject jobject = new JObject();
-                jobject["question_id_char"] = topUploadInfo.question_id_char;
-                jobject["que_source"] = topUploadInfo.que_source;
-                jobject["jy_subject_en_name"] = topUploadInfo.jy_subject_en_name;
-                jobject["new_ans"] = topUploadInfo.new_ans;
-                jobject["qt_id"] = topUploadInfo.qt_id;
-                jobject["qt_name"] = topUploadInfo.qt_name;
-                jobject["qt_type"] = topUploadInfo.qt_type;
-                jobject["que_scores"] = topUploadInfo.que_scores;
-                jobject["que_nd"] = topUploadInfo.que_nd;
-                jobject["que_sort"] = topUploadInfo.que_sort;
-                jobject["hw_num"] = -1;
-                jobject["client_path"] = new JArray();
-                jobject["pic_types"] = new JArray();
-                jArray.Add(jobject);
+                JObject question = new JObject();
+                question["question_id_char"] = topUploadInfo.question_id_char;
+                question["que_source"] = topUploadInfo.que_source;
+                question["jy_subject_en_name"] = topUploadInfo.jy_subject_en_name;
+                question["new_ans"] = topUploadInfo.new_ans;
+                question["qt_id"] = topUploadInfo.qt_id;
+                question["qt_name"] = topUploadInfo.qt_name;
+                question["qt_type"] = topUploadInfo.qt_type;
+                question["que_scores"] = topUploadInfo.que_scores;
+                question["que_nd"] = topUploadInfo.que_nd;
+                question["que_sort"] = topUploadInfo.que_sort;
+                question["hw_num"] = -1;
+                question["client_path"] = new JArray();
+                question["pic_types"] = new JArray();
+                questions.Add(question);
             }
-            JArray jArray2 = new JArray();
-            JArray jArray3 = new JArray();
+            JArray emptySubQuestions = new JArray();
+            JArray blankAnswers = new JArray();
             foreach (StudentInfo studentInfo in SysInfoData.m_staticsysinfodata.m_allstulist)
             {
-                bool flag = false;
+                bool hasAnswer = false;
                 // Linear scan for each student, so the cost is students × submitted answers. Each
                 // entry must carry "person_id", or the indexer yields null and ToString throws.
                 for (int i = 0; i < this.stu_answer_json_jarray.Count; i++)
                 {
-                    string a = this.stu_answer_json_jarray[i]["person_id"].ToString();
-                    if (studentInfo.Person_ID == a)
+                    string answerPersonId = this.stu_answer_json_jarray[i]["person_id"].ToString();
+                    if (studentInfo.Person_ID == answerPersonId)
                     {
-                        flag = true;
+                        hasAnswer = true;
                         break;
                     }
                 }
                 // A student with no submitted answer still gets an entry with an empty
                 // sub_questions array, so the server receives every student in m_allstulist, blank
                 // ones included.
-                if (!flag)
+                if (!hasAnswer)
                 {
-                    JObject jobject2 = new JObject();
-                    jobject2["class_id"] = SysInfoData.m_staticsysinfodata.m_currentclassid;
-                    jobject2["class_name"] = SysInfoData.m_staticsysinfodata.m_currentclassname;
-                    jobject2["person_id"] = studentInfo.Person_ID;
-                    // The same empty jArray2 instance is placed in every blank entry. Adding to it
+                    JObject blankAnswer = new JObject();
+                    blankAnswer["class_id"] = SysInfoData.m_staticsysinfodata.m_currentclassid;
+                    blankAnswer["class_name"] = SysInfoData.m_staticsysinfodata.m_currentclassname;
+                    blankAnswer["person_id"] = studentInfo.Person_ID;
+                    // The same emptySubQuestions instance is placed in every blank entry. Adding to it
                     // later would change all of them at once.
-                    jobject2["sub_questions"] = jArray2;
-                    jArray3.Add(jobject2);
+                    blankAnswer["sub_questions"] = emptySubQuestions;
+                    blankAnswers.Add(blankAnswer);
                 }
             }
-            if (jArray3.Count > 0)
+            if (blankAnswers.Count > 0)
             {
-                foreach (JToken item in jArray3)
+                foreach (JToken item in blankAnswers)
                 {
                     // The blank entries are appended to stu_answer_json_jarray itself, not to a
                     // copy, so they remain after the upload.
                     this.stu_answer_json_jarray.Add(item);
                 }
             }
-            string text = SystemConfigInfo.s_server + "/sschool/ans/hero_test/submit.action";
-            string str = jArray.ToString();
-            string str2 = this.stu_answer_json_jarray.ToString();
+            string url = SystemConfigInfo.s_server + "/sschool/ans/hero_test/submit.action";
+            string questionsJson = questions.ToString();
+            string answersJson = this.stu_answer_json_jarray.ToString();
             // The JSON arrays are URL encoded before being concatenated into the form body, so a
             // '&', '=' or '+' inside them does not change how the server splits the fields.
-            string text2 = string.Concat(new string[]
+            string body = string.Concat(new string[]
             {
                 "person_id=",
                 s_person_id,
                 "&subject_id=",
                 s_subject_id,
                 "&question=",
-                System.Net.WebUtility.UrlEncode(str),
+                System.Net.WebUtility.UrlEncode(questionsJson),
                 "&stu_answer=",
-                System.Net.WebUtility.UrlEncode(str2),
+                System.Net.WebUtility.UrlEncode(answersJson),
                 "&test_paper_id=",
                 ClassroomTestHWBRecTool.m_CTHWBRTool.m_CurrentTestPaperID
             });
             try
             {
                 HttpParamsModel entity = new HttpParamsModel();
-                entity.Url = text;
-                entity.Content = text2;
+                entity.Url = url;
+                entity.Content = body;
                 entity.Method = "POST";
                 entity.Outtimer = 10000;
                 entity.ContentType = "application/x-www-form-urlencoded";
-                string str3 = WebUtil.HttpWebRequestAPI(entity);
+                string response = WebUtil.HttpWebRequestAPI(entity);
                 // An empty Errormsg means the transport succeeded. Only a response whose "flag"
                 // reads "Y", case-insensitively, counts as saved; anything else logs the full
                 // request and shows the save-failed alert.
                 if (entity.Errormsg.Trim().Equals(""))
                 {
-                    JObject jobject3 = (JObject)JsonConvert.DeserializeObject(str3);
-                    if (jobject3["flag"].ToString().ToUpper().Equals("Y"))
+                    JObject result = (JObject)JsonConvert.DeserializeObject(response);
+                    if (result["flag"].ToString().ToUpper().Equals("Y"))
                     {
                         Console.WriteLine("UploadAnswers:课堂总结-收齐答案：成功");
                         base.Dispatcher.Invoke(new Action(this.OnUploadAnswersSucceeded));
@@ -332,20 +332,20 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                     }
                     else
                     {
-                        InfoLog.write("UploadAnswers:课堂总结-收齐答案-返回失败：" + jobject3.ToString() + "\r\n请求地址：" + text + "\r\n  请求参数:" + text2, true);
+                        InfoLog.write("UploadAnswers:课堂总结-收齐答案-返回失败：" + result.ToString() + "\r\n请求地址：" + url + "\r\n  请求参数:" + body, true);
                         this.ShowSaveFailedAlert();
                     }
                 }
                 else
                 {
                     string errormsg = entity.Errormsg;
-                    InfoLog.write("UploadAnswers:课堂总结-收齐答案-url=" + text + "\r\n" + errormsg, true);
+                    InfoLog.write("UploadAnswers:课堂总结-收齐答案-url=" + url + "\r\n" + errormsg, true);
                     this.ShowSaveFailedAlert();
                 }
             }
             catch (Exception ex)
             {
-                InfoLog.write("UploadAnswers:课堂总结-收齐答案出现错误-url=" + text + "\r\n" + ex.Message, true);
+                InfoLog.write("UploadAnswers:课堂总结-收齐答案出现错误-url=" + url + "\r\n" + ex.Message, true);
                 this.ShowSaveFailedAlert();
             }
             this.m_canUseInterface = true;
