@@ -410,10 +410,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
             this.bShowManyQues = true;
             string s = "";
             state.Gzip = "";
-            object obj = this.obj;
             // The statistics JSON is built under the same lock the upload paths use when they push
             // statistics, so messages to SD and TE are not interleaved.
-            lock (obj)
+            lock (this.obj)
             {
                 s = StaticFunctionHelper.strTobase64(this.SendJsonDataAcdQue(classAnswerInfo).Trim());
                 state.Gzip = StaticFunctionHelper.GZipCompressString(s);
