@@ -459,10 +459,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
                 // The raw message goes to the statistics controller before counting, so it is
                 // recorded even if matching below throws.
                 DataStatisticsController.m_DataStatisticsController.RefreshVoteDate(json);
-                JToken[] array2 = array;
-                for (int i = 0; i < array2.Length; i++)
+                for (int i = 0; i < array.Length; i++)
                 {
-                    string opt = array2[i].ToString();
+                    string opt = array[i].ToString();
                     // An option is matched by its display name, so two options with the same name
                     // would both be incremented by a single choice, and a choice matching no name
                     // is ignored.
@@ -602,8 +601,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
                 // must run afterwards so the count arrays match the new length.
                 SysInfoData.m_staticsysinfodata.m_voteitems.Clear();
                 List<string> list = new List<string>();
-                JToken[] array2 = array;
-                foreach (JObject item in array2)
+                foreach (JObject item in array)
                 {
                     SysInfoData.m_staticsysinfodata.m_voteitems.Add(item);
                     list.Add(item["voteitemnamae"].ToString());
@@ -676,8 +674,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
                 ManageWindows.m_staticmanagewindows.m_votepersonswindow.VoteTitle = ((JObject)SysInfoData.m_staticsysinfodata.m_voteitems[chartPoint.Key])["voteitemnamae"].ToString();
                 List<string> list = new List<string>();
                 string[] array = m_voteitempersons[chartPoint.Key].Split('%');
-                string[] array2 = array;
-                foreach (string text in array2)
+                foreach (string text in array)
                 {
                     if (text.Trim() != "")
                     {
@@ -711,8 +708,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
                     if (ManageWindows.m_staticmanagewindows.m_votepersonswindow.VoteTitle == ((JObject)SysInfoData.m_staticsysinfodata.m_voteitems[i])["voteitemnamae"].ToString())
                     {
                         string[] array = m_voteitempersons[i].Split('%');
-                        string[] array2 = array;
-                        foreach (string text in array2)
+                        foreach (string text in array)
                         {
                             if (text.Trim() != "")
                             {
