@@ -272,59 +272,59 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
                 cartesianChart1.Series.Clear();
                 cartesianChart1.AxisX.Clear();
                 cartesianChart1.AxisY.Clear();
-                List<string> list = new List<string>();
+                List<string> labels = new List<string>();
                 LiveCharts.ChartValues<LiveCharts.Defaults.ObservableValue> chartValues = new LiveCharts.ChartValues<LiveCharts.Defaults.ObservableValue>();
-                // num is the number of characters per line of an axis label; fewer options leave
+                // lineLength is the number of characters per line of an axis label; fewer options leave
                 // wider columns, so longer lines are allowed. For 5 options a 20-character name
                 // wraps every 9 characters.
-                int num = 4;
+                int lineLength = 4;
                 int count = SysInfoData.m_staticsysinfodata.m_voteitems.Count;
                 switch (count)
                 {
                     case 1:
-                        num = 20;
+                        lineLength = 20;
                         break;
                     case 2:
-                        num = 15;
+                        lineLength = 15;
                         break;
                     case 3:
-                        num = 15;
+                        lineLength = 15;
                         break;
                     case 4:
-                        num = 12;
+                        lineLength = 12;
                         break;
                     case 5:
-                        num = 9;
+                        lineLength = 9;
                         break;
                     case 6:
-                        num = 8;
+                        lineLength = 8;
                         break;
                     case 7:
-                        num = 7;
+                        lineLength = 7;
                         break;
                     case 8:
-                        num = 6;
+                        lineLength = 6;
                         break;
                     case 9:
-                        num = 5;
+                        lineLength = 5;
                         break;
                     case 10:
-                        num = 4;
+                        lineLength = 4;
                         break;
                     default:
-                        num = 3;
+                        lineLength = 3;
                         break;
                 }
                 for (int i = 0; i < SysInfoData.m_staticsysinfodata.m_voteitems.Count; i++)
                 {
                     LiveCharts.Defaults.ObservableValue observableValue = new LiveCharts.Defaults.ObservableValue(m_VoteNum[i]);
                     chartValues.Add(observableValue);
-                    string text = ((JObject)SysInfoData.m_staticsysinfodata.m_voteitems[i])["voteitemnamae"].ToString();
-                    if (text.Length > num)
+                    string label = ((JObject)SysInfoData.m_staticsysinfodata.m_voteitems[i])["voteitemnamae"].ToString();
+                    if (label.Length > lineLength)
                     {
-                        text = CutString(text, num);
+                        label = CutString(label, lineLength);
                     }
-                    list.Add(text);
+                    labels.Add(label);
                 }
                 LiveCharts.SeriesCollection series = cartesianChart1.Series;
                 LiveCharts.Wpf.ColumnSeries item = new LiveCharts.Wpf.ColumnSeries
@@ -338,7 +338,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
                 series.Add(item);
                 cartesianChart1.AxisX.Add(new LiveCharts.Wpf.Axis
                 {
-                    Labels = list,
+                    Labels = labels,
                     FontSize = 20.0,
                     Separator = new LiveCharts.Wpf.Separator
                     {
@@ -455,13 +455,13 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
                 string name = JObject.Parse(json)["name"].ToString();
                 // returnResult is read as an array of chosen option names, which allows one
                 // student to submit several options in one message.
-                JToken[] array = JObject.Parse(json)["returnResult"].ToArray();
+                JToken[] choices = JObject.Parse(json)["returnResult"].ToArray();
                 // The raw message goes to the statistics controller before counting, so it is
                 // recorded even if matching below throws.
                 DataStatisticsController.m_DataStatisticsController.RefreshVoteDate(json);
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < choices.Length; i++)
                 {
-                    string opt = array[i].ToString();
+                    string opt = choices[i].ToString();
                     // An option is matched by its display name, so two options with the same name
                     // would both be incremented by a single choice, and a choice matching no name
                     // is ignored.
@@ -523,7 +523,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
                                 cartesianChart1.Visibility = Visibility.Visible;
                             }
                         }
-                        double num;
+                        double maxVotes;
                         for (int k = 0; k < SysInfoData.m_staticsysinfodata.m_voteitems.Count; k++)
                         {
                             ((LiveCharts.Defaults.ObservableValue)((LiveCharts.Wpf.ColumnSeries)cartesianChart1.Series.First()).Values[k]).Value = (double)m_VoteNum[k];
@@ -545,15 +545,15 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
                         // The axis maximum is the highest count plus one, e.g. counts {3, 7, 2}
                         // give 8, leaving room above the tallest bar for its data label.
                         // m_VoteNum[0] requires at least one option.
-                        num = m_VoteNum[0];
-                        for (int num2 = 0; num2 < m_VoteNum.Length; num2++)
+                        maxVotes = m_VoteNum[0];
+                        for (int k = 0; k < m_VoteNum.Length; k++)
                         {
-                            if (num < (double)m_VoteNum[num2])
+                            if (maxVotes < (double)m_VoteNum[k])
                             {
-                                num = m_VoteNum[num2];
+                                maxVotes = m_VoteNum[k];
                             }
                         }
-                        cartesianChart1.AxisY.First().MaxValue = num + 1.0;
+                        cartesianChart1.AxisY.First().MaxValue = maxVotes + 1.0;
                     }
                     catch (Exception ex)
                     {
@@ -596,21 +596,21 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
                     MQTTTool.m_staticmqtttool.SendMsgToTopic("SCREEN_SEND", json);
                     MQTTTool.m_staticmqtttool.SendMsgToTopic("FILE_SEND", json);
                 }
-                JToken[] array = JObject.Parse(json)["returnResult"].ToArray();
+                JToken[] voteItems = JObject.Parse(json)["returnResult"].ToArray();
                 // The shared option list is replaced wholesale with the message's items; SetData
                 // must run afterwards so the count arrays match the new length.
                 SysInfoData.m_staticsysinfodata.m_voteitems.Clear();
-                List<string> list = new List<string>();
-                foreach (JObject item in array)
+                List<string> itemNames = new List<string>();
+                foreach (JObject item in voteItems)
                 {
                     SysInfoData.m_staticsysinfodata.m_voteitems.Add(item);
-                    list.Add(item["voteitemnamae"].ToString());
+                    itemNames.Add(item["voteitemnamae"].ToString());
                 }
                 // toId and from must be integer strings; a missing or non-numeric value throws and
                 // skips AddNewVote, though m_voteitems has already been replaced.
-                int num = int.Parse(JObject.Parse(json)["toId"].ToString());
-                int num2 = int.Parse(JObject.Parse(json)["from"].ToString());
-                DataStatisticsController.m_DataStatisticsController.AddNewVote(num, num2, list.Count, list);
+                int toId = int.Parse(JObject.Parse(json)["toId"].ToString());
+                int fromId = int.Parse(JObject.Parse(json)["from"].ToString());
+                DataStatisticsController.m_DataStatisticsController.AddNewVote(toId, fromId, itemNames.Count, itemNames);
             }
             catch (Exception ex)
             {
@@ -673,12 +673,12 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
                 // DrawBarchart adds one point per option in order.
                 ManageWindows.m_staticmanagewindows.m_votepersonswindow.VoteTitle = ((JObject)SysInfoData.m_staticsysinfodata.m_voteitems[chartPoint.Key])["voteitemnamae"].ToString();
                 List<string> list = new List<string>();
-                string[] array = m_voteitempersons[chartPoint.Key].Split('%');
-                foreach (string text in array)
+                string[] voters = m_voteitempersons[chartPoint.Key].Split('%');
+                foreach (string voter in voters)
                 {
-                    if (text.Trim() != "")
+                    if (voter.Trim() != "")
                     {
-                        list.Add(text);
+                        list.Add(voter);
                     }
                 }
                 ManageWindows.m_staticmanagewindows.m_votepersonswindow.VotePersonList = list;
@@ -707,12 +707,12 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
                 {
                     if (ManageWindows.m_staticmanagewindows.m_votepersonswindow.VoteTitle == ((JObject)SysInfoData.m_staticsysinfodata.m_voteitems[i])["voteitemnamae"].ToString())
                     {
-                        string[] array = m_voteitempersons[i].Split('%');
-                        foreach (string text in array)
+                        string[] voters = m_voteitempersons[i].Split('%');
+                        foreach (string voter in voters)
                         {
-                            if (text.Trim() != "")
+                            if (voter.Trim() != "")
                             {
-                                list.Add(text);
+                                list.Add(voter);
                             }
                         }
                         break;
