@@ -132,18 +132,18 @@ namespace RalvaRia.SyreMex.Windows
             try
             {
                 //判断学生列表中学生个数为0或没有选择学生
-                bool flag = false;
+                bool anyChecked = false;
                 // Cleared first so that a rejected or failed submit leaves ClickSureBtn false for
                 // the caller.
                 m_clicksurebtn = false;
                 foreach (StudentItem itm in m_stupanel.Children)
                 {
                     if (itm.IsChecked)
-                        flag = true;
+                        anyChecked = true;
                 }
                 // Submit goes through only when at least one student is checked. On an empty panel
-                // the flag stays false, so the prompt is shown and the window stays open.
-                if (m_stupanel.Children.Count != 0 && flag)
+                // anyChecked stays false, so the prompt is shown and the window stays open.
+                if (m_stupanel.Children.Count != 0 && anyChecked)
                 {
                     JArray userlist = new JArray();
                     JArray userName = new JArray();

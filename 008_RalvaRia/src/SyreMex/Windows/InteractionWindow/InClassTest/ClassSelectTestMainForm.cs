@@ -896,7 +896,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
         /// </summary>
         private bool PublishClassTest()
         {
-            bool flag = false;
+            bool published = false;
             try
             {
                 string url = SystemConfigInfo.s_server + SysInfoData.s_publish_ClassTest;
@@ -1075,26 +1075,26 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                     // an alert.
                     if (json["code"].ToString() != "200")///状态码不等于200，说明通讯异常
                     {
-                        flag = false;
+                        published = false;
                         InfoLog.write("queryStudentClassATestResult 接口错误：===》" + result, true);
                     }
                     else
                     {
-                        flag = true;
+                        published = true;
                     }
                 }
                 else///请求不成功
                 {
-                    flag = false;
+                    published = false;
                     InfoLog.write("queryStudentClassATestResult---" + erserverTool.Errormsg, true);
                 }
             }
             catch (Exception ex)
             {
-                flag = false;
+                published = false;
                 InfoLog.write("PublishclassTest---" + ex.Message, true);
             }
-            return flag;
+            return published;
         }
         /// <summary>
         /// 重启

@@ -193,12 +193,12 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                         return;
                     }
 
-                    bool flag = false;
+                    bool isListed = false;
                     for (int i = 0; i < m_stuPictureItemsList.Count; i++)
                     {
                         if (m_stuPictureItemsList[i].Mac == sMac)
                         {
-                            flag = true;
+                            isListed = true;
                             // A device is counted once toward the progress total even if it
                             // submits again, but each submission still adds a point-count record
                             // to m_sps.
@@ -214,7 +214,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                         }
                     }
                     // Submissions from a device that is not in the item list are dropped.
-                    if (!flag)
+                    if (!isListed)
                     {
                         return;
                     }

@@ -478,7 +478,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                 }
                 else
                 {
-                    bool flag = true;
+                    bool allVisibleChecked = true;
                     byte KnownCheckOn = 0;
 
                     foreach (StuPictrueItem item in this.m_stupanel.Children)
@@ -494,11 +494,11 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                             }
                             else
                             {
-                                flag = false;//有一个未选中，就为false
+                                allVisibleChecked = false;//有一个未选中，就为false
                             }
                         }
                     }
-                    if (flag)
+                    if (allVisibleChecked)
                     {
                         this.m_checkbox.IsChecked = true;
                         // When every visible box is checked, the count is recalculated instead of

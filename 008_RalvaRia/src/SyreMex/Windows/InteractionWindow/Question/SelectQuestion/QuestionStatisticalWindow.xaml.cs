@@ -585,23 +585,23 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question.SelectQuestion
                 // lists. For example, with items "A","C" and a new "B", it goes in at index 1.
                 if (!alreadyhavedat)
                 {
-                    bool flag = false;
+                    bool inserted = false;
                     for (int i = 0; i < this.m_quesitems.Count; i++)
                     {
-                        // The flag stops further inserts in later iterations once the option has
+                        // inserted stops further inserts in later iterations once the option has
                         // been placed.
-                        if (string.Compare(opts, this.m_quesitems[i].ToString()) < 0 && !flag)
+                        if (string.Compare(opts, this.m_quesitems[i].ToString()) < 0 && !inserted)
                         {
                             this.m_quesitems.Insert(i, opts);
                             this.m_voteitempersons.Insert(i, name + "%");
                             this.m_AnsNum.Insert(i, 1);
 
-                            flag = true;
+                            inserted = true;
                         }
                     }
                     // The option sorts after all existing ones, or the list was empty, so it is
                     // appended.
-                    if (!flag)
+                    if (!inserted)
                     {
                         this.m_quesitems.Add(opts);
                         this.m_voteitempersons.Add(name + "%");
