@@ -90,10 +90,10 @@ namespace RalvaRia.ObteRix
                 DataContractJsonSerializer serializer = new DataContractJsonSerializer(obj.GetType());
                 MemoryStream memoryStream = new MemoryStream();
                 serializer.WriteObject(memoryStream, obj);
-                byte[] array = new byte[memoryStream.Length];
+                byte[] bytes = new byte[memoryStream.Length];
                 memoryStream.Position = 0L;
-                memoryStream.Read(array, 0, (int)memoryStream.Length);
-                return Encoding.UTF8.GetString(array);
+                memoryStream.Read(bytes, 0, (int)memoryStream.Length);
+                return Encoding.UTF8.GetString(bytes);
             }
             catch (Exception ex)
             {
@@ -189,11 +189,11 @@ namespace RalvaRia.ObteRix
         {
             System.IO.Compression.GZipStream gZipStream = new System.IO.Compression.GZipStream(new MemoryStream(zippedData), System.IO.Compression.CompressionMode.Decompress);
             MemoryStream memoryStream = new MemoryStream();
-            byte[] array = new byte[1024];
-            int num;
-            while ((num = gZipStream.Read(array, 0, array.Length)) > 0)
+            byte[] buffer = new byte[1024];
+            int count;
+            while ((count = gZipStream.Read(buffer, 0, buffer.Length)) > 0)
             {
-                memoryStream.Write(array, 0, num);
+                memoryStream.Write(buffer, 0, count);
             }
             gZipStream.Close();
             return memoryStream.ToArray();
@@ -246,31 +246,31 @@ namespace RalvaRia.ObteRix
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetPictureFile(string imgStr, string folder = "")
         {
-            string text = "";
+            string path = "";
             // Strips the data-URL prefix before decoding. Invalid Base64 throws to the caller.
             byte[] buffer = Convert.FromBase64String(imgStr.Replace("data:image/png;base64,", ""));
             string environmentVariable = Environment.GetEnvironmentVariable("Temp");
             if (string.IsNullOrEmpty(folder))
             {
-                text = environmentVariable + "\\" + Guid.NewGuid().ToString() + ".png";
+                path = environmentVariable + "\\" + Guid.NewGuid().ToString() + ".png";
             }
             else
             {
-                string text2 = environmentVariable + "\\" + folder;
-                if (!Directory.Exists(text2))
+                string folderPath = environmentVariable + "\\" + folder;
+                if (!Directory.Exists(folderPath))
                 {
-                    Directory.CreateDirectory(text2);
+                    Directory.CreateDirectory(folderPath);
                 }
-                text = text2 + "\\" + Guid.NewGuid().ToString() + ".png";
+                path = folderPath + "\\" + Guid.NewGuid().ToString() + ".png";
             }
             // CreateNew throws if the file already exists; the GUID name keeps that from happening.
-            FileStream fileStream = new FileStream(text, FileMode.CreateNew);
+            FileStream fileStream = new FileStream(path, FileMode.CreateNew);
             BinaryWriter binaryWriter = new BinaryWriter(fileStream);
             binaryWriter.Write(buffer);
             binaryWriter.Flush();
             binaryWriter.Close();
             fileStream.Close();
-            return text;
+            return path;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -280,7 +280,7 @@ namespace RalvaRia.ObteRix
             {
                 // Only the last path segment is used below, so the extracted copy keeps the source
                 // file name inside its own temporary folder.
-                string[] array = srcPath.Split('\\');
+                string[] pathParts = srcPath.Split('\\');
                 FileStream fileStream = new FileStream(srcPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 BinaryReader binaryReader = new BinaryReader(fileStream, Encoding.Default);
                 // Files that do not start with the five-character "BJCAA" header are passed through
@@ -292,35 +292,35 @@ namespace RalvaRia.ObteRix
                     realPath = srcPath;
                     return false;
                 }
-                // The header is 5 characters plus two Int32 values, 13 bytes in all. num is the
-                // size of each of the two leading blocks, num2 the size of a trailing section that
+                // The header is 5 characters plus two Int32 values, 13 bytes in all. blockSize is the
+                // size of each of the two leading blocks, trailerSize the size of a trailing section that
                 // is left out of the output.
-                int num = binaryReader.ReadInt32();
-                int num2 = binaryReader.ReadInt32();
-                fileStream.Seek(-(long)num2, SeekOrigin.End);
-                new string(binaryReader.ReadChars(num2));
-                string text = Environment.GetEnvironmentVariable("Temp") + "\\" + Guid.NewGuid();
-                DirectoryInfo directoryInfo = new DirectoryInfo(text);
+                int blockSize = binaryReader.ReadInt32();
+                int trailerSize = binaryReader.ReadInt32();
+                fileStream.Seek(-(long)trailerSize, SeekOrigin.End);
+                new string(binaryReader.ReadChars(trailerSize));
+                string outPath = Environment.GetEnvironmentVariable("Temp") + "\\" + Guid.NewGuid();
+                DirectoryInfo directoryInfo = new DirectoryInfo(outPath);
                 directoryInfo.Create();
-                text = text + "\\" + array[array.Length - 1];
+                outPath = outPath + "\\" + pathParts[pathParts.Length - 1];
                 // The output is the second block, then the first block, then the rest without the
                 // trailer.
-                fileStream.Seek(13 + num, SeekOrigin.Begin);
-                byte[] array2 = binaryReader.ReadBytes(num);
-                FileStream fileStream2 = new FileStream(text, FileMode.CreateNew);
+                fileStream.Seek(13 + blockSize, SeekOrigin.Begin);
+                byte[] bytes = binaryReader.ReadBytes(blockSize);
+                FileStream fileStream2 = new FileStream(outPath, FileMode.CreateNew);
                 BinaryWriter binaryWriter = new BinaryWriter(fileStream2);
-                binaryWriter.Write(array2);
+                binaryWriter.Write(bytes);
                 fileStream.Seek(13, SeekOrigin.Begin);
-                array2 = binaryReader.ReadBytes(num);
-                binaryWriter.Write(array2);
-                fileStream.Seek(13 + (num * 2), SeekOrigin.Begin);
-                array2 = binaryReader.ReadBytes((int)fileStream.Length - 13 - num2 - (num * 2));
-                binaryWriter.Write(array2);
+                bytes = binaryReader.ReadBytes(blockSize);
+                binaryWriter.Write(bytes);
+                fileStream.Seek(13 + (blockSize * 2), SeekOrigin.Begin);
+                bytes = binaryReader.ReadBytes((int)fileStream.Length - 13 - trailerSize - (blockSize * 2));
+                binaryWriter.Write(bytes);
                 fileStream.Close();
                 binaryReader.Close();
                 fileStream2.Close();
                 binaryWriter.Close();
-                realPath = text;
+                realPath = outPath;
                 return true;
             }
             catch
