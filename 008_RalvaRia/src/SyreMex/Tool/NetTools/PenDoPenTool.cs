@@ -103,30 +103,30 @@ namespace RalvaRia.SyreMex.Tool.NetTools
         {
             add
             {
-                EVENT_PenDoInfo eVENT_PenDoInfoHandler;
-                EVENT_PenDoInfo num;
+                EVENT_PenDoInfo current;
+                EVENT_PenDoInfo updated;
                 do
                 {
                     // Lock-free add: reads the current list, builds a combined one, and only
                     // publishes it if no other thread replaced the field meanwhile; otherwise it
                     // retries with the newer list.
-                    eVENT_PenDoInfoHandler = this.brw;
-                    num = (EVENT_PenDoInfo)Delegate.Combine(eVENT_PenDoInfoHandler, value);
+                    current = this.brw;
+                    updated = (EVENT_PenDoInfo)Delegate.Combine(current, value);
                 }
-                while ((object)Interlocked.CompareExchange<EVENT_PenDoInfo>(ref this.brw, num, eVENT_PenDoInfoHandler) != (object)eVENT_PenDoInfoHandler);
+                while ((object)Interlocked.CompareExchange<EVENT_PenDoInfo>(ref this.brw, updated, current) != (object)current);
             }
             remove
             {
-                EVENT_PenDoInfo eVENT_PenDoInfoHandler;
-                EVENT_PenDoInfo num;
+                EVENT_PenDoInfo current;
+                EVENT_PenDoInfo updated;
                 do
                 {
                     // Same compare-and-swap retry as add, so a concurrent add and remove cannot
                     // lose each other's change.
-                    eVENT_PenDoInfoHandler = this.brw;
-                    num = (EVENT_PenDoInfo)Delegate.Remove(eVENT_PenDoInfoHandler, value);
+                    current = this.brw;
+                    updated = (EVENT_PenDoInfo)Delegate.Remove(current, value);
                 }
-                while ((object)Interlocked.CompareExchange<EVENT_PenDoInfo>(ref this.brw, num, eVENT_PenDoInfoHandler) != (object)eVENT_PenDoInfoHandler);
+                while ((object)Interlocked.CompareExchange<EVENT_PenDoInfo>(ref this.brw, updated, current) != (object)current);
             }
         }
 
@@ -136,25 +136,25 @@ namespace RalvaRia.SyreMex.Tool.NetTools
         {
             add
             {
-                EVENT_PenDoStudentInfo eVENT_PenDoStudentInfoHandler;
-                EVENT_PenDoStudentInfo num;
+                EVENT_PenDoStudentInfo current;
+                EVENT_PenDoStudentInfo updated;
                 do
                 {
-                    eVENT_PenDoStudentInfoHandler = this.brx;
-                    num = (EVENT_PenDoStudentInfo)Delegate.Combine(eVENT_PenDoStudentInfoHandler, value);
+                    current = this.brx;
+                    updated = (EVENT_PenDoStudentInfo)Delegate.Combine(current, value);
                 }
-                while ((object)Interlocked.CompareExchange<EVENT_PenDoStudentInfo>(ref this.brx, num, eVENT_PenDoStudentInfoHandler) != (object)eVENT_PenDoStudentInfoHandler);
+                while ((object)Interlocked.CompareExchange<EVENT_PenDoStudentInfo>(ref this.brx, updated, current) != (object)current);
             }
             remove
             {
-                EVENT_PenDoStudentInfo eVENT_PenDoStudentInfoHandler;
-                EVENT_PenDoStudentInfo num;
+                EVENT_PenDoStudentInfo current;
+                EVENT_PenDoStudentInfo updated;
                 do
                 {
-                    eVENT_PenDoStudentInfoHandler = this.brx;
-                    num = (EVENT_PenDoStudentInfo)Delegate.Remove(eVENT_PenDoStudentInfoHandler, value);
+                    current = this.brx;
+                    updated = (EVENT_PenDoStudentInfo)Delegate.Remove(current, value);
                 }
-                while ((object)Interlocked.CompareExchange<EVENT_PenDoStudentInfo>(ref this.brx, num, eVENT_PenDoStudentInfoHandler) != (object)eVENT_PenDoStudentInfoHandler);
+                while ((object)Interlocked.CompareExchange<EVENT_PenDoStudentInfo>(ref this.brx, updated, current) != (object)current);
             }
         }
 
@@ -183,16 +183,16 @@ namespace RalvaRia.SyreMex.Tool.NetTools
 
         public int GetMacIndex(string macAddr)
         {
-            int num = 0;
+            int index = 0;
             // Packs the hex digits at positions 12, 13, 15 and 16 of a "XX:XX:XX:XX:XX:XX" address
             // into one number, so the index comes from the last two octets and ranges 0 to 0xFFFF.
             // For "AA:BB:CC:DD:1E:2F" the digits are 1, E, 2, F, giving 0x1E2F = 7727. Addresses
             // shorter than 17 characters throw here.
-            num = (num << 4) + HexToDec(macAddr[12]);
-            num = (num << 4) + HexToDec(macAddr[13]);
-            num = (num << 4) + HexToDec(macAddr[15]);
-            num = (num << 4) + HexToDec(macAddr[16]);
-            return num;
+            index = (index << 4) + HexToDec(macAddr[12]);
+            index = (index << 4) + HexToDec(macAddr[13]);
+            index = (index << 4) + HexToDec(macAddr[15]);
+            index = (index << 4) + HexToDec(macAddr[16]);
+            return index;
         }
 
         public PenDoPenTool()
@@ -1101,11 +1101,11 @@ namespace RalvaRia.SyreMex.Tool.NetTools
         {
             try
             {
-                int num = connectDevice();
+                int result = connectDevice();
 
-                if (num < 0)
+                if (result < 0)
                 {
-                    WriteErrorLog(num);
+                    WriteErrorLog(result);
                 }
 
                 // An all-zero MAC marks a student with no pen and is skipped.
@@ -1146,11 +1146,11 @@ namespace RalvaRia.SyreMex.Tool.NetTools
 
                 // Routing starts only after the whole whitelist is added, and runs even if
                 // connectDevice reported an error.
-                num = startRouting();
+                result = startRouting();
 
-                if (num < 0)
+                if (result < 0)
                 {
-                    WriteErrorLog(num);
+                    WriteErrorLog(result);
                 }
             }
             catch (Exception ex)
