@@ -587,7 +587,7 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                             JObject temp = (JObject)JsonConvert.DeserializeObject(result);
                             // The status field is compared case-insensitively as text, so true and
                             // "true" both count as success.
-                            if (((object)temp["status"]).ToString().ToLower().Equals("true"))
+                            if (temp["status"].ToString().ToLower().Equals("true"))
                             {
 
                                 // m_answer is set to the file name only after a successful save.
@@ -596,10 +596,10 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                                 data.m_answer = namestr;
                                 InfoLog.write("保存问题返回的值为：" + data.m_answer + "\r\n", true);
                                 Console.WriteLine("保存问题返回的值为：" + data.m_answer + "\r\n" + temp);
-                                data.m_resource_id_char = ((object)temp["resource_id_char"]).ToString();
-                                data.m_resource_id_int = ((object)temp["resource_id_int"]).ToString();
-                                data.m_resource_info_id = ((object)temp["resource_info_id"]).ToString();
-                                data.m_resource_myinfo_id = ((object)temp["resource_myinfo_id"]).ToString();
+                                data.m_resource_id_char = temp["resource_id_char"].ToString();
+                                data.m_resource_id_int = temp["resource_id_int"].ToString();
+                                data.m_resource_info_id = temp["resource_info_id"].ToString();
+                                data.m_resource_myinfo_id = temp["resource_myinfo_id"].ToString();
 
                             }
                             else
@@ -738,14 +738,14 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                     response.Close();
                     request.Abort();
                     JObject jobj = (JObject)JsonConvert.DeserializeObject(result);
-                    if (((object)jobj["status"]).ToString().ToUpper().Equals("TRUE"))
+                    if (jobj["status"].ToString().ToUpper().Equals("TRUE"))
                     {
                         return "";
                     }
                     else
                     {
-                        InfoLog.write("上传图片到服务器返回异常" + ((object)jobj).ToString() + "\r\n url:" + url, true);
-                        return ((object)jobj).ToString();
+                        InfoLog.write("上传图片到服务器返回异常" + jobj.ToString() + "\r\n url:" + url, true);
+                        return jobj.ToString();
                     }
                 }
                 else
@@ -794,7 +794,7 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                 if (model.Errormsg.Trim().Equals(""))
                 {
                     JObject temp = (JObject)JsonConvert.DeserializeObject(result);
-                    if (((object)temp["status"]).ToString().ToUpper().Equals("TRUE"))
+                    if (temp["status"].ToString().ToUpper().Equals("TRUE"))
                     {
                         // A reply whose text contains "desc" counts as rejected points and is sent
                         // again after one second, with no retry limit.
@@ -922,7 +922,7 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                 if (model.Errormsg.Trim().Equals(""))
                 {
                     JObject temp = (JObject)JsonConvert.DeserializeObject(result);
-                    if (((object)temp["status"]).ToString().ToUpper().Equals("TRUE"))
+                    if (temp["status"].ToString().ToUpper().Equals("TRUE"))
                     {
                         // data.map is keyed "1".."N". The loop below assumes those keys are
                         // consecutive from 1; a gap makes data[i] null and aborts the load through
@@ -945,7 +945,7 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                                     card.m_stuid = mstu.Person_ID;
                                     card.m_id = i + "";
                                     card.m_zujuanid = m_CurrentTestPaperID;
-                                    foreach (JToken source in (JArray)JsonConvert.DeserializeObject(((object)data[i + ""]).ToString()))
+                                    foreach (JToken source in (JArray)JsonConvert.DeserializeObject(data[i + ""].ToString()))
                                     {
                                         // Each entry gives one answer area's bounds, question id,
                                         // question type and difficulty. Type drives the
@@ -1321,8 +1321,8 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                     }
                 }
                 string url = SystemConfigInfo.s_server + "/bId/recognition/v2/resource/AnswerInfo";
-                string ques = ((object)ques_data_arry).ToString();
-                string data = ((object)student_datas).ToString();
+                string ques = ques_data_arry.ToString();
+                string data = student_datas.ToString();
                 // The JSON arrays are URL encoded in the form body, so characters such as '&' or
                 // '+' inside them do not change how the server splits the fields.
                 string strContent = "teacher_id=" + person_id + "&subject_id=" + subjectid + "&ques_answer=" + HttpUtility.UrlEncode(ques) + "&stu_answer=" + HttpUtility.UrlEncode(data) + "&ques_id_char=" + m_CurrentTestPaperID;
@@ -1338,7 +1338,7 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                     if (model.Errormsg.Trim().Equals(""))
                     {
                         JObject temp = (JObject)JsonConvert.DeserializeObject(result);
-                        if (((object)temp["status"]).ToString().ToUpper().Equals("TRUE"))
+                        if (temp["status"].ToString().ToUpper().Equals("TRUE"))
                         {
                             Console.WriteLine("提交学生学生答案成功");
                         }
