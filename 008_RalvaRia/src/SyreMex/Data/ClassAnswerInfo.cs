@@ -127,21 +127,18 @@ namespace RalvaRia.SyreMex.Data
 
         public static List<StuAnswerInfos> CountRight_AcodQues(List<StuAnswerInfos> Stu_List, string Correctans, int QuesID)
         {
-            var right = Stu_List.Where(t => t.Question_ID == QuesID && t.Stu_Ans.Equals(Correctans) && !String.IsNullOrEmpty(Correctans)).ToList();
-            return right;
+            return Stu_List.Where(t => t.Question_ID == QuesID && t.Stu_Ans.Equals(Correctans) && !String.IsNullOrEmpty(Correctans)).ToList();
         }
 
         public static List<StuAnswerInfos> CountWrong_AcodQues(List<StuAnswerInfos> Stu_List, string Correctans, int QuesID)
         {
-            var right = Stu_List.Where(t => t.Question_ID == QuesID && !t.Stu_Ans.Equals(Correctans) && !t.Dtys.Equals(0)).ToList();
-            return right;
+            return Stu_List.Where(t => t.Question_ID == QuesID && !t.Stu_Ans.Equals(Correctans) && !t.Dtys.Equals(0)).ToList();
         }
 
         public static List<StuAnswerInfos> CountNull_AcodQues(List<StuAnswerInfos> Stu_List, int QuesID)
         {
             // A blank answer counts here only when its Dtys is also 0.
-            var right = Stu_List.Where(t => t.Question_ID == QuesID && t.Stu_Ans.Equals("") && t.Dtys.Equals(0)).ToList();
-            return right;
+            return Stu_List.Where(t => t.Question_ID == QuesID && t.Stu_Ans.Equals("") && t.Dtys.Equals(0)).ToList();
         }
 
         public void DisPose()
