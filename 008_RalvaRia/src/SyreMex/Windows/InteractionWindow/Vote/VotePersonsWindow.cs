@@ -198,16 +198,16 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
 				{
 					this.m_maxpath.Data = ((Geometry)base.FindResource("restofmax"));
 				}
-				double num = this.CalculateItemsLength();
-				if (num == this.m_length)
+				double gap = this.CalculateItemsLength();
+				if (gap == this.m_length)
 				{
 					return;
 				}
 				foreach (UserControl userControl in this.m_stupanel.Children)
 				{
-					userControl.Margin = new Thickness(userControl.Margin.Left, userControl.Margin.Top, num, userControl.Margin.Bottom);
+					userControl.Margin = new Thickness(userControl.Margin.Left, userControl.Margin.Top, gap, userControl.Margin.Bottom);
 				}
-				this.m_length = num;
+				this.m_length = gap;
 			}
 			catch (Exception ex)
 			{
@@ -221,13 +221,13 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Vote
 			double result;
 			try
 			{
-				double num = base.Width - (double)this.m_panelleft;
-				double num2 = num - base.BorderThickness.Left;
-				double num3 = num2 - base.BorderThickness.Right;
-				int num4 = (int)num3 / (this.m_itemlength + this.m_minlength);
-				double num5 = num3 - (double)num4 * ((double)this.m_itemlength + (double)this.m_minlength);
-				double num6 = (double)this.m_minlength + num5 / (double)num4;
-				result = num6;
+				double widthLessPanel = base.Width - (double)this.m_panelleft;
+				double widthLessLeftBorder = widthLessPanel - base.BorderThickness.Left;
+				double panelWidth = widthLessLeftBorder - base.BorderThickness.Right;
+				int columnCount = (int)panelWidth / (this.m_itemlength + this.m_minlength);
+				double leftover = panelWidth - (double)columnCount * ((double)this.m_itemlength + (double)this.m_minlength);
+				double gap = (double)this.m_minlength + leftover / (double)columnCount;
+				result = gap;
 			}
 			catch (Exception ex)
 			{
