@@ -245,14 +245,14 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                         base.WindowState = WindowState.Normal;
                         ManageWindows.POINT p = default(ManageWindows.POINT);
                         ManageWindows.GetCursorPos(out p);
-                        double num = (double)p.X - base.Width / 2.0;
-                        if (num < 0.0)
+                        double left = (double)p.X - base.Width / 2.0;
+                        if (left < 0.0)
                         {
                             base.Left = 0.0;
                         }
                         else
                         {
-                            base.Left = num;
+                            base.Left = left;
                         }
                         base.Top = 0.0;
                         base.DragMove();
@@ -497,22 +497,22 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                             // When the panel is larger than the group size, the group is filled
                             // slot by slot from panel order. A name already in m_randomuser is
                             // replaced by random picks.
-                            string text = "";
+                            string pickedUsers = "";
                             this.m_randomuser = "";
                             for (int k = 0; k < SyreMex.Data.SysInfoData.m_staticsysinfodata.m_groupsetingnum; k++)
                             {
                                 string item = (this.m_stupanel.Children[k] as StuPictrueItem).StuUser;
                                 this.m_answersed = true;
-                                int num = 0;
+                                int draws = 0;
                                 // Retries stop after 100 random draws, so a duplicate can still be
                                 // added when few unused names remain. m_randomuser is cleared
                                 // first, so only names picked in this tick count as taken.
                                 while (this.m_randomuser.Split(new char[]
                                 {
                                     ','
-                                }).Contains(item) && num != 100)
+                                }).Contains(item) && draws != 100)
                                 {
-                                    num++;
+                                    draws++;
                                     int index2 = this.m_randomgenerator.Next(this.m_stupanel.Children.Count);
                                     item = (this.m_stupanel.Children[index2] as StuPictrueItem).StuUser;
                                 }
@@ -521,12 +521,12 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                                 if (k == SyreMex.Data.SysInfoData.m_staticsysinfodata.m_groupsetingnum - 1)
                                 {
                                     this.m_randomuser += item;
-                                    text += item;
+                                    pickedUsers += item;
                                 }
                                 else
                                 {
                                     this.m_randomuser = this.m_randomuser + item + ",";
-                                    text = text + item + ",";
+                                    pickedUsers = pickedUsers + item + ",";
                                 }
                                 if (flag)
                                 {
@@ -571,22 +571,22 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                 // Images are grouped in a folder per second under the cache path. The file name
                 // adds hundredths of a second and the student name, for example "2024-01-02
                 // 10.11.12 34_name".
-                string text = DateTime.Now.ToString("yyyy-MM-dd HH.mm.ss");
-                if (!Directory.Exists(SysInfoData.m_staticsysinfodata.m_syscachepath + text))
+                string folderName = DateTime.Now.ToString("yyyy-MM-dd HH.mm.ss");
+                if (!Directory.Exists(SysInfoData.m_staticsysinfodata.m_syscachepath + folderName))
                 {
-                    Directory.CreateDirectory(SysInfoData.m_staticsysinfodata.m_syscachepath + text);
+                    Directory.CreateDirectory(SysInfoData.m_staticsysinfodata.m_syscachepath + folderName);
                 }
-                string text2 = DateTime.Now.ToString("yyyy-MM-dd HH.mm.ss ff") + "_" + name;
-                string text3 = SysInfoData.m_staticsysinfodata.m_syscachepath + text + "/" + text2;
+                string fileName = DateTime.Now.ToString("yyyy-MM-dd HH.mm.ss ff") + "_" + name;
+                string imagePath = SysInfoData.m_staticsysinfodata.m_syscachepath + folderName + "/" + fileName;
                 // The file is saved as BMP even though the name has no extension. Two saves for
                 // the same name within one hundredth of a second overwrite each other.
-                bitmap.Save(text3, System.Drawing.Imaging.ImageFormat.Bmp);
+                bitmap.Save(imagePath, System.Drawing.Imaging.ImageFormat.Bmp);
                 stream.Dispose();
                 bitmap.Dispose();
                 stream.Close();
                 // m_imagepath is updated only after a successful save, so on failure it keeps the
                 // previous path.
-                this.m_imagepath = text3;
+                this.m_imagepath = imagePath;
             }
             catch (Exception ex)
             {
