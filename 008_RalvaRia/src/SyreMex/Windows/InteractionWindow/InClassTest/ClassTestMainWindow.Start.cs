@@ -114,29 +114,29 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                     {
                         RalvaRia.CalteLio.Tools.NetTools.MQTTTool.m_staticmqtttool.SendStartClassTest();
                     }
-                    JObject jobject0 = new JObject();
+                    JObject startRecord = new JObject();
                     //题目ID
                     if (m_function_type == "互动答题")
                     {
-                        jobject0["result"] = "开启";
-                        jobject0["error"] = m_classTestId;
+                        startRecord["result"] = "开启";
+                        startRecord["error"] = m_classTestId;
                         // The label uses the counter before it is incremented and is padded to two
                         // digits, so the first quiz is "互动答题00" and the twelfth "互动答题11".
-                        jobject0["param"] = "互动答题" + SysInfoData.m_staticsysinfodata.m_ClassTest_Count.ToString().PadLeft(2, '0');
+                        startRecord["param"] = "互动答题" + SysInfoData.m_staticsysinfodata.m_ClassTest_Count.ToString().PadLeft(2, '0');
                         SysInfoData.m_staticsysinfodata.m_ClassTest_Count++;
-                        SysInfoData.m_staticsysinfodata.m_classTest_json.Add(jobject0.ToString());
+                        SysInfoData.m_staticsysinfodata.m_classTest_json.Add(startRecord.ToString());
                     }
                     else if (m_function_type == "抢答")
                     {
-                        jobject0["result"] = "-1";
-                        jobject0["error"] = m_classTestId;
-                        jobject0["param"] = "抢答" + SysInfoData.m_staticsysinfodata.m_SelectQuestion_Count.ToString().PadLeft(2, '0');
+                        startRecord["result"] = "-1";
+                        startRecord["error"] = m_classTestId;
+                        startRecord["param"] = "抢答" + SysInfoData.m_staticsysinfodata.m_SelectQuestion_Count.ToString().PadLeft(2, '0');
                         // Group flag is sent as 1 or 0; the group ids go along in either case.
-                        jobject0["selected"] = m_isGroupSend ? 1 : 0;
-                        jobject0["groupids"] = m_GroupIdJarr;
-                        jobject0["time"] = StaticFunctionHelper.GetCurrentTime();
+                        startRecord["selected"] = m_isGroupSend ? 1 : 0;
+                        startRecord["groupids"] = m_GroupIdJarr;
+                        startRecord["time"] = StaticFunctionHelper.GetCurrentTime();
                         SysInfoData.m_staticsysinfodata.m_SelectQuestion_Count++;
-                        SysInfoData.m_staticsysinfodata.m_selectQuestion_json.Add(jobject0.ToString());
+                        SysInfoData.m_staticsysinfodata.m_selectQuestion_json.Add(startRecord.ToString());
                     }
                     if (ManageWindows.m_staticmanagewindows.m_mainwindow.CurrntFun.Equals(""))
                     {
