@@ -718,7 +718,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.SharePic
         {
             try
             {
-                JArray array = new JArray();
+                JArray explainPics = new JArray();
                 int itemnum = 0;
                 ManageWindows.m_staticmanagewindows.m_explainwindow.PicList.Clear();
                 ManageWindows.m_staticmanagewindows.m_explainwindow.ItemNameList.Clear();
@@ -749,7 +749,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.SharePic
                                 temppic["user"] = item.StuUser;
                                 temppic["name"] = item.StuName;
                                 temppic["MQTTMessageBody"] = item.StuPic;
-                                array.Add(temppic);
+                                explainPics.Add(temppic);
                                 itemnum++;
                             }
 
@@ -775,7 +775,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.SharePic
                             temppic["name"] = item.StuName;
                             temppic["MQTTMessageBody"] = item.StuPic;
                             Trace.WriteLine(item.StuPic);
-                            array.Add(temppic);
+                            explainPics.Add(temppic);
                             itemnum++;
                         }
 
@@ -790,11 +790,11 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.SharePic
                     return;
                 }
 
-                if (array.Count != 0)
+                if (explainPics.Count != 0)
                 {
-                    MQTTTool.m_staticmqtttool.SendMsgToTopic("controller/.broadcast", JsonTool.m_staticjsontool.ExplainPicRequire(array, 94));
-                    MQTTTool.m_staticmqtttool.SendMsgToTopic("ysten/.broadcast", JsonTool.m_staticjsontool.ExplainPicRequire(array, 94));
-                    MQTTTool.m_staticmqtttool.SendMsgToTopic("teacher/.broadcast", JsonTool.m_staticjsontool.ExplainPicRequire(array, 94));
+                    MQTTTool.m_staticmqtttool.SendMsgToTopic("controller/.broadcast", JsonTool.m_staticjsontool.ExplainPicRequire(explainPics, 94));
+                    MQTTTool.m_staticmqtttool.SendMsgToTopic("ysten/.broadcast", JsonTool.m_staticjsontool.ExplainPicRequire(explainPics, 94));
+                    MQTTTool.m_staticmqtttool.SendMsgToTopic("teacher/.broadcast", JsonTool.m_staticjsontool.ExplainPicRequire(explainPics, 94));
                     this.Hide();
                     GC.Collect();
                     //各个窗体发命令进入放大界面
@@ -841,8 +841,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.SharePic
                 ManageWindows.m_staticmanagewindows.m_explainwindow.PicNameList.Clear();
                 ManageWindows.m_staticmanagewindows.m_explainwindow.StuNameList.Clear();
                 ManageWindows.m_staticmanagewindows.m_explainwindow.PicIDList.Clear();
-                JToken[] array = JObject.Parse(json)["picInfoArray"].ToArray();
-                foreach (JToken item in array)
+                JToken[] picInfos = JObject.Parse(json)["picInfoArray"].ToArray();
+                foreach (JToken item in picInfos)
                 {
                     string user = JObject.Parse(item.ToString())["user"].ToString();
                     string name = JObject.Parse(item.ToString())["name"].ToString();
