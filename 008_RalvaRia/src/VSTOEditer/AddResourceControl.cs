@@ -96,8 +96,8 @@ namespace RalvaRia.VSTOEditer
                 // The window style is read and WS_CHILD (1073741824, the WS_CHILD constant above)
                 // is OR-ed in before SetParent. Without the child style, the reparented window
                 // would still act as a top-level window over the host.
-                int num = (int)GetWindowLong(subjectToolEdit.Handle_Ptr, GWL_STYLE);
-                SetWindowLong(subjectToolEdit.Handle_Ptr, GWL_STYLE, (IntPtr)((long)num | WS_CHILD));
+                int style = (int)GetWindowLong(subjectToolEdit.Handle_Ptr, GWL_STYLE);
+                SetWindowLong(subjectToolEdit.Handle_Ptr, GWL_STYLE, (IntPtr)((long)style | WS_CHILD));
                 //获取主界面句柄，然后将子窗体设置为父窗口的子窗体（重要）
                 SetParent(subjectToolEdit.Handle_Ptr, ((HwndSource)PresentationSource.FromVisual(this.vstoparams.Dspl)).Handle);
                 //适应子窗体的分辨率大小
@@ -140,8 +140,8 @@ namespace RalvaRia.VSTOEditer
                 subjectToolEdit.Handle_Ptr = ((HwndSource)PresentationSource.FromVisual(subjectToolEdit)).Handle;
                 // GWL_STYLE (-16) is read again here, and WS_CHILD is added before reparenting,
                 // for the same reasons as in the NEW-mode method.
-                int num = (int)GetWindowLong(subjectToolEdit.Handle_Ptr, GWL_STYLE);
-                SetWindowLong(subjectToolEdit.Handle_Ptr, GWL_STYLE, (IntPtr)((long)num | WS_CHILD));
+                int style = (int)GetWindowLong(subjectToolEdit.Handle_Ptr, GWL_STYLE);
+                SetWindowLong(subjectToolEdit.Handle_Ptr, GWL_STYLE, (IntPtr)((long)style | WS_CHILD));
                 //获取主界面句柄，然后将子窗体设置为父窗口的子窗体（重要）
                 SetParent(subjectToolEdit.Handle_Ptr, ((HwndSource)PresentationSource.FromVisual(this.vstoparams.Dspl)).Handle);
                 //适应子窗体的分辨率大小
@@ -186,8 +186,8 @@ namespace RalvaRia.VSTOEditer
                 subjectToolEdit.Handle_Ptr = ((HwndSource)PresentationSource.FromVisual(subjectToolEdit)).Handle;
                 // The same child-style and reparent sequence applies here, and it must also come
                 // after Show().
-                int num = (int)GetWindowLong(subjectToolEdit.Handle_Ptr, GWL_STYLE);
-                SetWindowLong(subjectToolEdit.Handle_Ptr, GWL_STYLE, (IntPtr)((long)num | WS_CHILD));
+                int style = (int)GetWindowLong(subjectToolEdit.Handle_Ptr, GWL_STYLE);
+                SetWindowLong(subjectToolEdit.Handle_Ptr, GWL_STYLE, (IntPtr)((long)style | WS_CHILD));
                 //获取主界面句柄，然后将子窗体设置为父窗口的子窗体（重要）
                 SetParent(subjectToolEdit.Handle_Ptr, ((HwndSource)PresentationSource.FromVisual(this.vstoparams.Dspl)).Handle);
                 //适应子窗体的分辨率大小
