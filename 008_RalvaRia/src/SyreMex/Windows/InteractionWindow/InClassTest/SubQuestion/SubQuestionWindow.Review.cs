@@ -355,13 +355,13 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
         private void ChangeText()
         {
             Random rd = new Random();
-            // Random.Next excludes its upper bound, so num is 1..Count. With 30 online students,
-            // num is 1..30 and the index num - 1 is 0..29.
-            int num = rd.Next(1, SysInfoData.m_staticsysinfodata.m_onlinestulist.Count + 1);
-            Trace.WriteLine(num);
+            // Random.Next excludes its upper bound, so pick is 1..Count. With 30 online students,
+            // pick is 1..30 and the index pick - 1 is 0..29.
+            int pick = rd.Next(1, SysInfoData.m_staticsysinfodata.m_onlinestulist.Count + 1);
+            Trace.WriteLine(pick);
             // With no students online, Next(1, 1) returns 1, this check fails and nothing is
             // shown.
-            if (num <= SysInfoData.m_staticsysinfodata.m_onlinestulist.Count)
+            if (pick <= SysInfoData.m_staticsysinfodata.m_onlinestulist.Count)
             {
                 m_namegrid.Visibility = Visibility.Hidden;
                 m_timegrid.Visibility = Visibility.Hidden;
@@ -369,10 +369,10 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                 Panel_Appraise.Visibility = Visibility.Hidden;
 
                 m_stunamelab.Visibility = Visibility.Visible;
-                m_stunamelab.Text = SysInfoData.m_staticsysinfodata.m_onlinestulist[num - 1].Student_Name;
+                m_stunamelab.Text = SysInfoData.m_staticsysinfodata.m_onlinestulist[pick - 1].Student_Name;
                 // The login name is kept so that later actions can target the student who was
                 // picked.
-                m_randomuser = SysInfoData.m_staticsysinfodata.m_onlinestulist[num - 1].Login_Name;
+                m_randomuser = SysInfoData.m_staticsysinfodata.m_onlinestulist[pick - 1].Login_Name;
             }
         }
 
