@@ -723,13 +723,13 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
             // The window Width is used, not the ScrollViewer's actual width. A vertical scrollbar
             // therefore isn't taken off.
             double panelwidth = this.Width - m_panelleft - this.BorderThickness.Left - this.BorderThickness.Right;
-            int num = (int)(panelwidth / (m_itemlength + m_minlength));
-            double restwidth = panelwidth - num * (m_itemlength + m_minlength);
+            int columnCount = (int)(panelwidth / (m_itemlength + m_minlength));
+            double restwidth = panelwidth - columnCount * (m_itemlength + m_minlength);
             // This spreads the leftover width evenly as extra right margin on each tile. Example:
-            // Width 1000 with no border gives panelwidth 980, and num = 980 / 187 = 5. The rest is
+            // Width 1000 with no border gives panelwidth 980, and columnCount = 980 / 187 = 5. The rest is
             // 980 - 935 = 45, so the result is 7 + 45/5 = 16. If the window is narrower than one
-            // tile plus gap, num is 0 and the division gives infinity or NaN.
-            return m_minlength + restwidth / num;
+            // tile plus gap, columnCount is 0 and the division gives infinity or NaN.
+            return m_minlength + restwidth / columnCount;
         }
         #endregion
 
