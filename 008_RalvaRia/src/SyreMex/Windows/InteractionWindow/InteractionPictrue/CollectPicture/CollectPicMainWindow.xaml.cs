@@ -1051,7 +1051,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.CollectP
         {
             try
             {
-                JArray array = new JArray();
+                JArray explainPics = new JArray();
                 int n = 0;
                 ManageWindows.m_staticmanagewindows.m_explainwindow.PicList.Clear();
                 ManageWindows.m_staticmanagewindows.m_explainwindow.ItemNameList.Clear();
@@ -1085,7 +1085,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.CollectP
                                     jsonobj["username"] = uc.StuName;
                                     jsonobj["picture"] = uc.StuPic;
 
-                                    array.Add(jsonobj);
+                                    explainPics.Add(jsonobj);
                                     n++;
                                 }
                             }
@@ -1112,7 +1112,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.CollectP
                             jsonobj["username"] = item.StuName;
                             jsonobj["picture"] = item.StuPic;
 
-                            array.Add(jsonobj);
+                            explainPics.Add(jsonobj);
                             n++;
                         }
                     }
@@ -1126,12 +1126,12 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.CollectP
                 }
                 else
                 {
-                    if (array.Count != 0)
+                    if (explainPics.Count != 0)
                     {
-                        MQTTTool.m_staticmqtttool.SendMsgToTopic(DSMQTTConstants.SendID("0"), JsonTool.m_staticjsontool.ExplainPicRequire(array, 94));
+                        MQTTTool.m_staticmqtttool.SendMsgToTopic(DSMQTTConstants.SendID("0"), JsonTool.m_staticjsontool.ExplainPicRequire(explainPics, 94));
 
-                        MQTTTool.m_staticmqtttool.SendMsgToTopic(DSMQTTConstants.矛盾调研和案例分析教师广播主题, JsonTool.m_staticjsontool.ExplainPicRequire(array, 94));
-                        MQTTTool.m_staticmqtttool.SendMsgToTopic(DSMQTTConstants.private_, JsonTool.m_staticjsontool.ExplainPicRequire(array, 94));
+                        MQTTTool.m_staticmqtttool.SendMsgToTopic(DSMQTTConstants.矛盾调研和案例分析教师广播主题, JsonTool.m_staticjsontool.ExplainPicRequire(explainPics, 94));
+                        MQTTTool.m_staticmqtttool.SendMsgToTopic(DSMQTTConstants.private_, JsonTool.m_staticjsontool.ExplainPicRequire(explainPics, 94));
                         Hide();
                         GC.Collect();
                         ManageWindows.m_staticmanagewindows.m_explainwindow.Type = DSMQTTConstants.collectPicTopic;
