@@ -193,14 +193,14 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InteractionPictrue.SharePic
                         return;
                     }
                     var fpath = dialog.FileNames;
-                    int num = 0;
+                    int fileCount = 0;
                     // A selection within the free slots is taken whole. A larger one is refused
                     // whole, and the dialog reopens after the alert until the count fits or the
                     // user cancels.
                     if (fpath.Count() <= picnum)
                     {
-                        num = fpath.Count();
-                        for (int i = 0; i < num; i++)
+                        fileCount = fpath.Count();
+                        for (int i = 0; i < fileCount; i++)
                         {
                             // The GUID names the cache copy, the upload file and the name sent to
                             // the devices, so it must stay unique per item.
