@@ -452,8 +452,7 @@ namespace RalvaRia.SyreMex.Windows
 							// This asks for m_SelectNum indices in [0, Count-1] from the chosen
 							// range list. Each index is used directly into list2.
 							int[] random2 = StaticFunctionHelper.GetRandom(0, true, list2.Count - 1, true, m_SelectNum, random, false);
-							int[] array = random2;
-							foreach (int num in array)
+							foreach (int num in random2)
 							{
 								StudentInfo studentInfo = list2[num];
 								RandomSelectPersonItem randomSelectPersonItem = new RandomSelectPersonItem();
