@@ -447,14 +447,14 @@ namespace RalvaRia.SyreMex.Windows
 						if (m_type == 1)
 						{
 							m_PersonNameBlock.Visibility = System.Windows.Visibility.Hidden;
-							List<StudentInfo> list2 = null;
-							list2 = ((m_RangeType == 0) ? SysInfoData.m_staticsysinfodata.m_allstulist : SysInfoData.m_staticsysinfodata.m_onlinestulist);
+							List<StudentInfo> pool = null;
+							pool = ((m_RangeType == 0) ? SysInfoData.m_staticsysinfodata.m_allstulist : SysInfoData.m_staticsysinfodata.m_onlinestulist);
 							// This asks for m_SelectNum indices in [0, Count-1] from the chosen
-							// range list. Each index is used directly into list2.
-							int[] random2 = StaticFunctionHelper.GetRandom(0, true, list2.Count - 1, true, m_SelectNum, random, false);
-							foreach (int num in random2)
+							// range list. Each index is used directly into pool.
+							int[] picks = StaticFunctionHelper.GetRandom(0, true, pool.Count - 1, true, m_SelectNum, random, false);
+							foreach (int index in picks)
 							{
-								StudentInfo studentInfo = list2[num];
+								StudentInfo studentInfo = pool[index];
 								RandomSelectPersonItem randomSelectPersonItem = new RandomSelectPersonItem();
 								randomSelectPersonItem.IsShowPhoto = true;
 								randomSelectPersonItem.Loginname = studentInfo.Login_Name;
@@ -482,8 +482,8 @@ namespace RalvaRia.SyreMex.Windows
 							// Next's upper bound is exclusive, so this gives an index in [0,
 							// Count-1]. An empty m_mygrouplist makes the indexer throw, and the
 							// catch logs it.
-							int num2 = random.Next(0, m_mygrouplist.Count);
-							GroupInfo groupInfo = m_mygrouplist[num2];
+							int groupIndex = random.Next(0, m_mygrouplist.Count);
+							GroupInfo groupInfo = m_mygrouplist[groupIndex];
 							RandomSelectPersonItem randomSelectPersonItem2 = new RandomSelectPersonItem();
 							randomSelectPersonItem2.IsShowPhoto = false;
 							// For a group pick, Loginname and Personid both hold GroupID. The
@@ -893,16 +893,16 @@ namespace RalvaRia.SyreMex.Windows
 			{
 				if (ManageWindows.m_staticmanagewindows.m_AppraiseMainWindow != null)
 				{
-					List<string> list = new List<string>();
-					List<string> list2 = new List<string>();
+					List<string> names = new List<string>();
+					List<string> logins = new List<string>();
 					if (m_type == 1 || m_type == 2)
 					{
 						for (int i = 0; i < Panel_Container.Children.Count; i++)
 						{
 							if (Panel_Container.Children[i] is RandomSelectPersonItem && ((RandomSelectPersonItem)Panel_Container.Children[i]).IsSelected)
 							{
-								list2.Add(((RandomSelectPersonItem)Panel_Container.Children[i]).Loginname);
-								list.Add(((RandomSelectPersonItem)Panel_Container.Children[i]).Personname);
+								logins.Add(((RandomSelectPersonItem)Panel_Container.Children[i]).Loginname);
+								names.Add(((RandomSelectPersonItem)Panel_Container.Children[i]).Personname);
 							}
 						}
 					}
@@ -917,12 +917,12 @@ namespace RalvaRia.SyreMex.Windows
 								{
 									continue;
 								}
-								list2.Add(m_SelectStudentInfo.Login_Name);
-								list.Add(m_SelectStudentInfo.Student_Name);
+								logins.Add(m_SelectStudentInfo.Login_Name);
+								names.Add(m_SelectStudentInfo.Student_Name);
 							}
 						}
 					}
-					if (list2.Count != 0)
+					if (logins.Count != 0)
 					{
 						if (m_type == 1 || m_type == 3)
 						{
@@ -933,18 +933,18 @@ namespace RalvaRia.SyreMex.Windows
 							ManageWindows.m_staticmanagewindows.m_AppraiseMainWindow.m_type = 2;
 						}
 						string usernames = "";
-						foreach (string item in list)
+						foreach (string item in names)
 						{
 							usernames = usernames + item + ",";
 						}
-						// This drops the trailing comma. list is not empty here, because
-						// list2.Count is non-zero and both are filled together. For example,
+						// This drops the trailing comma. names is not empty here, because
+						// logins.Count is non-zero and both are filled together. For example,
 						// "Ann,Bo," becomes "Ann,Bo".
 						usernames = usernames.Substring(0, usernames.Length - 1);
 						string actorslogin = "";
-						foreach (string item2 in list2)
+						foreach (string login in logins)
 						{
-							actorslogin = actorslogin + item2 + ",";
+							actorslogin = actorslogin + login + ",";
 						}
 						actorslogin = actorslogin.Substring(0, actorslogin.Length - 1);
 						ManageWindows.m_staticmanagewindows.m_AppraiseMainWindow.onShowAppraiseCommentsWindowFormOutside(usernames, actorslogin, gotopage);
