@@ -178,10 +178,10 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                                     m_questionimage.Source = null;
                                     // Children[0] throws if sp_borswer is empty; the try here logs
                                     // it and leaves the rest of the panel state unset.
-                                    DSCEFControl obj2 = sp_borswer.Children[0] as DSCEFControl;
-                                    if (obj2 != null)
+                                    DSCEFControl browser = sp_borswer.Children[0] as DSCEFControl;
+                                    if (browser != null)
                                     {
-                                        obj2.Visibility = Visibility.Hidden;
+                                        browser.Visibility = Visibility.Hidden;
                                     }
 
                                     m_showquestionbtn.Visibility = Visibility.Visible;
@@ -201,10 +201,10 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                     {
                         // Not inside a dispatcher call, so this branch must run on the UI thread
                         // or the control access throws.
-                        DSCEFControl obj2 = sp_borswer.Children[0] as DSCEFControl;
-                        if (obj2 != null)
+                        DSCEFControl browser = sp_borswer.Children[0] as DSCEFControl;
+                        if (browser != null)
                         {
-                            obj2.Visibility = Visibility.Visible;
+                            browser.Visibility = Visibility.Visible;
                         }
                         string name = JObject.Parse(json)["RANDOM_STU"].ToString();
                         string user = JObject.Parse(json)["user"].ToString();
