@@ -339,14 +339,14 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
                 if (state == 1 || state == 2)
                 {
                     int isGroup = 0;
-                    List<GroupInfo> list1 = null;
+                    List<GroupInfo> groups = null;
                     // A null groupids means a per-student collection (isGroup 0, null list);
                     // otherwise it counts as a group collection even if no IDs match, giving an
                     // empty list.
                     if (groupids != null)
                     {
                         isGroup = 1;
-                        list1 = new List<GroupInfo>();
+                        groups = new List<GroupInfo>();
                         // For each ID only the first group with that ID is taken, so duplicate IDs
                         // in the input add the same group twice.
                         foreach (string groupid in groupids)
@@ -355,13 +355,13 @@ namespace RalvaRia.SyreMex.Tool.CommonTools
                             {
                                 if (groupInfo.GroupID == groupid)
                                 {
-                                    list1.Add(groupInfo);
+                                    groups.Add(groupInfo);
                                     break;
                                 }
                             }
                         }
                     }
-                    DataStatisticsController.m_DataStatisticsController.AddNewCollectPic(isGroup, list1);
+                    DataStatisticsController.m_DataStatisticsController.AddNewCollectPic(isGroup, groups);
                     
                 }
 
