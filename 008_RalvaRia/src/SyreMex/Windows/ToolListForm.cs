@@ -41,9 +41,8 @@ namespace RalvaRia.SyreMex.Windows
                 // The bottom gap scales with the display scale factor; at a scale of 1.5 the
                 // window sits 105 pixels above the screen's bottom edge, centred horizontally.
                 int yOffset = (int)(70 * StaticVariableEnum.s_scale);
-                int num = height;
                 int x = (width - Width) / 2;
-                int y = num - Height - yOffset;
+                int y = height - Height - yOffset;
                 Location = new Point(x, y);
                 ResetCEF();
             }
