@@ -113,11 +113,11 @@ namespace RalvaRia.SyreMex.Windows
                 Rectangle bounds = Screen.GetBounds(this);
                 int width = bounds.Width;
                 int height = bounds.Height;
-                int num3 = 70;
+                int bottomGap = 70;
                 base.Location = new System.Drawing.Point(0, -240);
                 // Caps the maximized height at the screen height less 70 scaled pixels. For
                 // example, with height 1080 and s_scale 1.5 the cap is 1080 - 105 = 975.
-                base.MaximumSize = new System.Drawing.Size(width, height - (int)((double)num3 * StaticVariableEnum.s_scale));
+                base.MaximumSize = new System.Drawing.Size(width, height - (int)((double)bottomGap * StaticVariableEnum.s_scale));
                 base.WindowState = System.Windows.Forms.FormWindowState.Maximized;
             }
             catch (System.Exception ex)
