@@ -1798,9 +1798,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question.SubQuestion
             try
             {
                 double totalwidth = Width - m_panelleft - BorderThickness.Left - BorderThickness.Right;
-                int num = (int)totalwidth / (m_itemlength + m_minlength);
-                double itemleftnum = totalwidth - num * (m_itemlength + m_minlength);
-                return m_minlength + itemleftnum / num;
+                int columnCount = (int)totalwidth / (m_itemlength + m_minlength);
+                double itemleftnum = totalwidth - columnCount * (m_itemlength + m_minlength);
+                return m_minlength + itemleftnum / columnCount;
             }
             catch (Exception ex)
             {
