@@ -312,11 +312,11 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                 {
                     this.m_stupanel.Dispatcher.Invoke(new Action(() =>
                     {
-                        int num = m_stupanel.Children.Count;
+                        int itemCount = m_stupanel.Children.Count;
                         // The step is 120 divided by every item on the panel, including students
                         // who did not submit. With 30 items each step is 4, so the fourth
                         // submitter starts at 12.
-                        int time = 120 / num;
+                        int time = 120 / itemCount;
                         int index = 0;
 
                         // Only submitted students go into this list. The sort below therefore only
