@@ -207,7 +207,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion.
                             // through the click handler.
                             cartesianChart1.DataTooltip.Visibility = System.Windows.Visibility.Hidden;
 
-                            List<String> list2 = new List<String>();
+                            List<String> labels = new List<String>();
                             ChartValues<ObservableValue> cv = new ChartValues<ObservableValue>();
                             // Fewer options leave more width per bar, so labels may hold more
                             // characters per line: one option allows 20, ten allow 4, and more
@@ -261,7 +261,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion.
                                 {
                                     st = CutString(st, iMaxLen);
                                 }
-                                list2.Add(st);
+                                labels.Add(st);
                             }
                             
 
@@ -275,7 +275,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SelectQuestion.
                             });
                             cartesianChart1.AxisX.Add(new Axis
                             { 
-                                Labels = list2,
+                                Labels = labels,
                                 FontSize = 20,
                                 Foreground = new SolidColorBrush(System.Windows.Media.Color.FromArgb(255, 0, 0, 0)),
                                 Separator = new LiveCharts.Wpf.Separator()
