@@ -22,7 +22,7 @@ namespace RalvaRia.Login
 
         }
 
-        // LastPersonInfo (the same five fields) is declared once, in LoginWin.4.xaml.cs.
+        // LastPersonInfo (the same five fields) is declared once, in LoginWin.AfterLogin.cs.
 
         /// <summary>
         /// Callback used to request a new captcha image.
