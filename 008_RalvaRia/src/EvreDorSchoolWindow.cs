@@ -96,23 +96,20 @@ namespace RalvaRia
 					SysInfoData.m_staticsysinfodata.m_lastclassid = "";
 					// Any state other than ClassEND means a class is still running and must be
 					// ended before the user changes.
-					bool flag = StaticVariableEnum.ctClassType != ClassType.ClassEND;
-					if (flag)
+					if (StaticVariableEnum.ctClassType != ClassType.ClassEND)
 					{
 						// Invoke is synchronous, so the class is fully ended on the window's
 						// dispatcher before the upload model is cleared.
 						this.wr.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(this.CloseCurrentClass));
 					}
-					bool flag2 = StaticVariableEnum.jsUploadModel != null;
-					if (flag2)
+					if (StaticVariableEnum.jsUploadModel != null)
 					{
 						StaticVariableEnum.jsUploadModel.ClearALL();
 					}
 					// needshowloginwin is false when the current user stays logged in. In that
 					// case cookies and browser layering are kept, and m_bLoginSuccess is restored
 					// further down.
-					bool flag3 = this.needshowloginwin;
-					if (flag3)
+					if (this.needshowloginwin)
 					{
 						UserInfo.s_cookie_message = "";
 						Panel.SetZIndex(this.wr.load_broswer, 0);
@@ -120,30 +117,18 @@ namespace RalvaRia
 					}
 					// Remembers whether the window was visible before hiding it, so it is only
 					// shown again if it had been shown.
-					bool flag4 = this.wr.Visibility == Visibility.Visible;
-					bool flag5;
-					if (flag4)
-					{
-						flag5 = true;
-					}
-					else
-					{
-						flag5 = false;
-					}
+					bool wasVisible = this.wr.Visibility == Visibility.Visible;
 					this.wr.Visibility = Visibility.Hidden;
 					// Preparation in the office add-in is ended before any login dialog, so it
 					// does not keep running under the old user.
 					PreLessonAssistantHandler.ExitPreTeach();
-					bool bMuliLogin = this.wr.bMuliLogin;
-					if (bMuliLogin)
+					if (this.wr.bMuliLogin)
 					{
 						StaticFunctionHelper.MyMessageBox(StringTable.Get(266096), null);
 					}
-					bool m_bIsCalleFen = SystemConfigInfo.m_bIsCalleFen;
-					if (m_bIsCalleFen)
+					if (SystemConfigInfo.m_bIsCalleFen)
 					{
-						bool flag6 = this.needshowloginwin;
-						if (flag6)
+						if (this.needshowloginwin)
 						{
 							this.wr.CalleFenLogin();
 						}
@@ -154,18 +139,15 @@ namespace RalvaRia
 					}
 					else
 					{
-						bool flag7 = this.needshowloginwin;
-						if (flag7)
+						if (this.needshowloginwin)
 						{
 							// Offline mode is switched off before the dialog, so the dialog starts
 							// as an online login. If the user picks offline again, the flag comes
 							// back true.
-							bool s_IsOffline = SystemConfigInfo.s_IsOffline;
-							if (s_IsOffline)
+							if (SystemConfigInfo.s_IsOffline)
 							{
 								SystemConfigInfo.s_IsOffline = false;
-								bool flag8 = DsUseParam.m_staticuseparam != null;
-								if (flag8)
+								if (DsUseParam.m_staticuseparam != null)
 								{
 									DsUseParam.m_staticuseparam.m_isOffLine = SystemConfigInfo.s_IsOffline;
 								}
@@ -186,8 +168,7 @@ namespace RalvaRia
 										this.wr.m_welcome.Close();
 										Environment.Exit(0);
 									}
-									bool s_IsOffline2 = SystemConfigInfo.s_IsOffline;
-									if (s_IsOffline2)
+									if (SystemConfigInfo.s_IsOffline)
 									{
 										InfoLog.write(StringTable.Get(16354), true);
 										flag9 = false;
@@ -214,8 +195,7 @@ namespace RalvaRia
 										this.wr.m_welcome.Close();
 										Environment.Exit(0);
 									}
-									bool s_IsOffline3 = SystemConfigInfo.s_IsOffline;
-									if (s_IsOffline3)
+									if (SystemConfigInfo.s_IsOffline)
 									{
 										InfoLog.write(StringTable.Get(16354), true);
 										flag11 = false;
@@ -240,8 +220,7 @@ namespace RalvaRia
 					}
 					try
 					{
-						bool flag13 = flag5;
-						if (flag13)
+						if (wasVisible)
 						{
 							this.wr.Visibility = Visibility.Visible;
 						}
@@ -267,8 +246,7 @@ namespace RalvaRia
 				{
 					// The class-over handler is only called when the teaching window exists and
 					// has not been disposed.
-					bool flag = this.wr.teach_mainwindow != null && !this.wr.teach_mainwindow.IsDisposed;
-					if (flag)
+					if (this.wr.teach_mainwindow != null && !this.wr.teach_mainwindow.IsDisposed)
 					{
 						this.wr.teach_mainwindow.OnClick_m_ClessOverBtn(null, null);
 					}
@@ -307,8 +285,7 @@ namespace RalvaRia
 				{
 					this.window.m_localResourceUpdateWindow = new LocalResourceUpdateWindow();
 				}
-				bool flag = this.window.m_localResourceUpdateWindow.Visibility != Visibility.Visible;
-				if (flag)
+				if (this.window.m_localResourceUpdateWindow.Visibility != Visibility.Visible)
 				{
 					this.window.m_localResourceUpdateWindow.SetData(this.filelist, this.maxversion);
 					this.window.m_localResourceUpdateWindow.ShowDialog();
@@ -352,23 +329,20 @@ namespace RalvaRia
 					// The file path decides the start mode. A path with one marker opens the desk
 					// view; paths with either of two other markers open in the office add-in;
 					// every other path, including a null or empty one, starts a normal class.
-					bool flag = !string.IsNullOrEmpty(this.path) && this.path.LastIndexOf(StringTable.Get(13958)) != -1;
-					if (flag)
+					if (!string.IsNullOrEmpty(this.path) && this.path.LastIndexOf(StringTable.Get(13958)) != -1)
 					{
 						this.window.ShowDsekFromEvreDor(this.path, this.appandstr);
 					}
 					else
 					{
-						bool flag2 = !string.IsNullOrEmpty(this.path) && (this.path.LastIndexOf(StringTable.Get(75796)) != -1 || this.path.LastIndexOf(StringTable.Get(228566)) != -1);
-						if (flag2)
+						if (!string.IsNullOrEmpty(this.path) && (this.path.LastIndexOf(StringTable.Get(75796)) != -1 || this.path.LastIndexOf(StringTable.Get(228566)) != -1))
 						{
 							PreLessonAssistantHandler.SendMessageToOffice(StringTable.Get(75808), "");
 							// The new GUID is passed both to the started process and in the login
 							// message, so the add-in can match the message to the process it
 							// belongs to.
 							string text = Guid.NewGuid().ToString();
-							bool flag3 = this.window.StartExeToPPTStartLesson(this.path, text);
-							if (flag3)
+							if (this.window.StartExeToPPTStartLesson(this.path, text))
 							{
 								LoginModel loginModel = new LoginModel();
 								loginModel.guid = text;
@@ -418,13 +392,11 @@ namespace RalvaRia
 					else
 					{
 						InfoLog.write(StringTable.Get(30604), true);
-						bool flag2 = this.window.teach_mainwindow == null || this.window.teach_mainwindow.IsDisposed;
-						if (flag2)
+						if (this.window.teach_mainwindow == null || this.window.teach_mainwindow.IsDisposed)
 						{
-							bool m_bShowSelectClassWindow = SystemConfigInfo.m_bShowSelectClassWindow;
 							// Stops a second selection dialog from opening while one is already
 							// shown, because ShowDialog can re-enter this code.
-							if (m_bShowSelectClassWindow)
+							if (SystemConfigInfo.m_bShowSelectClassWindow)
 							{
 								return;
 							}
@@ -432,12 +404,10 @@ namespace RalvaRia
 							SystemConfigInfo.m_bShowSelectClassWindow = true;
 							selectClassWindow.ShowDialog();
 							SystemConfigInfo.m_bShowSelectClassWindow = false;
-							bool flag11 = !selectClassWindow.Sure;
-							if (flag11)
+							if (!selectClassWindow.Sure)
 							{
 								selectClassWindow.Close();
-								bool flag12 = StaticVariableEnum.jsUploadModel != null;
-								if (flag12)
+								if (StaticVariableEnum.jsUploadModel != null)
 								{
 									StaticVariableEnum.jsUploadModel.ClearALL();
 								}
@@ -499,8 +469,7 @@ namespace RalvaRia
 					{
 						StringTable.Get(263396)
 					}, StringSplitOptions.None)[1];
-					bool flag = StaticVariableEnum.jsUploadModel == null;
-					if (flag)
+					if (StaticVariableEnum.jsUploadModel == null)
 					{
 						StaticVariableEnum.jsUploadModel = new JsUploadModel();
 					}
@@ -509,8 +478,7 @@ namespace RalvaRia
 					StaticVariableEnum.jsUploadModel.Resourcename = EvreDorSchoolWindow.s_webmodel.model.Json.Resourcename;
 					StaticVariableEnum.jsUploadModel.BFromOpenOrEdit = true;
 					string text2 = Guid.NewGuid().ToString();
-					bool flag2 = this.window.StartExeToPPT(text, text2);
-					if (flag2)
+					if (this.window.StartExeToPPT(text, text2))
 					{
 						LoginModel loginModel = new LoginModel();
 						loginModel.guid = text2;
@@ -551,8 +519,7 @@ namespace RalvaRia
 					string text4 = SystemConfigInfo.s_MaterialPath + StringTable.Get(76048) + text3 + StringTable.Get(264300);
 					// The first two GUID characters name a subfolder, so new files are spread
 					// across up to 256 folders.
-					bool flag = !Directory.Exists(SystemConfigInfo.s_MaterialPath + StringTable.Get(76048) + text3);
-					if (flag)
+					if (!Directory.Exists(SystemConfigInfo.s_MaterialPath + StringTable.Get(76048) + text3))
 					{
 						Directory.CreateDirectory(SystemConfigInfo.s_MaterialPath + StringTable.Get(76048) + text3);
 					}
@@ -568,8 +535,7 @@ namespace RalvaRia
 						text2
 					});
 					string text6 = text4 + StringTable.Get(264300);
-					bool flag2 = !Directory.Exists(text4);
-					if (flag2)
+					if (!Directory.Exists(text4))
 					{
 						Directory.CreateDirectory(text4);
 					}
@@ -582,8 +548,7 @@ namespace RalvaRia
 						InfoLog.write(StringTable.Get(16854) + ex.Message, true);
 					}
 					string text7 = Guid.NewGuid().ToString();
-					bool flag3 = this.window.StartExeToPPT(text6, text7);
-					if (flag3)
+					if (this.window.StartExeToPPT(text6, text7))
 					{
 						LoginModel loginModel = new LoginModel();
 						loginModel.guid = text7;
