@@ -189,8 +189,7 @@ namespace RalvaRia
             this.Dispatcher.Invoke(DispatcherPriority.Normal, (ThreadStart)delegate ()
             {
                 teach_mainwindow.flag = false;
-                bool flag = this.CommonUserControl;
-                if (flag)
+                if (this.CommonUserControl)
                 {
                     Win32APIS.SetParent(this.clswindow.slideHandle, IntPtr.Zero);
                 }
@@ -261,8 +260,7 @@ namespace RalvaRia
             this.Dispatcher.Invoke(DispatcherPriority.Normal, (ThreadStart)delegate ()
             {
                 teach_mainwindow.flag = false;
-                bool flag = this.CommonUserControl;
-                if (flag)
+                if (this.CommonUserControl)
                 {
                     Win32APIS.SetParent(this.clswindow.slideHandle, IntPtr.Zero);
                 }
@@ -786,8 +784,7 @@ namespace RalvaRia
             // this window.
             this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (ThreadStart)delegate ()
             {                
-                bool flag = CommonUserControl;
-                if (flag)
+                if (CommonUserControl)
                 {
                     Win32APIS.SetParent(clswindow.slideHandle, IntPtr.Zero);
                 }
