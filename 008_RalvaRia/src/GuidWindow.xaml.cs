@@ -26,8 +26,7 @@ namespace RalvaRia
             {
                 // For the teaching product, the class API is started only when the class state is
                 // ClassEND, and the window is not shown. Other product values do nothing.
-                bool flag = RalvaRia.ObvoTor.StaticVariableEnum.ctClassType == RalvaRia.Enumeration.ClassType.ClassEND;
-                if (flag)
+                if (RalvaRia.ObvoTor.StaticVariableEnum.ctClassType == RalvaRia.Enumeration.ClassType.ClassEND)
                 {
                     this.dsw.BeginSchoolAPI("", "");
                 }
