@@ -177,8 +177,7 @@ namespace CalteLio.Tools.CommonTools
             try
             {
                 // With one slide or none, Previous is never called.
-                bool flag = this.m_presentation.Slides.Count <= 1;
-                if (!flag)
+                if (this.m_presentation.Slides.Count > 1)
                 {
                     this.m_presentation.SlideShowWindow.View.Previous();
                 }
@@ -222,8 +221,7 @@ namespace CalteLio.Tools.CommonTools
             {
                 try
                 {
-                    bool flag2 = !System.IO.Directory.Exists(SystemConfigInfo.s_showwindowdownpath + "/" + SystemConfigInfo.s_pptpicdownkey);
-                    if (flag2)
+                    if (!System.IO.Directory.Exists(SystemConfigInfo.s_showwindowdownpath + "/" + SystemConfigInfo.s_pptpicdownkey))
                     {
                         System.IO.Directory.CreateDirectory(SystemConfigInfo.s_showwindowdownpath + "/" + SystemConfigInfo.s_pptpicdownkey);
                     }
