@@ -220,7 +220,7 @@ namespace RalvaRia
         /// </summary>
         public void ChangeUser(bool needshowloginwin)
         {
-            ao switchLogin = new ao { wr = this, needshowloginwin = needshowloginwin };
+            SwitchLoginClosure switchLogin = new SwitchLoginClosure { owner = this, needshowloginwin = needshowloginwin };
             this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(switchLogin.SwitchLogin));
         }
 

@@ -22,9 +22,9 @@ namespace RalvaRia
 {
 	public partial class EvreDorSchoolWindow : Window, IUdpParamAnalysis, IComponentConnector
 	{
-		private sealed partial class ao
+		private sealed partial class SwitchLoginClosure
 		{
-			public EvreDorSchoolWindow wr;
+			public EvreDorSchoolWindow owner;
 
 			public bool needshowloginwin;
 
@@ -36,13 +36,13 @@ namespace RalvaRia
 				// restored.
 				try
 				{
-					this.wr.strLoginType = StringTable.Get(265980);
+					this.owner.strLoginType = StringTable.Get(265980);
 					// Polling is stopped before any window closes, so no poll runs during a
 					// half-finished logout; it is restarted near the end only when the session is
 					// online.
-					if (this.wr.m_pollingTimer != null)
+					if (this.owner.m_pollingTimer != null)
 					{
-						this.wr.m_pollingTimer.Stop();
+						this.owner.m_pollingTimer.Stop();
 					}
 					try
 					{
@@ -100,7 +100,7 @@ namespace RalvaRia
 					{
 						// Invoke is synchronous, so the class is fully ended on the window's
 						// dispatcher before the upload model is cleared.
-						this.wr.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(this.CloseCurrentClass));
+						this.owner.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(this.CloseCurrentClass));
 					}
 					if (StaticVariableEnum.jsUploadModel != null)
 					{
@@ -112,17 +112,17 @@ namespace RalvaRia
 					if (this.needshowloginwin)
 					{
 						UserInfo.s_cookie_message = "";
-						Panel.SetZIndex(this.wr.load_broswer, 0);
-						Panel.SetZIndex(this.wr.root_broswer, -1);
+						Panel.SetZIndex(this.owner.load_broswer, 0);
+						Panel.SetZIndex(this.owner.root_broswer, -1);
 					}
 					// Remembers whether the window was visible before hiding it, so it is only
 					// shown again if it had been shown.
-					bool wasVisible = this.wr.Visibility == Visibility.Visible;
-					this.wr.Visibility = Visibility.Hidden;
+					bool wasVisible = this.owner.Visibility == Visibility.Visible;
+					this.owner.Visibility = Visibility.Hidden;
 					// Preparation in the office add-in is ended before any login dialog, so it
 					// does not keep running under the old user.
 					PreLessonAssistantHandler.ExitPreTeach();
-					if (this.wr.bMuliLogin)
+					if (this.owner.bMuliLogin)
 					{
 						StaticFunctionHelper.MyMessageBox(StringTable.Get(266096), null);
 					}
@@ -130,7 +130,7 @@ namespace RalvaRia
 					{
 						if (this.needshowloginwin)
 						{
-							this.wr.CalleFenLogin();
+							this.owner.CalleFenLogin();
 						}
 						else
 						{
@@ -165,7 +165,7 @@ namespace RalvaRia
 									{
 										flag9 = false;
 										StaticFunctionHelper.WriteIsSafeClose(StringTable.Get(10260));
-										this.wr.m_welcome.Close();
+										this.owner.m_welcome.Close();
 										Environment.Exit(0);
 									}
 									if (SystemConfigInfo.s_IsOffline)
@@ -192,7 +192,7 @@ namespace RalvaRia
 									{
 										flag11 = false;
 										StaticFunctionHelper.WriteIsSafeClose(StringTable.Get(10260));
-										this.wr.m_welcome.Close();
+										this.owner.m_welcome.Close();
 										Environment.Exit(0);
 									}
 									if (SystemConfigInfo.s_IsOffline)
@@ -214,24 +214,24 @@ namespace RalvaRia
 						}
 					}
 					// Polling restarts only for an online session; it stays stopped while offline.
-					if (!SystemConfigInfo.s_IsOffline && this.wr.m_pollingTimer != null)
+					if (!SystemConfigInfo.s_IsOffline && this.owner.m_pollingTimer != null)
 					{
-						this.wr.m_pollingTimer.Start();
+						this.owner.m_pollingTimer.Start();
 					}
 					try
 					{
 						if (wasVisible)
 						{
-							this.wr.Visibility = Visibility.Visible;
+							this.owner.Visibility = Visibility.Visible;
 						}
 						// The school data is reloaded for whichever user is now logged in. Any
 						// error here is ignored, so bMuliLogin is still reset.
-						this.wr.BeginSchoolAPI("", "");
+						this.owner.BeginSchoolAPI("", "");
 					}
 					catch (Exception)
 					{
 					}
-					this.wr.bMuliLogin = false;
+					this.owner.bMuliLogin = false;
 				}
 				catch (Exception ex2)
 				{
@@ -246,9 +246,9 @@ namespace RalvaRia
 				{
 					// The class-over handler is only called when the teaching window exists and
 					// has not been disposed.
-					if (this.wr.teach_mainwindow != null && !this.wr.teach_mainwindow.IsDisposed)
+					if (this.owner.teach_mainwindow != null && !this.owner.teach_mainwindow.IsDisposed)
 					{
-						this.wr.teach_mainwindow.OnClick_m_ClessOverBtn(null, null);
+						this.owner.teach_mainwindow.OnClick_m_ClessOverBtn(null, null);
 					}
 				}
 				catch (Exception ex)
@@ -456,7 +456,7 @@ namespace RalvaRia
 			public string appandstr;
 		}
 
-		private sealed partial class aw
+		private sealed partial class WebResourceClosure
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal void OpenResource()
