@@ -341,11 +341,11 @@ namespace RalvaRia
 							// The new GUID is passed both to the started process and in the login
 							// message, so the add-in can match the message to the process it
 							// belongs to.
-							string text = Guid.NewGuid().ToString();
-							if (this.window.StartExeToPPTStartLesson(this.path, text))
+							string taskGuid = Guid.NewGuid().ToString();
+							if (this.window.StartExeToPPTStartLesson(this.path, taskGuid))
 							{
 								LoginModel loginModel = new LoginModel();
-								loginModel.guid = text;
+								loginModel.guid = taskGuid;
 								loginModel.login_data = UserInfo.s_login_json;
 								loginModel.msg_type = StringTable.Get(17374);
 								loginModel.isShowSwf = SystemConfigInfo.s_bCanUseGongJuDongHua;
@@ -465,7 +465,7 @@ namespace RalvaRia
 				{
 					// Text must contain the separator. Without it, index [1] throws, the error is
 					// logged, and the shared model and lock are still released in finally.
-					string text = this.text.Split(new string[]
+					string filePath = this.text.Split(new string[]
 					{
 						StringTable.Get(263396)
 					}, StringSplitOptions.None)[1];
@@ -477,11 +477,11 @@ namespace RalvaRia
 					StaticVariableEnum.jsUploadModel.Resourceid = EvreDorSchoolWindow.s_webmodel.model.Json.Resourceid;
 					StaticVariableEnum.jsUploadModel.Resourcename = EvreDorSchoolWindow.s_webmodel.model.Json.Resourcename;
 					StaticVariableEnum.jsUploadModel.BFromOpenOrEdit = true;
-					string text2 = Guid.NewGuid().ToString();
-					if (this.window.StartExeToPPT(text, text2))
+					string taskGuid = Guid.NewGuid().ToString();
+					if (this.window.StartExeToPPT(filePath, taskGuid))
 					{
 						LoginModel loginModel = new LoginModel();
-						loginModel.guid = text2;
+						loginModel.guid = taskGuid;
 						loginModel.login_data = UserInfo.s_login_json;
 						loginModel.msg_type = StringTable.Get(17374);
 						loginModel.isShowSwf = SystemConfigInfo.s_bCanUseGongJuDongHua;
@@ -578,11 +578,11 @@ namespace RalvaRia
 			{
 				try
 				{
-					string text = this.text.Split(new string[]
+					string filePath = this.text.Split(new string[]
 					{
 						StringTable.Get(263396)
 					}, StringSplitOptions.None)[1];
-					EvreDorSchoolWindow.s_webmodel.model.Json.Localfilepath = text;
+					EvreDorSchoolWindow.s_webmodel.model.Json.Localfilepath = filePath;
 					// The marker appended to Resourceid is the same one StartLesson checks for to
 					// choose the desk view.
 					EvreDorSchoolWindow.s_webmodel.model.Json.Resourceid += StringTable.Get(13958);
