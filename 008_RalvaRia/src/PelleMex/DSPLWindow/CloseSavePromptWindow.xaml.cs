@@ -70,10 +70,10 @@ namespace RalvaRia.PelleMex.DSPLWindow
 			{
 				// Only a button whose Tag matches this resource swaps the close icon; a null Tag
 				// or a non-Button sender throws and lands in the catch.
-				if ((sender as Button).Tag.Equals((object)StringResources.Get(18576)))
+				if ((sender as Button).Tag.Equals(StringResources.Get(18576)))
 				{
 					// Restores the resting icon when the pointer leaves.
-					app_cls10.Source = (ImageSource)new BitmapImage(new Uri(StringResources.Get(96280)));
+					app_cls10.Source = new BitmapImage(new Uri(StringResources.Get(96280)));
 				}
 			}
 			catch (Exception ex)
@@ -87,9 +87,9 @@ namespace RalvaRia.PelleMex.DSPLWindow
 		{
 			try
 			{
-				if ((sender as Button).Tag.Equals((object)StringResources.Get(18576)))
+				if ((sender as Button).Tag.Equals(StringResources.Get(18576)))
 				{
-					app_cls10.Source = (ImageSource)new BitmapImage(new Uri(StringResources.Get(96440)));
+					app_cls10.Source = new BitmapImage(new Uri(StringResources.Get(96440)));
 				}
 			}
 			catch (Exception ex)
@@ -103,11 +103,11 @@ namespace RalvaRia.PelleMex.DSPLWindow
 		{
 			try
 			{
-				if ((sender as Button).Tag.Equals((object)StringResources.Get(18576)))
+				if ((sender as Button).Tag.Equals(StringResources.Get(18576)))
 				{
 					// Pressed-state icon; wired through both the button's preview event and the
 					// image's own handler, so it can run twice per press.
-					app_cls10.Source = (ImageSource)new BitmapImage(new Uri(StringResources.Get(96596)));
+					app_cls10.Source = new BitmapImage(new Uri(StringResources.Get(96596)));
 				}
 			}
 			catch (Exception ex)

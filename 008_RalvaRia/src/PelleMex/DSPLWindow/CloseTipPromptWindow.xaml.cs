@@ -87,9 +87,9 @@ namespace RalvaRia.PelleMex.DSPLWindow
 			{
 				// Only a button tagged with this resource changes the close icon; a missing Tag or
 				// a non-Button sender throws and is logged instead.
-				if ((sender as Button).Tag.Equals((object)StringResources.Get(18576)))
+				if ((sender as Button).Tag.Equals(StringResources.Get(18576)))
 				{
-					app_cls10.Source = (ImageSource)new BitmapImage(new Uri(StringResources.Get(96280)));
+					app_cls10.Source = new BitmapImage(new Uri(StringResources.Get(96280)));
 				}
 			}
 			catch (Exception ex)
@@ -103,10 +103,10 @@ namespace RalvaRia.PelleMex.DSPLWindow
 		{
 			try
 			{
-				if ((sender as Button).Tag.Equals((object)StringResources.Get(18576)))
+				if ((sender as Button).Tag.Equals(StringResources.Get(18576)))
 				{
 					// Hover-state icon for the close button.
-					app_cls10.Source = (ImageSource)new BitmapImage(new Uri(StringResources.Get(96440)));
+					app_cls10.Source = new BitmapImage(new Uri(StringResources.Get(96440)));
 				}
 			}
 			catch (Exception ex)
@@ -120,11 +120,11 @@ namespace RalvaRia.PelleMex.DSPLWindow
 		{
 			try
 			{
-				if ((sender as Button).Tag.Equals((object)StringResources.Get(18576)))
+				if ((sender as Button).Tag.Equals(StringResources.Get(18576)))
 				{
 					// Pressed-state icon; the image and the button both route here, so one press
 					// can set it twice.
-					app_cls10.Source = (ImageSource)new BitmapImage(new Uri(StringResources.Get(96596)));
+					app_cls10.Source = new BitmapImage(new Uri(StringResources.Get(96596)));
 				}
 			}
 			catch (Exception ex)
