@@ -154,7 +154,7 @@ namespace RalvaRia.Login
 
                     // The path must be an absolute URI; a relative or empty path throws and is
                     // only logged.
-                    img.ImageSource = (ImageSource)new BitmapImage(new System.Uri(photoPath, System.UriKind.Absolute));
+                    img.ImageSource = new BitmapImage(new System.Uri(photoPath, System.UriKind.Absolute));
                 }
                 catch (Exception ex)
                 {
