@@ -1042,7 +1042,7 @@ namespace RalvaRia
                             // further down runs instead of the show branch.
                             if (this.IsVisible == true)
                             {
-                                LessWin32APIS.SetWindowLong(this.HWnd, -20, (LessWin32APIS.GetWindowLong(this.HWnd, -20) | LessWin32APIS.WS_EX_TOOLWINDOW));
+                                LessWin32APIS.SetWindowLong(this.HWnd, LessWin32APIS.GWL_EXSTYLE, (LessWin32APIS.GetWindowLong(this.HWnd, LessWin32APIS.GWL_EXSTYLE) | LessWin32APIS.WS_EX_TOOLWINDOW));
                                 LessWin32APIS.ShowWindowAsync((int)(this.HWnd), 3);
                                 // s_preparetype_enum is set by SetPPTVisibleState. For
                                 // PPT_AND_TEACH this window is shown and activated itself.
@@ -1130,7 +1130,7 @@ namespace RalvaRia
                                 // only runs on the paths that do not return early.
                                 foreach (DSControl.Image img in tab.item_ImageSet.Values)
                                 {
-                                    LessWin32APIS.SetWindowLong((IntPtr)img.HWND, -20, (LessWin32APIS.GetWindowLong((IntPtr)img.HWND, -20) | LessWin32APIS.WS_EX_TOOLWINDOW));
+                                    LessWin32APIS.SetWindowLong((IntPtr)img.HWND, LessWin32APIS.GWL_EXSTYLE, (LessWin32APIS.GetWindowLong((IntPtr)img.HWND, LessWin32APIS.GWL_EXSTYLE) | LessWin32APIS.WS_EX_TOOLWINDOW));
                                     LessWin32APIS.ShowWindowAsync(img.HWND, 3);
                                 }
                                 return;
@@ -1145,7 +1145,7 @@ namespace RalvaRia
                             // SetWindowPos and WPF Hide. Other apps only use ShowWindowAsync.
                             if (StaticVariable.isLocalApp)
                             {
-                                LessWin32APIS.SetWindowLong((IntPtr)teach_mainwindow.windHandle, -20, (LessWin32APIS.GetWindowLong((IntPtr)teach_mainwindow.windHandle, -20) | LessWin32APIS.WS_EX_TOOLWINDOW));
+                                LessWin32APIS.SetWindowLong((IntPtr)teach_mainwindow.windHandle, LessWin32APIS.GWL_EXSTYLE, (LessWin32APIS.GetWindowLong((IntPtr)teach_mainwindow.windHandle, LessWin32APIS.GWL_EXSTYLE) | LessWin32APIS.WS_EX_TOOLWINDOW));
                                 LessWin32APIS.SetWindowPos((IntPtr)teach_mainwindow.windHandle, (IntPtr)0, 0, 0, 0, 0, (int)(SetWindowPosFlags.SWP_HIDEWINDOW | SetWindowPosFlags.SWP_NOMOVE | SetWindowPosFlags.SWP_NOSIZE | SetWindowPosFlags.SWP_NOACTIVATE));
                                 teach_mainwindow.Hide();
                             }
