@@ -135,26 +135,26 @@ namespace RalvaRia
         /// </summary>
         public IntPtr Handle
         {
-            get { return xm; }
-            internal set { xm = value; }
+            get { return m_handle; }
+            internal set { m_handle = value; }
         }
         /// <summary>
         /// 打开备课加载PPT路径
         /// </summary>
         public string StartLoadPPT
         {
-            get { return xn; }
-            internal set { xn = value; }
+            get { return m_startLoadPPT; }
+            internal set { m_startLoadPPT = value; }
         }
         public DSIdealSchoolWindow OwnerWindow
         {
-            get { return xo; }
-            internal set { xo = value; }
+            get { return m_ownerWindow; }
+            internal set { m_ownerWindow = value; }
         }
         public int resource_id_int
         {
-            get { return xp; }
-            private set { xp = value; }
+            get { return m_resourceId; }
+            private set { m_resourceId = value; }
         }
 
         /// <summary>

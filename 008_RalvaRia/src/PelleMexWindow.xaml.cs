@@ -169,10 +169,10 @@ uint lParam); // second message parameter
         }
         #region  窗口
 
-        private IntPtr xm;
-        private string xn;
-        private EvreDorSchoolWindow xo;
-        private int xp;
+        private IntPtr m_handle;
+        private string m_startLoadPPT;
+        private EvreDorSchoolWindow m_ownerWindow;
+        private int m_resourceId;
         public static IntPtr wd_handle;
         public static IntPtr set_handle;
 
