@@ -37,7 +37,7 @@ namespace RalvaRia
         {
             public string text;
 
-            public EvreDorSchoolWindow xf;
+            public EvreDorSchoolWindow owner;
 
             /// <summary>
             /// Uploads one request. It takes the path from text, tags the resource id and passes
@@ -60,7 +60,7 @@ namespace RalvaRia
                     //获取json数据
                     string base64 = RalvaRia.ObteRix.StaticFunctionHelper.strTobase64(RalvaRia.ObteRix.StaticFunctionHelper.ObjectToJson(s_webmodel.model.Json));
                     //开始学校api上传
-                    xf.BeginSchoolAPI(localFilePath, base64);
+                    owner.BeginSchoolAPI(localFilePath, base64);
                 }
                 catch (Exception ex)
                 {
@@ -97,7 +97,7 @@ namespace RalvaRia
                     //获取json数据
                     string base64 = RalvaRia.ObteRix.StaticFunctionHelper.strTobase64(RalvaRia.ObteRix.StaticFunctionHelper.ObjectToJson(s_webmodel.model.Json));
                     //开始学校api上传
-                    xf.BeginSchoolAPI(localFilePath, base64);
+                    owner.BeginSchoolAPI(localFilePath, base64);
                 }
                 catch (Exception ex)
                 {
