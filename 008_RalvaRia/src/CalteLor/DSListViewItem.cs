@@ -17,12 +17,12 @@ namespace RalvaRia.CalteLor
 			set { c_states = value; }
 		}
 
-		private DSPicItem cln;
+		private DSPicItem m_contentItem;
 
 		public DSPicItem ContentItem
 		{
-			get { return cln; }
-			internal set { cln = value; }
+			get { return m_contentItem; }
+			internal set { m_contentItem = value; }
 		}
 
 

@@ -28,12 +28,12 @@ namespace RalvaRia.CalteLor
 		/// <summary>
 		/// The list item this card sits in; the list control sets it when building a page.
 		/// </summary>
-		private ListViewItem clo;
+		private ListViewItem m_parentItem;
 
 		public ListViewItem ParentItem
 		{
-			get { return clo; }
-			internal set { clo = value; }
+			get { return m_parentItem; }
+			internal set { m_parentItem = value; }
 		}
 
 

@@ -28,7 +28,7 @@ namespace RalvaRia.CalteLor
         public string resource_name;
         public string strLinkURL;
         public string strResID;
-        private IntPtr clz;
+        private IntPtr m_handle;
         private bool bFinsh = false;
         /// <summary>
         /// Standard dispose pattern. It suppresses finalization, since all cleanup happens on the
@@ -63,11 +63,11 @@ namespace RalvaRia.CalteLor
         {
             get
             {
-                return clz;
+                return m_handle;
             }
             internal set
             {
-                clz = value;
+                m_handle = value;
             }
         }
 
