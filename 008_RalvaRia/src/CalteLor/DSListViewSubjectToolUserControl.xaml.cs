@@ -64,12 +64,12 @@ namespace RalvaRia.CalteLor
 			}
 		}
 
-		PelleMexWindow clp;
+		PelleMexWindow m_showParent;
 
 		public PelleMexWindow ShowParent
 		{
-			get { return clp; }
-			internal set { clp = value; }
+			get { return m_showParent; }
+			internal set { m_showParent = value; }
 		}
 
 
