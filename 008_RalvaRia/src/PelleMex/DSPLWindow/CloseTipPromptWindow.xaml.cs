@@ -16,7 +16,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
 		/// Backing field for C_type; it is set only inside this assembly, by the click handlers
 		/// below.
 		/// </summary>
-		private CloseType bwf;
+		private CloseType m_closeType;
 
 		public double _width;
 
@@ -31,12 +31,12 @@ namespace RalvaRia.PelleMex.DSPLWindow
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return bwf;
+				return m_closeType;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal set
 			{
-				bwf = value;
+				m_closeType = value;
 			}
 		}
 

@@ -20,7 +20,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
         public double s_workarealef;
         public double _width = 1200;
         public double _height = 720;
-        private IntPtr bwg = IntPtr.Zero;//窗口句柄
+        private IntPtr m_handle = IntPtr.Zero;//窗口句柄
         private CalteLor.DSCEFControl lession_broswer = null;
         public string strURL = "";
         private Rect rcnormal;
@@ -36,8 +36,8 @@ namespace RalvaRia.PelleMex.DSPLWindow
         /// </summary>
         public IntPtr Handle
         {
-            get { return bwg; }
-            internal set { bwg = value; }
+            get { return m_handle; }
+            internal set { m_handle = value; }
         }
 
         public HandBookWindow()

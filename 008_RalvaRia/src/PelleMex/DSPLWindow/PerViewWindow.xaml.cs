@@ -47,7 +47,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
         private Object obj = new Object();
         private bool bProce;
         public Window OwnerWindow;
-        private string bwh;
+        private string m_imgPath;
         public delegate void DDownFinsh(LorreLix.MutThreadDownLoadFile.DownMsg msg);
         public PerViewWindow()
         {
@@ -319,8 +319,8 @@ namespace RalvaRia.PelleMex.DSPLWindow
         /// </summary>
         public string strImgPath
         {
-            get { return bwh; }
-            internal set { bwh = value; }
+            get { return m_imgPath; }
+            internal set { m_imgPath = value; }
         }
 
         private void NotifyProce(LorreLix.MutThreadDownLoadFile.DownMsg msg)

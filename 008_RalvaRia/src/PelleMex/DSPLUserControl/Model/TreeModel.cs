@@ -32,7 +32,7 @@ namespace RalvaRia.PelleMex.DSPLUserControl.Model
         private bool _isExpanded;
         private IList<TreeModel> _children;
         private TreeModel _parent;
-        private DsTreeNodeBK cbx;
+        private DsTreeNodeBK m_tagObject;
         public string Id
         {
             get
@@ -133,8 +133,8 @@ namespace RalvaRia.PelleMex.DSPLUserControl.Model
 
         public DsTreeNodeBK TagObject
         {
-            get { return cbx; }
-            internal set { cbx = value; }
+            get { return m_tagObject; }
+            internal set { m_tagObject = value; }
         }
 
         #endregion
