@@ -158,9 +158,9 @@ namespace RalvaRia.CalteLor.Hander
                         bPPTOpen = false;
                         return;
                     }
-                    string flag = FileName.Substring(0, 2);//文件的区分确定
+                    string subFolder = FileName.Substring(0, 2);//文件的区分确定
 
-                    string strDownPath = SystemConfigInfo.s_MaterialPath + @"\" + flag;//下载路径
+                    string strDownPath = SystemConfigInfo.s_MaterialPath + @"\" + subFolder;//下载路径
                     //创建文件名
                     string downLoadPath = strDownPath + @"\" + FileName;//真实的文件路径
                     try
@@ -228,11 +228,11 @@ namespace RalvaRia.CalteLor.Hander
                     string downUrl = "";
                     if (SystemConfigInfo.s_isCloud)
                     {
-                        downUrl = SystemConfigInfo.s_oss_down_url + "/" + SystemConfigInfo.s_resource_path + "/" + flag + "/" + FileName;
+                        downUrl = SystemConfigInfo.s_oss_down_url + "/" + SystemConfigInfo.s_resource_path + "/" + subFolder + "/" + FileName;
                     }
                     else
                     {
-                        downUrl = SystemConfigInfo.s_server + "/" + SystemConfigInfo.s_resource_path + "/" + flag + "/" + FileName;
+                        downUrl = SystemConfigInfo.s_server + "/" + SystemConfigInfo.s_resource_path + "/" + subFolder + "/" + FileName;
                     }
 
                     InfoLog.write("SourceUpLoadError部分downUrl信息：" + downUrl, true);
@@ -736,8 +736,8 @@ namespace RalvaRia.CalteLor.Hander
             }
             else
             {
-                string flag = filiGUID.Substring(0, 2);
-                string filePath = SystemConfigInfo.s_MaterialPath + @"\" + flag + @"\" + filiGUID;
+                string subFolder = filiGUID.Substring(0, 2);
+                string filePath = SystemConfigInfo.s_MaterialPath + @"\" + subFolder + @"\" + filiGUID;
                 string tagPath = filePath + ".3d";
                 if (File.Exists(filePath) && File.Exists(tagPath))
                 {
