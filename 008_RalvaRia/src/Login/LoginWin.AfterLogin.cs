@@ -160,7 +160,7 @@ namespace RalvaRia.Login
         public void UserImage(bool isQRlogin = false)
         {
 
-            bool flag = false;
+            bool hasPhoto = false;
             try
             {
                 if (!Directory.Exists(ObvoTor.SystemConfigInfo.s_PhotoSavePath))
@@ -179,25 +179,25 @@ namespace RalvaRia.Login
 
                 if (File.Exists(ObvoTor.SystemConfigInfo.s_PhotoSavePath + "\\" + ObvoTor.UserInfo.s_person_id + ".png"))//照片存在
                 {
-                    flag = true;
+                    hasPhoto = true;
                 }
 
                 else
                 {
                     if (DownloadPic(ObvoTor.SystemConfigInfo.s_PhotoSavePath + "\\" + ObvoTor.UserInfo.s_person_id + ".png", imgurl) == 0)
                     {
-                        flag = true;
+                        hasPhoto = true;
                     }
                     else
                     {
-                        flag = false;
+                        hasPhoto = false;
                         UseDefaultPhoto();
 
                     }
                 }
 
                
-                if (flag)
+                if (hasPhoto)
                 {
                     ObvoTor.UserInfo.s_teacher_photo = ObvoTor.SystemConfigInfo.s_PhotoSavePath + "\\" + ObvoTor.UserInfo.s_person_id + ".png";
                     SaveConfig(ObvoTor.UserInfo.s_person_id + ".png", ObvoTor.UserInfo.s_person_name, isQRlogin);
