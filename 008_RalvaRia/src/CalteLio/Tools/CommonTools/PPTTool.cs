@@ -207,11 +207,10 @@ namespace CalteLio.Tools.CommonTools
         public bool CutPictureFromPPT(int startindex, int endindex)
         {
             bool result = false;
+            bool result2;
             // m_slidercount must already hold the slide total. If it is left at 0, every range
             // with endindex of 1 or more is rejected.
-            bool flag = endindex > this.m_slidercount;
-            bool result2;
-            if (flag)
+            if (endindex > this.m_slidercount)
             {
                 result = false;
                 this.m_errormsg = "超出总页数";
