@@ -213,10 +213,10 @@ namespace RalvaRia.PelleMex.DSPLWindow
                 // the label nor the zoom changes.
                 double s = Convert.ToDouble(value);
                 string strProc = "";
-                double flag;
+                double zoomLevel;
                 if (s < 1)
                 {
-                    flag = s - 2;
+                    zoomLevel = s - 2;
                     if (s == 0)
                     {
                         strProc = "50%";
@@ -225,7 +225,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                 }
                 else
                 {
-                    flag = (s - 1);
+                    zoomLevel = (s - 1);
                     if (s == 1)
                     {
                         strProc = "100%";                                         
@@ -257,7 +257,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                 }
                 // cef_lesson exists only after Window_Loaded, so zooming earlier throws and is
                 // only logged.
-                cef_lesson.Zoom(flag);
+                cef_lesson.Zoom(zoomLevel);
             }
             catch (Exception ex)
             {
