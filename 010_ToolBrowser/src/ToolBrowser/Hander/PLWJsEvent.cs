@@ -106,8 +106,8 @@ namespace ToolBrowser.Hander
 					{
 						bPPTOpen = true;
 						InfoLog.write("DownInfo 下载文件资源：" + type + "  " + Base64Info + "  " + Base64ResTitel, useLog: true);
-						string text = StaticFunctionHelper.Base64ToStr(Base64Info);
-						string text2 = StaticFunctionHelper.Base64ToStr(Base64ResTitel);
+						string fileName = StaticFunctionHelper.Base64ToStr(Base64Info);
+						string title = StaticFunctionHelper.Base64ToStr(Base64ResTitel);
 						if (type.Equals("imgset") || type.Equals("ppt"))
 						{
 							JObject jObject = new JObject();
@@ -116,8 +116,8 @@ namespace ToolBrowser.Hander
 							jObject.Add("appendparam", "");
 							JArray jArray = new JArray();
 							JObject jObject2 = new JObject();
-							jObject2.Add("path", text);
-							jObject2.Add("title", text2);
+							jObject2.Add("path", fileName);
+							jObject2.Add("title", title);
 							jObject2.Add("folderpath", "");
 							jObject2.Add("appendparam", "");
 							jArray.Add(jObject2);
@@ -128,7 +128,7 @@ namespace ToolBrowser.Hander
 						}
 						else
 						{
-							DownFile(text, text2, type);
+							DownFile(fileName, title, type);
 						}
 					}
 				}
@@ -152,12 +152,12 @@ namespace ToolBrowser.Hander
 						bPPTOpen = false;
 						return;
 					}
-					string str = FileName.Substring(0, 2);
-					string path = SystemConfigInfo.s_MaterialPath + "\\" + str;
-					string text = path + "\\" + FileName;
+					string subFolder = FileName.Substring(0, 2);
+					string path = SystemConfigInfo.s_MaterialPath + "\\" + subFolder;
+					string filePath = path + "\\" + FileName;
 					try
 					{
-						if (!IsUnderFolder(SystemConfigInfo.s_MaterialPath + "\\", text))
+						if (!IsUnderFolder(SystemConfigInfo.s_MaterialPath + "\\", filePath))
 						{
 							InfoLog.write("DowonFileError invalid file name:" + FileName, useLog: true);
 							bPPTOpen = false;
@@ -167,20 +167,20 @@ namespace ToolBrowser.Hander
 						{
 							Directory.CreateDirectory(path);
 						}
-						if (File.Exists(text) && (text.LastIndexOf(".ppt") != -1 || text.LastIndexOf(".psd") != -1 || text.LastIndexOf(".3ds") != -1) && !File.Exists(text + ".dst"))
+						if (File.Exists(filePath) && (filePath.LastIndexOf(".ppt") != -1 || filePath.LastIndexOf(".psd") != -1 || filePath.LastIndexOf(".3ds") != -1) && !File.Exists(filePath + ".dst"))
 						{
 							try
 							{
-								File.Delete(text);
+								File.Delete(filePath);
 							}
 							catch (Exception ex)
 							{
-								InfoLog.write("Down File readOldfileError" + ex.Message + "FilePath:" + text, useLog: true);
+								InfoLog.write("Down File readOldfileError" + ex.Message + "FilePath:" + filePath, useLog: true);
 								bPPTOpen = false;
 							}
 						}
                         
-						if (File.Exists(text) && !File.Exists(text + ".dst") && (!text.Contains(".ppt") || text.LastIndexOf(".3ds") != -1))
+						if (File.Exists(filePath) && !File.Exists(filePath + ".dst") && (!filePath.Contains(".ppt") || filePath.LastIndexOf(".3ds") != -1))
 						{
 							lock (obj)
 							{
@@ -188,7 +188,7 @@ namespace ToolBrowser.Hander
 							}
 							LorreLix.MutThreadDownLoadFile.DownMsg downMsg = new LorreLix.MutThreadDownLoadFile.DownMsg();
 							downMsg.size = 100L;
-							downMsg.tag = text;
+							downMsg.tag = filePath;
 							downMsg.strfilename = strResTitel;
 							downMsg.strResType = restype;
 							downMsg.AppendParam = appendparam;
@@ -206,7 +206,7 @@ namespace ToolBrowser.Hander
 					string guid = Guid.NewGuid().ToString();
 					DateTime st = DateTime.Now;
 					string strServerPath = "";
-					strServerPath = ((!SystemConfigInfo.s_isCloud) ? (SystemConfigInfo.s_server + SystemConfigInfo.s_mzresource_path + SystemConfigInfo.s_resource_path + "/" + str + "/" + FileName) : (SystemConfigInfo.s_oss_down_url + "/" + SystemConfigInfo.s_resource_path + "/" + str + "/" + FileName));
+					strServerPath = ((!SystemConfigInfo.s_isCloud) ? (SystemConfigInfo.s_server + SystemConfigInfo.s_mzresource_path + SystemConfigInfo.s_resource_path + "/" + subFolder + "/" + FileName) : (SystemConfigInfo.s_oss_down_url + "/" + SystemConfigInfo.s_resource_path + "/" + subFolder + "/" + FileName));
 					InfoLog.write("Down File 下载  " + strServerPath, useLog: true);
 					LorreLix.MutThreadDownLoadFile.DownloadProgressListener downloadProgressListener = new LorreLix.MutThreadDownLoadFile.DownloadProgressListener();
 					downloadProgressListener.doSendMsg = NotifyProce;
@@ -215,10 +215,10 @@ namespace ToolBrowser.Hander
 						strdownProce = "-1";
 					}
 					bProce = false;
-					string text2 = DSDownLoad.StartDown(strServerPath, text, 4, "", guid, st, downloadProgressListener, strResTitel, restype, appendparam);
-					if (!string.IsNullOrEmpty(text2))
+					string error = DSDownLoad.StartDown(strServerPath, filePath, 4, "", guid, st, downloadProgressListener, strResTitel, restype, appendparam);
+					if (!string.IsNullOrEmpty(error))
 					{
-						StaticFunctionHelper.MyMessageBox(text2, plw);
+						StaticFunctionHelper.MyMessageBox(error, plw);
 						strdownProce = "-2";
 						bPPTOpen = false;
 					}
@@ -280,19 +280,19 @@ namespace ToolBrowser.Hander
 			try
 			{
 				string base64Info = Base64Info;
-				string text = StaticFunctionHelper.Base64ToStr(Base64ResTitel);
-				string text2 = StaticFunctionHelper.Base64ToStr(resID);
-				InfoLog.write("FunView 资源浏览：" + type + "  标题 " + text + "  " + text2, useLog: true);
+				string title = StaticFunctionHelper.Base64ToStr(Base64ResTitel);
+				string decodedResID = StaticFunctionHelper.Base64ToStr(resID);
+				InfoLog.write("FunView 资源浏览：" + type + "  标题 " + title + "  " + decodedResID, useLog: true);
 				if (strViewType == "1")
 				{
 					if (type.Equals("imgset") || type.Equals("ppt"))
 					{
 						string str = StaticFunctionHelper.Base64ToStr(base64Info);
-						StartView(str, type, text, text2);
+						StartView(str, type, title, decodedResID);
 					}
 					else
 					{
-						StartView(base64Info, type, text, text2);
+						StartView(base64Info, type, title, decodedResID);
 					}
 				}
 				else if (PreViewEvent != null)
@@ -300,11 +300,11 @@ namespace ToolBrowser.Hander
 					if (type.Equals("imgset") || type.Equals("ppt"))
 					{
 						string arg = StaticFunctionHelper.Base64ToStr(base64Info);
-						PreViewEvent(arg, type, text, text2);
+						PreViewEvent(arg, type, title, decodedResID);
 					}
 					else
 					{
-						PreViewEvent(base64Info, type, text, text2);
+						PreViewEvent(base64Info, type, title, decodedResID);
 					}
 				}
 			}
@@ -397,30 +397,30 @@ namespace ToolBrowser.Hander
 			{
 				string text = type;
 				string text2 = Base64Info;
-				string str = StaticFunctionHelper.Base64ToStr(text2);
-				string text3 = StaticFunctionHelper.Base64ToStr(Base64ResTitel);
-				string text4 = guid + "\n" + URL;
+				string info = StaticFunctionHelper.Base64ToStr(text2);
+				string title = StaticFunctionHelper.Base64ToStr(Base64ResTitel);
+				string appendParam = guid + "\n" + URL;
 				if (text.Equals("css"))
 				{
-					InfoLog.write("DwsView 下载MicDwonCss：" + text + "  " + str + "  " + text3 + "  " + text4, useLog: true);
-					DownFile(str, text3, type, text4);
+					InfoLog.write("DwsView 下载MicDwonCss：" + text + "  " + info + "  " + title + "  " + appendParam, useLog: true);
+					DownFile(info, title, type, appendParam);
 				}
 				else if (text.Equals("jsoncourse"))
 				{
-					InfoLog.write("DwsView 下载MicDwonCss：" + text + "  " + str + "  " + text3 + "  " + text4, useLog: true);
-					DownFile(str, text3, type, text4);
+					InfoLog.write("DwsView 下载MicDwonCss：" + text + "  " + info + "  " + title + "  " + appendParam, useLog: true);
+					DownFile(info, title, type, appendParam);
 				}
 				else
 				{
-					string text5 = StaticFunctionHelper.Base64ToStr(guid);
-					string str2 = StaticFunctionHelper.Base64ToStr(URL) + "/#/normal/resources/" + text5 + "/preview?match=yes";
+					string resourceGuid = StaticFunctionHelper.Base64ToStr(guid);
+					string previewUrl = StaticFunctionHelper.Base64ToStr(URL) + "/#/normal/resources/" + resourceGuid + "/preview?match=yes";
 					if (strViewType == "1")
 					{
-						StartView(text2, type, text3, str2);
+						StartView(text2, type, title, previewUrl);
 					}
 					else if (strViewType == "2")
 					{
-						PreViewEvent(text2, type, text3, str2);
+						PreViewEvent(text2, type, title, previewUrl);
 					}
 				}
 			}
@@ -436,9 +436,9 @@ namespace ToolBrowser.Hander
 			{
 				InfoLog.write("SubjectTools URL：" + url + "  标题 " + ResTitel + "  缩略图：" + imgurl, useLog: true);
 				string strJS = StaticFunctionHelper.Base64ToStr(url);
-				string text = StaticFunctionHelper.Base64ToStr(imgurl);
-				string text2 = StaticFunctionHelper.Base64ToStr(ResTitel);
-				InfoLog.write("SubjectTools解码URL URL：" + strJS + "  标题 " + text2 + "  缩略图：" + text, useLog: true);
+				string thumbnail = StaticFunctionHelper.Base64ToStr(imgurl);
+				string title = StaticFunctionHelper.Base64ToStr(ResTitel);
+				InfoLog.write("SubjectTools解码URL URL：" + strJS + "  标题 " + title + "  缩略图：" + thumbnail, useLog: true);
 			}
 			catch (Exception ex)
 			{
@@ -458,8 +458,8 @@ namespace ToolBrowser.Hander
 				string strJS = StaticFunctionHelper.Base64ToStr(url);
 				string checksum = ResTitel;
 				StaticFunctionHelper.Base64ToStr(imgurl);
-				string text = StaticFunctionHelper.Base64ToStr(checksum);
-				InfoLog.write("解码URL SubjectToos特惠Preview：" + strJS + "  标题 " + text, useLog: true);
+				string title = StaticFunctionHelper.Base64ToStr(checksum);
+				InfoLog.write("解码URL SubjectToos特惠Preview：" + strJS + "  标题 " + title, useLog: true);
 				if (strViewType.Equals("2"))
 				{
 					TlwSubjectPreViewEvent(url, imgurl, ResTitel);
@@ -505,24 +505,24 @@ namespace ToolBrowser.Hander
 		{
 			try
 			{
-				string text = thumbUrl.Substring(thumbUrl.LastIndexOf("/") + 1);
-				string text2 = SystemConfigInfo.s_MaterialPath + "\\tools\\";
-				string text3 = text2 + text;
-				if (!IsUnderFolder(text2, text3))
+				string thumbName = thumbUrl.Substring(thumbUrl.LastIndexOf("/") + 1);
+				string toolsFolder = SystemConfigInfo.s_MaterialPath + "\\tools\\";
+				string thumbPath = toolsFolder + thumbName;
+				if (!IsUnderFolder(toolsFolder, thumbPath))
 				{
-					InfoLog.write("SubjectToosFileError invalid thumb name:" + text, useLog: true);
+					InfoLog.write("SubjectToosFileError invalid thumb name:" + thumbName, useLog: true);
 					return;
 				}
 				try
 				{
-					if (!Directory.Exists(text2))
+					if (!Directory.Exists(toolsFolder))
 					{
-						Directory.CreateDirectory(text2);
+						Directory.CreateDirectory(toolsFolder);
 					}
-					if (File.Exists(text3))
+					if (File.Exists(thumbPath))
 					{
 						strViewType = "1";
-						SWFAnd3DOption(info, type, title, toolUrl, text3, optionType);
+						SWFAnd3DOption(info, type, title, toolUrl, thumbPath, optionType);
 						return;
 					}
 				}
@@ -540,13 +540,13 @@ namespace ToolBrowser.Hander
 				InfoLog.write("Down File 下载  " + strServerPath, useLog: true);
 				LorreLix.MutThreadDownLoadFile.DownloadProgressListener downloadProgressListener = new LorreLix.MutThreadDownLoadFile.DownloadProgressListener();
 				downloadProgressListener.doSendMsg = NotifyProce;
-				string text4 = DSDownLoad.StartDown(strServerPath, text3, 4, "", guid, st, downloadProgressListener, title, type, "");
-				if (!string.IsNullOrEmpty(text4))
+				string error = DSDownLoad.StartDown(strServerPath, thumbPath, 4, "", guid, st, downloadProgressListener, title, type, "");
+				if (!string.IsNullOrEmpty(error))
 				{
-					StaticFunctionHelper.MyMessageBox(text4, plw);
+					StaticFunctionHelper.MyMessageBox(error, plw);
 					return;
 				}
-				SWFAnd3DOption(info, type, title, toolUrl, text3, optionType);
+				SWFAnd3DOption(info, type, title, toolUrl, thumbPath, optionType);
 			}
 			catch (Exception ex2)
 			{
@@ -597,18 +597,18 @@ namespace ToolBrowser.Hander
 			}
 			else
 			{
-				string str = filiGUID.Substring(0, 2);
-				string text = SystemConfigInfo.s_MaterialPath + "\\" + str + "\\" + filiGUID;
-				string path = text + ".dst";
-				if (File.Exists(text) && File.Exists(path))
+				string subFolder = filiGUID.Substring(0, 2);
+				string filePath = SystemConfigInfo.s_MaterialPath + "\\" + subFolder + "\\" + filiGUID;
+				string path = filePath + ".dst";
+				if (File.Exists(filePath) && File.Exists(path))
 				{
 					result = "1";
 				}
-				else if (!File.Exists(text))
+				else if (!File.Exists(filePath))
 				{
 					result = "1";
 				}
-				else if (File.Exists(text) && !File.Exists(path))
+				else if (File.Exists(filePath) && !File.Exists(path))
 				{
 					result = "0";
 				}
