@@ -122,8 +122,7 @@ namespace ToolBrowser.Hander
 							jObject2.Add("appendparam", "");
 							jArray.Add(jObject2);
 							jObject.Add("result", jArray);
-							string str = jObject.ToString();
-							StaticFunctionHelper.SendMsg("dsapp.downresult", str);
+							StaticFunctionHelper.SendMsg("dsapp.downresult", jObject.ToString());
 							bPPTOpen = false;
 						}
 						else
@@ -279,7 +278,6 @@ namespace ToolBrowser.Hander
 		{
 			try
 			{
-				string base64Info = Base64Info;
 				string title = StaticFunctionHelper.Base64ToStr(Base64ResTitel);
 				string decodedResID = StaticFunctionHelper.Base64ToStr(resID);
 				InfoLog.write("FunView 资源浏览：" + type + "  标题 " + title + "  " + decodedResID, useLog: true);
@@ -287,24 +285,24 @@ namespace ToolBrowser.Hander
 				{
 					if (type.Equals("imgset") || type.Equals("ppt"))
 					{
-						string str = StaticFunctionHelper.Base64ToStr(base64Info);
+						string str = StaticFunctionHelper.Base64ToStr(Base64Info);
 						StartView(str, type, title, decodedResID);
 					}
 					else
 					{
-						StartView(base64Info, type, title, decodedResID);
+						StartView(Base64Info, type, title, decodedResID);
 					}
 				}
 				else if (PreViewEvent != null)
 				{
 					if (type.Equals("imgset") || type.Equals("ppt"))
 					{
-						string arg = StaticFunctionHelper.Base64ToStr(base64Info);
+						string arg = StaticFunctionHelper.Base64ToStr(Base64Info);
 						PreViewEvent(arg, type, title, decodedResID);
 					}
 					else
 					{
-						PreViewEvent(base64Info, type, title, decodedResID);
+						PreViewEvent(Base64Info, type, title, decodedResID);
 					}
 				}
 			}
@@ -395,19 +393,17 @@ namespace ToolBrowser.Hander
 		{
 			try
 			{
-				string text = type;
-				string text2 = Base64Info;
-				string info = StaticFunctionHelper.Base64ToStr(text2);
+				string info = StaticFunctionHelper.Base64ToStr(Base64Info);
 				string title = StaticFunctionHelper.Base64ToStr(Base64ResTitel);
 				string appendParam = guid + "\n" + URL;
-				if (text.Equals("css"))
+				if (type.Equals("css"))
 				{
-					InfoLog.write("DwsView 下载MicDwonCss：" + text + "  " + info + "  " + title + "  " + appendParam, useLog: true);
+					InfoLog.write("DwsView 下载MicDwonCss：" + type + "  " + info + "  " + title + "  " + appendParam, useLog: true);
 					DownFile(info, title, type, appendParam);
 				}
-				else if (text.Equals("jsoncourse"))
+				else if (type.Equals("jsoncourse"))
 				{
-					InfoLog.write("DwsView 下载MicDwonCss：" + text + "  " + info + "  " + title + "  " + appendParam, useLog: true);
+					InfoLog.write("DwsView 下载MicDwonCss：" + type + "  " + info + "  " + title + "  " + appendParam, useLog: true);
 					DownFile(info, title, type, appendParam);
 				}
 				else
@@ -416,11 +412,11 @@ namespace ToolBrowser.Hander
 					string previewUrl = StaticFunctionHelper.Base64ToStr(URL) + "/#/normal/resources/" + resourceGuid + "/preview?match=yes";
 					if (strViewType == "1")
 					{
-						StartView(text2, type, title, previewUrl);
+						StartView(Base64Info, type, title, previewUrl);
 					}
 					else if (strViewType == "2")
 					{
-						PreViewEvent(text2, type, title, previewUrl);
+						PreViewEvent(Base64Info, type, title, previewUrl);
 					}
 				}
 			}
@@ -456,9 +452,8 @@ namespace ToolBrowser.Hander
 			{
 				InfoLog.write("SubjectToos特惠Preview URL：" + url + "  标题 " + ResTitel, useLog: true);
 				string strJS = StaticFunctionHelper.Base64ToStr(url);
-				string checksum = ResTitel;
 				StaticFunctionHelper.Base64ToStr(imgurl);
-				string title = StaticFunctionHelper.Base64ToStr(checksum);
+				string title = StaticFunctionHelper.Base64ToStr(ResTitel);
 				InfoLog.write("解码URL SubjectToos特惠Preview：" + strJS + "  标题 " + title, useLog: true);
 				if (strViewType.Equals("2"))
 				{
@@ -534,13 +529,11 @@ namespace ToolBrowser.Hander
 
 				string guid = Guid.NewGuid().ToString();
 				DateTime st = DateTime.Now;
-				string strServerPath = "";
-				strServerPath = thumbUrl;
 
-				InfoLog.write("Down File 下载  " + strServerPath, useLog: true);
+				InfoLog.write("Down File 下载  " + thumbUrl, useLog: true);
 				LorreLix.MutThreadDownLoadFile.DownloadProgressListener downloadProgressListener = new LorreLix.MutThreadDownLoadFile.DownloadProgressListener();
 				downloadProgressListener.doSendMsg = NotifyProce;
-				string error = DSDownLoad.StartDown(strServerPath, thumbPath, 4, "", guid, st, downloadProgressListener, title, type, "");
+				string error = DSDownLoad.StartDown(thumbUrl, thumbPath, 4, "", guid, st, downloadProgressListener, title, type, "");
 				if (!string.IsNullOrEmpty(error))
 				{
 					StaticFunctionHelper.MyMessageBox(error, plw);
@@ -577,8 +570,7 @@ namespace ToolBrowser.Hander
 					jObject2.Add("appendparam", "");
 					jArray.Add(jObject2);
 					jObject.Add("result", jArray);
-					string str = jObject.ToString();
-					StaticFunctionHelper.SendMsg("dsapp.downresult", str);
+					StaticFunctionHelper.SendMsg("dsapp.downresult", jObject.ToString());
 				}
 			}
 			else if (restype.Equals("3dxml"))
