@@ -368,19 +368,19 @@ namespace ToolBrowser.CommanForm
 		private string TestHandle_GetWidthAndHightHandle()
 		{
 			// These defaults of 720 by 576 are returned only when reading the slide size throws.
-			int num = 720;
-			int num2 = 576;
+			int width = 720;
+			int height = 576;
 			try
 			{
-				num = StaticParam.SlideWidth;
-				num2 = StaticParam.SlideHeight;
+				width = StaticParam.SlideWidth;
+				height = StaticParam.SlideHeight;
 				// The result is sent to the page as text in the form "width*height", for example
 				// "720*576".
-				return num + "*" + num2;
+				return width + "*" + height;
 			}
 			catch (Exception)
 			{
-				return num + "*" + num2;
+				return width + "*" + height;
 			}
 		}
 
