@@ -114,7 +114,7 @@ namespace ToolBrowser.ObteRix
 				string[] array = srcPath.Split(Path.DirectorySeparatorChar);
 				FileStream input = new FileStream(srcPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 				// The layout read below is a 5-character marker, then two Int32 values (count,
-				// then num), so the payload starts at byte 13. If the marker does not match,
+				// then trailerLength), so the payload starts at byte 13. If the marker does not match,
 				// realPath is set to the source path and false is returned.
 				BinaryReader binaryReader = new BinaryReader(input, Text.Encoding.Default);
 				if (new string(binaryReader.ReadChars(5)) != DyyVDbaRvM1YfIq9il.KX0HrYNeb(8514))
@@ -125,38 +125,38 @@ namespace ToolBrowser.ObteRix
 					return false;
 				}
 				int count = binaryReader.ReadInt32();
-				int num = binaryReader.ReadInt32();
-				// The trailing num characters are read here and thrown away. The payload length
+				int trailerLength = binaryReader.ReadInt32();
+				// The trailing trailerLength characters are read here and thrown away. The payload length
 				// below subtracts them so they are never copied.
-				input.Seek(-num, SeekOrigin.End);
-				new string(binaryReader.ReadChars(num));
-				string text = Environment.GetEnvironmentVariable(DyyVDbaRvM1YfIq9il.KX0HrYNeb(8528)) + DyyVDbaRvM1YfIq9il.KX0HrYNeb(256) + Guid.NewGuid().ToString();
-				DirectoryInfo directoryInfo = new DirectoryInfo(text);
+				input.Seek(-trailerLength, SeekOrigin.End);
+				new string(binaryReader.ReadChars(trailerLength));
+				string outputPath = Environment.GetEnvironmentVariable(DyyVDbaRvM1YfIq9il.KX0HrYNeb(8528)) + DyyVDbaRvM1YfIq9il.KX0HrYNeb(256) + Guid.NewGuid().ToString();
+				DirectoryInfo directoryInfo = new DirectoryInfo(outputPath);
 				directoryInfo.Create();
 				// The output keeps the source file name inside a new folder named by a GUID, so
 				// FileMode.CreateNew below cannot collide with an earlier extraction.
-				text = text + DyyVDbaRvM1YfIq9il.KX0HrYNeb(256) + array[array.Length - 1];
+				outputPath = outputPath + DyyVDbaRvM1YfIq9il.KX0HrYNeb(256) + array[array.Length - 1];
 				// The output is the block at 13+count, then the block at 13, then everything after
 				// 13+2*count. For example, with count=4 the bytes at 17..20 come first, then
 				// 13..16, then the rest from 21 up to the trailer.
 				input.Seek(13 + count, SeekOrigin.Begin);
 				byte[] buffer = binaryReader.ReadBytes(count);
-				FileStream output = new FileStream(text, FileMode.CreateNew);
+				FileStream output = new FileStream(outputPath, FileMode.CreateNew);
 				BinaryWriter binaryWriter = new BinaryWriter(output);
 				binaryWriter.Write(buffer);
 				input.Seek(13L, SeekOrigin.Begin);
 				buffer = binaryReader.ReadBytes(count);
 				binaryWriter.Write(buffer);
 				input.Seek(13 + count * 2, SeekOrigin.Begin);
-				// For example, a 1000-byte file with num=20 and count=4 gives 1000-13-20-8 = 959
+				// For example, a 1000-byte file with trailerLength=20 and count=4 gives 1000-13-20-8 = 959
 				// bytes.
-				buffer = binaryReader.ReadBytes((int)input.Length - 13 - num - count * 2);
+				buffer = binaryReader.ReadBytes((int)input.Length - 13 - trailerLength - count * 2);
 				binaryWriter.Write(buffer);
 				input.Close();
 				binaryReader.Close();
 				output.Close();
 				binaryWriter.Close();
-				realPath = text;
+				realPath = outputPath;
 				return true;
 			}
 			catch
@@ -276,15 +276,15 @@ namespace ToolBrowser.ObteRix
 		{
 			GZipStream gZipStream = new GZipStream(new MemoryStream(zippedData), CompressionMode.Decompress);
 			MemoryStream memoryStream = new MemoryStream();
-			byte[] array = new byte[1024];
+			byte[] buffer = new byte[1024];
 			while (true)
 			{
-				int num = gZipStream.Read(array, 0, array.Length);
-				if (num <= 0)
+				int read = gZipStream.Read(buffer, 0, buffer.Length);
+				if (read <= 0)
 				{
 					break;
 				}
-				memoryStream.Write(array, 0, num);
+				memoryStream.Write(buffer, 0, read);
 			}
 			gZipStream.Close();
 			return memoryStream.ToArray();
@@ -399,14 +399,14 @@ namespace ToolBrowser.ObteRix
 		private static string GetOfficeVersion()
 		{
 			string[] array = new string[1];
-			string text = "";
+			string version = "";
 			RegistryKey registryKey = Registry.ClassesRoot;
 			try
 			{
-				object obj = registryKey.OpenSubKey(DyyVDbaRvM1YfIq9il.KX0HrYNeb(8906)).GetValue(null, DyyVDbaRvM1YfIq9il.KX0HrYNeb(8956));
+				object value = registryKey.OpenSubKey(DyyVDbaRvM1YfIq9il.KX0HrYNeb(8906)).GetValue(null, DyyVDbaRvM1YfIq9il.KX0HrYNeb(8956));
 				// Takes the two characters after the last separator of the registered value as the
 				// version text.
-				text = obj.ToString().Substring(obj.ToString().LastIndexOf(DyyVDbaRvM1YfIq9il.KX0HrYNeb(8984)) + 1, 2);
+				version = value.ToString().Substring(value.ToString().LastIndexOf(DyyVDbaRvM1YfIq9il.KX0HrYNeb(8984)) + 1, 2);
 			}
 			catch (SecurityException)
 			{
@@ -421,15 +421,15 @@ namespace ToolBrowser.ObteRix
 			RegistryKey machineKey = registryKey = Registry.LocalMachine;
 			try
 			{
-				string name = DyyVDbaRvM1YfIq9il.KX0HrYNeb(8990) + text + DyyVDbaRvM1YfIq9il.KX0HrYNeb(9046);
-				object obj = registryKey.OpenSubKey(name).GetValue(DyyVDbaRvM1YfIq9il.KX0HrYNeb(9070), DyyVDbaRvM1YfIq9il.KX0HrYNeb(9088));
-				array[0] = obj.ToString();
-				name = DyyVDbaRvM1YfIq9il.KX0HrYNeb(8990) + text + DyyVDbaRvM1YfIq9il.KX0HrYNeb(9098);
+				string name = DyyVDbaRvM1YfIq9il.KX0HrYNeb(8990) + version + DyyVDbaRvM1YfIq9il.KX0HrYNeb(9046);
+				object value = registryKey.OpenSubKey(name).GetValue(DyyVDbaRvM1YfIq9il.KX0HrYNeb(9070), DyyVDbaRvM1YfIq9il.KX0HrYNeb(9088));
+				array[0] = value.ToString();
+				name = DyyVDbaRvM1YfIq9il.KX0HrYNeb(8990) + version + DyyVDbaRvM1YfIq9il.KX0HrYNeb(9098);
 				registryKey.OpenSubKey(name);
 				// Reaching this point means both registry lookups succeeded, so the two-character
 				// version replaces the value read above. Any failure in this block falls back to
 				// the catch value instead.
-				array[0] = text;
+				array[0] = version;
 			}
 			catch (Exception)
 			{
@@ -627,14 +627,14 @@ namespace ToolBrowser.ObteRix
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string GetPictureFile(string imgStr, string folder = "")
 		{
-			string text = "";
+			string picturePath = "";
 			// Strips the given prefix before decoding. Invalid Base64 throws to the caller; it is
 			// not caught here.
 			byte[] buffer = Convert.FromBase64String(imgStr.Replace(DyyVDbaRvM1YfIq9il.KX0HrYNeb(9294), ""));
 			string tempPath = Environment.GetEnvironmentVariable(DyyVDbaRvM1YfIq9il.KX0HrYNeb(8528));
 			if (string.IsNullOrEmpty(folder))
 			{
-				text = tempPath + DyyVDbaRvM1YfIq9il.KX0HrYNeb(256) + Guid.NewGuid().ToString() + DyyVDbaRvM1YfIq9il.KX0HrYNeb(9302);
+				picturePath = tempPath + DyyVDbaRvM1YfIq9il.KX0HrYNeb(256) + Guid.NewGuid().ToString() + DyyVDbaRvM1YfIq9il.KX0HrYNeb(9302);
 			}
 			else
 			{
@@ -643,17 +643,17 @@ namespace ToolBrowser.ObteRix
 				{
 					Directory.CreateDirectory(folderPath);
 				}
-				text = folderPath + DyyVDbaRvM1YfIq9il.KX0HrYNeb(256) + Guid.NewGuid().ToString() + DyyVDbaRvM1YfIq9il.KX0HrYNeb(9302);
+				picturePath = folderPath + DyyVDbaRvM1YfIq9il.KX0HrYNeb(256) + Guid.NewGuid().ToString() + DyyVDbaRvM1YfIq9il.KX0HrYNeb(9302);
 			}
 			// The file name is a new GUID, so CreateNew does not clash. The named subfolder is
 			// created under the temp path when it is missing.
-			FileStream output = new FileStream(text, FileMode.CreateNew);
+			FileStream output = new FileStream(picturePath, FileMode.CreateNew);
 			BinaryWriter binaryWriter = new BinaryWriter(output);
 			binaryWriter.Write(buffer);
 			binaryWriter.Flush();
 			binaryWriter.Close();
 			output.Close();
-			return text;
+			return picturePath;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -790,14 +790,14 @@ namespace ToolBrowser.ObteRix
 			string text = filename;
 			OssSignatureInfo ossSignatureInfo = new OssSignatureInfo();
 			ossSignatureInfo.FileName = text;
-			string text2 = SystemConfigInfo.s_resource_path;
+			string objectPath = SystemConfigInfo.s_resource_path;
 			try
 			{
 				// The first two characters of the file name become a subfolder, so names shorter
 				// than two characters throw and are logged by the catch.
-				text2 = text2 + DyyVDbaRvM1YfIq9il.KX0HrYNeb(7560) + text.Substring(0, 2) + DyyVDbaRvM1YfIq9il.KX0HrYNeb(7560) + text;
+				objectPath = objectPath + DyyVDbaRvM1YfIq9il.KX0HrYNeb(7560) + text.Substring(0, 2) + DyyVDbaRvM1YfIq9il.KX0HrYNeb(7560) + text;
 				// A leading separator is dropped so the key does not start with one.
-				ossSignatureInfo.OssKey = string.Format(DyyVDbaRvM1YfIq9il.KX0HrYNeb(9716), SystemConfigInfo.s_bucket_name, text2.StartsWith(DyyVDbaRvM1YfIq9il.KX0HrYNeb(7560)) ? text2.Substring(1) : text2);
+				ossSignatureInfo.OssKey = string.Format(DyyVDbaRvM1YfIq9il.KX0HrYNeb(9716), SystemConfigInfo.s_bucket_name, objectPath.StartsWith(DyyVDbaRvM1YfIq9il.KX0HrYNeb(7560)) ? objectPath.Substring(1) : objectPath);
 				ossSignatureInfo.FileId = fileGUID;
 				ossSignatureInfo.OssSignature = string.Empty;
 				string assignData = string.Empty;
