@@ -261,8 +261,7 @@ namespace ToolBrowser.ObteRix
 					return "";
 				}
 				byte[] zippedData = Convert.FromBase64String(zippedString.ToString());
-				string result = Text.Encoding.UTF8.GetString(Decompress(zippedData));
-				return result;
+				return Text.Encoding.UTF8.GetString(Decompress(zippedData));
 			}
 			catch (Exception ex)
 			{
@@ -737,8 +736,7 @@ namespace ToolBrowser.ObteRix
 				byte[] array = new byte[memoryStream.Length];
 				memoryStream.Position = 0L;
 				memoryStream.Read(array, 0, (int)memoryStream.Length);
-				string result = Text.Encoding.UTF8.GetString(array);
-				return result;
+				return Text.Encoding.UTF8.GetString(array);
 			}
 			catch (Exception ex)
 			{
@@ -787,15 +785,14 @@ namespace ToolBrowser.ObteRix
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static OssSignatureInfo GetSingnatrue(string filename, string fileGUID)
 		{
-			string text = filename;
 			OssSignatureInfo ossSignatureInfo = new OssSignatureInfo();
-			ossSignatureInfo.FileName = text;
+			ossSignatureInfo.FileName = filename;
 			string objectPath = SystemConfigInfo.s_resource_path;
 			try
 			{
 				// The first two characters of the file name become a subfolder, so names shorter
 				// than two characters throw and are logged by the catch.
-				objectPath = objectPath + DyyVDbaRvM1YfIq9il.KX0HrYNeb(7560) + text.Substring(0, 2) + DyyVDbaRvM1YfIq9il.KX0HrYNeb(7560) + text;
+				objectPath = objectPath + DyyVDbaRvM1YfIq9il.KX0HrYNeb(7560) + filename.Substring(0, 2) + DyyVDbaRvM1YfIq9il.KX0HrYNeb(7560) + filename;
 				// A leading separator is dropped so the key does not start with one.
 				ossSignatureInfo.OssKey = string.Format(DyyVDbaRvM1YfIq9il.KX0HrYNeb(9716), SystemConfigInfo.s_bucket_name, objectPath.StartsWith(DyyVDbaRvM1YfIq9il.KX0HrYNeb(7560)) ? objectPath.Substring(1) : objectPath);
 				ossSignatureInfo.FileId = fileGUID;
