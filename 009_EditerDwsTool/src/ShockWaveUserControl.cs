@@ -145,8 +145,7 @@ namespace EditerDwsTool
                 string fpath = "";
                 // A false result covers both plain files and failed extraction. In both cases the
                 // original path is played.
-                bool res = getRealRes(path, ref fpath);
-                if (!res)
+                if (!getRealRes(path, ref fpath))
                     fpath = path;
 
                 if (typeSwf == SourceType.SWF)
