@@ -150,7 +150,7 @@ namespace DrasaNix.Utils
         /// <returns></returns>
         private static bool WirteFile(string FilePath, string content)
         {
-            bool flag = false;
+            bool written = false;
             try
             {
                 // FileMode.Create truncates an existing file, so the old content is lost even if
@@ -164,12 +164,12 @@ namespace DrasaNix.Utils
                 fileStream.Close();
                 // Returns true only when every step ran; any exception leaves false, and the
                 // stream is not closed on that path.
-                flag = true;
+                written = true;
             }
             catch (Exception)
             {
             }
-            return flag;
+            return written;
         }
 
 
@@ -186,12 +186,12 @@ namespace DrasaNix.Utils
                 FileStream fileStream = new FileStream(filePath, FileMode.Open);
                 // Reads at most 1024 bytes in one call; longer files come back truncated, e.g. a
                 // 3000-byte file yields its first 1024 bytes.
-                byte[] array = new byte[1024];
-                int count = fileStream.Read(array, 0, 1024);
+                byte[] buffer = new byte[1024];
+                int count = fileStream.Read(buffer, 0, 1024);
                 fileStream.Close();
                 // count bounds the decode so unused buffer bytes are not turned into characters;
                 // an empty file gives count 0 and an empty string.
-                result = Encoding.Default.GetString(array, 0, count);
+                result = Encoding.Default.GetString(buffer, 0, count);
             }
             catch (Exception)
             {
