@@ -57,20 +57,20 @@ namespace SolroTo
                 {
                     if (UpLoadFile.bExitUpLoad == false)
                     {
-                        string text = item.sourceFilePath + "：文件上传失败，错误信息：" + perSingnatrue;
+                        string message = item.sourceFilePath + "：文件上传失败，错误信息：" + perSingnatrue;
                         string tagetPath = item.sourceFilePath;
                         if (UpdateUIEvent != null)
-                            UpdateUIEvent(false, text, tagetPath);
+                            UpdateUIEvent(false, message, tagetPath);
                     }
                 }
                 else
                 {
                     if (UpLoadFile.bExitUpLoad == false)
                     {
-                        string text = item.sourceFilePath + "：文件上传成功。";
+                        string message = item.sourceFilePath + "：文件上传成功。";
                         string tagetPath = item.sourceFilePath;
                         if (UpdateUIEvent != null)
-                            UpdateUIEvent(true, text, tagetPath);
+                            UpdateUIEvent(true, message, tagetPath);
                     }
                 }
             }
