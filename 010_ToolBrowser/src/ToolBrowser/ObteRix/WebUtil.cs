@@ -152,15 +152,15 @@ namespace ToolBrowser.ObteRix
             }
             // Result codes: 3 when the reply was read, 5 on any exception, 4 for empty input. A 3
             // says nothing about what the server put in the reply body.
-            int num = 3;
+            int result = 3;
             HttpWebRequest request = null;
             HttpWebResponse response = null;
             Stream requestStream = null;
             Stream responseStream = null;
-            GZipStream stream4 = null;
+            GZipStream gzipStream = null;
             StreamReader reader = null;
             byte[] bytes = null;
-            byte[] buffer2 = null;
+            byte[] body = null;
             try
             {
                 InfoLog.write("signatureContent=>" + signatureContent, true);
@@ -199,26 +199,26 @@ namespace ToolBrowser.ObteRix
                     // the UTF-8 content, all gzip-compressed. For example, content "ab" becomes
                     // "data=YWI=" before compression.
                     string s = Convert.ToBase64String(Encoding.UTF8.GetBytes(signatureContent));
-                    buffer2 = ZipUtils.GZipCompressString2("data=" + s);
+                    body = ZipUtils.GZipCompressString2("data=" + s);
                     InfoLog.write(string.Format("buffor=>{0}", "data=" + s), true);
                 }
                 else if (useBase64)
                 {
                     // Here useBase64 only counts when useGzip is false. The body is uncompressed
                     // "data=<base64>", so the content type matches form encoding.
-                    buffer2 = Encoding.UTF8.GetBytes(string.Format("data={0}", Convert.ToBase64String(bytes)));
+                    body = Encoding.UTF8.GetBytes(string.Format("data={0}", Convert.ToBase64String(bytes)));
                 }
                 else
                 {
                     // Without either flag, the raw UTF-8 content is sent as is, despite the
                     // form-urlencoded content type.
-                    buffer2 = bytes;
+                    body = bytes;
                 }
                 // ContentLength must equal the exact number of bytes written below, or the request
                 // fails when the stream is closed.
-                request.ContentLength = buffer2.Length;
+                request.ContentLength = body.Length;
                 requestStream = request.GetRequestStream();
-                requestStream.Write(buffer2, 0, buffer2.Length);
+                requestStream.Write(body, 0, body.Length);
                 requestStream.Close();
                 response = request.GetResponse() as HttpWebResponse;
                 responseStream = response.GetResponseStream();
@@ -226,8 +226,8 @@ namespace ToolBrowser.ObteRix
                 // is read as plain UTF-8 text.
                 if (response.ContentEncoding.ToLower().Contains("gzip"))
                 {
-                    stream4 = new GZipStream(responseStream, CompressionMode.Decompress);
-                    reader = new StreamReader(stream4, Encoding.GetEncoding("utf-8"));
+                    gzipStream = new GZipStream(responseStream, CompressionMode.Decompress);
+                    reader = new StreamReader(gzipStream, Encoding.GetEncoding("utf-8"));
                 }
                 else
                 {
@@ -240,13 +240,13 @@ namespace ToolBrowser.ObteRix
             {
                 InfoLog.write("WebException=>" + exception.Message, true);
                 errMsg = exception.Message;
-                num = 5;
+                result = 5;
             }
             catch (Exception exception2)
             {
                 InfoLog.write("Exception=>" + exception2.Message, true);
                 errMsg = exception2.Message;
-                num = 5;
+                result = 5;
             }
             finally
             {
@@ -264,12 +264,12 @@ namespace ToolBrowser.ObteRix
                 {
                     reader.Close();
                 }
-                if (stream4 != null)
+                if (gzipStream != null)
                 {
-                    stream4.Close();
+                    gzipStream.Close();
                 }
             }
-            return num;
+            return result;
         }
 
 
@@ -390,7 +390,7 @@ namespace ToolBrowser.ObteRix
         /// </summary>
         public static int Serialize(string json, Type typeserialize, ref object obj, ref string errmsg)
         {
-            int num = 1;
+            int result = 1;
             try
             {
                 if (string.IsNullOrEmpty(json))
@@ -419,20 +419,20 @@ namespace ToolBrowser.ObteRix
                     errmsg = exception.Message;
                     obj = null;
                     InfoLog.write("序列化数据失败" + exception.Message, true);
-                    num = 2;
+                    result = 2;
                 }
             }
             catch (Exception exception2)
             {
                 InfoLog.write("序列化数据失败=>" + exception2.Message, true);
             }
-            return num;
+            return result;
         }
 
 
         public static WebUtil.SerializationInfo_List GetSerializationInfo(string serialid)
         {
-            object obj2 = null;
+            object parsed = null;
             string errmsg = "";
             WebUtil.SerializationInfo_List list = null;
             // serialid is added to the query string without URL encoding, so it must already be
@@ -452,10 +452,10 @@ namespace ToolBrowser.ObteRix
                 // JSON, so parsing is skipped.
                 if (model.Errormsg.Trim().Equals(""))
                 {
-                    Serialize(json, typeof(WebUtil.SerializationInfo_List), ref obj2, ref errmsg);
-                    if (obj2 != null)
+                    Serialize(json, typeof(WebUtil.SerializationInfo_List), ref parsed, ref errmsg);
+                    if (parsed != null)
                     {
-                        list = obj2 as WebUtil.SerializationInfo_List;
+                        list = parsed as WebUtil.SerializationInfo_List;
                     }
                 }
             }
