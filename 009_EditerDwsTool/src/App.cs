@@ -50,15 +50,15 @@ public class App : Application, IComponentConnector
 			return;
 		}
 		string resource_serial = "";
-		string text = "";
-		string s = DecompressFile2String(args[0]);
-		string[] array = s.Split(new string[1] { StringDecoder.KX0HrYNeb(1432) }, StringSplitOptions.None);
-		string resource_path = array[0];
-		string resource_name = array[1];
-		if (array.Length > 2)
+		string serialFile = "";
+		string arguments = DecompressFile2String(args[0]);
+		string[] parts = arguments.Split(new string[1] { StringDecoder.KX0HrYNeb(1432) }, StringSplitOptions.None);
+		string resource_path = parts[0];
+		string resource_name = parts[1];
+		if (parts.Length > 2)
 		{
-			text = array[2];
-			if (!ReadTxtFile(text, ref resource_serial))
+			serialFile = parts[2];
+			if (!ReadTxtFile(serialFile, ref resource_serial))
 			{
 				resource_serial = "";
 			}
@@ -80,16 +80,16 @@ public class App : Application, IComponentConnector
 			{
 				try
 				{
-					ShockWaveWindow obj = new ShockWaveWindow
+					ShockWaveWindow window = new ShockWaveWindow
 					{
 						resource_type = SourceType.DWS,
 						resource_path = resource_path,
 						resource_name = resource_name,
 						resource_serial = resource_serial
 					};
-					app_platform.MainWindow = obj;
+					app_platform.MainWindow = window;
 					app_platform.ShutdownMode = System.Windows.ShutdownMode.OnMainWindowClose;
-					app_platform.Run(obj);
+					app_platform.Run(window);
 				}
 				catch (Exception)
 				{
