@@ -234,14 +234,14 @@ public class ShockWaveWindow : Window, IComponentConnector
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private string getPictureFile(string imgStr)
 	{
-		string text = "";
+		string picturePath = "";
 		try
 		{
 			string s = imgStr.Replace(StringDecoder.KX0HrYNeb(1304), "");
 			byte[] buffer = Convert.FromBase64String(s);
-			string text2 = Environment.GetEnvironmentVariable(StringDecoder.KX0HrYNeb(14));
-			text = text2 + StringDecoder.KX0HrYNeb(26) + Guid.NewGuid().ToString() + StringDecoder.KX0HrYNeb(1312);
-			FileStream fileStream = new FileStream(text, FileMode.CreateNew);
+			string tempPath = Environment.GetEnvironmentVariable(StringDecoder.KX0HrYNeb(14));
+			picturePath = tempPath + StringDecoder.KX0HrYNeb(26) + Guid.NewGuid().ToString() + StringDecoder.KX0HrYNeb(1312);
+			FileStream fileStream = new FileStream(picturePath, FileMode.CreateNew);
 			BinaryWriter binaryWriter = new BinaryWriter(fileStream);
 			binaryWriter.Write(buffer);
 			binaryWriter.Flush();
@@ -251,7 +251,7 @@ public class ShockWaveWindow : Window, IComponentConnector
 		catch (Exception)
 		{
 		}
-		return text;
+		return picturePath;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
