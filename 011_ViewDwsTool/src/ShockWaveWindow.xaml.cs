@@ -203,7 +203,7 @@ namespace ViewDwsTool
                 node = pack_doc.SelectSingleNode("package/resource/item");
                 string content_xml = node.InnerText;
                 content_doc.LoadXml(content_xml);
-                string md5 = control.GetImageData();
+                string imageData = control.GetImageData();
 
                 node = pack_doc.SelectSingleNode("package/config/capacity");
                 int resource_count = Convert.ToInt32(node.Attributes["count"].Value);
@@ -237,9 +237,9 @@ namespace ViewDwsTool
                                    + @"</label>"
                                    + @"</package>";
 
-                string path1 = Environment.GetEnvironmentVariable("TEMP");
+                string tempPath = Environment.GetEnvironmentVariable("TEMP");
                 // The name is fixed, so each call replaces the file written by the previous one.
-                string filepath = path1 + "/" + "pp.object-template.template";
+                string filepath = tempPath + "/" + "pp.object-template.template";
                 if (System.IO.File.Exists(filepath))
                     System.IO.File.Delete(filepath);
 
@@ -289,7 +289,7 @@ namespace ViewDwsTool
                     fi = new System.IO.FileStream(filepath_2, System.IO.FileMode.Create);
                     wr = new System.IO.StreamWriter(fi, Encoding.UTF8);
                     // The image data string is written as it was returned, followed by a newline.
-                    wr.WriteLine(md5);
+                    wr.WriteLine(imageData);
                     wr.Flush();
                     wr.Close();
                     fi.Close();
