@@ -154,9 +154,7 @@ namespace ViewDwsTool
                 realpath = "";
 
                 // When this returns false, realpath falls back to the original file.
-                bool ret = getRealRes(path, ref realpath);
-
-                if (!ret)
+                if (!getRealRes(path, ref realpath))
                     realpath = path;
 
 
