@@ -260,7 +260,7 @@ namespace ToolBrowser.ObteRix
 				{
 					return "";
 				}
-				byte[] zippedData = Convert.FromBase64String(zippedString.ToString());
+				byte[] zippedData = Convert.FromBase64String(zippedString);
 				return Text.Encoding.UTF8.GetString(Decompress(zippedData));
 			}
 			catch (Exception ex)
