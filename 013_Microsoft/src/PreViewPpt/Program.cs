@@ -32,10 +32,10 @@ namespace PreViewPpt
                 DrasaNix.Utils.InfoLog.Write("文件路径" + args[0]);
                 // Arguments are ReadOnly true, Untitled true, WithWindow false, matching the
                 // declared parameter order.
-                Microsoft.Office.Interop.PowerPoint.Presentation objPresentation4 = app.Presentations.Open(args[0], Microsoft.Office.Core.MsoTriState.msoTrue, Microsoft.Office.Core.MsoTriState.msoTrue, MsoTriState.msoFalse);
+                Microsoft.Office.Interop.PowerPoint.Presentation presentation = app.Presentations.Open(args[0], Microsoft.Office.Core.MsoTriState.msoTrue, Microsoft.Office.Core.MsoTriState.msoTrue, MsoTriState.msoFalse);
 
                 // The show starts without any window having been opened for the presentation.
-                objPresentation4.SlideShowSettings.Run();
+                presentation.SlideShowSettings.Run();
                 DrasaNix.Utils.InfoLog.Write("Main结束");
             }
             catch (Exception ex)
