@@ -1,5 +1,5 @@
 // Stand-in for the platform web API (not the real server): the calls of 008 RalvaRia's teaching
-// window, written from its callers. TeachingMainWindows.7 posts the class statistics (JSON with
+// window, written from its callers. TeachingMainWindows.ClassState posts the class statistics (JSON with
 // "class_id") to /classroom/statistics/save, the toolbar operation codes ({"actionlist":"","classes":[…]})
 // to /classroom/statistics/behavior and the class state ({"client_id","status_flag","sc_user_id"};
 // status_flag 0 delete, 1 join, 2 heartbeat) to /classroom/state, and reads "code" ("1" = accepted)

@@ -92,7 +92,7 @@ namespace RalvaRia.Tests
             }
         }
 
-        // The teaching window's class-state post (TeachingMainWindows.7 UpdateClassState, "1" = join)
+        // The teaching window's class-state post (TeachingMainWindows.ClassState UpdateClassState, "1" = join)
         // makes the class known to the platform; ending it calls /subject/tool/over for that class,
         // which the platform refuses for a class it does not know.
         [Fact]

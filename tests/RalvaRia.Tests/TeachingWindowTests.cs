@@ -14,7 +14,7 @@ namespace RalvaRia.Tests
 {
     /// <summary>
     /// The class report the teaching window (SyreMex/Windows) posts, run through the window's own
-    /// UploadClassInfo (TeachingMainWindows.7) against stubs/PlatformServer on 127.0.0.1. The window
+    /// UploadClassInfo (TeachingMainWindows.ClassState) against stubs/PlatformServer on 127.0.0.1. The window
     /// is WPF: it is made without its constructor, its fields typed with the WPF look-alikes.
     /// </summary>
     public class TeachingWindowTests
@@ -35,7 +35,7 @@ namespace RalvaRia.Tests
             }
         }
 
-        // The add-in's page messages reach SlideShowNextClick (TeachingMainWindows.4), which keeps
+        // The add-in's page messages reach SlideShowNextClick (TeachingMainWindows.Ink), which keeps
         // each slide's ink; the deck has 3 slides (StartWindow sized the store for them).
         static TeachingMainWindows ShowOnSlide(int slide, InkCanvas canvas)
         {

@@ -4,7 +4,7 @@ namespace RalvaRia.SyreMex.Windows
 {
 	/// <summary>
 	/// The named elements of TeachingMainWindows.xaml and InitializeComponent; IComponentConnector.Connect
-	/// (TeachingMainWindows.17.xaml.cs) sets the elements and their handlers by connection id.
+	/// (TeachingMainWindows.Connect.cs) sets the elements and their handlers by connection id.
 	/// </summary>
 	public partial class TeachingMainWindows
 	{

@@ -26,7 +26,7 @@ namespace RalvaRia.SyreMex.Windows
     {
         // IsDeskTop (桌面的状态), TeachCondition (教学的状态), m_PageCurrent (当前的页数), m_SCB (背景的画刷选择器)
         // and m_MinMizeStructList (swf快捷方式) are declared once, with their full accessors, in
-        // TeachingMainWindows.xaml.cs; SetArrowSelected (选中设置状态的箭头) in TeachingMainWindows.15.xaml.cs.
+        // TeachingMainWindows.xaml.cs; SetArrowSelected (选中设置状态的箭头) in TeachingMainWindows.ToolbarVisuals.cs.
 
 
         #region 桌面工具栏

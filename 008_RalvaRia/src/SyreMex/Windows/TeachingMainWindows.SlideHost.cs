@@ -19,7 +19,7 @@ namespace RalvaRia.SyreMex.Windows
     /// </summary>
     public partial class TeachingMainWindows
     {
-        // Backing fields of OwnerWindow and Handle (TeachingMainWindows.4).
+        // Backing fields of OwnerWindow and Handle (TeachingMainWindows.Ink).
         private EvreDorSchoolWindow amk;
         private IntPtr aml;
 
@@ -84,7 +84,7 @@ namespace RalvaRia.SyreMex.Windows
             QuestionClick();
         }
 
-        /// <summary>The record button (TeachingMainWindows.11): starts or stops the screen recording.</summary>
+        /// <summary>The record button (TeachingMainWindows.ToolsAndAnswering): starts or stops the screen recording.</summary>
         private void RecordingScreen()
         {
             RecordingScreenStartEndBtn_Click();

@@ -252,7 +252,7 @@ namespace RalvaRia.SyreMex.Windows
         }
 
         // CopyDataStruct (the Win32 COPYDATASTRUCT of WM_COPYDATA; lpData is marshalled as an ANSI
-        // string) is declared once, with its sequential layout, in TeachingMainWindows.13.xaml.cs.
+        // string) is declared once, with its sequential layout, in TeachingMainWindows.TrayAndDocking.cs.
 
         public enum RecordingScreenTimerState
         {
