@@ -22,8 +22,7 @@ namespace RalvaRia.SyreMex.Windows
 	{
 		public void CloseAllInteraction()
 		{
-			String obj = CurrntFun;
-			switch (obj)
+			switch (CurrntFun)
 			{
 				case "答案抢答":
 					{
@@ -101,8 +100,7 @@ namespace RalvaRia.SyreMex.Windows
 			// This second pass re-reads CurrntFun and brings back minimized activity windows only
 			// after every close message has been sent. Each else-if chain restores only the first
 			// visible window in the order listed.
-			obj = CurrntFun;
-			switch (obj)
+			switch (CurrntFun)
 			{
 				case "答案抢答":
 					{
