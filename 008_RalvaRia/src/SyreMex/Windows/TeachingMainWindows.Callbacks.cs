@@ -200,8 +200,7 @@ namespace RalvaRia.SyreMex.Windows
 					}
 					string stuavavtorid = stu.AvatarFileid;
 					string strdatapath = SystemConfigInfo.s_MaterialPath + "\\" + stu.Class_ID;
-					string strfinalpath = "";
-					strfinalpath = strdatapath + "\\" + stu.Person_ID + ".png";
+					string strfinalpath = strdatapath + "\\" + stu.Person_ID + ".png";
 					// An avatar already saved as <Person_ID>.png under the class folder is reused,
 					// and no download is started for it.
 					if (File.Exists(strfinalpath))
@@ -213,8 +212,7 @@ namespace RalvaRia.SyreMex.Windows
 					{
 						_ = Directory.CreateDirectory(strdatapath);
 					}
-					string stuavavtorfileurl = "";
-					stuavavtorfileurl = ((!stuavavtorid.StartsWith("http://")) ? (SystemConfigInfo.s_resource_server + "/static/" + stu.AvatarFileid) : stuavavtorid);
+					string stuavavtorfileurl = ((!stuavavtorid.StartsWith("http://")) ? (SystemConfigInfo.s_resource_server + "/static/" + stu.AvatarFileid) : stuavavtorid);
 					stu.AppAvatarFileid = stuavavtorfileurl;
 					DownParamModel downparam = new DownParamModel
 					{

@@ -33,8 +33,7 @@ namespace RalvaRia.SyreMex.Windows
         {
             DSUtil.InfoLog.write("工具栏调用课程详细信息：" + jsonvalue);
             JObject jsonobject = JObject.Parse(jsonvalue);
-            int cont = 0;
-            cont = m_MinToolStackPanel.Children.Count;
+            int cont = m_MinToolStackPanel.Children.Count;
             //验证迷你窗口数量
             foreach (Window window in System.Windows.Application.Current.Windows)
             {
@@ -392,8 +391,7 @@ namespace RalvaRia.SyreMex.Windows
         /// </summary>
         private void OpenPreview(string type, string info, String title)
         {
-            int cont = 0;
-            cont = m_MinToolStackPanel.Children.Count;
+            int cont = m_MinToolStackPanel.Children.Count;
             //验证迷你窗口数量
             foreach (Window window in System.Windows.Application.Current.Windows)
             {

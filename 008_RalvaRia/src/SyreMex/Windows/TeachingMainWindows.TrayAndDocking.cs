@@ -718,8 +718,7 @@ namespace RalvaRia.SyreMex.Windows
 
                 if (sender != null)
                 {
-                    string strMsg = "";
-                    strMsg = "退出操作将会结束此节课堂，您确定要退出吗？";
+                    string strMsg = "退出操作将会结束此节课堂，您确定要退出吗？";
                     if (SystemConfigInfo.s_IsOffline)
                     {
                         // Offline lessons get a different warning, because on exit they upload the
