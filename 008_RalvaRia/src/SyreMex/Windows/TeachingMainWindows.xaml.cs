@@ -381,7 +381,7 @@ namespace RalvaRia.SyreMex.Windows
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue(IsVisbleProperty, (object)value);
+				SetValue(IsVisbleProperty, value);
 			}
 		}
 
