@@ -51,13 +51,13 @@ namespace RalvaRia.SyreMex.Windows
                 // calculation reads the clock again and can differ from this value by the time
                 // spent in between.
                 DateTime currentServerTime = StaticFunctionHelper.GetCurrentServerTime();
-                DateTime d = DateTime.Parse("1970-01-01 00:00:00");
+                DateTime epoch = DateTime.Parse("1970-01-01 00:00:00");
                 // Both instants are measured from the same 1970 base, so the base cancels out in
                 // the subtraction. If the class started at 09:00:00 and server time is 09:12:30,
-                // num is s, num3 is s + 750, and time_offset is 750 seconds.
-                int num = (int)(SysInfoData.m_staticsysinfodata.m_DateTimeStartClass - d).TotalSeconds;
-                int num3 = (int)(currentServerTime - d).TotalSeconds;
-                jObject["time_offset"] = num3 - num;
+                // startClassSeconds is s, serverSeconds is s + 750, and time_offset is 750 seconds.
+                int startClassSeconds = (int)(SysInfoData.m_staticsysinfodata.m_DateTimeStartClass - epoch).TotalSeconds;
+                int serverSeconds = (int)(currentServerTime - epoch).TotalSeconds;
+                jObject["time_offset"] = serverSeconds - startClassSeconds;
                 jObject[EncodedStrings.Get(106746)] = SysInfoData.m_staticsysinfodata.m_BeenOnlineList.Count;
                 jObject[EncodedStrings.Get(106772)] = SysInfoData.m_staticsysinfodata.m_allstulist.Count;
                 jObject[EncodedStrings.Get(101438)] = SysInfoData.m_staticsysinfodata.m_currentclassid;
@@ -79,7 +79,7 @@ namespace RalvaRia.SyreMex.Windows
                 jObject[EncodedStrings.Get(49762)] = SysInfoData.m_staticsysinfodata.m_xqID;
                 jObject[EncodedStrings.Get(106802)] = currentServerTime.ToString("yyyy-MM-dd HH:mm:ss", DateTimeFormatInfo.InvariantInfo);
                 jObject[EncodedStrings.Get(100638)] = UserInfo.s_person_id;
-                int num4;
+                int validDuration;
                 // Offline only: each stored resource-use entry is Base64 text holding one JSON
                 // object. One entry that fails to decode or parse throws, and the whole tick's
                 // report is dropped in the catch below.
@@ -100,8 +100,8 @@ namespace RalvaRia.SyreMex.Windows
                 if (SysInfoData.m_staticsysinfodata.m_validTimeStart != DateTime.MinValue)
                 {
                     jObject[EncodedStrings.Get(106864)] = SysInfoData.m_staticsysinfodata.m_validTimeStart.ToString("yyyy-MM-dd HH:mm:ss", DateTimeFormatInfo.InvariantInfo);
-                    num4 = (int)(StaticFunctionHelper.GetCurrentServerTime() - SysInfoData.m_staticsysinfodata.m_validTimeStart).TotalSeconds;
-                    jObject[EncodedStrings.Get(106896)] = num4;
+                    validDuration = (int)(StaticFunctionHelper.GetCurrentServerTime() - SysInfoData.m_staticsysinfodata.m_validTimeStart).TotalSeconds;
+                    jObject[EncodedStrings.Get(106896)] = validDuration;
                 }
                 else
                 {
@@ -123,16 +123,16 @@ namespace RalvaRia.SyreMex.Windows
                 jObject[EncodedStrings.Get(107304)] = SysInfoData.m_staticsysinfodata.m_RecordScreenNum;
                 // The class type maps to 0 or 1. Any type that matches neither string also falls
                 // through to the default of 0.
-                int num2 = 0;
+                int classTypeCode = 0;
                 if (SysInfoData.m_staticsysinfodata.m_currentclasstype == EncodedStrings.Get(908))
                 {
-                    num2 = 0;
+                    classTypeCode = 0;
                 }
                 else if (SysInfoData.m_staticsysinfodata.m_currentclasstype == EncodedStrings.Get(10948))
                 {
-                    num2 = 1;
+                    classTypeCode = 1;
                 }
-                jObject[EncodedStrings.Get(107338)] = num2;
+                jObject[EncodedStrings.Get(107338)] = classTypeCode;
                 JArray jArray2 = new JArray();
                 // Online IDs are copied one by one so the report holds its own JArray and not a
                 // reference to the live list.
@@ -175,14 +175,14 @@ namespace RalvaRia.SyreMex.Windows
                 jObject[EncodedStrings.Get(107578)] = jArray4;
                 if (SystemConfigInfo.s_IsOffline)
                 {
-                    string text2 = "";
+                    string courseFileText = "";
                     // Offline only, and only when the selected-course file exists. A missing file
                     // leaves that key out of the report entirely; it does not write an empty
                     // value.
                     if (File.Exists(SysInfoData.m_staticsysinfodata.m_SelectCoursePath + EncodedStrings.Get(55932)))
                     {
-                        StaticFunctionHelper.ReadTxtFile(SysInfoData.m_staticsysinfodata.m_SelectCoursePath + EncodedStrings.Get(55932), ref text2);
-                        JObject jObject6 = JObject.Parse(text2);
+                        StaticFunctionHelper.ReadTxtFile(SysInfoData.m_staticsysinfodata.m_SelectCoursePath + EncodedStrings.Get(55932), ref courseFileText);
+                        JObject jObject6 = JObject.Parse(courseFileText);
                         string text3 = "";
                         if (jObject6.Property(EncodedStrings.Get(49338)) != null)
                         {
@@ -567,7 +567,7 @@ namespace RalvaRia.SyreMex.Windows
                 }
                 // The report is serialized once, and that one string is used for both the upload
                 // path and the offline path.
-                string text5 = jObject.ToString();
+                string reportJson = jObject.ToString();
                 if (!SystemConfigInfo.s_IsOffline)
                 {
                     // The upload runs on a background thread, so it does not keep the process
@@ -577,7 +577,7 @@ namespace RalvaRia.SyreMex.Windows
                     new Thread(UploadClassInfo)
                     {
                         IsBackground = true
-                    }.Start(text5);
+                    }.Start(reportJson);
                     // This second upload is queued on the thread pool separately and does not take
                     // the report string.
                     Task.Run(delegate
@@ -589,7 +589,7 @@ namespace RalvaRia.SyreMex.Windows
                 {
                     // Offline keeps only the most recent report. Each tick overwrites the previous
                     // one.
-                    m_StatictisData = text5;
+                    m_StatictisData = reportJson;
                 }
             }
             catch (Exception ex)
