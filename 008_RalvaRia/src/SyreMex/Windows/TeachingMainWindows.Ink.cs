@@ -540,16 +540,16 @@ namespace RalvaRia.SyreMex.Windows
 
         public EvreDorSchoolWindow OwnerWindow
         {
-            get { return amk; }
+            get { return m_ownerWindow; }
 
-            internal set { amk = value; }
+            internal set { m_ownerWindow = value; }
         }
 
         public IntPtr Handle
         {
-            get { return aml; }
+            get { return m_handle; }
 
-            internal set { aml = value; }
+            internal set { m_handle = value; }
         }
         #endregion
 

@@ -14,14 +14,14 @@ namespace RalvaRia.SyreMex.Windows
 {
     /// <summary>
     /// Members of the teaching window that its other pieces call: backing fields and lambdas
-    /// (amk…amo, ani, ee, em), the other names of the whiteboard/desktop handlers, and the entry
+    /// (m_ownerWindow, m_handle, amm…amo, ani, ee, em), the other names of the whiteboard/desktop handlers, and the entry
     /// points the slide host (PelleMexWindow) uses.
     /// </summary>
     public partial class TeachingMainWindows
     {
         // Backing fields of OwnerWindow and Handle (TeachingMainWindows.Ink).
-        private EvreDorSchoolWindow amk;
-        private IntPtr aml;
+        private EvreDorSchoolWindow m_ownerWindow;
+        private IntPtr m_handle;
 
         /// <summary>The add-in's slide-show commands (007 EvreDorCustom) sent to port 38320.</summary>
         private const string c_DisplayPPTCommand = "DSPLAYPPT";
