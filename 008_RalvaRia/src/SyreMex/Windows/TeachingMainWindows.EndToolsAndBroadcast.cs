@@ -397,8 +397,9 @@ namespace RalvaRia.SyreMex.Windows
         [MethodImpl(MethodImplOptions.NoInlining)]
         void AfterClosePop(object sender, System.Timers.ElapsedEventArgs e)
         {
-            // Invoke blocks the timer thread until ani has finished on the UI thread.
-            this.Dispatcher.Invoke(new Action(ani));
+            // Invoke blocks the timer thread until OpenQuestionAfterClosePop has finished on the UI
+            // thread.
+            this.Dispatcher.Invoke(new Action(OpenQuestionAfterClosePop));
         }
 
         #endregion

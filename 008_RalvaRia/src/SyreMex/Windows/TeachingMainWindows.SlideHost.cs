@@ -14,8 +14,9 @@ namespace RalvaRia.SyreMex.Windows
 {
     /// <summary>
     /// Members of the teaching window that its other pieces call: backing fields and lambdas
-    /// (m_ownerWindow, m_handle, amm…amo, ani, ee, em), the other names of the whiteboard/desktop handlers, and the entry
-    /// points the slide host (PelleMexWindow) uses.
+    /// (m_ownerWindow, m_handle, FocusWindowHandle, BringWindowToFrontOnTimer,
+    /// ClearBackgroundOnPrepare, OpenQuestionAfterClosePop, ee, em), the other names of the
+    /// whiteboard/desktop handlers, and the entry points the slide host (PelleMexWindow) uses.
     /// </summary>
     public partial class TeachingMainWindows
     {
@@ -60,26 +61,26 @@ namespace RalvaRia.SyreMex.Windows
         }
 
         // Setting the same mode again brings the window back in front with the focus.
-        private void amm()
+        private void FocusWindowHandle()
         {
             RalvaRia.WindowsAPI.Win32APIS.SetFocus(Handle);
         }
 
         // The delayed-topmost timer's tick (DelaySetTopmost).
-        private void amn()
+        private void BringWindowToFrontOnTimer()
         {
             BringWindowToFront();
         }
 
         // Lesson-prep mode starts on a see-through background, as slide mode does.
-        private void amo()
+        private void ClearBackgroundOnPrepare()
         {
             ClearBackground();
         }
 
         // After the tool grids have closed (m_QuestionBtn_Click), the question window opens on a
         // fresh screenshot.
-        private void ani()
+        private void OpenQuestionAfterClosePop()
         {
             QuestionClick();
         }

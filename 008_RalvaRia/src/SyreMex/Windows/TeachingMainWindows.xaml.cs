@@ -343,7 +343,7 @@ namespace RalvaRia.SyreMex.Windows
 					{
 						Topmost = true;
 					}
-					Dispatcher.Invoke(new System.Action(amm));
+					Dispatcher.Invoke(new System.Action(FocusWindowHandle));
 					// For slide show with m_OfficeVersion at 12 or less, a delayed topmost is also
 					// scheduled after the immediate one.
 					if (value == RalvaRia.SyreMex.Data.TeachTypeEnum.PPT && m_OfficeVersion <= 12)
@@ -367,8 +367,9 @@ namespace RalvaRia.SyreMex.Windows
 		private void Temptimer_Elapsed(object sender, ElapsedEventArgs e)
 		{
 			// System.Timers.Timer raises Elapsed on a thread-pool thread, so the UI work is
-			// marshalled to the dispatcher. Invoke blocks the timer thread until amn finishes.
-			Dispatcher.Invoke(new System.Action(amn));
+			// marshalled to the dispatcher. Invoke blocks the timer thread until
+			// BringWindowToFrontOnTimer finishes.
+			Dispatcher.Invoke(new System.Action(BringWindowToFrontOnTimer));
 		}
 
 		public bool IsVisble
@@ -522,7 +523,7 @@ namespace RalvaRia.SyreMex.Windows
 					// Both page labels show currentpage exactly as passed, with no range check
 					// against count.
 					m_strokesarray = new StrokeCollection[count];
-					Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(amo));
+					Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(ClearBackgroundOnPrepare));
 				}
 			}
 			catch (Exception ex)
