@@ -65,26 +65,27 @@ namespace RalvaRia.SyreMex.Windows
 					}
 					// Switches the window into PPT teaching mode before the page labels are set.
 					// Both label pairs get the same current-page and total-page values.
-					this.aoc.TeachCondition = RalvaRia.SyreMex.Data.TeachTypeEnum.PPT;
-					this.aoc.m_currentpage.Text = this.currentpage.ToString();
-					this.aoc.m_currentpage1.Text = this.currentpage.ToString();
-					this.aoc.m_totalpage.Text = this.count.ToString();
-					this.aoc.m_totalpage1.Text = this.count.ToString();
+					this.owner.TeachCondition = RalvaRia.SyreMex.Data.TeachTypeEnum.PPT;
+					this.owner.m_currentpage.Text = this.currentpage.ToString();
+					this.owner.m_currentpage1.Text = this.currentpage.ToString();
+					this.owner.m_totalpage.Text = this.count.ToString();
+					this.owner.m_totalpage1.Text = this.count.ToString();
 					// On the desktop view, the board is first returned to its white state before
 					// the page data is filled in.
-					if (this.aoc.IsDeskTop)
+					if (this.owner.IsDeskTop)
 					{
-						this.aoc.ReturnWhiteCondition();
+						this.owner.ReturnWhiteCondition();
 					}
-					this.aoc.m_PageCount = this.count;
+					this.owner.m_PageCount = this.count;
 					// Makes one stroke slot per page, so the array's length matches m_PageCount.
 					// This drops any ink kept from an earlier presentation. If count is 0 the
 					// array is empty. A negative count throws, and the catch below logs it.
-					this.aoc.m_strokesarray = new System.Windows.Ink.StrokeCollection[this.count];
-					// The delegate is created once and cached in aod, so later calls reuse it.
+					this.owner.m_strokesarray = new System.Windows.Ink.StrokeCollection[this.count];
+					// The delegate is created once and cached in clearBackgroundStart, so later
+					// calls reuse it.
 					// BeginInvoke queues ClearBackground on the window's dispatcher and returns
 					// without waiting, so the background is cleared after this method ends.
-					this.aoc.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, this.aod ?? (this.aod = new System.Threading.ThreadStart(this.ClearBackground)));
+					this.owner.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, this.clearBackgroundStart ?? (this.clearBackgroundStart = new System.Threading.ThreadStart(this.ClearBackground)));
 				}
 				catch (System.Exception e)
 				{
@@ -99,7 +100,7 @@ namespace RalvaRia.SyreMex.Windows
 				{
 					// Alpha is 0, so the brush is fully transparent white. The grid stays in the
 					// layout but no longer hides what lies beneath it.
-					this.aoc.m_backgroundgrid.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(0, byte.MaxValue, byte.MaxValue, byte.MaxValue));
+					this.owner.m_backgroundgrid.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(0, byte.MaxValue, byte.MaxValue, byte.MaxValue));
 				}
 				catch (System.Exception e)
 				{

@@ -265,9 +265,9 @@ namespace RalvaRia.SyreMex.Windows
         {
             public RalvaRia.PelleMex.DSPreLessonAssistant.DsUdpData.DSMSG msg;
 
-            public TeachingMainWindows ano;
+            public TeachingMainWindows owner;
 
-            internal void anp()
+            internal void HandleMessage()
             {
                 try
                 {
@@ -281,20 +281,20 @@ namespace RalvaRia.SyreMex.Windows
                     int current = int.Parse(info["current_position"].ToString());
                     if (msg.COMMAND == c_PPTPageCommand)
                     {
-                        ano.SlideShowNextClick(current, count);
-                        ano.m_currentpage.Text = current.ToString();
-                        ano.m_currentpage1.Text = current.ToString();
+                        owner.SlideShowNextClick(current, count);
+                        owner.m_currentpage.Text = current.ToString();
+                        owner.m_currentpage1.Text = current.ToString();
                         return;
                     }
                     // The add-in's pptStartOREnd (ISNULL 0, Start 1, End 2): End when the show closes.
                     string state = info["pptStartOREnd"]?.ToString() ?? "";
                     if (state == "2" || state == "End")
                     {
-                        ano.EndPPT();
+                        owner.EndPPT();
                         return;
                     }
-                    ano.m_PageCurrent = current;
-                    new em { aoc = ano, count = count, currentpage = current }.ShowPptPageInfo();
+                    owner.m_PageCurrent = current;
+                    new em { owner = owner, count = count, currentpage = current }.ShowPptPageInfo();
                 }
                 catch (Exception ex)
                 {
@@ -339,13 +339,13 @@ namespace RalvaRia.SyreMex.Windows
         /// <summary>Closure of the slide-show start: the window and the show's page count and page.</summary>
         private sealed partial class em
         {
-            public TeachingMainWindows aoc;
+            public TeachingMainWindows owner;
 
             public int count;
 
             public int currentpage;
 
-            public ThreadStart aod;
+            public ThreadStart clearBackgroundStart;
         }
     }
 }

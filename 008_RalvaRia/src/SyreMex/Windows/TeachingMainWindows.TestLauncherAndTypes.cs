@@ -200,14 +200,14 @@ namespace RalvaRia.SyreMex.Windows
         /// </summary>
         private sealed class et
         {
-            public TeachingMainWindows aqc;
+            public TeachingMainWindows owner;
             public string quality;
 
-            internal void aqd()
+            internal void ApplyQuality()
             {
                 // The remember-choice state is read when the callback runs, not when the instance
                 // is filled in.
-                aqc.m_settingwin.SetData(aqc.m_settingwin.m_rememberChoice.IsChecked, quality);
+                owner.m_settingwin.SetData(owner.m_settingwin.m_rememberChoice.IsChecked, quality);
             }
         }
 
@@ -216,21 +216,21 @@ namespace RalvaRia.SyreMex.Windows
         /// </summary>
         private sealed class eu
         {
-            public TeachingMainWindows aqe;
+            public TeachingMainWindows owner;
             public string exportFilePath;
             public object sender;
 
-            internal void aqf()
+            internal void ExportStatistics()
             {
                 try
                 {
                     // The files are copied into the temp directory first, so the zip below
                     // contains both them and the statistics text.
-                    aqe.CopyFileToTempDir();
+                    owner.CopyFileToTempDir();
                     string fileName;
                     using (StreamWriter writer = new StreamWriter(SysInfoData.m_staticsysinfodata.m_temppath + "", false, Encoding.GetEncoding("")))
                     {
-                        writer.Write(aqe.m_StatictisData);
+                        writer.Write(owner.m_StatictisData);
                         // Close is redundant inside using, but it is harmless.
                         writer.Close();
                     }
@@ -240,7 +240,7 @@ namespace RalvaRia.SyreMex.Windows
                     // on another thread.
                     if (ZipHelper.ZipDirectory(SysInfoData.m_staticsysinfodata.m_temppath, exportFilePath + "" + fileName + "") && sender != null)
                     {
-                        aqe.Dispatcher.Invoke(new Action(TeachingMainWindows.LambdaCache.Instance.ShowAlert));
+                        owner.Dispatcher.Invoke(new Action(TeachingMainWindows.LambdaCache.Instance.ShowAlert));
                     }
                 }
                 catch (Exception e)

@@ -475,8 +475,8 @@ namespace RalvaRia.SyreMex.Windows
 		{
 			ee state = new ee();
 			state.msg = msg;
-			state.ano = this;
-			Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(state.anp));
+			state.owner = this;
+			Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(state.HandleMessage));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
