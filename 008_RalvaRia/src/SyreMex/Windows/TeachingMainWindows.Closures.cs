@@ -49,7 +49,7 @@ namespace RalvaRia.SyreMex.Windows
 {
 	public partial class TeachingMainWindows : System.Windows.Window, System.Windows.Markup.IComponentConnector
 	{
-		private sealed partial class em
+		private sealed partial class SlideShowStart
 		{
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			internal void ShowPptPageInfo()

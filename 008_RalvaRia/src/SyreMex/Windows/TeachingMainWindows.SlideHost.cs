@@ -15,8 +15,9 @@ namespace RalvaRia.SyreMex.Windows
     /// <summary>
     /// Members of the teaching window that its other pieces call: backing fields and lambdas
     /// (m_ownerWindow, m_handle, FocusWindowHandle, BringWindowToFrontOnTimer,
-    /// ClearBackgroundOnPrepare, OpenQuestionAfterClosePop, ee, em), the other names of the
-    /// whiteboard/desktop handlers, and the entry points the slide host (PelleMexWindow) uses.
+    /// ClearBackgroundOnPrepare, OpenQuestionAfterClosePop, AddInMessage, SlideShowStart), the
+    /// other names of the whiteboard/desktop handlers, and the entry points the slide host
+    /// (PelleMexWindow) uses.
     /// </summary>
     public partial class TeachingMainWindows
     {
@@ -261,7 +262,7 @@ namespace RalvaRia.SyreMex.Windows
         #endregion
 
         /// <summary>Closure of MessagePoster_MessageHandler: handles one add-in message on the UI thread.</summary>
-        private sealed class ee
+        private sealed class AddInMessage
         {
             public RalvaRia.PelleMex.DSPreLessonAssistant.DsUdpData.DSMSG msg;
 
@@ -294,7 +295,7 @@ namespace RalvaRia.SyreMex.Windows
                         return;
                     }
                     owner.m_PageCurrent = current;
-                    new em { owner = owner, count = count, currentpage = current }.ShowPptPageInfo();
+                    new SlideShowStart { owner = owner, count = count, currentpage = current }.ShowPptPageInfo();
                 }
                 catch (Exception ex)
                 {
@@ -337,7 +338,7 @@ namespace RalvaRia.SyreMex.Windows
         }
 
         /// <summary>Closure of the slide-show start: the window and the show's page count and page.</summary>
-        private sealed partial class em
+        private sealed partial class SlideShowStart
         {
             public TeachingMainWindows owner;
 

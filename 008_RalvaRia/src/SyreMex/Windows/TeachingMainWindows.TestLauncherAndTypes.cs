@@ -198,7 +198,7 @@ namespace RalvaRia.SyreMex.Windows
         /// This holds the window and the chosen quality so a deferred callback can apply the
         /// setting later.
         /// </summary>
-        private sealed class et
+        private sealed class QualityChoice
         {
             public TeachingMainWindows owner;
             public string quality;
@@ -214,7 +214,7 @@ namespace RalvaRia.SyreMex.Windows
         /// <summary>
         /// This holds the export target and sender for a statistics export run off the UI thread.
         /// </summary>
-        private sealed class eu
+        private sealed class StatisticsExport
         {
             public TeachingMainWindows owner;
             public string exportFilePath;

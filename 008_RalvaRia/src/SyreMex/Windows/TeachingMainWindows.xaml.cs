@@ -473,7 +473,7 @@ namespace RalvaRia.SyreMex.Windows
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void MessagePoster_MessageHandler(RalvaRia.PelleMex.DSPreLessonAssistant.DsUdpData.DSMSG msg)
 		{
-			ee state = new ee();
+			AddInMessage state = new AddInMessage();
 			state.msg = msg;
 			state.owner = this;
 			Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(state.HandleMessage));
