@@ -357,11 +357,11 @@ namespace RalvaRia.SyreMex.Windows
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InteractionBtn_PreviewMouseDown(object sender, RoutedEventArgs e)
         {
-            // flag2 records that the popup was closed at mouse-down. A click that closes the popup
-            // by losing focus therefore does not immediately reopen it on mouse-up.
+            // m_popupClosedAtPress records that the popup was closed at mouse-down. A click that
+            // closes the popup by losing focus therefore does not immediately reopen it on mouse-up.
             if (!this.popup_interaction.IsOpen)
             {
-                flag2 = true;
+                m_popupClosedAtPress = true;
             }
         }
 
@@ -381,7 +381,7 @@ namespace RalvaRia.SyreMex.Windows
                 }
                 else
                 {
-                    if (flag2)
+                    if (m_popupClosedAtPress)
                     {
                         popup_interaction.IsOpen = !popup_interaction.IsOpen;
                     }
@@ -389,8 +389,9 @@ namespace RalvaRia.SyreMex.Windows
                 m_LastClickBtn = (Button)sender;
                 this.SetAllUnSelected();
                 this.ClosePen();
-                // flag2 is reset after every click, so each toggle needs a fresh press.
-                flag2 = false;
+                // m_popupClosedAtPress is reset after every click, so each toggle needs a fresh
+                // press.
+                m_popupClosedAtPress = false;
                 if (popup_interaction.IsOpen)
                 {
                     ClosePenAndRubber();

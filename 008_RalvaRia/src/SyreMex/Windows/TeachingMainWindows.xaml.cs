@@ -121,7 +121,7 @@ namespace RalvaRia.SyreMex.Windows
 
 		private bool flag1;
 
-		private bool flag2;
+		private bool m_popupClosedAtPress;
 
 		private Button lastOneTemp;
 
