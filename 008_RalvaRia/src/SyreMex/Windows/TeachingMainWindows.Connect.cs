@@ -780,7 +780,7 @@ namespace RalvaRia.SyreMex.Windows
         {
             RalvaRia.SyreMex.Windows.TeachingMainWindows.IsVisbleProperty = DependencyProperty.Register("IsVisible", typeof(bool), typeof(RalvaRia.SyreMex.Windows.TeachingMainWindows), new UIPropertyMetadata(false));
             RalvaRia.SyreMex.Windows.TeachingMainWindows.objLock = new object();
-            RalvaRia.SyreMex.Windows.TeachingMainWindows.obj = new object();
+            RalvaRia.SyreMex.Windows.TeachingMainWindows.viewFileLock = new object();
             RalvaRia.SyreMex.Windows.TeachingMainWindows.avatar_lock_flag = new object();
             RalvaRia.SyreMex.Windows.TeachingMainWindows.lock_flag = new object();
         }

@@ -527,9 +527,9 @@ namespace RalvaRia.SyreMex.Windows
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SzJS_ViewFileEvent(string jsonvalue)
         {
-            // The lock on the shared static obj serialises overlapping view requests. Each waits
-            // until the previous viewer has been set up on the UI thread.
-            lock (TeachingMainWindows.obj)
+            // The lock on the shared static viewFileLock serialises overlapping view requests. Each
+            // waits until the previous viewer has been set up on the UI thread.
+            lock (TeachingMainWindows.viewFileLock)
             {
                 // Invoke blocks the calling browser thread until the viewer is built, and the lock
                 // is held the whole time. A UI-thread handler that takes the same lock would

@@ -129,7 +129,7 @@ namespace RalvaRia.SyreMex.Windows
 
 		private static object objLock;
 
-		public static object obj;
+		public static object viewFileLock;
 
 		private int iViewCount;
 
