@@ -320,23 +320,6 @@ namespace RalvaRia.SyreMex.Windows
             }.aqb();
         }
 
-        // The class-test launcher es.aqb names the scope aqa and its window apy.
-        private sealed partial class es
-        {
-            private ClassTestAlertScope aqa
-            {
-                get { return classTestScope; }
-            }
-        }
-
-        private sealed partial class ClassTestAlertScope
-        {
-            public TeachingMainWindows apy
-            {
-                get { return owner; }
-            }
-        }
-
         /// <summary>Closure of the slide-show start: the window and the show's page count and page.</summary>
         private sealed partial class SlideShowStart
         {

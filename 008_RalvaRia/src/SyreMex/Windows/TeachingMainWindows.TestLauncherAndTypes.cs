@@ -45,95 +45,95 @@ namespace RalvaRia.SyreMex.Windows
                             // The self-test form is created once and reused. Every later call
                             // overwrites its data and reloads its page instead of building a new
                             // browser.
-                            if (aqa.apy.dstestForm == null)
+                            if (classTestScope.owner.dstestForm == null)
                             {
-                                aqa.apy.dstestForm = new RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.ClassTestMainForm();
+                                classTestScope.owner.dstestForm = new RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.ClassTestMainForm();
                             }
-                            aqa.apy.dstestForm.m_classtestinfo_json = aqa.classtestinfo;//给赋值
+                            classTestScope.owner.dstestForm.m_classtestinfo_json = classTestScope.classtestinfo;//给赋值
                             // Both page addresses are the server prefix plus a relative path. If
                             // s_server lacks a trailing separator, the joined URL is malformed.
-                            aqa.apy.dstestForm.m_statisticalPageURL = SystemConfigInfo.s_server + statisticalPage;
-                            aqa.apy.dstestForm.m_showPage = SystemConfigInfo.s_server + showPageWithoutAns;
-                            aqa.apy.dstestForm.m_classTestId = testId;
-                            aqa.apy.dstestForm.strURL = aqa.apy.dstestForm.m_showPage;
+                            classTestScope.owner.dstestForm.m_statisticalPageURL = SystemConfigInfo.s_server + statisticalPage;
+                            classTestScope.owner.dstestForm.m_showPage = SystemConfigInfo.s_server + showPageWithoutAns;
+                            classTestScope.owner.dstestForm.m_classTestId = testId;
+                            classTestScope.owner.dstestForm.strURL = classTestScope.owner.dstestForm.m_showPage;
                             // strURL is set before ResetCEF, so the form's recorded address and
                             // the loaded page always match.
-                            aqa.apy.dstestForm.ResetCEF(aqa.apy.dstestForm.m_showPage);
-                            aqa.apy.dstestForm.m_type = type;//给type赋值
-                            aqa.apy.dstestForm.m_title = "自测";//给标题赋值
-                            aqa.apy.dstestForm.m_function_type = "自测";
-                            aqa.apy.dstestForm.m_titleblock.Text = "自测";
+                            classTestScope.owner.dstestForm.ResetCEF(classTestScope.owner.dstestForm.m_showPage);
+                            classTestScope.owner.dstestForm.m_type = type;//给type赋值
+                            classTestScope.owner.dstestForm.m_title = "自测";//给标题赋值
+                            classTestScope.owner.dstestForm.m_function_type = "自测";
+                            classTestScope.owner.dstestForm.m_titleblock.Text = "自测";
                             // A reused self-test form always shows the resume label here, whatever
                             // state the test was in before.
-                            aqa.apy.dstestForm.m_startbtn.Text = "恢复自测";//这里可以根据info的status规定
-                            aqa.apy.dstestForm.m_startbtn.Visible = true;
+                            classTestScope.owner.dstestForm.m_startbtn.Text = "恢复自测";//这里可以根据info的status规定
+                            classTestScope.owner.dstestForm.m_startbtn.Visible = true;
                             // Group sending applies only to the targeted test, so the button is
                             // hidden for a self-test.
-                            aqa.apy.dstestForm.m_groupsendbtn.Visible = false;
+                            classTestScope.owner.dstestForm.m_groupsendbtn.Visible = false;
                             StaticFunctionHelper.ShowWaitWindow(ManageWindows.m_staticmanagewindows.m_mainwindow);
-                            aqa.apy.dstestForm.Show();
-                            aqa.apy.dstestForm.Activate();
-                            aqa.apy.dstestForm.ResumeLayout();//恢复布局
+                            classTestScope.owner.dstestForm.Show();
+                            classTestScope.owner.dstestForm.Activate();
+                            classTestScope.owner.dstestForm.ResumeLayout();//恢复布局
                             // The form handle is passed to the Office add-in so it can raise this
                             // window above the slide show.
-                            PreLessonAssistantHandler.SendMessageToOffice("最前", aqa.apy.dstestForm.Handle.ToString());
+                            PreLessonAssistantHandler.SendMessageToOffice("最前", classTestScope.owner.dstestForm.Handle.ToString());
 
                         }
                         else if (type == "开始考试")
                         {
                             //先关闭之前的考试
 
-                            if (aqa.apy.dsseltestForm != null && !aqa.apy.dsseltestForm.IsDisposed && aqa.apy.dsseltestForm.Visible == true)
+                            if (classTestScope.owner.dsseltestForm != null && !classTestScope.owner.dsseltestForm.IsDisposed && classTestScope.owner.dsseltestForm.Visible == true)
                             {
                                 // The targeted-test form is rebuilt on every start, so a visible
                                 // earlier one is closed first. This keeps two test windows from
                                 // running at once.
-                                aqa.apy.dsseltestForm.CloseWindow();
+                                classTestScope.owner.dsseltestForm.CloseWindow();
                             }
-                            aqa.apy.dsseltestForm = new RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.ClassSelectTestMainForm();
-                            aqa.apy.dsseltestForm.m_classtestinfo_json = aqa.classtestinfo;//给赋值
-                            aqa.apy.dsseltestForm.m_statisticalPageURL = SystemConfigInfo.s_server + statisticalPage;
-                            aqa.apy.dsseltestForm.m_showPage = SystemConfigInfo.s_server + showPageWithoutAns;
-                            aqa.apy.dsseltestForm.m_classTestId = testId;
+                            classTestScope.owner.dsseltestForm = new RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.ClassSelectTestMainForm();
+                            classTestScope.owner.dsseltestForm.m_classtestinfo_json = classTestScope.classtestinfo;//给赋值
+                            classTestScope.owner.dsseltestForm.m_statisticalPageURL = SystemConfigInfo.s_server + statisticalPage;
+                            classTestScope.owner.dsseltestForm.m_showPage = SystemConfigInfo.s_server + showPageWithoutAns;
+                            classTestScope.owner.dsseltestForm.m_classTestId = testId;
                             // When the test was started from a pad, the page load is skipped here.
                             // The form keeps a blank browser until something else navigates it.
-                            if (!aqa.isStartFromPad)
+                            if (!classTestScope.isStartFromPad)
                             {
-                                aqa.apy.dsseltestForm.strURL = aqa.apy.dsseltestForm.m_showPage;
-                                aqa.apy.dsseltestForm.ResetCEF(aqa.apy.dsseltestForm.m_showPage);
+                                classTestScope.owner.dsseltestForm.strURL = classTestScope.owner.dsseltestForm.m_showPage;
+                                classTestScope.owner.dsseltestForm.ResetCEF(classTestScope.owner.dsseltestForm.m_showPage);
                             }
-                            aqa.apy.dsseltestForm.m_type = type;//给type赋值
-                            aqa.apy.dsseltestForm.m_title = "目标测验";//给标题赋值
-                            aqa.apy.dsseltestForm.m_function_type = "目标测验";
-                            aqa.apy.dsseltestForm.m_titleblock.Text = "目标测验";
-                            aqa.apy.dsseltestForm.m_startbtn.Text = "开始考试";//这里可以根据info的status规定
-                            aqa.apy.dsseltestForm.m_startbtn.Visible = true;
-                            aqa.apy.dsseltestForm.m_groupsendbtn.Visible = true;
-                            aqa.apy.dsseltestForm.m_SingleSendBtn.Visible = true;
+                            classTestScope.owner.dsseltestForm.m_type = type;//给type赋值
+                            classTestScope.owner.dsseltestForm.m_title = "目标测验";//给标题赋值
+                            classTestScope.owner.dsseltestForm.m_function_type = "目标测验";
+                            classTestScope.owner.dsseltestForm.m_titleblock.Text = "目标测验";
+                            classTestScope.owner.dsseltestForm.m_startbtn.Text = "开始考试";//这里可以根据info的status规定
+                            classTestScope.owner.dsseltestForm.m_startbtn.Visible = true;
+                            classTestScope.owner.dsseltestForm.m_groupsendbtn.Visible = true;
+                            classTestScope.owner.dsseltestForm.m_SingleSendBtn.Visible = true;
                             // In the normal teaching condition the form is owned by the main
                             // window, so it stays above that window and minimizes with it. In
                             // other conditions it is shown without an owner.
-                            if (aqa.apy.TeachCondition == StaticData.TeachingCondition.Normal)
+                            if (classTestScope.owner.TeachCondition == StaticData.TeachingCondition.Normal)
                             {
                                 StaticFunctionHelper.ShowWaitWindow(ManageWindows.m_staticmanagewindows.m_mainwindow);
                                 // Pending dispatcher work is pumped so the wait window appears
                                 // before the form's own show and refresh block the thread.
                                 DispatcherHelper.DoEvents();
-                                aqa.apy.dsseltestForm.Show(ManageWindows.SetFormOwer(ManageWindows.m_staticmanagewindows.m_mainwindow));
-                                aqa.apy.dsseltestForm.BringToFront();
-                                aqa.apy.dsseltestForm.Refresh();
-                                aqa.apy.dsseltestForm.Activate();
-                                PreLessonAssistantHandler.SendMessageToOffice("最前", aqa.apy.dsseltestForm.Handle.ToString());
+                                classTestScope.owner.dsseltestForm.Show(ManageWindows.SetFormOwer(ManageWindows.m_staticmanagewindows.m_mainwindow));
+                                classTestScope.owner.dsseltestForm.BringToFront();
+                                classTestScope.owner.dsseltestForm.Refresh();
+                                classTestScope.owner.dsseltestForm.Activate();
+                                PreLessonAssistantHandler.SendMessageToOffice("最前", classTestScope.owner.dsseltestForm.Handle.ToString());
                             }
                             else
                             {
                                 StaticFunctionHelper.ShowWaitWindow(ManageWindows.m_staticmanagewindows.m_mainwindow);
                                 DispatcherHelper.DoEvents();
-                                aqa.apy.dsseltestForm.Show();
-                                aqa.apy.dsseltestForm.BringToFront();
-                                aqa.apy.dsseltestForm.Refresh();
-                                aqa.apy.dsseltestForm.Activate();
-                                PreLessonAssistantHandler.SendMessageToOffice("最前", aqa.apy.dsseltestForm.Handle.ToString());
+                                classTestScope.owner.dsseltestForm.Show();
+                                classTestScope.owner.dsseltestForm.BringToFront();
+                                classTestScope.owner.dsseltestForm.Refresh();
+                                classTestScope.owner.dsseltestForm.Activate();
+                                PreLessonAssistantHandler.SendMessageToOffice("最前", classTestScope.owner.dsseltestForm.Handle.ToString());
                             }
                         }
                     }
@@ -149,47 +149,47 @@ namespace RalvaRia.SyreMex.Windows
                     // The WPF window is also created once and reused. Its fields are overwritten
                     // on each call, and strPNGPath is cleared so an earlier capture is not carried
                     // over.
-                    if (aqa.apy.dstest == null)
+                    if (classTestScope.owner.dstest == null)
                     {
-                        aqa.apy.dstest = new RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.ClassTestMainWindow();
+                        classTestScope.owner.dstest = new RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.ClassTestMainWindow();
                     }
-                    aqa.apy.dstest.m_classtestinfo_json = aqa.classtestinfo;//给赋值
-                    aqa.apy.dstest.m_statisticalPageURL = SystemConfigInfo.s_server + statisticalPage;
-                    aqa.apy.dstest.m_showPage = SystemConfigInfo.s_server + showPageWithoutAns;
-                    aqa.apy.dstest.m_classTestId = testId;
-                    aqa.apy.dstest.strURL = aqa.apy.dstest.m_showPage;
-                    aqa.apy.dstest.ResetCEF(aqa.apy.dstest.m_showPage);
-                    aqa.apy.dstest.m_type = type;//给type赋值
-                    aqa.apy.dstest.strPNGPath = "";
+                    classTestScope.owner.dstest.m_classtestinfo_json = classTestScope.classtestinfo;//给赋值
+                    classTestScope.owner.dstest.m_statisticalPageURL = SystemConfigInfo.s_server + statisticalPage;
+                    classTestScope.owner.dstest.m_showPage = SystemConfigInfo.s_server + showPageWithoutAns;
+                    classTestScope.owner.dstest.m_classTestId = testId;
+                    classTestScope.owner.dstest.strURL = classTestScope.owner.dstest.m_showPage;
+                    classTestScope.owner.dstest.ResetCEF(classTestScope.owner.dstest.m_showPage);
+                    classTestScope.owner.dstest.m_type = type;//给type赋值
+                    classTestScope.owner.dstest.strPNGPath = "";
                     if (type == "自测")
                     {
-                        aqa.apy.dstest.Title = "自测";//给标题赋值
-                        aqa.apy.dstest.m_function_type = "自测";
-                        aqa.apy.dstest.m_titleblock.Text = "自测";
-                        aqa.apy.dstest.m_startbtn.Content = "恢复自测";//这里可以根据info的status规定
-                        aqa.apy.dstest.m_groupsendbtn.Visibility = System.Windows.Visibility.Hidden;
+                        classTestScope.owner.dstest.Title = "自测";//给标题赋值
+                        classTestScope.owner.dstest.m_function_type = "自测";
+                        classTestScope.owner.dstest.m_titleblock.Text = "自测";
+                        classTestScope.owner.dstest.m_startbtn.Content = "恢复自测";//这里可以根据info的status规定
+                        classTestScope.owner.dstest.m_groupsendbtn.Visibility = System.Windows.Visibility.Hidden;
                     }
                     else if (type == "开始考试")
                     {
-                        aqa.apy.dstest.Title = "目标测验";//给标题赋值
-                        aqa.apy.dstest.m_function_type = "目标测验";
-                        aqa.apy.dstest.m_titleblock.Text = "目标测验";
-                        aqa.apy.dstest.m_startbtn.Content = "开始考试";//这里可以根据info的status规定
-                        aqa.apy.dstest.m_groupsendbtn.Visibility = System.Windows.Visibility.Visible;
+                        classTestScope.owner.dstest.Title = "目标测验";//给标题赋值
+                        classTestScope.owner.dstest.m_function_type = "目标测验";
+                        classTestScope.owner.dstest.m_titleblock.Text = "目标测验";
+                        classTestScope.owner.dstest.m_startbtn.Content = "开始考试";//这里可以根据info的status规定
+                        classTestScope.owner.dstest.m_groupsendbtn.Visibility = System.Windows.Visibility.Visible;
                         // Only the targeted test, in the normal condition, gets the main window as
                         // its owner. A self-test keeps whatever owner it had before.
-                        if (aqa.apy.TeachCondition == StaticData.TeachingCondition.Normal)
+                        if (classTestScope.owner.TeachCondition == StaticData.TeachingCondition.Normal)
                         {
-                            aqa.apy.dstest.Owner = aqa.apy;
+                            classTestScope.owner.dstest.Owner = classTestScope.owner;
                         }
                     }
-                    aqa.apy.dstest.BottomIsEnable(true);
-                    aqa.apy.dstest.Show();
-                    aqa.apy.dstest.Activate();
+                    classTestScope.owner.dstest.BottomIsEnable(true);
+                    classTestScope.owner.dstest.Show();
+                    classTestScope.owner.dstest.Activate();
                     // The wait window is shown after Activate, so it sits on top of the freshly
                     // shown quiz window.
-                    aqa.apy.dstest.ShowWaitWindow();
-                    PreLessonAssistantHandler.SendMessageToOffice("最前", aqa.apy.dstest.handle.ToString());
+                    classTestScope.owner.dstest.ShowWaitWindow();
+                    PreLessonAssistantHandler.SendMessageToOffice("最前", classTestScope.owner.dstest.handle.ToString());
                 }
             }
         }
