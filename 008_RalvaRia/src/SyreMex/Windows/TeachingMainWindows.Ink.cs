@@ -385,10 +385,9 @@ namespace RalvaRia.SyreMex.Windows
                 if (null != RalvaRia.SyreMex.Tool.CommonTools.PPTManager.m_staticpptmanager.m_pptapp && null != RalvaRia.SyreMex.Tool.CommonTools.PPTManager.m_staticpptmanager.m_pptapp.SlideShowWindow)
                 {
                     m_PageCurrent = currentpage;
-                    int a = count;
                     // count slots cover pages 1..count. A page index outside that range throws
                     // when saved or loaded.
-                    m_strokesarray = new StrokeCollection[a];
+                    m_strokesarray = new StrokeCollection[count];
                     // Presentation ink starts in whiteboard mode, and the whiteboard handler is
                     // called directly with a placeholder sender.
                     OnClick_WhiteBoardOpenbtn(new object(), null);
