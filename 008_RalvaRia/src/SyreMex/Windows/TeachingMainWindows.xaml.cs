@@ -451,10 +451,10 @@ namespace RalvaRia.SyreMex.Windows
 				ResetPen();
 				// The per-user folder is the system file path joined directly to the person name,
 				// with no separator added.
-				string text = SysInfoData.m_staticsysinfodata.m_sysfilepath + RalvaRia.ObvoTor.UserInfo.s_person_name;
-				if (!Directory.Exists(text))
+				string userFolder = SysInfoData.m_staticsysinfodata.m_sysfilepath + RalvaRia.ObvoTor.UserInfo.s_person_name;
+				if (!Directory.Exists(userFolder))
 				{
-					Directory.CreateDirectory(text);
+					Directory.CreateDirectory(userFolder);
 				}
 				InitAnimation();
 				DoEvents();
