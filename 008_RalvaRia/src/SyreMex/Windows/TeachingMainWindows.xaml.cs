@@ -357,7 +357,7 @@ namespace RalvaRia.SyreMex.Windows
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void DelaySetTopmost(int interval)
 		{
-			temptimer.Interval = (double)interval;
+			temptimer.Interval = interval;
 			temptimer.AutoReset = true;
 			temptimer.Elapsed += Temptimer_Elapsed;
 			temptimer.Start();
