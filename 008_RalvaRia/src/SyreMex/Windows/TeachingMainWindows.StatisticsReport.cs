@@ -85,13 +85,13 @@ namespace RalvaRia.SyreMex.Windows
                 // report is dropped in the catch below.
                 if (SystemConfigInfo.s_IsOffline)
                 {
-                    JArray jArray = new JArray();
+                    JArray resourceUses = new JArray();
                     foreach (string item in this.LResourseUseInfo)
                     {
-                        JObject jObject2 = JObject.Parse(StaticFunctionHelper.Base64ToStr(item));
-                        jArray.Add(jObject2);
+                        JObject resourceUse = JObject.Parse(StaticFunctionHelper.Base64ToStr(item));
+                        resourceUses.Add(resourceUse);
                     }
-                    jObject[EncodedStrings.Get(106830)] = jArray;
+                    jObject[EncodedStrings.Get(106830)] = resourceUses;
                 }
                 // DateTime.MinValue means the valid-time start was never set. In that case the
                 // start timestamp key is left out and the duration is sent as 0. Otherwise the
@@ -133,46 +133,46 @@ namespace RalvaRia.SyreMex.Windows
                     classTypeCode = 1;
                 }
                 jObject[EncodedStrings.Get(107338)] = classTypeCode;
-                JArray jArray2 = new JArray();
+                JArray beenOnlineIds = new JArray();
                 // Online IDs are copied one by one so the report holds its own JArray and not a
                 // reference to the live list.
                 foreach (string beenOnline in SysInfoData.m_staticsysinfodata.m_BeenOnlineList)
                 {
-                    jArray2.Add(beenOnline);
+                    beenOnlineIds.Add(beenOnline);
                 }
-                jObject[EncodedStrings.Get(107384)] = jArray2;
-                JArray jArray3 = new JArray();
+                jObject[EncodedStrings.Get(107384)] = beenOnlineIds;
+                JArray subjectTools = new JArray();
                 foreach (SubjectToolInfo subjectTool in DataStatisticsController.m_DataStatisticsController.m_SubjectToolList)
                 {
-                    JObject jObject3 = new JObject();
-                    jObject3[EncodedStrings.Get(107408)] = subjectTool.SubjectURL;
-                    jObject3["subject_name"] = subjectTool.SubjectName;
-                    jObject3["extension"] = subjectTool.SubjectExtension;
-                    jObject3["interaction_time"] = subjectTool.InteractionTime;
-                    jArray3.Add(jObject3);
+                    JObject subjectToolEntry = new JObject();
+                    subjectToolEntry[EncodedStrings.Get(107408)] = subjectTool.SubjectURL;
+                    subjectToolEntry["subject_name"] = subjectTool.SubjectName;
+                    subjectToolEntry["extension"] = subjectTool.SubjectExtension;
+                    subjectToolEntry["interaction_time"] = subjectTool.InteractionTime;
+                    subjectTools.Add(subjectToolEntry);
                 }
-                jObject[EncodedStrings.Get(107512)] = jArray3;
-                JArray jArray4 = new JArray();
+                jObject[EncodedStrings.Get(107512)] = subjectTools;
+                JArray lessonPackages = new JArray();
                 // Each lesson-package attribute is a JSON string that is parsed again on every
                 // tick. The optional key becomes an empty string when it is absent, so the
                 // composed name still has the prefix directly followed by the key value.
                 foreach (string lessionpackage_attribute in SysInfoData.m_staticsysinfodata.m_lessionpackage_attributes)
                 {
-                    JObject jObject4 = JObject.Parse(lessionpackage_attribute);
-                    JObject jObject5 = new JObject();
-                    jObject5["md5"] = jObject4[EncodedStrings.Get(107546)];
+                    JObject packageAttribute = JObject.Parse(lessionpackage_attribute);
+                    JObject lessonPackage = new JObject();
+                    lessonPackage["md5"] = packageAttribute[EncodedStrings.Get(107546)];
                     string text = "";
                     // Property() is checked first so a missing key yields "" rather than the text
                     // of a null token.
-                    if (jObject4.Property(EncodedStrings.Get(49338)) != null)
+                    if (packageAttribute.Property(EncodedStrings.Get(49338)) != null)
                     {
-                        text = jObject4[EncodedStrings.Get(49338)].ToString();
+                        text = packageAttribute[EncodedStrings.Get(49338)].ToString();
                     }
-                    jObject5[EncodedStrings.Get(55974)] = EncodedStrings.Get(107566) + text + jObject4[EncodedStrings.Get(49382)] + EncodedStrings.Get(107572) + jObject4[EncodedStrings.Get(55974)];
-                    jObject5["create_time"] = jObject4[EncodedStrings.Get(49408)];
-                    jArray4.Add(jObject5);
+                    lessonPackage[EncodedStrings.Get(55974)] = EncodedStrings.Get(107566) + text + packageAttribute[EncodedStrings.Get(49382)] + EncodedStrings.Get(107572) + packageAttribute[EncodedStrings.Get(55974)];
+                    lessonPackage["create_time"] = packageAttribute[EncodedStrings.Get(49408)];
+                    lessonPackages.Add(lessonPackage);
                 }
-                jObject[EncodedStrings.Get(107578)] = jArray4;
+                jObject[EncodedStrings.Get(107578)] = lessonPackages;
                 if (SystemConfigInfo.s_IsOffline)
                 {
                     string courseFileText = "";
@@ -182,110 +182,110 @@ namespace RalvaRia.SyreMex.Windows
                     if (File.Exists(SysInfoData.m_staticsysinfodata.m_SelectCoursePath + EncodedStrings.Get(55932)))
                     {
                         StaticFunctionHelper.ReadTxtFile(SysInfoData.m_staticsysinfodata.m_SelectCoursePath + EncodedStrings.Get(55932), ref courseFileText);
-                        JObject jObject6 = JObject.Parse(courseFileText);
+                        JObject selectCourse = JObject.Parse(courseFileText);
                         string text3 = "";
-                        if (jObject6.Property(EncodedStrings.Get(49338)) != null)
+                        if (selectCourse.Property(EncodedStrings.Get(49338)) != null)
                         {
-                            text3 = jObject6[EncodedStrings.Get(49338)].ToString();
+                            text3 = selectCourse[EncodedStrings.Get(49338)].ToString();
                         }
-                        if (jObject6.Property(EncodedStrings.Get(49382)) != null)
+                        if (selectCourse.Property(EncodedStrings.Get(49382)) != null)
                         {
-                            string text4 = jObject6[EncodedStrings.Get(49382)].ToString();
+                            string text4 = selectCourse[EncodedStrings.Get(49382)].ToString();
                             // When the name already begins with the prefix, this item's key and
                             // the separator, the name is not composed a second time. Only its
                             // first character is dropped, and the prefix and text3 are put in
                             // front. Otherwise the full prefix + text3 + key + separator + name
                             // string is built, matching the format used for the package attributes
                             // above.
-                            if (jObject6[EncodedStrings.Get(55974)].ToString().StartsWith(EncodedStrings.Get(107566) + text4 + EncodedStrings.Get(107572)))
+                            if (selectCourse[EncodedStrings.Get(55974)].ToString().StartsWith(EncodedStrings.Get(107566) + text4 + EncodedStrings.Get(107572)))
                             {
-                                jObject6[EncodedStrings.Get(55974)] = EncodedStrings.Get(107566) + text3 + jObject6[EncodedStrings.Get(55974)].ToString().Substring(1);
+                                selectCourse[EncodedStrings.Get(55974)] = EncodedStrings.Get(107566) + text3 + selectCourse[EncodedStrings.Get(55974)].ToString().Substring(1);
                             }
                             else
                             {
-                                jObject6[EncodedStrings.Get(55974)] = EncodedStrings.Get(107566) + text3 + jObject6[EncodedStrings.Get(49382)] + EncodedStrings.Get(107572) + jObject6[EncodedStrings.Get(55974)];
+                                selectCourse[EncodedStrings.Get(55974)] = EncodedStrings.Get(107566) + text3 + selectCourse[EncodedStrings.Get(49382)] + EncodedStrings.Get(107572) + selectCourse[EncodedStrings.Get(55974)];
                             }
                         }
                         else
                         {
-                            jObject6[EncodedStrings.Get(55974)] = jObject6[EncodedStrings.Get(55974)];
+                            selectCourse[EncodedStrings.Get(55974)] = selectCourse[EncodedStrings.Get(55974)];
                         }
-                        jObject[EncodedStrings.Get(107636)] = jObject6;
+                        jObject[EncodedStrings.Get(107636)] = selectCourse;
                     }
                 }
-                JArray jArray5 = new JArray();
+                JArray classTests = new JArray();
                 // Quiz entries are stored as JSON strings. Only state, operation type, test type
                 // and interaction time are copied, and each source key is renamed to a fixed
                 // output key.
                 foreach (string classTest_json in SysInfoData.m_staticsysinfodata.m_classTest_json)
                 {
-                    JObject jObject7 = JObject.Parse(classTest_json);
-                    JObject jObject8 = new JObject();
-                    jObject8["state"] = jObject7[EncodedStrings.Get(89102)];
-                    jObject8["opt_type"] = jObject7[EncodedStrings.Get(89126)];
-                    jObject8["test_type"] = jObject7[EncodedStrings.Get(89146)];
-                    jObject8["interaction_time"] = jObject7[EncodedStrings.Get(107468)];
-                    jArray5.Add(jObject8);
+                    JObject classTestSource = JObject.Parse(classTest_json);
+                    JObject classTest = new JObject();
+                    classTest["state"] = classTestSource[EncodedStrings.Get(89102)];
+                    classTest["opt_type"] = classTestSource[EncodedStrings.Get(89126)];
+                    classTest["test_type"] = classTestSource[EncodedStrings.Get(89146)];
+                    classTest["interaction_time"] = classTestSource[EncodedStrings.Get(107468)];
+                    classTests.Add(classTest);
                 }
-                jObject[EncodedStrings.Get(107700)] = jArray5;
-                JArray jArray6 = new JArray();
+                jObject[EncodedStrings.Get(107700)] = classTests;
+                JArray groupIds = new JArray();
                 foreach (GroupInfo grouplist in SysInfoData.m_staticsysinfodata.m_grouplist)
                 {
-                    jArray6.Add(grouplist.GroupID);
+                    groupIds.Add(grouplist.GroupID);
                 }
-                jObject[EncodedStrings.Get(107730)] = jArray6;
-                JArray jArray7 = new JArray();
+                jObject[EncodedStrings.Get(107730)] = groupIds;
+                JArray selectQuestions = new JArray();
                 // Same copy as for the class tests, plus three fields carried under the same key
                 // they had in the source, with the source result renamed to "result".
                 foreach (string selectQuestion_json in SysInfoData.m_staticsysinfodata.m_selectQuestion_json)
                 {
-                    JObject jObject9 = JObject.Parse(selectQuestion_json);
-                    JObject jObject10 = new JObject();
-                    jObject10["state"] = jObject9[EncodedStrings.Get(89102)];
-                    jObject10["opt_type"] = jObject9[EncodedStrings.Get(89126)];
-                    jObject10["test_type"] = jObject9[EncodedStrings.Get(89146)];
-                    jObject10[EncodedStrings.Get(107752)] = jObject9[EncodedStrings.Get(107752)];
-                    jObject10[EncodedStrings.Get(107770)] = jObject9[EncodedStrings.Get(107770)];
-                    jObject10[EncodedStrings.Get(107798)] = jObject9[EncodedStrings.Get(107798)];
-                    jObject10["result"] = jObject9[EncodedStrings.Get(107826)];
-                    jObject10["interaction_time"] = jObject9[EncodedStrings.Get(107468)];
-                    jArray7.Add(jObject10);
+                    JObject selectQuestionSource = JObject.Parse(selectQuestion_json);
+                    JObject selectQuestion = new JObject();
+                    selectQuestion["state"] = selectQuestionSource[EncodedStrings.Get(89102)];
+                    selectQuestion["opt_type"] = selectQuestionSource[EncodedStrings.Get(89126)];
+                    selectQuestion["test_type"] = selectQuestionSource[EncodedStrings.Get(89146)];
+                    selectQuestion[EncodedStrings.Get(107752)] = selectQuestionSource[EncodedStrings.Get(107752)];
+                    selectQuestion[EncodedStrings.Get(107770)] = selectQuestionSource[EncodedStrings.Get(107770)];
+                    selectQuestion[EncodedStrings.Get(107798)] = selectQuestionSource[EncodedStrings.Get(107798)];
+                    selectQuestion["result"] = selectQuestionSource[EncodedStrings.Get(107826)];
+                    selectQuestion["interaction_time"] = selectQuestionSource[EncodedStrings.Get(107468)];
+                    selectQuestions.Add(selectQuestion);
                 }
-                jObject[EncodedStrings.Get(107856)] = jArray7;
-                JArray jArray8 = new JArray();
+                jObject[EncodedStrings.Get(107856)] = selectQuestions;
+                JArray votes = new JArray();
                 // Votes nest three levels: vote, then each option, then the students who picked
                 // it. An option with no voters still appears, with an empty vote_item_list.
                 foreach (VoteInfo voteInfoList in DataStatisticsController.m_DataStatisticsController.m_VoteInfoList)
                 {
-                    JObject jObject11 = new JObject();
-                    jObject11["vote_id"] = voteInfoList.VoteId;
-                    jObject11["interaction_name"] = voteInfoList.InteractionName;
-                    jObject11["interaction_time"] = voteInfoList.InteractionStartTime;
-                    jObject11["vote_every_person"] = voteInfoList.VoteEveryPerson;
-                    jObject11["vote_limit"] = voteInfoList.VoteLimit;
-                    jObject11["vote_item_num"] = voteInfoList.VoteItemNum;
-                    JArray jArray9 = new JArray();
+                    JObject vote = new JObject();
+                    vote["vote_id"] = voteInfoList.VoteId;
+                    vote["interaction_name"] = voteInfoList.InteractionName;
+                    vote["interaction_time"] = voteInfoList.InteractionStartTime;
+                    vote["vote_every_person"] = voteInfoList.VoteEveryPerson;
+                    vote["vote_limit"] = voteInfoList.VoteLimit;
+                    vote["vote_item_num"] = voteInfoList.VoteItemNum;
+                    JArray voteOptions = new JArray();
                     foreach (VoteInfo.VoteItem voteItem in voteInfoList.VoteItems)
                     {
-                        JObject jObject12 = new JObject();
-                        jObject12["vote_options"] = voteItem.VoteOptions;
-                        JArray jArray10 = new JArray();
+                        JObject voteOption = new JObject();
+                        voteOption["vote_options"] = voteItem.VoteOptions;
+                        JArray voters = new JArray();
                         foreach (StudentInfo stu in voteItem.StuList)
                         {
-                            JObject jObject13 = new JObject();
-                            jObject13["person_id"] = stu.Person_ID;
-                            jObject13["student_name"] = stu.Student_Name;
-                            jObject13["login_name"] = stu.Login_Name;
-                            jArray10.Add(jObject13);
+                            JObject voter = new JObject();
+                            voter["person_id"] = stu.Person_ID;
+                            voter["student_name"] = stu.Student_Name;
+                            voter["login_name"] = stu.Login_Name;
+                            voters.Add(voter);
                         }
-                        jObject12["vote_item_list"] = jArray10;
-                        jArray9.Add(jObject12);
+                        voteOption["vote_item_list"] = voters;
+                        voteOptions.Add(voteOption);
                     }
-                    jObject11["vote_item"] = jArray9;
-                    jArray8.Add(jObject11);
+                    vote["vote_item"] = voteOptions;
+                    votes.Add(vote);
                 }
-                jObject[EncodedStrings.Get(108100)] = jArray8;
-                JArray jArray11 = new JArray();
+                jObject[EncodedStrings.Get(108100)] = votes;
+                JArray students = new JArray();
                 foreach (DataStatisticsItem stu2 in DataStatisticsController.m_DataStatisticsController.m_StuList)
                 {
                     // Only students flagged as changed are sent, so an unchanged student is left
@@ -293,277 +293,277 @@ namespace RalvaRia.SyreMex.Windows
                     // here.
                     if (stu2.IsChanged)
                     {
-                        JObject jObject14 = new JObject();
-                        jObject14["student_name"] = stu2.Stu_Name;
-                        jObject14["person_id"] = stu2.Stu_Person_Id;
-                        jObject14["login_name"] = stu2.Stu_User;
-                        jObject14["num_praise"] = stu2.GetLike_Num;
-                        jObject14["num_remind"] = stu2.GetAlert_Num;
-                        jObject14["num_star"] = stu2.Star_Num;
-                        jObject14["num_mark"] = stu2.Mark_Num;
-                        jObject14["num_medal"] = stu2.Medal_Num;
-                        jObject14["s_medal"] = stu2.Medal_String;
-                        jObject14["num_evaluation"] = stu2.Comments_Num;
-                        jObject14["s_evaluation"] = stu2.Comments_String;
-                        jObject14["total_score"] = stu2.Score_Total;
-                        jArray11.Add(jObject14);
+                        JObject student = new JObject();
+                        student["student_name"] = stu2.Stu_Name;
+                        student["person_id"] = stu2.Stu_Person_Id;
+                        student["login_name"] = stu2.Stu_User;
+                        student["num_praise"] = stu2.GetLike_Num;
+                        student["num_remind"] = stu2.GetAlert_Num;
+                        student["num_star"] = stu2.Star_Num;
+                        student["num_mark"] = stu2.Mark_Num;
+                        student["num_medal"] = stu2.Medal_Num;
+                        student["s_medal"] = stu2.Medal_String;
+                        student["num_evaluation"] = stu2.Comments_Num;
+                        student["s_evaluation"] = stu2.Comments_String;
+                        student["total_score"] = stu2.Score_Total;
+                        students.Add(student);
                     }
                 }
-                jObject[EncodedStrings.Get(108334)] = jArray11;
-                JArray jArray12 = new JArray();
+                jObject[EncodedStrings.Get(108334)] = students;
+                JArray groups = new JArray();
                 foreach (DataStatisticsGroupItem group in DataStatisticsController.m_DataStatisticsController.m_GroupList)
                 {
                     // Groups follow the same changed-only rule as students. The member list of a
                     // group that is sent is always included in full.
                     if (group.IsChanged)
                     {
-                        JObject jObject15 = new JObject();
-                        jObject15["group_name"] = group.Group_Name;
-                        jObject15["group_id"] = group.Group_ID;
-                        jObject15["num_praise"] = group.GetLike_Num;
-                        jObject15["num_remind"] = group.GetAlert_Num;
-                        jObject15["num_star"] = group.Star_Num;
-                        jObject15["num_mark"] = group.Mark_Num;
-                        jObject15["num_medal"] = group.Medal_Num;
-                        jObject15["s_medal"] = group.Medal_String;
-                        jObject15["num_evaluation"] = group.Comments_Num;
-                        jObject15["s_evaluation"] = group.Comments_String;
-                        jObject15["total_score"] = group.Score_Total;
-                        JArray jArray13 = new JArray();
+                        JObject groupEntry = new JObject();
+                        groupEntry["group_name"] = group.Group_Name;
+                        groupEntry["group_id"] = group.Group_ID;
+                        groupEntry["num_praise"] = group.GetLike_Num;
+                        groupEntry["num_remind"] = group.GetAlert_Num;
+                        groupEntry["num_star"] = group.Star_Num;
+                        groupEntry["num_mark"] = group.Mark_Num;
+                        groupEntry["num_medal"] = group.Medal_Num;
+                        groupEntry["s_medal"] = group.Medal_String;
+                        groupEntry["num_evaluation"] = group.Comments_Num;
+                        groupEntry["s_evaluation"] = group.Comments_String;
+                        groupEntry["total_score"] = group.Score_Total;
+                        JArray groupMembers = new JArray();
                         foreach (DataStatisticsItem grouStu in group.GroupStu_List)
                         {
-                            JObject jObject16 = new JObject();
-                            jObject16["person_id"] = grouStu.Stu_Person_Id;
-                            jObject16["student_name"] = grouStu.Stu_Name;
-                            jObject16["login_name"] = grouStu.Stu_User;
-                            jArray13.Add(jObject16);
+                            JObject groupMember = new JObject();
+                            groupMember["person_id"] = grouStu.Stu_Person_Id;
+                            groupMember["student_name"] = grouStu.Stu_Name;
+                            groupMember["login_name"] = grouStu.Stu_User;
+                            groupMembers.Add(groupMember);
                         }
-                        jObject15["group_stu_list"] = jArray13;
-                        jArray12.Add(jObject15);
+                        groupEntry["group_stu_list"] = groupMembers;
+                        groups.Add(groupEntry);
                     }
                 }
-                jObject[EncodedStrings.Get(108414)] = jArray12;
-                JArray jArray14 = new JArray();
+                jObject[EncodedStrings.Get(108414)] = groups;
+                JArray listenCarefullyEntries = new JArray();
                 foreach (ListenCarefullyInfo listenCarefullyList in DataStatisticsController.m_DataStatisticsController.m_ListenCarefullyList)
                 {
-                    JObject jObject17 = new JObject();
-                    jObject17["listen_carefully_id"] = listenCarefullyList.ListenCarefullyId;
-                    jObject17["interaction_name"] = listenCarefullyList.InteractionName;
-                    jObject17["interaction_time"] = listenCarefullyList.InteractionStartTime;
-                    jObject17["s_time_end"] = listenCarefullyList.InteractionEndTime;
-                    jArray14.Add(jObject17);
+                    JObject listenCarefullyEntry = new JObject();
+                    listenCarefullyEntry["listen_carefully_id"] = listenCarefullyList.ListenCarefullyId;
+                    listenCarefullyEntry["interaction_name"] = listenCarefullyList.InteractionName;
+                    listenCarefullyEntry["interaction_time"] = listenCarefullyList.InteractionStartTime;
+                    listenCarefullyEntry["s_time_end"] = listenCarefullyList.InteractionEndTime;
+                    listenCarefullyEntries.Add(listenCarefullyEntry);
                 }
-                jObject[EncodedStrings.Get(108540)] = jArray14;
-                JArray jArray15 = new JArray();
+                jObject[EncodedStrings.Get(108540)] = listenCarefullyEntries;
+                JArray pushScreens = new JArray();
                 foreach (PushScreenInfo interactionP in DataStatisticsController.m_DataStatisticsController.m_PushScreenInfoList)
                 {
-                    JObject jObject18 = new JObject();
-                    jObject18["interaction_name"] = interactionP.InteractionName;
-                    jObject18["interaction_time"] = interactionP.InteractionTime;
-                    jObject18["person_id"] = interactionP.PersonId;
-                    jObject18["person_name"] = interactionP.PersonName;
-                    jObject18["isTeacher"] = interactionP.isTeacher;
-                    jArray15.Add(jObject18);
+                    JObject pushScreen = new JObject();
+                    pushScreen["interaction_name"] = interactionP.InteractionName;
+                    pushScreen["interaction_time"] = interactionP.InteractionTime;
+                    pushScreen["person_id"] = interactionP.PersonId;
+                    pushScreen["person_name"] = interactionP.PersonName;
+                    pushScreen["isTeacher"] = interactionP.isTeacher;
+                    pushScreens.Add(pushScreen);
                 }
-                jObject[EncodedStrings.Get(108628)] = jArray15;
-                JArray jArray16 = new JArray();
+                jObject[EncodedStrings.Get(108628)] = pushScreens;
+                JArray randomSelects = new JArray();
                 foreach (RandomSelectInfo randomSelectList in DataStatisticsController.m_DataStatisticsController.m_RandomSelectList)
                 {
-                    JObject jObject19 = new JObject();
-                    jObject19["random_select_id"] = randomSelectList.RandomSelectId;
-                    jObject19["interaction_name"] = randomSelectList.InteractionName;
-                    jObject19["interaction_time"] = randomSelectList.InteractionTime;
-                    JArray jArray17 = new JArray();
+                    JObject randomSelect = new JObject();
+                    randomSelect["random_select_id"] = randomSelectList.RandomSelectId;
+                    randomSelect["interaction_name"] = randomSelectList.InteractionName;
+                    randomSelect["interaction_time"] = randomSelectList.InteractionTime;
+                    JArray selectedPeople = new JArray();
                     foreach (StuPicInfo selectItem in randomSelectList.SelectItems)
                     {
-                        JObject jObject20 = new JObject();
-                        jObject20[EncodedStrings.Get(108692)] = selectItem.PersonId;
-                        jObject20[EncodedStrings.Get(108708)] = selectItem.PersonName;
+                        JObject selectedPerson = new JObject();
+                        selectedPerson[EncodedStrings.Get(108692)] = selectItem.PersonId;
+                        selectedPerson[EncodedStrings.Get(108708)] = selectItem.PersonName;
                         // Group id and name are attached to each selected person only when the
                         // random selection is of type 3. The type itself is written on every
                         // selection entry.
                         if (randomSelectList.m_Type == 3)
                         {
-                            jObject20["group_id"] = selectItem.GroupId;
-                            jObject20["group_name"] = selectItem.GroupName;
+                            selectedPerson["group_id"] = selectItem.GroupId;
+                            selectedPerson["group_name"] = selectItem.GroupName;
                         }
-                        jArray17.Add(jObject20);
+                        selectedPeople.Add(selectedPerson);
                     }
-                    jObject19["select_item"] = jArray17;
-                    jObject19[EncodedStrings.Get(2608)] = randomSelectList.m_Type;
-                    jArray16.Add(jObject19);
+                    randomSelect["select_item"] = selectedPeople;
+                    randomSelect[EncodedStrings.Get(2608)] = randomSelectList.m_Type;
+                    randomSelects.Add(randomSelect);
                 }
-                jObject[EncodedStrings.Get(108754)] = jArray16;
-                JArray jArray18 = new JArray();
+                jObject[EncodedStrings.Get(108754)] = randomSelects;
+                JArray collectPics = new JArray();
                 foreach (CollectPicInfo collectPicList in DataStatisticsController.m_DataStatisticsController.m_CollectPicList)
                 {
-                    JObject jObject21 = new JObject();
-                    jObject21["interaction_name"] = collectPicList.InteractionName;
-                    jObject21["collect_pic_id"] = collectPicList.CollectPicId;
-                    jObject21["interaction_time"] = collectPicList.InteractionTime;
-                    jObject21["send_type"] = collectPicList.SendType;
-                    JArray jArray19 = new JArray();
+                    JObject collectPic = new JObject();
+                    collectPic["interaction_name"] = collectPicList.InteractionName;
+                    collectPic["collect_pic_id"] = collectPicList.CollectPicId;
+                    collectPic["interaction_time"] = collectPicList.InteractionTime;
+                    collectPic["send_type"] = collectPicList.SendType;
+                    JArray collectGroupIds = new JArray();
                     // The group list is filled only when SendType is 1. For every other send type
                     // an empty array is still written, so the key is always present.
                     if (collectPicList.SendType == 1)
                     {
                         foreach (GroupInfo sendGroup in collectPicList.SendGroupList)
                         {
-                            jArray19.Add(sendGroup.GroupID);
+                            collectGroupIds.Add(sendGroup.GroupID);
                         }
                     }
-                    jObject21["group_list"] = jArray19;
-                    JArray jArray20 = new JArray();
+                    collectPic["group_list"] = collectGroupIds;
+                    JArray collectStudents = new JArray();
                     foreach (StuPicInfo collectPicStu in collectPicList.StuPicList)
                     {
-                        JObject jObject22 = new JObject();
-                        jObject22["person_id"] = collectPicStu.PersonId;
-                        jObject22["person_name"] = collectPicStu.PersonName;
-                        JArray jArray21 = new JArray();
+                        JObject collectStudent = new JObject();
+                        collectStudent["person_id"] = collectPicStu.PersonId;
+                        collectStudent["person_name"] = collectPicStu.PersonName;
+                        JArray collectPicFiles = new JArray();
                         foreach (string picFileInfo in collectPicStu.PicFileInfoList)
                         {
-                            jArray21.Add(picFileInfo);
+                            collectPicFiles.Add(picFileInfo);
                         }
-                        jObject22["pic_list"] = jArray21;
-                        jArray20.Add(jObject22);
+                        collectStudent["pic_list"] = collectPicFiles;
+                        collectStudents.Add(collectStudent);
                     }
-                    jObject21["stu_pic_list"] = jArray20;
-                    jArray18.Add(jObject21);
+                    collectPic["stu_pic_list"] = collectStudents;
+                    collectPics.Add(collectPic);
                 }
-                jObject[EncodedStrings.Get(108876)] = jArray18;
-                JArray jArray22 = new JArray();
+                jObject[EncodedStrings.Get(108876)] = collectPics;
+                JArray sharePics = new JArray();
                 foreach (SharePicInfo sharePicList in DataStatisticsController.m_DataStatisticsController.m_SharePicList)
                 {
-                    JObject jObject23 = new JObject();
-                    jObject23["share_pic_id"] = sharePicList.SharePicId;
-                    jObject23["interaction_name"] = sharePicList.InteractionName;
-                    jObject23["send_type"] = sharePicList.SendType;
-                    jObject23["interaction_time"] = sharePicList.InteractionTime;
-                    JArray jArray23 = new JArray();
+                    JObject sharePic = new JObject();
+                    sharePic["share_pic_id"] = sharePicList.SharePicId;
+                    sharePic["interaction_name"] = sharePicList.InteractionName;
+                    sharePic["send_type"] = sharePicList.SendType;
+                    sharePic["interaction_time"] = sharePicList.InteractionTime;
+                    JArray shareGroupIds = new JArray();
                     // Same SendType rule as for collected pictures: group IDs only for type 1, and
                     // an empty array otherwise.
                     if (sharePicList.SendType == 1)
                     {
                         foreach (GroupInfo sendGroup2 in sharePicList.SendGroupList)
                         {
-                            jArray23.Add(sendGroup2.GroupID);
+                            shareGroupIds.Add(sendGroup2.GroupID);
                         }
                     }
-                    jObject23["group_list"] = jArray23;
-                    JArray jArray24 = new JArray();
+                    sharePic["group_list"] = shareGroupIds;
+                    JArray shareStudents = new JArray();
                     foreach (StuPicInfo stuPic in sharePicList.StuPicList)
                     {
-                        JObject jObject24 = new JObject();
-                        jObject24["person_id"] = stuPic.PersonId;
-                        jObject24["person_name"] = stuPic.PersonName;
-                        JArray jArray25 = new JArray();
+                        JObject shareStudent = new JObject();
+                        shareStudent["person_id"] = stuPic.PersonId;
+                        shareStudent["person_name"] = stuPic.PersonName;
+                        JArray sharePicFiles = new JArray();
                         foreach (string picFileInfo2 in stuPic.PicFileInfoList)
                         {
-                            jArray25.Add(picFileInfo2);
+                            sharePicFiles.Add(picFileInfo2);
                         }
-                        jObject24["pic_list"] = jArray25;
-                        jArray24.Add(jObject24);
+                        shareStudent["pic_list"] = sharePicFiles;
+                        shareStudents.Add(shareStudent);
                     }
-                    jObject23["stu_pic_list"] = jArray24;
-                    JArray jArray26 = new JArray();
+                    sharePic["stu_pic_list"] = shareStudents;
+                    JArray shareQuestionStems = new JArray();
                     foreach (string questionStem in sharePicList.QuestionStem)
                     {
-                        jArray26.Add(questionStem);
+                        shareQuestionStems.Add(questionStem);
                     }
-                    jObject23["question_stem"] = jArray26;
-                    jArray22.Add(jObject23);
+                    sharePic["question_stem"] = shareQuestionStems;
+                    sharePics.Add(sharePic);
                 }
-                jObject[EncodedStrings.Get(108960)] = jArray22;
-                JArray jArray27 = new JArray();
+                jObject[EncodedStrings.Get(108960)] = sharePics;
+                JArray cutPicQuestions = new JArray();
                 foreach (CutPicQuestionInfo cutPicQuestionList in DataStatisticsController.m_DataStatisticsController.m_CutPicQuestionList)
                 {
-                    JObject jObject25 = new JObject();
-                    jObject25["cut_pic_question_id"] = cutPicQuestionList.CutPicQuestionId;
-                    jObject25["interaction_name"] = cutPicQuestionList.InteractionName;
-                    jObject25["interaction_time"] = cutPicQuestionList.InteractionTime;
-                    jObject25["send_type"] = cutPicQuestionList.SendType;
-                    JArray jArray28 = new JArray();
+                    JObject cutPicQuestion = new JObject();
+                    cutPicQuestion["cut_pic_question_id"] = cutPicQuestionList.CutPicQuestionId;
+                    cutPicQuestion["interaction_name"] = cutPicQuestionList.InteractionName;
+                    cutPicQuestion["interaction_time"] = cutPicQuestionList.InteractionTime;
+                    cutPicQuestion["send_type"] = cutPicQuestionList.SendType;
+                    JArray cutPicGroupIds = new JArray();
                     // Same SendType rule. Question stems are gathered here but written after the
                     // student list; key order does not change the JSON meaning.
                     if (cutPicQuestionList.SendType == 1)
                     {
                         foreach (GroupInfo sendGroup3 in cutPicQuestionList.SendGroupList)
                         {
-                            jArray28.Add(sendGroup3.GroupID);
+                            cutPicGroupIds.Add(sendGroup3.GroupID);
                         }
                     }
-                    jObject25["group_list"] = jArray28;
-                    JArray jArray29 = new JArray();
+                    cutPicQuestion["group_list"] = cutPicGroupIds;
+                    JArray cutPicQuestionStems = new JArray();
                     foreach (string questionStem2 in cutPicQuestionList.QuestionStem)
                     {
-                        jArray29.Add(questionStem2);
+                        cutPicQuestionStems.Add(questionStem2);
                     }
-                    JArray jArray30 = new JArray();
+                    JArray cutPicStudents = new JArray();
                     foreach (StuPicInfo stuPic2 in cutPicQuestionList.StuPicList)
                     {
-                        JObject jObject26 = new JObject();
-                        jObject26["person_id"] = stuPic2.PersonId;
-                        jObject26["person_name"] = stuPic2.PersonName;
-                        jObject26["select_option"] = stuPic2.SelectAnswer;
-                        jObject26[EncodedStrings.Get(109052)] = stuPic2.AnswerTime;
-                        jObject26["group_id"] = stuPic2.GroupId;
-                        JArray jArray31 = new JArray();
+                        JObject cutPicStudent = new JObject();
+                        cutPicStudent["person_id"] = stuPic2.PersonId;
+                        cutPicStudent["person_name"] = stuPic2.PersonName;
+                        cutPicStudent["select_option"] = stuPic2.SelectAnswer;
+                        cutPicStudent[EncodedStrings.Get(109052)] = stuPic2.AnswerTime;
+                        cutPicStudent["group_id"] = stuPic2.GroupId;
+                        JArray cutPicFiles = new JArray();
                         foreach (string picFileInfo3 in stuPic2.PicFileInfoList)
                         {
-                            jArray31.Add(picFileInfo3);
+                            cutPicFiles.Add(picFileInfo3);
                         }
-                        jObject26["pic_list"] = jArray31;
-                        jArray30.Add(jObject26);
+                        cutPicStudent["pic_list"] = cutPicFiles;
+                        cutPicStudents.Add(cutPicStudent);
                     }
-                    jObject25["stu_pic_list"] = jArray30;
-                    jObject25["question_stem"] = jArray29;
-                    jObject25["answer_type"] = cutPicQuestionList.AnswerType;
-                    jObject25["subject"] = cutPicQuestionList.Subject;
-                    jObject25["right_answer"] = cutPicQuestionList.RightAnswer;
-                    jObject25["answer_way"] = cutPicQuestionList.AnswerWay;
-                    jArray27.Add(jObject25);
+                    cutPicQuestion["stu_pic_list"] = cutPicStudents;
+                    cutPicQuestion["question_stem"] = cutPicQuestionStems;
+                    cutPicQuestion["answer_type"] = cutPicQuestionList.AnswerType;
+                    cutPicQuestion["subject"] = cutPicQuestionList.Subject;
+                    cutPicQuestion["right_answer"] = cutPicQuestionList.RightAnswer;
+                    cutPicQuestion["answer_way"] = cutPicQuestionList.AnswerWay;
+                    cutPicQuestions.Add(cutPicQuestion);
                 }
-                jObject[EncodedStrings.Get(109166)] = jArray27;
-                JArray jArray32 = new JArray();
+                jObject[EncodedStrings.Get(109166)] = cutPicQuestions;
+                JArray whiteboards = new JArray();
                 foreach (WhiteboardInfo whiteboardList in DataStatisticsController.m_DataStatisticsController.m_WhiteboardList)
                 {
-                    JObject jObject27 = new JObject();
-                    jObject27["whiteboard_id"] = whiteboardList.WhiteboardId;
-                    jObject27["interaction_name"] = whiteboardList.InteractionName;
-                    jObject27["interaction_time"] = whiteboardList.InteractionTime;
-                    jObject27["question_stem"] = whiteboardList.QuestionStem;
+                    JObject whiteboard = new JObject();
+                    whiteboard["whiteboard_id"] = whiteboardList.WhiteboardId;
+                    whiteboard["interaction_name"] = whiteboardList.InteractionName;
+                    whiteboard["interaction_time"] = whiteboardList.InteractionTime;
+                    whiteboard["question_stem"] = whiteboardList.QuestionStem;
                     // The group-send flag and the send lists are assigned as they are, with no
                     // per-item copy loop. Their JSON shape is whatever Newtonsoft produces from
                     // those values.
-                    jObject27[EncodedStrings.Get(107752)] = whiteboardList.isGroupSend;
-                    jObject27[EncodedStrings.Get(107770)] = whiteboardList.SendGroupList;
-                    jObject27["send_stu_list"] = whiteboardList.SendStuList;
-                    JArray jArray33 = new JArray();
+                    whiteboard[EncodedStrings.Get(107752)] = whiteboardList.isGroupSend;
+                    whiteboard[EncodedStrings.Get(107770)] = whiteboardList.SendGroupList;
+                    whiteboard["send_stu_list"] = whiteboardList.SendStuList;
+                    JArray whiteboardStudents = new JArray();
                     foreach (StuPicInfo stuPic3 in whiteboardList.StuPicList)
                     {
-                        JObject jObject28 = new JObject();
-                        jObject28["person_id"] = stuPic3.PersonId;
-                        jObject28["person_name"] = stuPic3.PersonName;
-                        jObject28["select_option"] = stuPic3.SelectAnswer;
-                        jArray33.Add(jObject28);
+                        JObject whiteboardStudent = new JObject();
+                        whiteboardStudent["person_id"] = stuPic3.PersonId;
+                        whiteboardStudent["person_name"] = stuPic3.PersonName;
+                        whiteboardStudent["select_option"] = stuPic3.SelectAnswer;
+                        whiteboardStudents.Add(whiteboardStudent);
                     }
-                    jObject27["stu_pic_list"] = jArray33;
-                    jArray32.Add(jObject27);
+                    whiteboard["stu_pic_list"] = whiteboardStudents;
+                    whiteboards.Add(whiteboard);
                 }
-                jObject[EncodedStrings.Get(109258)] = jArray32;
+                jObject[EncodedStrings.Get(109258)] = whiteboards;
                 // The class file list goes into the report only offline, like the resource-use and
                 // course entries above.
                 if (SystemConfigInfo.s_IsOffline)
                 {
-                    JArray jArray34 = new JArray();
+                    JArray classFiles = new JArray();
                     foreach (ClassFileInfo classFileList in DataStatisticsController.m_DataStatisticsController.m_ClassFileList)
                     {
-                        JObject jObject29 = new JObject();
-                        jObject29["state"] = classFileList.EntityType;
-                        jObject29["test_type"] = classFileList.EntityName;
-                        jArray34.Add(jObject29);
+                        JObject classFile = new JObject();
+                        classFile["state"] = classFileList.EntityType;
+                        classFile["test_type"] = classFileList.EntityName;
+                        classFiles.Add(classFile);
                     }
-                    jObject[EncodedStrings.Get(109290)] = jArray34;
+                    jObject[EncodedStrings.Get(109290)] = classFiles;
                 }
                 // The report is serialized once, and that one string is used for both the upload
                 // path and the offline path.
