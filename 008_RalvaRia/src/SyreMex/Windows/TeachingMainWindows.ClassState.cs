@@ -409,7 +409,7 @@ namespace RalvaRia.SyreMex.Windows
                     xmlDoc.Load(strPath);
                     System.Xml.XmlElement xmlEle = xmlDoc.DocumentElement;
 
-                    bool bb = false;
+                    bool recordFound = false;
                     // Updates the first record for this user and class, or adds one if none
                     // exists. Nothing is written when the file is absent, but the JSON below is
                     // still saved.
@@ -417,7 +417,7 @@ namespace RalvaRia.SyreMex.Windows
                     {
                         if (el.GetAttribute("userid") == ObvoTor.UserInfo.s_person_id && el.GetAttribute("classid") == SyreMex.Data.SysInfoData.m_staticsysinfodata.m_currentclassid)
                         {
-                            bb = true;
+                            recordFound = true;
 
                             DateTime dt = DSUtil.StaticFunctionHelper.GetCurrentServerTime();
 
@@ -430,7 +430,7 @@ namespace RalvaRia.SyreMex.Windows
                         }
                     }
 
-                    if (!bb)
+                    if (!recordFound)
                     {
                         System.Xml.XmlElement xmlChild = xmlDoc.CreateElement("teacher");
                         xmlChild.SetAttribute("userid", ObvoTor.UserInfo.s_person_id);
