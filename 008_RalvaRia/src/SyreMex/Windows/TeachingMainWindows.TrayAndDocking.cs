@@ -262,7 +262,7 @@ namespace RalvaRia.SyreMex.Windows
             // must not be null, or ToString throws and the error is only logged.
             try
             {
-                int Width = 70;
+                int separatorLength = 70;
                 m_MinMaxBtn.Visibility = System.Windows.Visibility.Visible;
                 sp_Button.Visibility = Visibility.Hidden;
                 Button GetButton = sender as Button;
@@ -287,7 +287,7 @@ namespace RalvaRia.SyreMex.Windows
                         DockPanel.SetDock(ss, Dock.Top);
                         if (ss is Border)
                         {
-                            (ss as Border).Width = Width;
+                            (ss as Border).Width = separatorLength;
                             (ss as Border).Height = 1;
                         }
                         dp_rootTop.Children.Add(ss);
@@ -312,7 +312,7 @@ namespace RalvaRia.SyreMex.Windows
                         {
                             {
                                 (ss as Border).Width = 1;
-                                (ss as Border).Height = Width;
+                                (ss as Border).Height = separatorLength;
                             }
                         }
                         dp_rootLift.Children.Add(ss);
@@ -335,7 +335,7 @@ namespace RalvaRia.SyreMex.Windows
                         if (ss is Border)
                         {
                             (ss as Border).Width = 1;
-                            (ss as Border).Height = Width;
+                            (ss as Border).Height = separatorLength;
                         }
                         dp_rootRight.Children.Add(ss);
                     }
@@ -361,7 +361,7 @@ namespace RalvaRia.SyreMex.Windows
                         DockPanel.SetDock(ss, Dock.Bottom);
                         if (ss is Border)
                         {
-                            (ss as Border).Width = Width;
+                            (ss as Border).Width = separatorLength;
                             (ss as Border).Height = 1;
                         }
                         dp_rootBottom.Children.Add(ss);
