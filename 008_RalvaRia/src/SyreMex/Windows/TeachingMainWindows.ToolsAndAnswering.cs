@@ -306,25 +306,25 @@ namespace RalvaRia.SyreMex.Windows
                 {
                     // Map the button Tag to the activity key it would start. An unmatched Tag
                     // leaves the key empty.
-                    string m_stype = String.Empty;
+                    string activityKey = String.Empty;
                     if (((Button)sender).Tag.ToString() == DSConstStaticKeys.IdeaKeys.choicequestionphraseKey)
                     {
-                        m_stype = DSConstStaticKeys.IdeaKeys.dbzzztdxzt;
+                        activityKey = DSConstStaticKeys.IdeaKeys.dbzzztdxzt;
                     }
                     else if (((Button)sender).Tag.ToString() == DSConstStaticKeys.IdeaKeys.JudgmentquestionphraseKey)
                     {
-                        m_stype = DSConstStaticKeys.IdeaKeys.dbzzztdxzt2;
+                        activityKey = DSConstStaticKeys.IdeaKeys.dbzzztdxzt2;
                     }
 
                     // Starting the same type that is already running is refused with an alert and
                     // no confirmation.
-                    if (CurrntFun.Equals(DSConstStaticKeys.IdeaKeys.dbzzztdxzt) && m_stype == DSConstStaticKeys.IdeaKeys.dbzzztdxzt)
+                    if (CurrntFun.Equals(DSConstStaticKeys.IdeaKeys.dbzzztdxzt) && activityKey == DSConstStaticKeys.IdeaKeys.dbzzztdxzt)
                     {
                         DsAlertWindow alertWindow = new DsAlertWindow("提示", "全班选择题正在进行中，您无法开启此功能！", "OK");
                         ManageWindows.m_staticmanagewindows.m_alertwindow = alertWindow;
                         alertWindow.ShowDialog();
                     }
-                    else if (CurrntFun.Equals(DSConstStaticKeys.IdeaKeys.dbzzztdxzt2) && m_stype == DSConstStaticKeys.IdeaKeys.dbzzztdxzt2)
+                    else if (CurrntFun.Equals(DSConstStaticKeys.IdeaKeys.dbzzztdxzt2) && activityKey == DSConstStaticKeys.IdeaKeys.dbzzztdxzt2)
                     {
                         DsAlertWindow alertWindow = new DsAlertWindow("提示", "全班判断题正在进行中，您无法开启此功能！", "OK");
                         ManageWindows.m_staticmanagewindows.m_alertwindow = alertWindow;
@@ -333,7 +333,7 @@ namespace RalvaRia.SyreMex.Windows
                     else//是否继续
                     {
                         // A different activity needs confirmation before the running one is ended.
-                        DsConfirmWindow confirmWindow = new DsConfirmWindow("您确定要结束" + CurrntFun + "活动（" + CurrntFun + "），开始" + m_stype + "活动吗？", "提示", "");
+                        DsConfirmWindow confirmWindow = new DsConfirmWindow("您确定要结束" + CurrntFun + "活动（" + CurrntFun + "），开始" + activityKey + "活动吗？", "提示", "");
                         ManageWindows.m_staticmanagewindows.m_alertwindow = confirmWindow;
                         confirmWindow.ShowDialog();
                         if (confirmWindow.Sure) //结束当前活动开启下一个活动
@@ -360,12 +360,12 @@ namespace RalvaRia.SyreMex.Windows
 
                             if (ManageWindows.m_staticmanagewindows.m_PaperPenClassAllAnsWindow.Visibility != Visibility.Visible)
                             {
-                                if (m_stype == DSConstStaticKeys.IdeaKeys.dbzzztdxzt)
+                                if (activityKey == DSConstStaticKeys.IdeaKeys.dbzzztdxzt)
                                 {
                                     HandWriteBoardTool.m_HandWriteBoardTool.StartAnswer(PaperPenAnswerTypeEnum.MultipleSelection, "", false);
                                     ManageWindows.m_staticmanagewindows.m_PaperPenClassAllAnsWindow.SetData(PaperPenAnswerTypeEnum.MultipleSelection);
                                 }
-                                else if (m_stype == DSConstStaticKeys.IdeaKeys.dbzzztdxzt2)//判断题
+                                else if (activityKey == DSConstStaticKeys.IdeaKeys.dbzzztdxzt2)//判断题
                                 {
                                     HandWriteBoardTool.m_HandWriteBoardTool.StartAnswer(PaperPenAnswerTypeEnum.Judge, "", false);
                                     ManageWindows.m_staticmanagewindows.m_PaperPenClassAllAnsWindow.SetData(PaperPenAnswerTypeEnum.Judge);
@@ -382,7 +382,7 @@ namespace RalvaRia.SyreMex.Windows
 
                             // CurrntFun changes only after the user confirms. Cancelling leaves
                             // the running activity as it was.
-                            this.CurrntFun = m_stype;
+                            this.CurrntFun = activityKey;
                         }
                         // The confirm dialog is closed whether or not the user agreed.
                         confirmWindow.Close();
@@ -446,23 +446,23 @@ namespace RalvaRia.SyreMex.Windows
                 }
                 else//执行判断是否能够继续的操作
                 {
-                    string m_stype = String.Empty;
+                    string activityKey = String.Empty;
                     if (((Button)sender).Tag.ToString() == DSConstStaticKeys.IdeaKeys.choicequestionKey)
                     {
-                        m_stype = DSConstStaticKeys.IdeaKeys.DBSingle;
+                        activityKey = DSConstStaticKeys.IdeaKeys.DBSingle;
                     }
                     else if (((Button)sender).Tag.ToString() == DSConstStaticKeys.IdeaKeys.JudgmentquestionKey)
                     {
-                        m_stype = DSConstStaticKeys.IdeaKeys.DBJudge;
+                        activityKey = DSConstStaticKeys.IdeaKeys.DBJudge;
                     }
                     // Starting the same first-responder type again is refused with an alert.
-                    if (CurrntFun.Equals(DSConstStaticKeys.IdeaKeys.DBSingle) && m_stype == DSConstStaticKeys.IdeaKeys.DBSingle)
+                    if (CurrntFun.Equals(DSConstStaticKeys.IdeaKeys.DBSingle) && activityKey == DSConstStaticKeys.IdeaKeys.DBSingle)
                     {
                         DsAlertWindow alertWindow = new DsAlertWindow("提示", "单选test正在进行中，您无法开启此功能！", "OK");
                         ManageWindows.m_staticmanagewindows.m_alertwindow = alertWindow;
                         alertWindow.ShowDialog();
                     }
-                    else if (CurrntFun.Equals(DSConstStaticKeys.IdeaKeys.DBJudge) && m_stype == DSConstStaticKeys.IdeaKeys.DBJudge)
+                    else if (CurrntFun.Equals(DSConstStaticKeys.IdeaKeys.DBJudge) && activityKey == DSConstStaticKeys.IdeaKeys.DBJudge)
                     {
                         DsAlertWindow alertWindow = new DsAlertWindow("提示", "判断test正在进行中，您无法开启此功能！", "OK");
                         ManageWindows.m_staticmanagewindows.m_alertwindow = alertWindow;
@@ -471,7 +471,7 @@ namespace RalvaRia.SyreMex.Windows
                     else//是否继续
                     {
                         // For a different activity, ask before ending the running one.
-                        DsConfirmWindow confirmWindow = new DsConfirmWindow("您确定要结束" + CurrntFun + "活动（" + CurrntFun + "），开始" + m_stype + "活动吗？", "提示", "");
+                        DsConfirmWindow confirmWindow = new DsConfirmWindow("您确定要结束" + CurrntFun + "活动（" + CurrntFun + "），开始" + activityKey + "活动吗？", "提示", "");
                         ManageWindows.m_staticmanagewindows.m_alertwindow = confirmWindow;
                         confirmWindow.ShowDialog();
                         if (confirmWindow.Sure) //结束当前活动开启下一个活动
@@ -503,11 +503,11 @@ namespace RalvaRia.SyreMex.Windows
                             // window is not visible.
                             if (ManageWindows.m_staticmanagewindows.m_PaperPenClassAllAnsWindow.Visibility != Visibility.Visible)
                             {
-                                if (m_stype == DSConstStaticKeys.IdeaKeys.DBSingle)
+                                if (activityKey == DSConstStaticKeys.IdeaKeys.DBSingle)
                                 {
                                     ManageWindows.m_staticmanagewindows.m_paperPenFirstAnswerWindow.SetDate(PaperPenAnswerTypeEnum.MultipleSelection);
                                 }
-                                else if (m_stype == DSConstStaticKeys.IdeaKeys.DBJudge)
+                                else if (activityKey == DSConstStaticKeys.IdeaKeys.DBJudge)
                                 {
                                     ManageWindows.m_staticmanagewindows.m_paperPenFirstAnswerWindow.SetDate(PaperPenAnswerTypeEnum.Judge);
                                 }
@@ -520,7 +520,7 @@ namespace RalvaRia.SyreMex.Windows
 
                             // The new activity key is stored only on the confirmed path that
                             // reaches this line.
-                            this.CurrntFun = m_stype;
+                            this.CurrntFun = activityKey;
                         }
                         // Close the confirm dialog on both the confirmed and cancelled paths.
                         confirmWindow.Close();
