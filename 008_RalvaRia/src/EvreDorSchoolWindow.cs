@@ -160,8 +160,7 @@ namespace RalvaRia
 									loginWin.ShowDialog();
 									// Closing the dialog without a successful login marks the exit
 									// as safe, closes the welcome window and ends the process.
-									bool flag10 = !loginWin.m_bLoginSuccess;
-									if (flag10)
+									if (!loginWin.m_bLoginSuccess)
 									{
 										flag9 = false;
 										StaticFunctionHelper.WriteIsSafeClose(StringTable.Get(10260));
@@ -187,8 +186,7 @@ namespace RalvaRia
 								{
 									LoginWin loginWin2 = new LoginWin(StringTable.Get(16344));
 									loginWin2.ShowDialog();
-									bool flag12 = !loginWin2.m_bLoginSuccess;
-									if (flag12)
+									if (!loginWin2.m_bLoginSuccess)
 									{
 										flag11 = false;
 										StaticFunctionHelper.WriteIsSafeClose(StringTable.Get(10260));
