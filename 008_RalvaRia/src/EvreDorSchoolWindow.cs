@@ -151,7 +151,7 @@ namespace RalvaRia
 								{
 									DsUseParam.m_staticuseparam.m_isOffLine = SystemConfigInfo.s_IsOffline;
 								}
-								bool flag9 = true;
+								bool showLoginAgain = true;
 								// Every path sets the loop flag to false, so each branch shows the
 								// dialog exactly once.
 								do
@@ -162,7 +162,7 @@ namespace RalvaRia
 									// as safe, closes the welcome window and ends the process.
 									if (!loginWin.m_bLoginSuccess)
 									{
-										flag9 = false;
+										showLoginAgain = false;
 										StaticFunctionHelper.WriteIsSafeClose(StringTable.Get(10260));
 										this.owner.m_welcome.Close();
 										Environment.Exit(0);
@@ -170,25 +170,25 @@ namespace RalvaRia
 									if (SystemConfigInfo.s_IsOffline)
 									{
 										InfoLog.write(StringTable.Get(16354), true);
-										flag9 = false;
+										showLoginAgain = false;
 									}
 									else
 									{
-										flag9 = false;
+										showLoginAgain = false;
 									}
 								}
-								while (flag9);
+								while (showLoginAgain);
 							}
 							else
 							{
-								bool flag11 = true;
+								bool showLoginAgain = true;
 								do
 								{
 									LoginWin loginWin2 = new LoginWin(StringTable.Get(16344));
 									loginWin2.ShowDialog();
 									if (!loginWin2.m_bLoginSuccess)
 									{
-										flag11 = false;
+										showLoginAgain = false;
 										StaticFunctionHelper.WriteIsSafeClose(StringTable.Get(10260));
 										this.owner.m_welcome.Close();
 										Environment.Exit(0);
@@ -196,14 +196,14 @@ namespace RalvaRia
 									if (SystemConfigInfo.s_IsOffline)
 									{
 										InfoLog.write(StringTable.Get(16354), true);
-										flag11 = false;
+										showLoginAgain = false;
 									}
 									else
 									{
-										flag11 = false;
+										showLoginAgain = false;
 									}
 								}
-								while (flag11);
+								while (showLoginAgain);
 							}
 						}
 						else
