@@ -512,44 +512,44 @@ namespace RalvaRia
 					{
 						StringTable.Get(263396)
 					}, StringSplitOptions.None)[1];
-					string text2 = Guid.NewGuid().ToString();
-					string text3 = text2.Substring(0, 2);
-					string text4 = SystemConfigInfo.s_MaterialPath + StringTable.Get(76048) + text3 + StringTable.Get(264300);
+					string resourceGuid = Guid.NewGuid().ToString();
+					string subFolder = resourceGuid.Substring(0, 2);
+					string path = SystemConfigInfo.s_MaterialPath + StringTable.Get(76048) + subFolder + StringTable.Get(264300);
 					// The first two GUID characters name a subfolder, so new files are spread
 					// across up to 256 folders.
-					if (!Directory.Exists(SystemConfigInfo.s_MaterialPath + StringTable.Get(76048) + text3))
+					if (!Directory.Exists(SystemConfigInfo.s_MaterialPath + StringTable.Get(76048) + subFolder))
 					{
-						Directory.CreateDirectory(SystemConfigInfo.s_MaterialPath + StringTable.Get(76048) + text3);
+						Directory.CreateDirectory(SystemConfigInfo.s_MaterialPath + StringTable.Get(76048) + subFolder);
 					}
-					File.Create(text4).Close();
-					string text8 = text4;
-					string text5 = Guid.NewGuid().ToString();
-					text4 = string.Concat(new string[]
+					File.Create(path).Close();
+					string emptyFilePath = path;
+					string folderGuid = Guid.NewGuid().ToString();
+					path = string.Concat(new string[]
 					{
 						SystemConfigInfo.s_MaterialPath,
 						StringTable.Get(14122),
-						text5,
+						folderGuid,
 						StringTable.Get(528),
-						text2
+						resourceGuid
 					});
-					string text6 = text4 + StringTable.Get(264300);
-					if (!Directory.Exists(text4))
+					string copyPath = path + StringTable.Get(264300);
+					if (!Directory.Exists(path))
 					{
-						Directory.CreateDirectory(text4);
+						Directory.CreateDirectory(path);
 					}
 					try
 					{
-						File.Copy(text8, text6);
+						File.Copy(emptyFilePath, copyPath);
 					}
 					catch (Exception ex)
 					{
 						InfoLog.write(StringTable.Get(16854) + ex.Message, true);
 					}
-					string text7 = Guid.NewGuid().ToString();
-					if (this.window.StartExeToPPT(text6, text7))
+					string taskGuid = Guid.NewGuid().ToString();
+					if (this.window.StartExeToPPT(copyPath, taskGuid))
 					{
 						LoginModel loginModel = new LoginModel();
-						loginModel.guid = text7;
+						loginModel.guid = taskGuid;
 						loginModel.login_data = UserInfo.s_login_json;
 						loginModel.msg_type = StringTable.Get(17374);
 						loginModel.isShowSwf = SystemConfigInfo.s_bCanUseGongJuDongHua;
