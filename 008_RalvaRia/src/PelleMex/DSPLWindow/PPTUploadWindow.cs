@@ -1819,16 +1819,16 @@ namespace RalvaRia.PelleMex.DSPLWindow
                                                     }
                                                     else
                                                     {
-                                                        int num1 = 0;
+                                                        int structureIndex = 0;
                                                         bool isbreak = false;
                                                         foreach (Structure dCourseStructure in node.Structure_List)
                                                         {
                                                             if (dCourseStructure.StructureId.Equals(lstTeachProcess.Structure_id))
                                                             {
-                                                                // num1 counts Structure_List entries. It indexes the
+                                                                // structureIndex counts Structure_List entries. It indexes the
                                                                 // children because both were built in the same
                                                                 // order.
-                                                                TreeModel ctvt = nd.Children[num1];
+                                                                TreeModel ctvt = nd.Children[structureIndex];
                                                                 ctvt.IsChecked = true;
                                                                 nd.IsExpanded = true;
                                                                 this._lstcb = ctvt;
@@ -1839,7 +1839,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                                                                 isbreak = true;
                                                                 break;
                                                             }
-                                                            num1++;
+                                                            structureIndex++;
                                                         }
                                                         if (isbreak)
                                                         {
@@ -1894,14 +1894,14 @@ namespace RalvaRia.PelleMex.DSPLWindow
                                             item.ItemsSource = s_views1;
                                         }));
                                         {
-                                            int num2 = 0;
+                                            int itemNumber = 0;
                                             foreach (TreeModel nd in item.Items)
                                             {
                                                 DsTreeNodeBK node = nd.TagObject;
-                                                num2++;
+                                                itemNumber++;
                                                 // Without teaching progress, the first section is
                                                 // checked by default.
-                                                if (node != null && num2 == 1)
+                                                if (node != null && itemNumber == 1)
                                                 {
                                                     nd.IsChecked = true;
                                                     nd.IsExpanded = true;
@@ -1968,13 +1968,13 @@ namespace RalvaRia.PelleMex.DSPLWindow
                                                 }
                                                 else
                                                 {
-                                                    int num1 = 0;
+                                                    int structureIndex = 0;
                                                     bool isbreak = false;
                                                     foreach (var dCourseStructure in node.Structure_List)
                                                     {
                                                         if (dCourseStructure.StructureId.Equals(this.pptUserControl.CurrentJsUploadModel.Structureid))
                                                         {
-                                                            TreeModel ctvt = nd.Children[num1];
+                                                            TreeModel ctvt = nd.Children[structureIndex];
                                                             ctvt.IsChecked = true;
                                                             nd.IsExpanded = true;
                                                             this._lstcb = ctvt;
@@ -1985,7 +1985,7 @@ namespace RalvaRia.PelleMex.DSPLWindow
                                                             isbreak = true;
                                                             break;
                                                         }
-                                                        num1++;
+                                                        structureIndex++;
                                                     }
                                                     if (isbreak)
                                                     {
