@@ -439,15 +439,15 @@ namespace RalvaRia
                     string s_innerhost = root.GetAttribute("innerhost");
                     string s_innerport = root.GetAttribute("innerport");
                     string s_innerprefix = root.GetAttribute("innerprefix");
-                    string str1 = s_innerhost + s_innerport + (s_innerprefix == "" ? "" : "/" + s_innerprefix);
+                    string innerServer = s_innerhost + s_innerport + (s_innerprefix == "" ? "" : "/" + s_innerprefix);
 
-                    SystemConfigInfo.s_innet_server = str1;
+                    SystemConfigInfo.s_innet_server = innerServer;
 
                     string s_outerhost = root.GetAttribute("outerhost");
                     string s_outerport = root.GetAttribute("outerport");
                     string s_outerprefix = root.GetAttribute("outerprefix");
-                    string str0 = s_outerhost + s_outerport + (s_outerprefix == "" ? "" : "/" + s_outerprefix);
-                    SystemConfigInfo.s_outnet_server = str0;
+                    string outerServer = s_outerhost + s_outerport + (s_outerprefix == "" ? "" : "/" + s_outerprefix);
+                    SystemConfigInfo.s_outnet_server = outerServer;
 
                     if (s_innerport == "" && s_outerport != "")
                     {
@@ -460,7 +460,7 @@ namespace RalvaRia
                     }
                     else
                     {
-                        if (WebUtil.GetNetThough(str1))
+                        if (WebUtil.GetNetThough(innerServer))
                         {
                             SystemConfigInfo.s_bUseInner = true;
                             ReadAttribute(root, "inner");
