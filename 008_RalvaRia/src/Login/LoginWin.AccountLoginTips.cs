@@ -12,14 +12,14 @@ namespace RalvaRia.Login
     {
         private sealed partial class cb
         {
-            public ca adu;
+            public ca parent;
 
             public string info;
         }
 
         private sealed class ca
         {
-            public LoginWin ads;
+            public LoginWin owner;
         }
 
         private void SetTitleTipInfo(string info)

@@ -37,14 +37,14 @@ namespace RalvaRia.Login
                 cH8IXcwQY4Peh2qpAn.xrUtBVoaXtCT6B0w6a.C0GHeInzquKIt();
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal void adv()
+            internal void ShowInfo()
             {
                 // In silent sign-in no dialog is shown, so the login can proceed without waiting
                 // for user input.
-                if (!this.adu.ads.m_bSilentLogin)
+                if (!this.parent.owner.m_bSilentLogin)
                 {
                     RalvaRia.SyreMex.Windows.DsAlertWindow ds_alert_win = new RalvaRia.SyreMex.Windows.DsAlertWindow(vJiGl01UUJfXfNWas3.DyyVDbaRvM1YfIq9il.KX0HrYNeb(7580), this.info, vJiGl01UUJfXfNWas3.DyyVDbaRvM1YfIq9il.KX0HrYNeb(7668));
-                    // ShowDialog blocks until the alert window is closed, so code after adv() runs
+                    // ShowDialog blocks until the alert window is closed, so code after ShowInfo() runs
                     // only after the user dismisses the notice.
                     ds_alert_win.ShowDialog();
                 }
