@@ -10,14 +10,14 @@ namespace RalvaRia.Login
     /// </summary>
     public partial class LoginWin
     {
-        private sealed partial class cb
+        private sealed partial class InfoTipClosure
         {
-            public ca parent;
+            public WindowClosure parent;
 
             public string info;
         }
 
-        private sealed class ca
+        private sealed class WindowClosure
         {
             public LoginWin owner;
         }

@@ -29,10 +29,10 @@ namespace RalvaRia.Login
         /// </summary>
         public delegate void RefreshCaptcha();
         
-        private sealed partial class cb
+        private sealed partial class InfoTipClosure
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public cb()
+            public InfoTipClosure()
             {
                 cH8IXcwQY4Peh2qpAn.xrUtBVoaXtCT6B0w6a.C0GHeInzquKIt();
             }
