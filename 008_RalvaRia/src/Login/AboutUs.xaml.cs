@@ -331,7 +331,7 @@ namespace RalvaRia.Login
                 updaterStartFileName = "app_update.prototype";
                 updateFilename = "app_platform.ds";
 
-                string object2 = (new JObject
+                string updateInfo = (new JObject
                 {
                     ["currentAppName"] = curMainFileName
                     ,
@@ -354,12 +354,12 @@ namespace RalvaRia.Login
 
                 // The JSON is Base64-encoded before writing. Base64 output is plain ASCII, so
                 // Encoding.Default writes the same bytes on any code page.
-                object2 = StaticFunctionHelper.strTobase64(object2);
+                updateInfo = StaticFunctionHelper.strTobase64(updateInfo);
 
                 // FileMode.Create truncates any existing file, so the earlier delete is not the
                 // only guard against stale content.
                 FileStream fs = new FileStream(UpdateFilePath, FileMode.Create);
-                Byte[] buf = System.Text.Encoding.Default.GetBytes(object2);
+                Byte[] buf = System.Text.Encoding.Default.GetBytes(updateInfo);
                 fs.Write(buf, 0, buf.Length);
                 fs.Flush();
                 fs.Close();
