@@ -184,9 +184,9 @@ namespace RalvaRia
 								bool showLoginAgain = true;
 								do
 								{
-									LoginWin loginWin2 = new LoginWin(StringTable.Get(16344));
-									loginWin2.ShowDialog();
-									if (!loginWin2.m_bLoginSuccess)
+									LoginWin loginWin = new LoginWin(StringTable.Get(16344));
+									loginWin.ShowDialog();
+									if (!loginWin.m_bLoginSuccess)
 									{
 										showLoginAgain = false;
 										StaticFunctionHelper.WriteIsSafeClose(StringTable.Get(10260));
