@@ -500,7 +500,7 @@ namespace RalvaRia.SyreMex.Windows
 			}
 		}
 
-		private sealed partial class es
+		private sealed partial class ClassTestLauncher
 		{
 			public string type;
 
@@ -513,7 +513,7 @@ namespace RalvaRia.SyreMex.Windows
 			public RalvaRia.SyreMex.Windows.TeachingMainWindows.ClassTestAlertScope classTestScope;
 
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-			public es()
+			public ClassTestLauncher()
 			{
 				cH8IXcwQY4Peh2qpAn.xrUtBVoaXtCT6B0w6a.C0GHeInzquKIt();
 			}

@@ -305,19 +305,19 @@ namespace RalvaRia.SyreMex.Windows
         }
 
         /// <summary>
-        /// Opens a class test through the launcher es.aqb; type is "自测" (self-test) or
+        /// Opens a class test through the launcher ClassTestLauncher.OpenTest; type is "自测" (self-test) or
         /// "开始考试" (targeted test), the two kinds it opens.
         /// </summary>
         internal void StartTest(string type, string testId, string showPageWithoutAns, string statisticalPage, string classtestinfo, bool isStartFromPad)
         {
-            new es
+            new ClassTestLauncher
             {
                 type = type,
                 testId = testId,
                 showPageWithoutAns = showPageWithoutAns,
                 statisticalPage = statisticalPage,
                 classTestScope = new ClassTestAlertScope { owner = this, classtestinfo = classtestinfo, isStartFromPad = isStartFromPad }
-            }.aqb();
+            }.OpenTest();
         }
 
         /// <summary>Closure of the slide-show start: the window and the show's page count and page.</summary>

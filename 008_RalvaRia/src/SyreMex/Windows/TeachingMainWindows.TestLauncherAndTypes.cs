@@ -19,12 +19,12 @@ namespace RalvaRia.SyreMex.Windows
 {
     public partial class TeachingMainWindows : System.Windows.Window, IDisposable
     {
-        private sealed partial class es
+        private sealed partial class ClassTestLauncher
         {
             /// <summary>
             /// 开始考试
             /// </summary>
-            internal void aqb()
+            internal void OpenTest()
             {
                 // Two paths open the quiz: with s_bUseForm set, Windows Forms hosts are used;
                 // otherwise the WPF ClassTestMainWindow is used. Both set the same URLs and test

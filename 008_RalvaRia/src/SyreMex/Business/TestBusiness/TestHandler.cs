@@ -32,7 +32,7 @@ namespace RalvaRia.SyreMex.Business.TestBusiness
         }
 
         /// <summary>
-        /// Opens the test through the teaching window's launcher (es.aqb): type "自测" opens the
+        /// Opens the test through the teaching window's launcher (ClassTestLauncher.OpenTest): type "自测" opens the
         /// self-test, any other type the targeted test ("目标测验"), each as a WinForms form when
         /// s_bUseForm is set, else in the WPF window.
         /// </summary>
