@@ -446,13 +446,13 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                         if (!this.m_randomTimer.Enabled)
                             return;
                         this.m_answersed = true;
-                        bool flag = false;
-                        // flag is true only when the operate window is not maximized and the
+                        bool addPickedStudents = false;
+                        // addPickedStudents is true only when the operate window is not maximized and the
                         // button reads m_GroupList1. Only then are the picked students added and
                         // their pen data requested.
                         if (SubQuestionWindow.m_subquestionoperate.WindowState != WindowState.Maximized && ManageWindows.m_staticmanagewindows.m_GroupList1 == this.m_showquestionbtn.Content.ToString())
                         {
-                            flag = true;
+                            addPickedStudents = true;
                         }
                         if (chkGroup.IsChecked == false && this.m_stupanel.Children.Count != 0)
                         {
@@ -462,7 +462,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                             string stuUser = (this.m_stupanel.Children[index] as StuPictrueItem).StuUser;
                             this.m_randomuser = stuUser;
                             this.m_titlelab.Content = ManageWindows.m_staticmanagewindows.m_Subjectiveanswer + this.m_randomuser;
-                            if (flag)
+                            if (addPickedStudents)
                             {
                                 this.AddItem1(this.m_randomuser, "", false, 0);
                                 this.OnPenPenPaperInfo(this.m_randomuser);
@@ -482,7 +482,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                                     this.m_randomuser = this.m_randomuser + (this.m_stupanel.Children[i] as StuPictrueItem).StuUser + ",";
                                 }
                             }
-                            if (flag)
+                            if (addPickedStudents)
                             {
                                 for (int j = 0; j < this.m_stupanel.Children.Count; j++)
                                 {
@@ -528,7 +528,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                                     this.m_randomuser = this.m_randomuser + item + ",";
                                     pickedUsers = pickedUsers + item + ",";
                                 }
-                                if (flag)
+                                if (addPickedStudents)
                                 {
                                     this.AddItem1(item, "", false, k);
                                     this.OnPenPenPaperInfo(item);
@@ -536,7 +536,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                                     (this.m_stupanel.Children[k] as StuPictrueItem).Submit = false;
                                 }
                             }
-                            if (flag)
+                            if (addPickedStudents)
                             {
                                 // Panel items past the group size have their link hidden and m_num
                                 // reset, leaving only the chosen slots active.
@@ -630,15 +630,15 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                             // window is visible, so an open session is not replaced.
                             if (QuestionManager.m_QuestionManager.ShowModuleValue == 7)
                             {
-                                bool flag = false;
+                                bool hasMediaType3 = false;
                                 for (int i = 0; i < questionJson.questionData.datum.Count; i++)
                                 {
                                     if (questionJson.questionData.datum[i].question.mediaType == 3)
                                     {
-                                        flag = true;
+                                        hasMediaType3 = true;
                                     }
                                 }
-                                if (flag && SubQuestionWindow.m_subquestionoperate.Visibility != Visibility.Hidden)
+                                if (hasMediaType3 && SubQuestionWindow.m_subquestionoperate.Visibility != Visibility.Hidden)
                                 {
                                     return;
                                 }
@@ -646,15 +646,15 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                             // In module 2, mediaType 4 plays the same role.
                             if (QuestionManager.m_QuestionManager.ShowModuleValue == 2)
                             {
-                                bool flag2 = false;
+                                bool hasMediaType4 = false;
                                 for (int j = 0; j < questionJson.questionData.datum.Count; j++)
                                 {
                                     if (questionJson.questionData.datum[j].question.mediaType == 4)
                                     {
-                                        flag2 = true;
+                                        hasMediaType4 = true;
                                     }
                                 }
-                                if (flag2 && SubQuestionWindow.m_subquestionoperate.Visibility != Visibility.Hidden)
+                                if (hasMediaType4 && SubQuestionWindow.m_subquestionoperate.Visibility != Visibility.Hidden)
                                 {
                                     return;
                                 }
