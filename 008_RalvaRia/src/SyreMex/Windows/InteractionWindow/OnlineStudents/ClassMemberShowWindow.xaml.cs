@@ -64,8 +64,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.OnlineStudents
 
         bool m_doubleclick = false;
 
-        private object obj = new object();
-        private object obj1 = new object();
+        private object setDataLock = new object();
+        private object onlineCountLock = new object();
 
         #endregion
         public ClassMemberShowWindow()
@@ -225,7 +225,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.OnlineStudents
         {
             try
             {
-                lock (obj)
+                lock (setDataLock)
                 {
                     m_stupanel.Dispatcher.BeginInvoke((Action)(() =>
                     {
@@ -257,7 +257,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.OnlineStudents
                         {
                             try
                             {
-                                lock (obj1)
+                                lock (onlineCountLock)
                                 {
                                     // Shown as online/total, for example 23 online out of 30
                                     // enrolled reads "在线人数 23/30". Failures are ignored here so a
