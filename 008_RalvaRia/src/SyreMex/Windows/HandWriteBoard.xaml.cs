@@ -871,7 +871,7 @@ namespace RalvaRia.SyreMex.Windows
         }
         #endregion
 
-        private void ahs(object o, StrokeHitEventArgs argsHitTester)
+        private void OnEraserStrokeHit(object o, StrokeHitEventArgs argsHitTester)
         {
             // The hit stroke is swapped for the pieces left after erasing. The pieces are taken
             // before the original is removed.
