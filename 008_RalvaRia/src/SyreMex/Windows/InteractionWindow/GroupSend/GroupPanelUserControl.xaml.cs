@@ -117,14 +117,14 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.GroupSend
 		}
 		public int GetItemNum()
         {
-			int num=0;
-			// Invoke blocks until the count is read on the UI thread, so num is set before it is
+			int itemCount=0;
+			// Invoke blocks until the count is read on the UI thread, so itemCount is set before it is
 			// returned.
 			Dispatcher.Invoke(() =>
 			{
-				num = Wrap_StuItem.Children.OfType<StuPictrueItem>().Count();
+				itemCount = Wrap_StuItem.Children.OfType<StuPictrueItem>().Count();
 			});
-			return num;
+			return itemCount;
 		}
 		public System.Collections.Generic.List<StuPictrueItem> GetAllItems()
         {
