@@ -139,9 +139,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                 try
                 {
                     this.scale = value;
-                    string text = Math.Round(this.scale * 100).ToString();
+                    string percentText = Math.Round(this.scale * 100).ToString();
                     this.m_Txt_Scale.Dispatcher.Invoke(new Action(() => {
-                        this.m_Txt_Scale.Text = text + "%";
+                        this.m_Txt_Scale.Text = percentText + "%";
                     }));
                 }
                 catch (Exception ex)
