@@ -97,7 +97,7 @@ namespace RalvaRia.SyreMex.Tool.NetTools
         private List<StudentData> m_PenDoCollection = new List<StudentData>();
     
         public List<string> m_RobotSinglewindowsList=new List<string>();    //机器人单句听写的mac地址集合
-        private EVENT_PenDoInfo brw;
+        private EVENT_PenDoInfo m_penDoInfoHandler;
 
         public event EVENT_PenDoInfo EVENT_PenDoInfoHandler
         {
@@ -110,10 +110,10 @@ namespace RalvaRia.SyreMex.Tool.NetTools
                     // Lock-free add: reads the current list, builds a combined one, and only
                     // publishes it if no other thread replaced the field meanwhile; otherwise it
                     // retries with the newer list.
-                    current = this.brw;
+                    current = this.m_penDoInfoHandler;
                     updated = (EVENT_PenDoInfo)Delegate.Combine(current, value);
                 }
-                while ((object)Interlocked.CompareExchange<EVENT_PenDoInfo>(ref this.brw, updated, current) != (object)current);
+                while ((object)Interlocked.CompareExchange<EVENT_PenDoInfo>(ref this.m_penDoInfoHandler, updated, current) != (object)current);
             }
             remove
             {
@@ -123,14 +123,14 @@ namespace RalvaRia.SyreMex.Tool.NetTools
                 {
                     // Same compare-and-swap retry as add, so a concurrent add and remove cannot
                     // lose each other's change.
-                    current = this.brw;
+                    current = this.m_penDoInfoHandler;
                     updated = (EVENT_PenDoInfo)Delegate.Remove(current, value);
                 }
-                while ((object)Interlocked.CompareExchange<EVENT_PenDoInfo>(ref this.brw, updated, current) != (object)current);
+                while ((object)Interlocked.CompareExchange<EVENT_PenDoInfo>(ref this.m_penDoInfoHandler, updated, current) != (object)current);
             }
         }
 
-        private EVENT_PenDoStudentInfo brx;
+        private EVENT_PenDoStudentInfo m_penDoStudentInfoHandler;
 
         public event EVENT_PenDoStudentInfo EVENT_PenDoStudentInfoHandler
         {
@@ -140,10 +140,10 @@ namespace RalvaRia.SyreMex.Tool.NetTools
                 EVENT_PenDoStudentInfo updated;
                 do
                 {
-                    current = this.brx;
+                    current = this.m_penDoStudentInfoHandler;
                     updated = (EVENT_PenDoStudentInfo)Delegate.Combine(current, value);
                 }
-                while ((object)Interlocked.CompareExchange<EVENT_PenDoStudentInfo>(ref this.brx, updated, current) != (object)current);
+                while ((object)Interlocked.CompareExchange<EVENT_PenDoStudentInfo>(ref this.m_penDoStudentInfoHandler, updated, current) != (object)current);
             }
             remove
             {
@@ -151,10 +151,10 @@ namespace RalvaRia.SyreMex.Tool.NetTools
                 EVENT_PenDoStudentInfo updated;
                 do
                 {
-                    current = this.brx;
+                    current = this.m_penDoStudentInfoHandler;
                     updated = (EVENT_PenDoStudentInfo)Delegate.Remove(current, value);
                 }
-                while ((object)Interlocked.CompareExchange<EVENT_PenDoStudentInfo>(ref this.brx, updated, current) != (object)current);
+                while ((object)Interlocked.CompareExchange<EVENT_PenDoStudentInfo>(ref this.m_penDoStudentInfoHandler, updated, current) != (object)current);
             }
         }
 
@@ -294,9 +294,9 @@ namespace RalvaRia.SyreMex.Tool.NetTools
                             stu.MAC = sMac;
                             stu.STUDENT_NAME = "";
                             m_PenDoCollection.Add(stu);
-                            if (this.brx != null)
+                            if (this.m_penDoStudentInfoHandler != null)
                             {
-                                this.brx(stu, "连接");
+                                this.m_penDoStudentInfoHandler(stu, "连接");
                             }
                         }
 
@@ -313,9 +313,9 @@ namespace RalvaRia.SyreMex.Tool.NetTools
                                 if (pCollection.MAC == sMac)
                                 {
                                     m_PenDoCollection.RemoveAt(i);
-                                    if (this.brx != null)
+                                    if (this.m_penDoStudentInfoHandler != null)
                                     {
-                                        this.brx(pCollection, "断开连接");
+                                        this.m_penDoStudentInfoHandler(pCollection, "断开连接");
                                     }
                                     break;
                                 }
@@ -653,9 +653,9 @@ namespace RalvaRia.SyreMex.Tool.NetTools
                         if (x0 != x1 || y0 != y1)
                         {
                             string key = Convert.ToString(x0) + Convert.ToString(y0) + Convert.ToString(x1) + Convert.ToString(y1);
-                            if (brw != null)
+                            if (m_penDoInfoHandler != null)
                             {
-                                brw.Invoke(macAddr, x, y, preasure);
+                                m_penDoInfoHandler.Invoke(macAddr, x, y, preasure);
                             }
                         }
                     }
@@ -668,9 +668,9 @@ namespace RalvaRia.SyreMex.Tool.NetTools
                 }
                 else
                 {
-                    if (brw != null)
+                    if (m_penDoInfoHandler != null)
                     {
-                        brw.Invoke(macAddr, x, y, preasure);
+                        m_penDoInfoHandler.Invoke(macAddr, x, y, preasure);
                     }
 
                     preX[index] = x;//预置X  Y  P
