@@ -725,8 +725,7 @@ namespace RalvaRia.VSTOEditer
                 }
                 int scalew = 100;
                 int scaleh = 30;
-                string imagefile = "";
-                imagefile = Environment.GetEnvironmentVariable(Variable.DSTempCacheDir) + @"\" + Guid.NewGuid().ToString();
+                string imagefile = Environment.GetEnvironmentVariable(Variable.DSTempCacheDir) + @"\" + Guid.NewGuid().ToString();
                 DirectoryInfo di = new DirectoryInfo(imagefile);
                 di.Create();
 

@@ -263,8 +263,7 @@ namespace RalvaRia.VSTOEditer
                     MessageBox.Show("电脑没有安装该课件所需的播放器，\n无法执行插入", "提示");
                     return;
                 }
-                Microsoft.Office.Interop.PowerPoint.Shape shape = null;
-                shape = sps.AddOLEObject((float)rect.Left, (float)rect.Top, -1, -1, progId, "", MsoTriState.msoFalse, "", 0, "", MsoTriState.msoFalse);
+                Microsoft.Office.Interop.PowerPoint.Shape shape = sps.AddOLEObject((float)rect.Left, (float)rect.Top, -1, -1, progId, "", MsoTriState.msoFalse, "", 0, "", MsoTriState.msoFalse);
                 // A rect with a zero width or height keeps the control's default size, while the
                 // position from rect is still used.
                 if (rect.Width != 0 && rect.Height != 0)

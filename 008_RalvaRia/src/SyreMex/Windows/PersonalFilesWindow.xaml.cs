@@ -890,8 +890,7 @@ namespace RalvaRia.SyreMex.Windows
                 // so this is normally not reached there. A path without a backslash makes
                 // Substring throw, and nothing changes.
                 m_filepath = PathFormatCorrect(m_filepath);
-                int FILEPATHLAST = 0;
-                FILEPATHLAST = m_filepath.LastIndexOf(@"\");
+                int FILEPATHLAST = m_filepath.LastIndexOf(@"\");
                 try
                 {
                     m_filepath = m_filepath.Substring(0, FILEPATHLAST);

@@ -447,8 +447,7 @@ namespace RalvaRia.SyreMex.Windows
 						if (m_type == 1)
 						{
 							m_PersonNameBlock.Visibility = System.Windows.Visibility.Hidden;
-							List<StudentInfo> pool = null;
-							pool = ((m_RangeType == 0) ? SysInfoData.m_staticsysinfodata.m_allstulist : SysInfoData.m_staticsysinfodata.m_onlinestulist);
+							List<StudentInfo> pool = ((m_RangeType == 0) ? SysInfoData.m_staticsysinfodata.m_allstulist : SysInfoData.m_staticsysinfodata.m_onlinestulist);
 							// This asks for m_SelectNum indices in [0, Count-1] from the chosen
 							// range list. Each index is used directly into pool.
 							int[] picks = StaticFunctionHelper.GetRandom(0, true, pool.Count - 1, true, m_SelectNum, random, false);

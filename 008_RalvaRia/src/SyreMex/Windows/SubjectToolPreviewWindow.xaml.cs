@@ -440,8 +440,7 @@ namespace RalvaRia.SyreMex.Windows
                             // size the picture.
                             int width = 100;
                             int height = 30;
-                            string imagepath = "";
-                            imagepath = Environment.GetEnvironmentVariable("temp") + "\\" + Guid.NewGuid().ToString();
+                            string imagepath = Environment.GetEnvironmentVariable("temp") + "\\" + Guid.NewGuid().ToString();
                             DirectoryInfo directoryInfo = new DirectoryInfo(imagepath);
                             directoryInfo.Create();
                             imagepath = imagepath + "\\" + Guid.NewGuid().ToString() + ".gif";

@@ -568,8 +568,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question.SelectQuestion
                         {
                             if (ManageWindows.m_staticmanagewindows.m_votepersonswindow.VoteTitle == opts)
                             {
-                                List<string> newlist = new List<string>();
-                                newlist = ManageWindows.m_staticmanagewindows.m_votepersonswindow.VotePersonList;
+                                List<string> newlist = ManageWindows.m_staticmanagewindows.m_votepersonswindow.VotePersonList;
                                 newlist.Add(name);
                                 ManageWindows.m_staticmanagewindows.m_votepersonswindow.VotePersonList = newlist;
                                 ManageWindows.m_staticmanagewindows.m_votepersonswindow.SetData("", false);

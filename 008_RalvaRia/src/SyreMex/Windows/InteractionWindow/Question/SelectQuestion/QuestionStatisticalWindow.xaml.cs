@@ -566,8 +566,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question.SelectQuestion
                         {
                             if (ManageWindows.m_staticmanagewindows.m_votepersonswindow.VoteTitle == opts)
                             {
-                                List<string> list = new List<string>();
-                                list = ManageWindows.m_staticmanagewindows.m_votepersonswindow.VotePersonList;
+                                List<string> list = ManageWindows.m_staticmanagewindows.m_votepersonswindow.VotePersonList;
                                 list.Add(name);
                                 ManageWindows.m_staticmanagewindows.m_votepersonswindow.VotePersonList = list;
                                 ManageWindows.m_staticmanagewindows.m_votepersonswindow.SetData(Encoding.UTF8.GetString(Convert.FromBase64String("5L2g6YCJ6IigLi4u")), false, null);
