@@ -116,23 +116,23 @@ namespace RalvaRia.SyreMex.Windows
 
         private string Bj_GetPushDataEventHandler()
         {
-            string str = m_postData;
+            string pushData = m_postData;
             m_postData = "";
-            return str;
+            return pushData;
         }
 
         private string Bj_GetGroupListEventHandler()
         {
-            string str = "";
+            string groupInfo = "";
             try
             {
-                str = JsonTool.m_staticjsontool.SendGroupInfo();
+                groupInfo = JsonTool.m_staticjsontool.SendGroupInfo();
             }
             catch (Exception ex)
             {
                 InfoLog.write("佳彀彘彻彷彉彇彄彂彠彝彰徦待彺廏廍彡彸彸彴彩彮彨彸彸得微彰彣彷徛彰廑惁惉戴役彳彇彠徙微彰廏廅惁" + ex.Message, true);
             }
-            return str;
+            return groupInfo;
         }
 
         private void Bj_SendToStudentEventHandler(string json)
@@ -193,10 +193,10 @@ namespace RalvaRia.SyreMex.Windows
 
         private string Bj_GetRoleListEventHandler()
         {
-            string str = "";
+            string roleList = "";
             try
             {
-                JArray jarray = new JArray();
+                JArray students = new JArray();
                 for (int i = 0; i < (SysInfoData.m_staticsysinfodata.m_onlinestulist.Count); i++)
                 {
                     StudentInfo student = SysInfoData.m_staticsysinfodata.m_onlinestulist[i];
@@ -204,15 +204,15 @@ namespace RalvaRia.SyreMex.Windows
                     jo["Login_Name"] = student.Login_Name;
                     jo["UserName"] = student.Student_Name;
                     jo["headurl"] = "";
-                    jarray.Add(jo);
+                    students.Add(jo);
                 }
-                str = jarray.ToString();
+                roleList = students.ToString();
             }
             catch (Exception ex)
             {
                 InfoLog.write("佳彀彘彻彷彉彇彄彂彶彙彳彨彸徚微彰彣彷徛彰廑惁惉戴役彳彇彠徙微彰廏廅惁" + ex.Message, true);
             }
-            return str;
+            return roleList;
         }
 
         private void Bj_ScreenRecordEventHandler(string type)
