@@ -607,31 +607,31 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
 
 
 
-                    JObject obj = new JObject();
+                    JObject sessionRecord = new JObject();
                     if (m_function_type == SysInfoData.function_ClassTest)
                     {
-                        obj["state"] = "1";
-                        obj["classId"] = m_classTestId;
+                        sessionRecord["state"] = "1";
+                        sessionRecord["classId"] = m_classTestId;
                         // The session name is the function name plus a counter padded to two
                         // digits: a count of 3 gives "03" and 123 stays "123". The counter is
                         // incremented after the name is built, so the next session gets the next
                         // number.
-                        obj["name"] = SysInfoData.function_ClassTest + SysInfoData.m_staticsysinfodata.m_ClassTest_Count.ToString().PadLeft(2, '0');
-                        obj["time"] = StaticFunctionHelper.GetCurrentTime();
+                        sessionRecord["name"] = SysInfoData.function_ClassTest + SysInfoData.m_staticsysinfodata.m_ClassTest_Count.ToString().PadLeft(2, '0');
+                        sessionRecord["time"] = StaticFunctionHelper.GetCurrentTime();
                         SysInfoData.m_staticsysinfodata.m_ClassTest_Count++;
-                        SysInfoData.m_staticsysinfodata.m_classTest_json.Add(obj.ToString());
+                        SysInfoData.m_staticsysinfodata.m_classTest_json.Add(sessionRecord.ToString());
                     }
                     else if (m_function_type == SysInfoData.function_SelectQuestion)
                     {
-                        obj["state"] = SysInfoData.Start;
-                        obj["classId"] = m_classTestSelectId;
+                        sessionRecord["state"] = SysInfoData.Start;
+                        sessionRecord["classId"] = m_classTestSelectId;
                         // Built the same way as the class-test name but with its own counter.
                         // IsgroupSend and SingleSend are 1 or 0 flags taken from m_sendType (1 for
                         // group, 2 for single).
-                        obj["name"] = SysInfoData.function_SelectQuestion + SysInfoData.m_staticsysinfodata.m_SelectQuestion_Count.ToString().PadLeft(2, '0');
-                        obj["IsgroupSend"] = m_sendType == 1 ? 1 : 0;
-                        obj["groupSendID"] = m_GroupIdJarr;
-                        obj["SingleSend"] = m_sendType == 2 ? 1 : 0;
+                        sessionRecord["name"] = SysInfoData.function_SelectQuestion + SysInfoData.m_staticsysinfodata.m_SelectQuestion_Count.ToString().PadLeft(2, '0');
+                        sessionRecord["IsgroupSend"] = m_sendType == 1 ? 1 : 0;
+                        sessionRecord["groupSendID"] = m_GroupIdJarr;
+                        sessionRecord["SingleSend"] = m_sendType == 2 ? 1 : 0;
                         JArray jarr = new JArray();
                         if(m_SingleSendArr != null)
                         {
@@ -642,10 +642,10 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                                 jarr.Add(stu.Person_ID);
                             }
                         }
-                        obj["SingleSendID"] = jarr;
-                        obj["time"] = StaticFunctionHelper.GetCurrentTime();
+                        sessionRecord["SingleSendID"] = jarr;
+                        sessionRecord["time"] = StaticFunctionHelper.GetCurrentTime();
                         SysInfoData.m_staticsysinfodata.m_SelectQuestion_Count++;
-                        SysInfoData.m_staticsysinfodata.m_selectQuestion_json.Add(obj.ToString());
+                        SysInfoData.m_staticsysinfodata.m_selectQuestion_json.Add(sessionRecord.ToString());
                     }
 
                     // Only an empty CurrntFun lets this form claim the main window. Otherwise a
@@ -714,33 +714,33 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                     InfoLog.write("select time-18", true);
                     if (m_bFlag == false)
                     {
-                        string str = "";
+                        string requireMessage = "";
                         if (this.m_sendType == 1)     ///分组发送
                         {
-                            str = JsonTool.m_staticjsontool.SendQuestionRequire("", 0, 0, 0, 3, "", 1, m_classtestinfo_json, 20, "", "", "", null, m_sendType == 1, m_GroupIdJarr, m_GroupIds, false, null, m_classtestinfo_select_json, false);
+                            requireMessage = JsonTool.m_staticjsontool.SendQuestionRequire("", 0, 0, 0, 3, "", 1, m_classtestinfo_json, 20, "", "", "", null, m_sendType == 1, m_GroupIdJarr, m_GroupIds, false, null, m_classtestinfo_select_json, false);
                             // Group send publishes once per group id, using the id itself as the
                             // topic, and then copies the message to the control and teacher
                             // topics.
                             foreach (string groupid in m_GroupIds)
                             {
-                                MQTTTool.m_staticmqtttool.SendMsgToTopic(groupid, str);
+                                MQTTTool.m_staticmqtttool.SendMsgToTopic(groupid, requireMessage);
                             }
-                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_staticsysinfodata.m_currentclassid, str);
-                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currenttearchid, str);
+                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_staticsysinfodata.m_currentclassid, requireMessage);
+                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currenttearchid, requireMessage);
                         }
                         else if (m_sendType == 0)   ///全班发送
                         {
                             // Class-wide send passes null for the group id list; the group flag is
                             // false because m_sendType is 0 here.
-                            str = JsonTool.m_staticjsontool.SendQuestionRequire("", 0, 0, 0, 3, "", 1, m_classtestinfo_json, 20, "", "", "", null, m_sendType == 1, m_GroupIdJarr, null, false, null, m_classtestinfo_select_json, false);
-                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_staticsysinfodata.m_currentclassid, str);
-                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_staticsysinfodata.m_currentclassid, str);
-                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currenttearchid, str);
+                            requireMessage = JsonTool.m_staticjsontool.SendQuestionRequire("", 0, 0, 0, 3, "", 1, m_classtestinfo_json, 20, "", "", "", null, m_sendType == 1, m_GroupIdJarr, null, false, null, m_classtestinfo_select_json, false);
+                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_staticsysinfodata.m_currentclassid, requireMessage);
+                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_staticsysinfodata.m_currentclassid, requireMessage);
+                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currenttearchid, requireMessage);
                         }
                         else if (m_sendType == 2)    ///单个发送
                         {
                             // In single send each student is addressed on a topic named by their
-                            // Login_Name. If m_SingleSendArr is null, str stays empty and only the
+                            // Login_Name. If m_SingleSendArr is null, requireMessage stays empty and only the
                             // teacher and control topics receive a message.
                             JArray jarr = new JArray(); //保存学生动态ID
                             if (this.m_SingleSendArr != null)
@@ -749,14 +749,14 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                                 {
                                     jarr.Add(stu.Login_Name);
                                 }
-                                str = JsonTool.m_staticjsontool.SendQuestionRequire("", 0, 0, 0, 3, "", 1, m_classtestinfo_json, 20, "", "", "", null, false, null, null, true, jarr, m_classtestinfo_select_json, false);
+                                requireMessage = JsonTool.m_staticjsontool.SendQuestionRequire("", 0, 0, 0, 3, "", 1, m_classtestinfo_json, 20, "", "", "", null, false, null, null, true, jarr, m_classtestinfo_select_json, false);
                                 foreach (StudentInfo stu in m_SingleSendArr)
                                 {
-                                    MQTTTool.m_staticmqtttool.SendMsgToTopic(stu.Login_Name, str);
+                                    MQTTTool.m_staticmqtttool.SendMsgToTopic(stu.Login_Name, requireMessage);
                                 }
                             }
-                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currenttearchid, str);
-                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_staticsysinfodata.m_currentclassid, str);
+                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_information + SysInfoData.m_currenttearchid, requireMessage);
+                            MQTTTool.m_staticmqtttool.SendMsgToTopic(SysInfoData.t_ContralControlRedrect + SysInfoData.m_staticsysinfodata.m_currentclassid, requireMessage);
                         }
                     }
                     // Resets to class-wide and empties the group and student lists so that the
