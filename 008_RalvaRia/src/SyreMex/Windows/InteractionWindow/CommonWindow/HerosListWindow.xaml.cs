@@ -408,8 +408,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                 // The animation plays over Grid_Animation, which spans the whole window and
                 // ignores hit testing.
                 ManageWindows.m_staticmanagewindows.m_AppraiseMainWindow.SetAnimation("like", Grid_Animation, control, "Bottom");
-                string str = control.Tag.ToString();
-                string id = GetUserOrGroupId(str);
+                string rankTag = control.Tag.ToString();
+                string id = GetUserOrGroupId(rankTag);
                 // m_type tells the appraisal window whether ids are groups (2) or students (1). It
                 // is set before GiveALike so the call uses the right kind.
                 if (m_isGroupSend)
@@ -457,8 +457,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                 // Same Tag-to-id resolution and m_type rule as OnGiveALike, but the warning path
                 // is used.
                 ManageWindows.m_staticmanagewindows.m_AppraiseMainWindow.SetAnimation("warn", Grid_Animation, control, "Top");
-                string str = control.Tag.ToString();
-                string id = GetUserOrGroupId(str);
+                string rankTag = control.Tag.ToString();
+                string id = GetUserOrGroupId(rankTag);
                 if (m_isGroupSend)
                 {
                     ManageWindows.m_staticmanagewindows.m_AppraiseMainWindow.m_type = 2;
@@ -499,12 +499,12 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                 {
                     control = (Viewbox)sender;
                 }
-                string str = control.Tag.ToString();
+                string rankTag = control.Tag.ToString();
 
-                string id = GetUserOrGroupId(str);
+                string id = GetUserOrGroupId(rankTag);
                 // The display name is recovered from the shown text rather than stored, so it
                 // depends on the formats written in ReFreshData.
-                string name = GetUseName(str);
+                string name = GetUseName(rankTag);
                 if (m_isGroupSend)
                 {
                     ManageWindows.m_staticmanagewindows.m_AppraiseMainWindow.m_type = 2;
@@ -528,28 +528,28 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
         /// <summary>
         /// 根据点击按键获取学生或组id
         /// </summary>
-        private string GetUserOrGroupId(string str)
+        private string GetUserOrGroupId(string rankTag)
         {
             try
             {
                 string id = "";
                 // Tags "0" to "2" are podium places. Any other Tag is a rank from 4 to 10, mapped
                 // to herostack child rank-4. A Tag of 7, for example, reads child 3.
-                if (str == "0")
+                if (rankTag == "0")
                 {
                     id = m_champion.Tag.ToString();
                 }
-                else if (str == "1")
+                else if (rankTag == "1")
                 {
                     id = m_second.Tag.ToString();
                 }
-                else if (str == "2")
+                else if (rankTag == "2")
                 {
                     id = m_third.Tag.ToString();
                 }
                 else
                 {
-                    int containernum = Convert.ToInt32(str);
+                    int containernum = Convert.ToInt32(rankTag);
                     id = ((Label)herostack.Children[containernum - 4]).Tag.ToString();
                 }
                 return id;
@@ -561,13 +561,13 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
             // Any failure, such as an empty Tag or a non-numeric Tag, is logged and returns "".
             return "";
         }
-        private string GetUseName(string str)
+        private string GetUseName(string rankTag)
         {
             try
             {
                 string id = "";
                 int t = 0;
-                if (str == "0")
+                if (rankTag == "0")
                 {
                     string txt=m_champion.Text;
                     // The name is the text before the first newline. If the text has no newline,
@@ -575,13 +575,13 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                     t=txt.IndexOf(Environment.NewLine);
                     id = txt.Substring(0, t);
                 }
-                else if (str == "1")
+                else if (rankTag == "1")
                 {
                     string txt = m_second.Text;
                     t = txt.IndexOf(Environment.NewLine);
                     id = txt.Substring(0, t);
                 }
-                else if (str == "2")
+                else if (rankTag == "2")
                 {
                     string txt = m_third.Text;
                     t = txt.IndexOf(Environment.NewLine);
@@ -589,7 +589,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                 }
                 else
                 {
-                    int containernum = Convert.ToInt32(str);
+                    int containernum = Convert.ToInt32(rankTag);
                     var txt= ((Label)herostack.Children[containernum - 4]).Content.ToString();
                     // Lower rows split at the first double space, matching the format written in
                     // ReFreshData.
