@@ -2609,9 +2609,9 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow
                     {
                         datalist.AddRange(this.m_StuHistoryData);
                     }
-                    JArray array = new JArray(datalist);
+                    JArray coursewareData = new JArray(datalist);
                     //文本域消息
-                    string body = new JObject() { ["courseware_data"] = array }.ToString();
+                    string body = new JObject() { ["courseware_data"] = coursewareData }.ToString();
                     //报文头指定的值
                     string str_body_len = body.Length.ToString();
                     //获取报文体指定字节数的数组
