@@ -1922,8 +1922,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question.SubQuestion
         }
         public void StudentLineChange(string json)
         {
-            JToken obj = JObject.Parse(json);
-            JToken MyData = obj["MyData"];
+            JToken lineChange = JObject.Parse(json);
+            JToken MyData = lineChange["MyData"];
             bool isonline = (bool)JObject.Parse(json)["isonline"];
             string user = JObject.Parse(MyData.ToString())["user"].ToString();
             if (isonline)
