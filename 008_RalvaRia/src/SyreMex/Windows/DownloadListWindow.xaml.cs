@@ -28,15 +28,15 @@ namespace RalvaRia.SyreMex.Windows
         //新课件下载队列
         public static BlockingCollection<UCDownItem> bcDownTask = new BlockingCollection<UCDownItem>();
         /// <summary>
-        /// Only blDownItem is bound to the list box; Add and Remove lock obj, and NotifyProce
-        /// walks a copy taken under obj, so the UI thread is not waited on while obj is held.
+        /// Only blDownItem is bound to the list box; Add and Remove lock downItemsLock, and NotifyProce
+        /// walks a copy taken under downItemsLock, so the UI thread is not waited on while downItemsLock is held.
         /// </summary>
         public List<UCDownItem> LDowns = new List<UCDownItem>();
         public BindingList<UCDownItem> blDownItem = new BindingList<UCDownItem>();//用于listbox绑定的collection
-        object obj;
+        object downItemsLock;
         public DownloadListWindow()
         {
-            obj = new object();
+            downItemsLock = new object();
             InitializeComponent();
             Loaded += DownloadListWindow_Loaded;
         }
@@ -86,7 +86,7 @@ namespace RalvaRia.SyreMex.Windows
             try
             {
                 List<UCDownItem> items;
-                lock (obj)
+                lock (downItemsLock)
                 {
                     items = new List<UCDownItem>(blDownItem);
                 }
@@ -115,7 +115,7 @@ namespace RalvaRia.SyreMex.Windows
         /// </summary>
         private void UCDown_DeleteTaskEvent(UCDownItem item)
         {
-            lock (obj)
+            lock (downItemsLock)
             {
                 blDownItem.Remove(item);
             }
@@ -151,7 +151,7 @@ namespace RalvaRia.SyreMex.Windows
                     // blDownItem is bound to the list box, so it is changed only on the UI thread.
                     this.Dispatcher.Invoke(new Action(() =>
                     {
-                        lock (obj)
+                        lock (downItemsLock)
                         {
                             blDownItem.Add(DownItem);
                         }
