@@ -237,8 +237,8 @@ public class ShockWaveWindow : Window, IComponentConnector
 		string picturePath = "";
 		try
 		{
-			string s = imgStr.Replace(StringDecoder.KX0HrYNeb(1304), "");
-			byte[] buffer = Convert.FromBase64String(s);
+			string base64Image = imgStr.Replace(StringDecoder.KX0HrYNeb(1304), "");
+			byte[] buffer = Convert.FromBase64String(base64Image);
 			string tempPath = Environment.GetEnvironmentVariable(StringDecoder.KX0HrYNeb(14));
 			picturePath = tempPath + StringDecoder.KX0HrYNeb(26) + Guid.NewGuid().ToString() + StringDecoder.KX0HrYNeb(1312);
 			FileStream fileStream = new FileStream(picturePath, FileMode.CreateNew);
