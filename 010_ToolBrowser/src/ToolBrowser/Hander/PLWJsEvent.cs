@@ -110,19 +110,19 @@ namespace ToolBrowser.Hander
 						string title = StaticFunctionHelper.Base64ToStr(Base64ResTitel);
 						if (type.Equals("imgset") || type.Equals("ppt"))
 						{
-							JObject jObject = new JObject();
-							jObject.Add("method", "dsapp.downresult");
-							jObject.Add("url", "");
-							jObject.Add("appendparam", "");
-							JArray jArray = new JArray();
-							JObject jObject2 = new JObject();
-							jObject2.Add("path", fileName);
-							jObject2.Add("title", title);
-							jObject2.Add("folderpath", "");
-							jObject2.Add("appendparam", "");
-							jArray.Add(jObject2);
-							jObject.Add("result", jArray);
-							StaticFunctionHelper.SendMsg("dsapp.downresult", jObject.ToString());
+							JObject message = new JObject();
+							message.Add("method", "dsapp.downresult");
+							message.Add("url", "");
+							message.Add("appendparam", "");
+							JArray resultList = new JArray();
+							JObject resultItem = new JObject();
+							resultItem.Add("path", fileName);
+							resultItem.Add("title", title);
+							resultItem.Add("folderpath", "");
+							resultItem.Add("appendparam", "");
+							resultList.Add(resultItem);
+							message.Add("result", resultList);
+							StaticFunctionHelper.SendMsg("dsapp.downresult", message.ToString());
 							bPPTOpen = false;
 						}
 						else
@@ -363,20 +363,20 @@ namespace ToolBrowser.Hander
 			}
 			try
 			{
-				JObject jObject = new JObject();
-				jObject.Add("method", "dsapp.aftercreatetools");
-				jObject.Add("url", "");
-				jObject.Add("appendparam", "");
-				JArray jArray = new JArray();
-				JObject jObject2 = new JObject();
-				jObject2.Add("path", linkUrlEncode);
-				jObject2.Add("folderpath", imgpath);
-				jObject2.Add("restype", "3dxml");
-				jObject2.Add("title", titleEncode);
-				jObject2.Add("appendparam", "");
-				jArray.Add(jObject2);
-				jObject.Add("result", jArray);
-				string str = jObject.ToString();
+				JObject message = new JObject();
+				message.Add("method", "dsapp.aftercreatetools");
+				message.Add("url", "");
+				message.Add("appendparam", "");
+				JArray resultList = new JArray();
+				JObject resultItem = new JObject();
+				resultItem.Add("path", linkUrlEncode);
+				resultItem.Add("folderpath", imgpath);
+				resultItem.Add("restype", "3dxml");
+				resultItem.Add("title", titleEncode);
+				resultItem.Add("appendparam", "");
+				resultList.Add(resultItem);
+				message.Add("result", resultList);
+				string str = message.ToString();
 				StaticFunctionHelper.SendMsg("dsapp.downresult", str);
 			}
 			catch (Exception ex)
@@ -557,20 +557,20 @@ namespace ToolBrowser.Hander
 				}
 				else if (optionType.Equals("3D"))
 				{
-					JObject jObject = new JObject();
-					jObject.Add("method", "dsapp.downresult");
-					jObject.Add("url", "");
-					jObject.Add("appendparam", "");
-					JArray jArray = new JArray();
-					JObject jObject2 = new JObject();
-					jObject2.Add("path", toolUrl);
-					jObject2.Add("folderpath", imgfile);
-					jObject2.Add("restype", restype);
-					jObject2.Add("title", "");
-					jObject2.Add("appendparam", "");
-					jArray.Add(jObject2);
-					jObject.Add("result", jArray);
-					StaticFunctionHelper.SendMsg("dsapp.downresult", jObject.ToString());
+					JObject message = new JObject();
+					message.Add("method", "dsapp.downresult");
+					message.Add("url", "");
+					message.Add("appendparam", "");
+					JArray resultList = new JArray();
+					JObject resultItem = new JObject();
+					resultItem.Add("path", toolUrl);
+					resultItem.Add("folderpath", imgfile);
+					resultItem.Add("restype", restype);
+					resultItem.Add("title", "");
+					resultItem.Add("appendparam", "");
+					resultList.Add(resultItem);
+					message.Add("result", resultList);
+					StaticFunctionHelper.SendMsg("dsapp.downresult", message.ToString());
 				}
 			}
 			else if (restype.Equals("3dxml"))
