@@ -390,19 +390,19 @@ namespace ToolBrowser.CommanForm
 			{
 				try
 				{
-					JObject jObject = new JObject();
-					jObject.Add("opCode", "questionInsert");
-					jObject.Add("type", 2);
-					jObject.Add("editUrl", "");
-					JArray jArray = new JArray();
-					JObject jObject2 = new JObject();
-					jObject2.Add("showUrl", questionData);
-					jObject2.Add("jiheID", "questionID");
-					jObject2.Add("pngData", "");
-					jObject2.Add("editUrl", "");
-					jArray.Add(jObject2);
-					jObject.Add("list", jArray);
-					string content = jObject.ToString();
+					JObject message = new JObject();
+					message.Add("opCode", "questionInsert");
+					message.Add("type", 2);
+					message.Add("editUrl", "");
+					JArray questionList = new JArray();
+					JObject questionItem = new JObject();
+					questionItem.Add("showUrl", questionData);
+					questionItem.Add("jiheID", "questionID");
+					questionItem.Add("pngData", "");
+					questionItem.Add("editUrl", "");
+					questionList.Add(questionItem);
+					message.Add("list", questionList);
+					string content = message.ToString();
 					StaticFunctionHelper.SendMsg("-6", content);
 				}
 				catch (Exception ex)
@@ -426,11 +426,11 @@ namespace ToolBrowser.CommanForm
 			QuestionCollection questionCollection = obj as QuestionCollection;
 			try
 			{
-				JObject jObject = new JObject();
-				jObject.Add("opCode", "questionInsert");
-				jObject.Add("type", questionCollection.Type);
-				jObject.Add("editUrl", "");
-				JArray jArray = new JArray();
+				JObject message = new JObject();
+				message.Add("opCode", "questionInsert");
+				message.Add("type", questionCollection.Type);
+				message.Add("editUrl", "");
+				JArray questionList = new JArray();
 				// One GUID is shared by every picture in this batch, so all files from a single
 				// insert are grouped together.
 				string pngfilepath = Guid.NewGuid().ToString();
@@ -438,21 +438,21 @@ namespace ToolBrowser.CommanForm
 				{
 					string pictureFile = StaticFunctionHelper.GetPictureFile(item.PngData, pngfilepath);
 					string showUrl = item.ShowUrl;
-					JObject jObject2 = new JObject();
-					jObject2.Add("showUrl", showUrl);
+					JObject questionItem = new JObject();
+					questionItem.Add("showUrl", showUrl);
 					// The jiheID field carries the path of the saved picture instead of the ID
 					// from the page.
-					jObject2.Add("jiheID", pictureFile);
+					questionItem.Add("jiheID", pictureFile);
 					// Each item reports the current slide size, not the size of its own picture.
-					jObject2.Add("pngHeight", StaticParam.SlideHeight);
-					jObject2.Add("pngWidth", StaticParam.SlideWidth);
+					questionItem.Add("pngHeight", StaticParam.SlideHeight);
+					questionItem.Add("pngWidth", StaticParam.SlideWidth);
 					// The image data is cleared here because the picture now travels as a file.
-					jObject2.Add("pngData", "");
-					jObject2.Add("editUrl", "");
-					jArray.Add(jObject2);
+					questionItem.Add("pngData", "");
+					questionItem.Add("editUrl", "");
+					questionList.Add(questionItem);
 				}
-				jObject.Add("list", jArray);
-				string content = jObject.ToString();
+				message.Add("list", questionList);
+				string content = message.ToString();
 				StaticFunctionHelper.SendMsg("-6", content);
 			}
 			catch (Exception ex)
