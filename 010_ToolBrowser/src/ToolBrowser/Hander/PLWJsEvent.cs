@@ -285,8 +285,8 @@ namespace ToolBrowser.Hander
 				{
 					if (type.Equals("imgset") || type.Equals("ppt"))
 					{
-						string str = StaticFunctionHelper.Base64ToStr(Base64Info);
-						StartView(str, type, title, decodedResID);
+						string info = StaticFunctionHelper.Base64ToStr(Base64Info);
+						StartView(info, type, title, decodedResID);
 					}
 					else
 					{
@@ -297,8 +297,8 @@ namespace ToolBrowser.Hander
 				{
 					if (type.Equals("imgset") || type.Equals("ppt"))
 					{
-						string arg = StaticFunctionHelper.Base64ToStr(Base64Info);
-						PreViewEvent(arg, type, title, decodedResID);
+						string info = StaticFunctionHelper.Base64ToStr(Base64Info);
+						PreViewEvent(info, type, title, decodedResID);
 					}
 					else
 					{
@@ -474,10 +474,10 @@ namespace ToolBrowser.Hander
 		{
 			string strImgfile = StaticFunctionHelper.Base64ToStr(thumbUrl);
 			string strJS = StaticFunctionHelper.Base64ToStr(toolUrl);
-			string title2 = StaticFunctionHelper.Base64ToStr(title);
+			string decodedTitle = StaticFunctionHelper.Base64ToStr(title);
 			if (strViewType.Equals("1"))
 			{
-				DownThumb(strImgfile, strJS, restype, title2, info, optionType);
+				DownThumb(strImgfile, strJS, restype, decodedTitle, info, optionType);
 			}
 			else
 			{
@@ -487,11 +487,11 @@ namespace ToolBrowser.Hander
 				}
 				if (restype.Equals("swf", StringComparison.OrdinalIgnoreCase))
 				{
-					PreViewEvent(info, restype, title2, toolUrl);
+					PreViewEvent(info, restype, decodedTitle, toolUrl);
 				}
 				else
 				{
-					PreViewEvent(strJS, restype, title2, toolUrl);
+					PreViewEvent(strJS, restype, decodedTitle, toolUrl);
 				}
 			}
 		}
