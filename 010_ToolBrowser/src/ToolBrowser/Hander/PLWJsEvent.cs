@@ -376,8 +376,7 @@ namespace ToolBrowser.Hander
 				resultItem.Add("appendparam", "");
 				resultList.Add(resultItem);
 				message.Add("result", resultList);
-				string str = message.ToString();
-				StaticFunctionHelper.SendMsg("dsapp.downresult", str);
+				StaticFunctionHelper.SendMsg("dsapp.downresult", message.ToString());
 			}
 			catch (Exception ex)
 			{
