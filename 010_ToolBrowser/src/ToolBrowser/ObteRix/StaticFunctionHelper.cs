@@ -56,11 +56,11 @@ namespace ToolBrowser.ObteRix
 			// it.
 			using (GZipStream gZipStream = new GZipStream(source, CompressionMode.Decompress, leaveOpen: true))
 			{
-				byte[] array = new byte[1024];
+				byte[] buffer = new byte[1024];
 				int count;
-				while ((count = gZipStream.Read(array, 0, array.Length)) > 0)
+				while ((count = gZipStream.Read(buffer, 0, buffer.Length)) > 0)
 				{
-					dest.Write(array, 0, count);
+					dest.Write(buffer, 0, count);
 				}
 			}
 		}
@@ -85,11 +85,11 @@ namespace ToolBrowser.ObteRix
 			// incomplete until the using block ends.
 			using (GZipStream gZipStream = new GZipStream(dest, CompressionMode.Compress, leaveOpen: true))
 			{
-				byte[] array = new byte[1024];
+				byte[] buffer = new byte[1024];
 				int count;
-				while ((count = source.Read(array, 0, array.Length)) > 0)
+				while ((count = source.Read(buffer, 0, buffer.Length)) > 0)
 				{
-					gZipStream.Write(array, 0, count);
+					gZipStream.Write(buffer, 0, count);
 				}
 			}
 		}
@@ -111,7 +111,7 @@ namespace ToolBrowser.ObteRix
 		{
 			try
 			{
-				string[] array = srcPath.Split(Path.DirectorySeparatorChar);
+				string[] pathParts = srcPath.Split(Path.DirectorySeparatorChar);
 				FileStream input = new FileStream(srcPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 				// The layout read below is a 5-character marker, then two Int32 values (count,
 				// then trailerLength), so the payload starts at byte 13. If the marker does not match,
@@ -135,7 +135,7 @@ namespace ToolBrowser.ObteRix
 				directoryInfo.Create();
 				// The output keeps the source file name inside a new folder named by a GUID, so
 				// FileMode.CreateNew below cannot collide with an earlier extraction.
-				outputPath = outputPath + DyyVDbaRvM1YfIq9il.KX0HrYNeb(256) + array[array.Length - 1];
+				outputPath = outputPath + DyyVDbaRvM1YfIq9il.KX0HrYNeb(256) + pathParts[pathParts.Length - 1];
 				// The output is the block at 13+count, then the block at 13, then everything after
 				// 13+2*count. For example, with count=4 the bytes at 17..20 come first, then
 				// 13..16, then the rest from 21 up to the trailer.
@@ -397,7 +397,7 @@ namespace ToolBrowser.ObteRix
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static string GetOfficeVersion()
 		{
-			string[] array = new string[1];
+			string[] result = new string[1];
 			string version = "";
 			RegistryKey registryKey = Registry.ClassesRoot;
 			try
@@ -422,23 +422,23 @@ namespace ToolBrowser.ObteRix
 			{
 				string name = DyyVDbaRvM1YfIq9il.KX0HrYNeb(8990) + version + DyyVDbaRvM1YfIq9il.KX0HrYNeb(9046);
 				object value = registryKey.OpenSubKey(name).GetValue(DyyVDbaRvM1YfIq9il.KX0HrYNeb(9070), DyyVDbaRvM1YfIq9il.KX0HrYNeb(9088));
-				array[0] = value.ToString();
+				result[0] = value.ToString();
 				name = DyyVDbaRvM1YfIq9il.KX0HrYNeb(8990) + version + DyyVDbaRvM1YfIq9il.KX0HrYNeb(9098);
 				registryKey.OpenSubKey(name);
 				// Reaching this point means both registry lookups succeeded, so the two-character
 				// version replaces the value read above. Any failure in this block falls back to
 				// the catch value instead.
-				array[0] = version;
+				result[0] = version;
 			}
 			catch (Exception)
 			{
-				array[0] = DyyVDbaRvM1YfIq9il.KX0HrYNeb(9144);
+				result[0] = DyyVDbaRvM1YfIq9il.KX0HrYNeb(9144);
 			}
 			finally
 			{
 				machineKey?.Dispose();
 			}
-			return array[0];
+			return result[0];
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -733,10 +733,10 @@ namespace ToolBrowser.ObteRix
 				DataContractJsonSerializer serializer = new DataContractJsonSerializer(obj.GetType());
 				MemoryStream memoryStream = new MemoryStream();
 				serializer.WriteObject(memoryStream, obj);
-				byte[] array = new byte[memoryStream.Length];
+				byte[] jsonBytes = new byte[memoryStream.Length];
 				memoryStream.Position = 0L;
-				memoryStream.Read(array, 0, (int)memoryStream.Length);
-				return Text.Encoding.UTF8.GetString(array);
+				memoryStream.Read(jsonBytes, 0, (int)memoryStream.Length);
+				return Text.Encoding.UTF8.GetString(jsonBytes);
 			}
 			catch (Exception ex)
 			{
