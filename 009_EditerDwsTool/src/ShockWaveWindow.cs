@@ -114,12 +114,12 @@ public class ShockWaveWindow : Window, IComponentConnector
 			}
 			if (parentWindow.WindowState == WindowState.Maximized)
 			{
-				System.Windows.Forms.Screen screen2 = System.Windows.Forms.Screen.FromHandle(new WindowInteropHelper(parentWindow).Handle);
-				System.Drawing.Graphics graphics2 = System.Drawing.Graphics.FromHwnd(new WindowInteropHelper(parentWindow).Handle);
-				double dpix2 = graphics2.DpiX / 96f;
-				double dpiy2 = graphics2.DpiY / 96f;
-				subWindow.Left = (double)screen2.Bounds.Left / dpix2 + ((double)screen2.Bounds.Width / dpix2 - subWindow.ActualWidth) / 2.0;
-				subWindow.Top = (double)screen2.Bounds.Top / dpiy2 + ((double)screen2.Bounds.Height / dpiy2 - subWindow.ActualHeight) / 2.0;
+				System.Windows.Forms.Screen screen = System.Windows.Forms.Screen.FromHandle(new WindowInteropHelper(parentWindow).Handle);
+				System.Drawing.Graphics graphics = System.Drawing.Graphics.FromHwnd(new WindowInteropHelper(parentWindow).Handle);
+				double dpix = graphics.DpiX / 96f;
+				double dpiy = graphics.DpiY / 96f;
+				subWindow.Left = (double)screen.Bounds.Left / dpix + ((double)screen.Bounds.Width / dpix - subWindow.ActualWidth) / 2.0;
+				subWindow.Top = (double)screen.Bounds.Top / dpiy + ((double)screen.Bounds.Height / dpiy - subWindow.ActualHeight) / 2.0;
 			}
 			else
 			{
