@@ -109,8 +109,8 @@ public class ShockWaveWindow : Window, IComponentConnector
 				System.Drawing.Graphics graphics = System.Drawing.Graphics.FromHwnd(new WindowInteropHelper(parentWindow).Handle);
 				double dpix = graphics.DpiX / 96f;
 				double dpiy = graphics.DpiY / 96f;
-				subWindow.Left = (double)screen.Bounds.Left / dpix;
-				subWindow.Top = (double)screen.Bounds.Top / dpiy;
+				subWindow.Left = screen.Bounds.Left / dpix;
+				subWindow.Top = screen.Bounds.Top / dpiy;
 			}
 			if (parentWindow.WindowState == WindowState.Maximized)
 			{
@@ -118,8 +118,8 @@ public class ShockWaveWindow : Window, IComponentConnector
 				System.Drawing.Graphics graphics = System.Drawing.Graphics.FromHwnd(new WindowInteropHelper(parentWindow).Handle);
 				double dpix = graphics.DpiX / 96f;
 				double dpiy = graphics.DpiY / 96f;
-				subWindow.Left = (double)screen.Bounds.Left / dpix + ((double)screen.Bounds.Width / dpix - subWindow.ActualWidth) / 2.0;
-				subWindow.Top = (double)screen.Bounds.Top / dpiy + ((double)screen.Bounds.Height / dpiy - subWindow.ActualHeight) / 2.0;
+				subWindow.Left = screen.Bounds.Left / dpix + (screen.Bounds.Width / dpix - subWindow.ActualWidth) / 2.0;
+				subWindow.Top = screen.Bounds.Top / dpiy + (screen.Bounds.Height / dpiy - subWindow.ActualHeight) / 2.0;
 			}
 			else
 			{
