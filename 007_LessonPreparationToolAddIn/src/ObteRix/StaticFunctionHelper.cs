@@ -221,11 +221,11 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
           image.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Jpeg);                        //167
           // The buffer is sized from the stream length and the stream is rewound, so the read
           // copies the whole encoded image.
-          byte[] inArray = new byte[memoryStream.Length];                                           //168
+          byte[] imageBytes = new byte[memoryStream.Length];                                        //168
           memoryStream.Position = 0L;                                                               //169
-          memoryStream.Read(inArray, 0, (int)memoryStream.Length);                                  //170
+          memoryStream.Read(imageBytes, 0, (int)memoryStream.Length);                               //170
           memoryStream.Close();                                                                     //171
-          result = Convert.ToBase64String(inArray);                                                 //172
+          result = Convert.ToBase64String(imageBytes);                                              //172
         }                                                                                           //173
       }                                                                                             //174
       catch (Exception)                                                                             //175
@@ -511,7 +511,7 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
         ossSignatureInfo.OssSignature = string.Empty;                                               //563
         string source = string.Empty;                                                               //564
         WindowsFormsUpload.Interfaces.SignatureReturn signatureReturn = null;                       //565
-        string str = "";                                                                            //566
+        string errMsg = "";                                                                         //566
         // The request text is a set of ';'-separated parts. The trailing ';' is removed and '?' is
         // added, so the final shape is "Namespace....;JsonPar:[name,key]?".
         string signatureRequest = "Namespace." + "WindowsFormsUpload.Interface.GetWebMessage.GetSignatureInfos()," + "WindowsFormsUpload.dll" + ";"; //567
@@ -520,7 +520,7 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
         signatureRequest += "?";                                                                    //570
         // A return value of 3 is treated as success for both calls. Other values are only logged,
         // and the code carries on.
-        if (WebUtil.get_assign(signatureRequest, ref source, ref str, true, false) != 3)            //571
+        if (WebUtil.get_assign(signatureRequest, ref source, ref errMsg, true, false) != 3)         //571
         {                                                                                           //572
           InfoLog.write("获取签名返回值失败", true);                                                //573
         }                                                                                           //574
@@ -545,7 +545,7 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
     {                                                                                               //591
       try                                                                                           //592
       {                                                                                             //593
-        ConfigModel pro2 = new ConfigModel                                                          //594
+        ConfigModel config = new ConfigModel                                                        //594
         {                                                                                           //594
           m_address = SystemConfigInfo.s_server,                                                    //594
           m_cookie = UserInfo.s_token + ";ua=" + UserInfo.s_ua,                                     //594
@@ -566,7 +566,7 @@ namespace LessonPreparationToolAddIn.ObteRix                                    
         // Encoding chain: JSON, trimmed, then UTF-8 Base64, then GZip, then Base64 again. The
         // browser has to reverse it in that order. The result also has to stay under the Windows
         // limit of 32,767 characters for a command line.
-        string encodedConfig = GZipCompressString(strTobase64(ObjectToJson(pro2).Trim()));          //610
+        string encodedConfig = GZipCompressString(strTobase64(ObjectToJson(config).Trim()));        //610
         ProcessStartInfo startInfo = new ProcessStartInfo                                           //611
         {                                                                                           //611
           Arguments = encodedConfig,                                                                //611
