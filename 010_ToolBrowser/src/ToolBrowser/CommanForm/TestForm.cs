@@ -304,8 +304,8 @@ namespace ToolBrowser.CommanForm
 		public TestForm()
 		{
 			InitializeComponent();
-			this.s_workareaw = (int)((double)(int)SystemInformation.WorkingArea.Width / 1.0);
-			this.s_workareah = (int)((double)(int)SystemInformation.WorkingArea.Height / 1.0);
+			this.s_workareaw = (int)(SystemInformation.WorkingArea.Width / 1.0);
+			this.s_workareah = (int)(SystemInformation.WorkingArea.Height / 1.0);
 			base.Location = new System.Drawing.Point(Convert.ToInt32(this.s_workareaw / 2 - this.Width / 2), Convert.ToInt32(this.s_workareah / 2 - this.Height / 2));
 			base.Load += TestForm_Load;
 		}
@@ -336,8 +336,8 @@ namespace ToolBrowser.CommanForm
 			this._height = 720;
 			// Dividing by StaticParam.s_scale gives the work area in scaled units; at a scale of
 			// 1.5, 1920 pixels becomes 1280.
-			this.s_workareaw = (int)((double)(int)SystemInformation.WorkingArea.Width / StaticParam.s_scale);
-			this.s_workareah = (int)((double)(int)SystemInformation.WorkingArea.Height / StaticParam.s_scale);
+			this.s_workareaw = (int)(SystemInformation.WorkingArea.Width / StaticParam.s_scale);
+			this.s_workareah = (int)(SystemInformation.WorkingArea.Height / StaticParam.s_scale);
 			// The restore rectangle is centered, so with a 1280x680 work area the offset is 40 by
 			// -20, and a negative offset is possible when the area is smaller than 1200x720.
 			int x = (this.s_workareaw - this._width) / 2;
