@@ -34,8 +34,8 @@ namespace ToolBrowser.CommanForm
 			base.Load += TestForm_Load;
 			// The division by 1.0 leaves the raw working-area size in pixels, with no display
 			// scale applied.
-			this.s_workareaw = (int)((double)(int)SystemInformation.WorkingArea.Width / 1.0);
-			this.s_workareah = (int)((double)(int)SystemInformation.WorkingArea.Height / 1.0);
+			this.s_workareaw = (int)(SystemInformation.WorkingArea.Width / 1.0);
+			this.s_workareah = (int)(SystemInformation.WorkingArea.Height / 1.0);
 			// This centering uses the designer size of 800x450, and the maximized state set next
 			// overrides it.
 			base.Location = new System.Drawing.Point(Convert.ToInt32(this.s_workareaw / 2.0 - this.Width / 2), Convert.ToInt32(this.s_workareah / 2.0 - this.Height / 2));
