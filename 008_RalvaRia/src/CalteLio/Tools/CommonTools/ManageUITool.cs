@@ -20,8 +20,8 @@ namespace CalteLio.Tools.CommonTools
         public static InClassLiveWindow m_inclassliveWindow = new InClassLiveWindow();
 
         /// <summary>
-        /// Sends the close action to each window's own dispatcher, so this can be called from any
-        /// thread. Any failure is logged and not rethrown.
+        /// Sends the owner reset and the close action to each window's own dispatcher, so this can be
+        /// called from any thread. Any failure is logged and not rethrown.
         /// </summary>
         public static void ResetOwner()
         {
@@ -30,14 +30,14 @@ namespace CalteLio.Tools.CommonTools
                 TcpServerTool.m_tcpservertool.m_type = "";
                 // Clears Owner before the window is closed, so closing it does not depend on, or
                 // act on, a former owner window.
-                ManageUITool.m_showwindow.Owner = null;
                 ManageUITool.m_showwindow.Dispatcher.Invoke(delegate
                 {
+                    ManageUITool.m_showwindow.Owner = null;
                     ManageUITool.m_showwindow.OnMouseClickCloseBtn(null, null);
                 });
-                ManageUITool.m_inclassliveWindow.Owner = null;
                 ManageUITool.m_inclassliveWindow.Dispatcher.Invoke(delegate
                 {
+                    ManageUITool.m_inclassliveWindow.Owner = null;
                     ManageUITool.m_inclassliveWindow.OnMouseClickCloseBtn(null, null);
                 });
             }
