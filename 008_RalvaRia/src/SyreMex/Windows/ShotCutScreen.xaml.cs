@@ -607,7 +607,7 @@ namespace RalvaRia.SyreMex.Windows
                     else
                         Black.Margin = new Thickness(Black.Margin.Left, Black.Margin.Top, ellipse.Margin.Right + ellipse.Width / 2, ellipse.Margin.Bottom + ellipse.Height / 2);
                 }
-                else if (ellipse.Name == "RightMiddle")
+                else if (ellipse.Name == "LeftMiddle")
                 {
                     if (ellipse.Margin.Left + m_minWidth + Black.Margin.Right > Width)
                     {
@@ -617,7 +617,7 @@ namespace RalvaRia.SyreMex.Windows
                     else
                         Black.Margin = new Thickness(ellipse.Margin.Left + ellipse.Width / 2, Black.Margin.Top, Black.Margin.Right, Black.Margin.Bottom);
                 }
-                else if (ellipse.Name == "LeftMiddle")
+                else if (ellipse.Name == "RightMiddle")
                 {
                     if (ellipse.Margin.Right + m_minWidth + Black.Margin.Left > Width)
                     {

@@ -346,7 +346,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question
                     }
 
                 }
-                else if (ellipse.Name == "RightMiddle")
+                else if (ellipse.Name == "LeftMiddle")
                 {
                     if (ellipse.Margin.Left + m_minWidth + Black.Margin.Right > m_shotcutwidth)
                     {
@@ -357,7 +357,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.Question
                         Black.Margin = new Thickness(ellipse.Margin.Left + ellipse.Width / 2, Black.Margin.Top, Black.Margin.Right, Black.Margin.Bottom);
                     }
                 }
-                else if (ellipse.Name == "LeftMiddle")
+                else if (ellipse.Name == "RightMiddle")
                 {
                     if (ellipse.Margin.Right + m_minWidth + Black.Margin.Left > m_shotcutwidth)
                     {
