@@ -53,8 +53,8 @@ namespace RalvaRia.SyreMex.Windows
 		public List<string> m_SelectRangeList = new List<string> { "全部", "在线" };
 
 		/// <summary>
-		/// Only the numeric entries parse in NumChangeEvent. For the text entries, int.Parse
-		/// throws, the error is logged, and m_SelectNum keeps its previous value.
+		/// NumChangeEvent parses the numeric entries; the text entries take the size of the
+		/// student list they name.
 		/// </summary>
 		public List<string> m_SelectNumList = new List<string> { "1", "5", "10", "15", "20", "25", "30", "全部", "在线", "所有人" };
 
@@ -372,6 +372,9 @@ namespace RalvaRia.SyreMex.Windows
 					{
 						if (m_type == 1)
 						{
+							// The count is read again here, so the text entries count the students
+							// as they are when the roll call starts.
+							NumChangeEvent(null, null);
 							// A pick is refused if it asks for more students than the chosen range
 							// holds. For example, 10 online students with m_SelectNum 15 shows the
 							// alert and leaves the state unchanged.
@@ -1022,7 +1025,10 @@ namespace RalvaRia.SyreMex.Windows
 		{
 			try
 			{
-				m_SelectNum = int.Parse(cb_Num.SelectedValue.ToString());
+				// 全部 and 所有人 count every student of the class and 在线 the students online, the
+				// same lists the range selector picks from.
+				string num = cb_Num.SelectedValue.ToString();
+				m_SelectNum = (num == "在线") ? SysInfoData.m_staticsysinfodata.m_onlinestulist.Count : ((num == "全部" || num == "所有人") ? SysInfoData.m_staticsysinfodata.m_allstulist.Count : int.Parse(num));
 			}
 			catch (System.Exception ex)
 			{
