@@ -217,10 +217,10 @@ namespace RalvaRia.CalteLor
         public bool IsChinese(string Text)
         {
             byte[] bytes = System.Text.Encoding.Default.GetBytes(Text);
-            // True when the text encodes to two or more bytes in the system default code page, so
-            // any string of two or more characters also counts, and the result depends on that
-            // code page.
-            if (bytes.Length > 2 || bytes.Length == 2)
+            // True when the text takes more bytes than characters in the system default code page,
+            // that is when it holds a character of two or more bytes, such as a Chinese one; the result
+            // depends on that code page.
+            if (bytes.Length > Text.Length)
             {
                 return true;
             }
