@@ -53,8 +53,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
 		private SolidColorBrush m_black = new SolidColorBrush(Colors.Black);
 
 		/// <summary>
-		/// Playback timer period in ms, set by the speed buttons: 71 (0.25X), 50 (1.0X), 33 (1.5X),
-		/// 25 (2.0X) or 17 (3.0X). The values 25 and 17 act as speed codes. For them the timer
+		/// Playback timer period in ms, set by the speed buttons: 71 (0.25X), 100 (0.5X), 50 (1.0X),
+		/// 33 (1.5X), 25 (2.0X) or 17 (3.0X). The values 25 and 17 act as speed codes. For them the timer
 		/// still fires every 50 ms, and each tick advances 2 or 3 granules instead of 1.
 		/// </summary>
 		private int m_timecycle = 50;
@@ -1384,6 +1384,15 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
 				m_3_0TextB.TextDecorations = null;
 				break;
 			case "m_0_5Btn":
+				if (m_isPlayBackTurnOn)
+				{
+					m_HandWBPointtimer.Change(0, 100);
+					m_timecycle = 100;
+				}
+				else
+				{
+					m_timecycle = 100;
+				}
 				m_0_25TextB.Foreground = m_black;
 				m_0_5TextB.Foreground = m_downcolor;
 				m_1_0TextB.Foreground = m_black;
