@@ -37,7 +37,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
         SolidColorBrush m_graycolor = new SolidColorBrush(Color.FromArgb(255, 229, 229, 229));                 //灰色
         SolidColorBrush m_black = new SolidColorBrush(Colors.Black);                                   //黑色
         /// <summary>
-        /// Speed buttons only set this value to 71, 50, 33, 25 or 17. At 25 and 17 the timer still
+        /// Speed buttons only set this value to 71, 100, 50, 33, 25 or 17. At 25 and 17 the timer still
         /// fires every 50 ms, and each tick advances the granule by 2 or 3 instead. For example,
         /// 3.0X means 3 granules per 50 ms tick.
         /// </summary>
@@ -1590,9 +1590,17 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
 
                     break;
 
-                // This case only changes the highlight. m_timecycle and the timer are left
-                // unchanged.
                 case "m_0_5Btn":
+                    if (m_isPlayBackTurnOn == true)
+                    {
+                        m_HandWBPointtimer.Change(0, 100);
+                        m_timecycle = 100;
+                    }
+                    else
+                    {
+                        m_timecycle = 100;
+                    }
+
                     m_0_25TextB.Foreground = m_black;
                     m_0_5TextB.Foreground = m_downcolor;
                     m_1_0TextB.Foreground = m_black;
