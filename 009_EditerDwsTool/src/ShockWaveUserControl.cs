@@ -271,9 +271,10 @@ namespace EditerDwsTool
                 XmlDocument xd = new XmlDocument();
                 xd.LoadXml(strXml);
 
-                XmlNode xn = xd.SelectSingleNode("/flashCall/arguments/arg");
-                // Any failure returns an empty string, including a missing arg node. Callers
-                // cannot tell a failure apart from an empty answer.
+                XmlNode xn = xd.DocumentElement;
+                // The player answers with the returned value as one element, such as <string> or
+                // <number>. Any failure returns an empty string. Callers cannot tell a failure
+                // apart from an empty answer.
                 return xn.InnerText;
             }
             catch (System.Exception)

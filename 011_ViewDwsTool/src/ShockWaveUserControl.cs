@@ -332,15 +332,16 @@ namespace ViewDwsTool
         {
             try
             {
-                // funcName goes into the request as is. The result is the text of the first number
-                // argument; any failure, including a result that is not a number, yields "".
+                // funcName goes into the request as is. The player answers with the returned value
+                // as one element, such as <string> or <number>, and its text is the result; any
+                // failure yields "".
                 string xml = axShockwaveFlash1.CallFunction("<invoke name=\"" + funcName + "\" returntype=\"xml\"></invoke>");
 
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
                 doc.LoadXml(xml);
 
-                XmlNode node = doc.SelectSingleNode("invoke/arguments/number");
+                XmlNode node = doc.DocumentElement;
 
                 return node.InnerText;
             }

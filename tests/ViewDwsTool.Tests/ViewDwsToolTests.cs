@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using AxShockwaveFlashObjects;
 using Xunit;
 
 namespace ViewDwsTool.Tests
@@ -73,6 +74,30 @@ namespace ViewDwsTool.Tests
             {
                 Environment.CurrentDirectory = cwd;
                 Environment.SetEnvironmentVariable("TEMP", temp);
+            }
+        }
+
+        // Answers as the Flash player does: the returned value as one element.
+        private class AnsweringFlash : AxShockwaveFlash
+        {
+            public override string CallFunction(string request)
+            {
+                if (request.Contains("\"getDuration\""))
+                    return "<number>95</number>";
+                if (request.Contains("\"getCaptureImg\""))
+                    return "<string>iVBORw0KGgo=</string>";
+                return request.Contains("\"getClassName\"") ? "<string>Lesson one</string>" : "<number>7</number>";
+            }
+        }
+
+        [Fact]
+        public void FlashCalls_ReturnTextAndNumberReplies()
+        {
+            using (var control = new ShockWaveUserControl { OwnerWindow = new System.Windows.Window() })
+            {
+                control.axShockwaveFlash1 = new AnsweringFlash();
+
+                Assert.Equal("iVBORw0KGgo=", control.GetImageData());
             }
         }
 
