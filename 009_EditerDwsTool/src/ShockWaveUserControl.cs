@@ -321,10 +321,9 @@ namespace EditerDwsTool
                 string xml;
                 string iscc = CallFunction("GetCourseware_IsCreateCourse");
                 string actxt = CallFunction("GetCourseware_Activation_Info");
-                // The iscc text is inserted raw as XML into the widget element. The adddata lookup
-                // below needs that text to contain an adddata element, otherwise xn is null and
-                // the whole method returns an empty string.
-                xml = string.Format("<xml><type>{0}</type><widget>{1}</widget><actxt>{2}</actxt><iscc>false</iscc><DValue buildautio='true' builderrinfo='true' buildhotinfo='true' buildswfout='true' builduserdata='true' buildhits='false' buildplaylist='true'></DValue></xml>", typeStr, iscc, actxt, strTemp);
+                // The iscc and actxt texts are inserted raw as XML. The widget element holds the
+                // adddata and image nodes that are filled below.
+                xml = string.Format("<xml><type>{0}</type><widget><adddata></adddata><image></image></widget><actxt>{2}</actxt><iscc>{1}</iscc><DValue buildautio='true' builderrinfo='true' buildhotinfo='true' buildswfout='true' builduserdata='true' buildhits='false' buildplaylist='true'></DValue></xml>", typeStr, iscc, actxt, strTemp);
                 xd.LoadXml(xml);
                 XmlNode xn = xd.SelectSingleNode("/xml/widget/adddata");
                 string strXml = CallFunction("getCoursewareInfo");

@@ -392,7 +392,7 @@ namespace ViewDwsTool
 
                 // id and name are inserted unescaped, so a value containing XML markup characters
                 // makes LoadXml throw and the method return "".
-                manifestXml = string.Format("<?xml version=\"1.0\" encoding=\"UTF-8\"?><adoby_discussion_manifest type=\"{0}\" version=\"1.0\"><head><id>{1}</id><name>{2}</name><res_url>{3}/</res_url></head><body></body></adoby_discussion_manifest>", typeStr, id, name, defaultUrl);
+                manifestXml = string.Format("<?xml version=\"1.0\" encoding=\"UTF-8\"?><adoby_discussion_manifest type=\"{0}\" version=\"1.0\"><head><id>{1}</id><name>{2}</name><res_url>{3}/</res_url><duration></duration><cover></cover></head><body></body></adoby_discussion_manifest>", typeStr, id, name, defaultUrl);
 
                 doc.LoadXml(manifestXml);
 

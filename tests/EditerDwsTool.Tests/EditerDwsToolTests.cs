@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Xml;
+using AxShockwaveFlashObjects;
 using Xunit;
 
 namespace EditerDwsTool.Tests
@@ -17,6 +19,33 @@ namespace EditerDwsTool.Tests
         public void Dispose()
         {
             Directory.Delete(dir, true);
+        }
+
+        // Answers as the Flash player does: the returned value as one element.
+        private class AnsweringFlash : AxShockwaveFlash
+        {
+            public override string CallFunction(string request)
+            {
+                if (request.Contains("\"getCoursewareInfo\""))
+                    return "<string>&lt;Images&gt;&lt;ID&gt;50740920&lt;/ID&gt;&lt;/Images&gt;</string>";
+                return request.Contains("\"getUdwsImage\"") ? "<string>iVBORw0KGgo=</string>" : "<string></string>";
+            }
+        }
+
+        [Fact]
+        public void GetXmlData_CarriesCoursewareInfoAndImage()
+        {
+            using (var control = new ShockWaveUserControl { OwnerWindow = new System.Windows.Window() })
+            {
+                control.axShockwaveFlash1 = new AnsweringFlash();
+
+                Assert.Equal("iVBORw0KGgo=", control.GetImageData());
+                var doc = new XmlDocument();
+                doc.LoadXml(control.GetXmlData("all"));
+                Assert.Equal("all", doc.SelectSingleNode("/xml/type").InnerText);
+                Assert.Equal("<Images><ID>50740920</ID></Images>", doc.SelectSingleNode("/xml/widget/adddata").InnerText);
+                Assert.Equal("iVBORw0KGgo=", doc.SelectSingleNode("/xml/widget/image").InnerText);
+            }
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Xml;
 using AxShockwaveFlashObjects;
 using Xunit;
 
@@ -98,6 +99,13 @@ namespace ViewDwsTool.Tests
                 control.axShockwaveFlash1 = new AnsweringFlash();
 
                 Assert.Equal("iVBORw0KGgo=", control.GetImageData());
+                var doc = new XmlDocument();
+                doc.LoadXml(control.GetXmlData("c"));
+                XmlNode head = doc.SelectSingleNode("adoby_discussion_manifest/head");
+                Assert.Equal("7", head.SelectSingleNode("id").InnerText);
+                Assert.Equal("Lesson one", head.SelectSingleNode("name").InnerText);
+                Assert.Equal("95", head.SelectSingleNode("duration").InnerText);
+                Assert.Equal("iVBORw0KGgo=", head.SelectSingleNode("cover").InnerText);
             }
         }
 
