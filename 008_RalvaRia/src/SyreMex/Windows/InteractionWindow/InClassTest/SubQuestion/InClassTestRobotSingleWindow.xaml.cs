@@ -37,7 +37,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
         SolidColorBrush m_graycolor = new SolidColorBrush(Color.FromArgb(255, 229, 229, 229));                 //灰色
         SolidColorBrush m_black = new SolidColorBrush(Colors.Black);                                   //黑色
         /// <summary>
-        /// Speed buttons only set this value to 71, 100, 50, 33, 25 or 17. At 25 and 17 the timer still
+        /// Speed buttons only set this value to 200, 100, 50, 33, 25 or 17. At 25 and 17 the timer still
         /// fires every 50 ms, and each tick advances the granule by 2 or 3 instead. For example,
         /// 3.0X means 3 granules per 50 ms tick.
         /// </summary>
@@ -1566,12 +1566,12 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                     // for the next start.
                     if (m_isPlayBackTurnOn == true)
                     {
-                        m_HandWBPointtimer.Change(0, 71);
-                        m_timecycle = 71;
+                        m_HandWBPointtimer.Change(0, 200);
+                        m_timecycle = 200;
                     }
                     else
                     {
-                        m_timecycle = 71;
+                        m_timecycle = 200;
                     }
 
                     m_0_25TextB.Foreground = m_downcolor;

@@ -53,7 +53,7 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
 		private SolidColorBrush m_black = new SolidColorBrush(Colors.Black);
 
 		/// <summary>
-		/// Playback timer period in ms, set by the speed buttons: 71 (0.25X), 100 (0.5X), 50 (1.0X),
+		/// Playback timer period in ms, set by the speed buttons: 200 (0.25X), 100 (0.5X), 50 (1.0X),
 		/// 33 (1.5X), 25 (2.0X) or 17 (3.0X). The values 25 and 17 act as speed codes. For them the timer
 		/// still fires every 50 ms, and each tick advances 2 or 3 granules instead of 1.
 		/// </summary>
@@ -1363,12 +1363,12 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
 				// takes effect at the next play, resume, forward, back-off or reset.
 				if (m_isPlayBackTurnOn)
 				{
-					m_HandWBPointtimer.Change(0, 71);
-					m_timecycle = 71;
+					m_HandWBPointtimer.Change(0, 200);
+					m_timecycle = 200;
 				}
 				else
 				{
-					m_timecycle = 71;
+					m_timecycle = 200;
 				}
 				m_0_25TextB.Foreground = m_downcolor;
 				m_0_5TextB.Foreground = m_black;
