@@ -390,9 +390,8 @@ namespace ViewDwsTool
                 string id = CallFunction("getClassId");
                 string name = CallFunction("getClassName");
 
-                // id and name are inserted unescaped, so a value containing XML markup characters
-                // makes LoadXml throw and the method return "".
-                manifestXml = string.Format("<?xml version=\"1.0\" encoding=\"UTF-8\"?><adoby_discussion_manifest type=\"{0}\" version=\"1.0\"><head><id>{1}</id><name>{2}</name><res_url>{3}/</res_url><duration></duration><cover></cover></head><body></body></adoby_discussion_manifest>", typeStr, id, name, defaultUrl);
+                // id and name are escaped, so a value containing XML markup characters stays text.
+                manifestXml = string.Format("<?xml version=\"1.0\" encoding=\"UTF-8\"?><adoby_discussion_manifest type=\"{0}\" version=\"1.0\"><head><id>{1}</id><name>{2}</name><res_url>{3}/</res_url><duration></duration><cover></cover></head><body></body></adoby_discussion_manifest>", typeStr, System.Security.SecurityElement.Escape(id), System.Security.SecurityElement.Escape(name), defaultUrl);
 
                 doc.LoadXml(manifestXml);
 

@@ -87,7 +87,7 @@ namespace ViewDwsTool.Tests
                     return "<number>95</number>";
                 if (request.Contains("\"getCaptureImg\""))
                     return "<string>iVBORw0KGgo=</string>";
-                return request.Contains("\"getClassName\"") ? "<string>Lesson one</string>" : "<number>7</number>";
+                return request.Contains("\"getClassName\"") ? "<string>Lessons &amp; notes</string>" : "<number>7</number>";
             }
         }
 
@@ -103,7 +103,7 @@ namespace ViewDwsTool.Tests
                 doc.LoadXml(control.GetXmlData("c"));
                 XmlNode head = doc.SelectSingleNode("adoby_discussion_manifest/head");
                 Assert.Equal("7", head.SelectSingleNode("id").InnerText);
-                Assert.Equal("Lesson one", head.SelectSingleNode("name").InnerText);
+                Assert.Equal("Lessons & notes", head.SelectSingleNode("name").InnerText);
                 Assert.Equal("95", head.SelectSingleNode("duration").InnerText);
                 Assert.Equal("iVBORw0KGgo=", head.SelectSingleNode("cover").InnerText);
             }
