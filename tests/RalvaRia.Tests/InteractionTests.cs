@@ -14,6 +14,7 @@ using log4net.Config;
 using Newtonsoft.Json.Linq;
 using RalvaRia.ObvoTor;
 using RalvaRia.SyreMex.Data;
+using RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool;
 using RalvaRia.SyreMex.Windows.InteractionWindow.CommonWindow;
 using RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest;
 using Xunit;
@@ -165,6 +166,23 @@ namespace RalvaRia.Tests
             object window = FormatterServices.GetUninitializedObject(typeof(ClassTestMainWindow));
             string report = (string)typeof(ClassTestMainWindow).GetMethod("SendJsonDataAcdQue", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { answers });
             Assert.Equal(new[] { "李四" }, JObject.Parse(report)["stu_statistics"]["statistics"].Select(r => (string)r["student_name"]));
+        }
+
+        // The class test's uploader gives up on an answer area it cannot send: a subjective area
+        // narrower than 6 pixels is tried a few times, and then the queue is free again for the
+        // answers to be submitted.
+        [Fact]
+        public void ClassTestUploaderFreesTheQueueAfterAnAreaKeepsFailing()
+        {
+            ClassroomTestHWBRecTool tool = ClassroomTestHWBRecTool.m_CTHWBRTool;
+            var narrow = new AnswerCardArea(0, 0, 1, 1, "q1", 0, 2) { m_w = 5 };
+            foreach (AnswerCardArea area in new[] { narrow })
+            {
+                tool.m_upload_data_collection.Add(area);
+                WaitFor(() => !tool.m_canuploadresult, 5000);
+                WaitFor(() => tool.m_canuploadresult, 15000);
+                Assert.True(tool.m_canuploadresult);
+            }
         }
 
         static void WaitFor(Func<bool> done, int ms)

@@ -468,7 +468,8 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
         /// 保存答案问题数据并发送到服务器
         /// </summary>
         /// <param name="data"></param>
-        private void SavePicAndSendToServer(AnswerCardArea data)
+        /// <param name="tryNum">Attempts left. A failure calls this method again only while more than one is left.</param>
+        private void SavePicAndSendToServer(AnswerCardArea data, int tryNum = 3)
         {
             //定义画布大小
             int w = (int)(data.m_w / 6.0);
@@ -608,11 +609,11 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                                 InfoLog.write("资源服务器返回结果失败，url:" + url + ",data:" + temp_error, true);
                                 Console.WriteLine("资源服务器返回结果失败，url:" + url + ",data:" + temp_error);
                                 // Every failure path here waits one second and calls this method
-                                // again. That redraws the image with a new GUID and re-uploads it,
-                                // with no retry limit, and it blocks the upload queue until it
-                                // succeeds.
+                                // again while tryNum allows. That redraws the image with a new GUID
+                                // and re-uploads it, and it blocks the upload queue until it
+                                // succeeds or the tries are used up, leaving m_answer empty.
                                 Thread.Sleep(1000);
-                                SavePicAndSendToServer(data);
+                                if (tryNum > 1) SavePicAndSendToServer(data, tryNum - 1);
                             }
                         }
                         else
@@ -621,7 +622,7 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                             InfoLog.write("资源服务器连接失败，url:" + url + ",错误信息:" + error, true);
                             Console.WriteLine("资源服务器连接失败，url:" + url + ",错误信息:" + error);
                             Thread.Sleep(1000);
-                            SavePicAndSendToServer(data);
+                            if (tryNum > 1) SavePicAndSendToServer(data, tryNum - 1);
                         }
                     }
                     catch (Exception ext)
@@ -629,7 +630,7 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                         InfoLog.write("资源服务器出现异常，url:" + url + ",异常信息:" + ext.Message, true);
                         Console.WriteLine("资源服务器出现异常，url:" + url + ",异常信息:" + ext.Message);
                         Thread.Sleep(1000);
-                        SavePicAndSendToServer(data);
+                        if (tryNum > 1) SavePicAndSendToServer(data, tryNum - 1);
                     }
 
                 }
@@ -648,7 +649,7 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                 Console.WriteLine("发送主观题图片失败" + ex.Message);
                 GC.Collect();
                 Thread.Sleep(1000);
-                SavePicAndSendToServer(data);
+                if (tryNum > 1) SavePicAndSendToServer(data, tryNum - 1);
             }
         }
 
