@@ -169,19 +169,53 @@ namespace RalvaRia.Tests
         }
 
         // The class test's uploader gives up on an answer area it cannot send: a subjective area
-        // narrower than 6 pixels is tried a few times, and then the queue is free again for the
+        // narrower than 6 pixels, and an objective one whose points the recognition server keeps
+        // rejecting ("desc"), are tried a few times, and then the queue is free again for the
         // answers to be submitted.
         [Fact]
         public void ClassTestUploaderFreesTheQueueAfterAnAreaKeepsFailing()
         {
-            ClassroomTestHWBRecTool tool = ClassroomTestHWBRecTool.m_CTHWBRTool;
-            var narrow = new AnswerCardArea(0, 0, 1, 1, "q1", 0, 2) { m_w = 5 };
-            foreach (AnswerCardArea area in new[] { narrow })
+            string oldServer = SystemConfigInfo.s_server;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var server = new HttpListener();
+            server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            server.Start();
+            byte[] reply = Encoding.UTF8.GetBytes("{\"status\":true,\"data\":{\"desc\":{\"desc\":\"too few points\"}}}");
+            new Thread(() =>
             {
-                tool.m_upload_data_collection.Add(area);
-                WaitFor(() => !tool.m_canuploadresult, 5000);
-                WaitFor(() => tool.m_canuploadresult, 15000);
-                Assert.True(tool.m_canuploadresult);
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext c = server.GetContext();
+                        c.Response.OutputStream.Write(reply, 0, reply.Length);
+                        c.Response.Close();
+                    }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+            SystemConfigInfo.s_server = "http://127.0.0.1:" + port;
+            try
+            {
+                ClassroomTestHWBRecTool tool = ClassroomTestHWBRecTool.m_CTHWBRTool;
+                var narrow = new AnswerCardArea(0, 0, 1, 1, "q1", 0, 2) { m_w = 5 };
+                var written = new AnswerCardArea(0, 0, 1, 1, "q2", 0, 1);
+                written.m_data.Add(new HandWritePointData { x = 10, y = 20, p = 1 });
+                foreach (AnswerCardArea area in new[] { narrow, written })
+                {
+                    tool.m_upload_data_collection.Add(area);
+                    WaitFor(() => !tool.m_canuploadresult, 5000);
+                    WaitFor(() => tool.m_canuploadresult, 15000);
+                    Assert.True(tool.m_canuploadresult);
+                }
+            }
+            finally
+            {
+                SystemConfigInfo.s_server = oldServer;
+                server.Close();
             }
         }
 

@@ -764,7 +764,8 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
         /// <summary>
         /// 发送客观题画的点到识别服务器
         /// </summary>
-        private void SendDataToRecognition(AnswerCardArea data)
+        /// <param name="tryNum">Attempts left. A failure sends the points again only while more than one is left.</param>
+        private void SendDataToRecognition(AnswerCardArea data, int tryNum = 3)
         {
             string st = "";
             // Cleared first so a failed or empty recognition leaves no stale answer. An area with
@@ -798,13 +799,13 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                     if (temp["status"].ToString().ToUpper().Equals("TRUE"))
                     {
                         // A reply whose text contains "desc" counts as rejected points and is sent
-                        // again after one second, with no retry limit.
+                        // again after one second while tryNum allows; then the answer stays empty.
                         if (result.Contains("desc"))//坐标点不满足识别要求
                         {
                             Thread.Sleep(1000);
                             InfoLog.write("" + ((JObject)temp["data"])["desc"]["desc"], true);
                             Console.WriteLine("" + ((JObject)temp["data"])["desc"]["desc"]);
-                            SendDataToRecognition(data);
+                            if (tryNum > 1) SendDataToRecognition(data, tryNum - 1);
                         }
                         else
                         {
@@ -892,7 +893,7 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                     Console.WriteLine("识别服务器连接失败，url:" + url + ",错误信息:" + error);
                     InfoLog.write("识别服务器连接失败，url:" + url + ",错误信息:" + error, true);
                     Thread.Sleep(1000);
-                    SendDataToRecognition(data);
+                    if (tryNum > 1) SendDataToRecognition(data, tryNum - 1);
                 }
             }
             catch (Exception ext)
@@ -900,7 +901,7 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                 Console.WriteLine("识别服务器出现异常，url:" + url + ",异常信息:" + ext.Message);
                 InfoLog.write("识别服务器出现异常，url:" + url + ",异常信息:" + ext.Message, true);
                 Thread.Sleep(1000);
-                SendDataToRecognition(data);
+                if (tryNum > 1) SendDataToRecognition(data, tryNum - 1);
             }
         }
 
