@@ -219,6 +219,27 @@ namespace RalvaRia.Tests
             }
         }
 
+        // A handwritten answer picture of the class test in the public cloud is signed through the
+        // platform (/middle_school) for its object key before it is put to the object storage.
+        [Fact]
+        public void ClassTestHandwritingPictureIsSignedForItsKey()
+        {
+            var standIn = new StandInServer();
+            try
+            {
+                standIn.LogIn();
+                string name = Guid.NewGuid().ToString("B").ToUpper();
+                var info = (WindowsFormsUpload.Interfaces.OssSignatureInfo)typeof(ClassroomTestHWBRecTool).GetMethod("GetSingnatrue", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(ClassroomTestHWBRecTool.m_CTHWBRTool, new object[] { name + ".jpg", name });
+                Assert.Matches("POST /+middle_school -> 200", standIn.Log.ToString());
+                Assert.NotEqual("", info.OssSignature);
+            }
+            finally
+            {
+                standIn.Dispose();
+            }
+        }
+
         static void WaitFor(Func<bool> done, int ms)
         {
             var until = DateTime.UtcNow.AddMilliseconds(ms);

@@ -436,12 +436,12 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                 string strMark = "";
                 string strUrl = SyreMex.Data.SysInfoData.m_staticsysinfodata.bhybaseurl;
                 strUrl += @"/getSignatureInfos?plats=&data=[";
-                // The format string has no placeholders, so FileName and OssKey are not inserted.
-                // The URL ends up as the JSON array text with only name_space.
-                strUrl += string.Format(@"{{""name_space"":""",
+                // The one entry names the file and its OssKey, so the signature is issued for
+                // that key.
+                strUrl += string.Format(@"{{""name_space"":"""",""FileName"":""{0}"",""OssKey"":""{1}",
                       configItem.FileName,
                       configItem.OssKey);
-                strUrl += @"""}],";
+                strUrl += @"""},";
                 // Removes the trailing comma added just above before the closing bracket.
                 strUrl = strUrl.Substring(0, strUrl.Length - 1);
                 strUrl += @"]";
