@@ -236,15 +236,16 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
             if (e.IsLoading == false)
             {
                 browser_Loading = e.IsLoading;
-                // The progress bar jumps to 10 and then to its maximum 200 ms later. Reaching the
-                // maximum also triggers OnValueChanged_PersonProgress, which closes answering.
-                Dispatcher.Invoke(delegate { m_personprogress.Value = 10; });
+                // The loading layer's progress bar jumps to 10 and then to its maximum 200 ms
+                // later. The students' bar m_personprogress is left alone, since its maximum
+                // closes answering.
+                Dispatcher.Invoke(delegate { m_loadprogress.Value = 10; });
                 Task.Factory.StartNew(() =>
                 {
                     Thread.Sleep(200);
                     // The cast to RangeBase reads the same Maximum as the property; it is done on
                     // the UI thread because the sleep runs on a worker thread.
-                    Dispatcher.Invoke(delegate { m_personprogress.Value = ((System.Windows.Controls.Primitives.RangeBase)m_personprogress).Maximum; });
+                    Dispatcher.Invoke(delegate { m_loadprogress.Value = ((System.Windows.Controls.Primitives.RangeBase)m_loadprogress).Maximum; });
                 });
                 Dispatcher.Invoke(DispatcherPriority.Normal, (ThreadStart)delegate
                 {
