@@ -89,8 +89,8 @@ namespace RalvaRia.SyreMex.Windows
             try
             {
                 // This guard stops a second start request while one is already running. It is
-                // cleared only inside StartClass's UI callback, on both the failure path and the
-                // success path.
+                // cleared inside StartClass's UI callback, on both the failure path and the
+                // success path, and when HaveClass or StartClass throws.
                 if (m_bisAskStartClass == true)
                 {
                     return;
@@ -239,6 +239,7 @@ namespace RalvaRia.SyreMex.Windows
             catch (Exception rr)
             {
                 InfoLog.write("HaveClass Error" + rr.Message, true);
+                m_bisAskStartClass = false;
             }
         }
         /// <summary>
@@ -301,6 +302,7 @@ namespace RalvaRia.SyreMex.Windows
             {
 
                 InfoLog.write("StartClass_ThreadEvent error:" + rr.Message + "\nStackTrace:" + rr.StackTrace, true);
+                m_bisAskStartClass = false;
             }
         }
         /// <summary>
