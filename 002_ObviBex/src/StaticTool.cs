@@ -15,13 +15,12 @@ namespace ObviBex
         /// <summary>
         /// 写入文件并保存
         /// </summary>
-        public static void WriteAndSaveTxt(string path, string txt)
+        public static bool WriteAndSaveTxt(string path, string txt)
         {
             try
             {
                 // FileMode.Create creates the file or overwrites an existing one. A locked file
-                // or a bad path throws, and the empty catch swallows it, so nothing is
-                // written and the caller is never told.
+                // or a bad path throws, and the catch returns false.
                 System.IO.FileStream aFile = new System.IO.FileStream(path, System.IO.FileMode.Create);
                 // Encoding.Default is the machine's ANSI code page, so the bytes written depend on
                 // the system locale.
@@ -29,9 +28,11 @@ namespace ObviBex
                 sw.Write(txt);
                 sw.Close();
                 aFile.Close();
+                return true;
             }
             catch (Exception)
             {
+                return false;
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using uPLibrary.Networking.M2Mqtt;
@@ -113,6 +114,28 @@ namespace ObviBex.Tests
 
             Assert.Equal("99", (string)m_hub.Next("stu1002")["code"]);
             Assert.DoesNotContain(DsUseParam.m_staticuseparam.m_stuarr, s => (string)s["user"] == "stu1002");
+        }
+    }
+
+    public class StaticToolTests
+    {
+        [Fact]
+        public void WriteAndSaveTxtReportsWhetherTheTextWasSaved()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ObviBex.Tests." + Guid.NewGuid().ToString("N"));
+            string file = Path.Combine(dir, "note.txt");
+            // The folder does not exist yet, so nothing can be written.
+            Assert.False(StaticTool.WriteAndSaveTxt(file, "hello"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                Assert.True(StaticTool.WriteAndSaveTxt(file, "hello"));
+                Assert.Equal("hello", File.ReadAllText(file));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
         }
     }
 }
