@@ -1600,11 +1600,18 @@ namespace ObviBex
                     msgtmp.topic = topic;
                     msgtmp.msg = msg;
 
-                    m_wait_send_msgs.Enqueue(msgtmp);
                     //启动发送消息线程
-                    if (!m_bRunning)
+                    // The enqueue and the flag are taken under the same lock under which the
+                    // send loop clears the flag.
+                    bool bStart;
+                    lock (this)
                     {
+                        m_wait_send_msgs.Enqueue(msgtmp);
+                        bStart = !m_bRunning;
                         m_bRunning = true;
+                    }
+                    if (bStart)
+                    {
                         StartSendMessage();
                     }
                 }
@@ -1637,7 +1644,12 @@ namespace ObviBex
                     }
                     else
                     {
-                        m_bRunning = false;
+                        // Cleared only while the queue is still empty, so a message enqueued
+                        // meanwhile is sent by this loop.
+                        lock (this)
+                        {
+                            m_bRunning = m_wait_send_msgs.Count > 0;
+                        }
                         Thread.Sleep(1);
                     }
                 }

@@ -44,13 +44,18 @@ namespace LessonPreparationToolAddIn.UDPHandler.UDPProtocol
         {
             try
             {
-                DsUdpData.m_wait_send_msgs.Enqueue(msg);
-
                 // The first caller drains the queue on its own thread. Callers that arrive while
-                // draining is in progress only enqueue and return.
-                if (!m_bRunning)
+                // draining is in progress only enqueue and return. The enqueue and the flag are
+                // taken under the same lock under which the drain clears the flag.
+                bool bStart;
+                lock (this)
                 {
+                    DsUdpData.m_wait_send_msgs.Enqueue(msg);
+                    bStart = !m_bRunning;
                     m_bRunning = true;
+                }
+                if (bStart)
+                {
                     StartSendMessage();
                 }
             }
@@ -67,11 +72,15 @@ namespace LessonPreparationToolAddIn.UDPHandler.UDPProtocol
             {
                 while (m_bRunning)
                 {
-                    // An empty queue ends the drain loop. A message enqueued after this point
-                    // starts a new drain on the next SendMessage call.
+                    // An empty queue ends the drain loop. The flag is cleared under the lock
+                    // SendMessage takes only while the queue is still empty, so a message
+                    // enqueued meanwhile is sent by this drain.
                     if (DsUdpData.m_wait_send_msgs.Count <= 0)
                     {
-                        m_bRunning = false;
+                        lock (this)
+                        {
+                            m_bRunning = DsUdpData.m_wait_send_msgs.Count > 0;
+                        }
 
                         Thread.Sleep(1);
                     }

@@ -295,12 +295,18 @@ namespace RalvaRia.PelleMex.DSPreLessonAssistant
         {
             try
             {
-                DsUdpData.m_wait_send_msgs.Enqueue(msg);
                 // The first caller drains the queue synchronously on its own thread. Callers
-                // arriving while it runs only enqueue.
-                if (!m_bRunning)
+                // arriving while it runs only enqueue. The enqueue and the flag are taken under
+                // the same lock under which the drain clears the flag.
+                bool bStart;
+                lock (this)
                 {
+                    DsUdpData.m_wait_send_msgs.Enqueue(msg);
+                    bStart = !m_bRunning;
                     m_bRunning = true;
+                }
+                if (bStart)
+                {
                     StartSendMessage();
                 }
             }
@@ -317,10 +323,15 @@ namespace RalvaRia.PelleMex.DSPreLessonAssistant
                 while (m_bRunning)
                 {
                     // An empty queue ends the run, and the next SendMessage starts a new one.
+                    // The flag is cleared under SendMessage's lock only while the queue is still
+                    // empty, so a message enqueued meanwhile is sent by this run.
                     if (DsUdpData.m_wait_send_msgs.Count <= 0)
                     {
                         //任务完毕
-                        m_bRunning = false;
+                        lock (this)
+                        {
+                            m_bRunning = DsUdpData.m_wait_send_msgs.Count > 0;
+                        }
                         Thread.Sleep(1);
                         continue;
                     }

@@ -1305,11 +1305,17 @@ ManageWindows.m_staticmanagewindows.m_mainwindow.dsseltestForm.m_SingleSendArr.A
                     MQTTMSG mqttdata = new MQTTMSG();
                     mqttdata.topic = topic;
                     mqttdata.msg = msg;
-                    m_wait_send_msgs.Enqueue(mqttdata);
-
-                    if (!m_bRunning)
+                    // The enqueue and the flag are taken under the same lock under which the
+                    // send loop clears the flag.
+                    bool bStart;
+                    lock (this)
                     {
+                        m_wait_send_msgs.Enqueue(mqttdata);
+                        bStart = !m_bRunning;
                         m_bRunning = true;
+                    }
+                    if (bStart)
+                    {
                         StartSendMessage();
                     }
                 }
@@ -1330,7 +1336,12 @@ ManageWindows.m_staticmanagewindows.m_mainwindow.dsseltestForm.m_SingleSendArr.A
                 {
                     if (m_wait_send_msgs.Count <= 0)
                     {
-                        m_bRunning = false;
+                        // Cleared only while the queue is still empty, so a message enqueued
+                        // meanwhile is sent by this loop.
+                        lock (this)
+                        {
+                            m_bRunning = m_wait_send_msgs.Count > 0;
+                        }
                         Thread.Sleep(1);
                         continue;
                     }

@@ -266,13 +266,18 @@ namespace ToolBrowser.UDPHandler.UDPProtocol
         {
             try
             {
-                DsUdpData.m_wait_send_msgs.Enqueue(msg);
-
                 // The send loop runs on the caller's thread until the queue empties, so
-                // SendMessage blocks for that time.
-                if (m_bRunning == false)
+                // SendMessage blocks for that time. The enqueue and the flag are taken under the
+                // same lock under which the loop clears the flag.
+                bool bStart;
+                lock (this)
                 {
+                    DsUdpData.m_wait_send_msgs.Enqueue(msg);
+                    bStart = m_bRunning == false;
                     m_bRunning = true;
+                }
+                if (bStart)
+                {
                     StartSendMessage();
                 }
             }
@@ -289,9 +294,14 @@ namespace ToolBrowser.UDPHandler.UDPProtocol
                 while (this.m_bRunning)
                 {
                     // Clearing m_bRunning ends the loop; the next SendMessage starts a fresh one.
+                    // It is cleared under SendMessage's lock only while the queue is still
+                    // empty, so a message enqueued meanwhile is sent by this loop.
                     if (DsUdpData.m_wait_send_msgs.Count <= 0)
                     {
-                        this.m_bRunning = false;
+                        lock (this)
+                        {
+                            this.m_bRunning = DsUdpData.m_wait_send_msgs.Count > 0;
+                        }
                         Thread.Sleep(1);
                     }
                     else
