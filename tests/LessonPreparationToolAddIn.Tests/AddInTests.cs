@@ -4,8 +4,10 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using LessonPreparationToolAddIn.ObteRix;
 using LessonPreparationToolAddIn.ObvoTor;
+using LessonPreparationToolAddIn.UDPHandler.UDPProtocol;
 using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Office.Tools.Ribbon;
 using Newtonsoft.Json.Linq;
@@ -139,6 +141,34 @@ namespace LessonPreparationToolAddIn.Tests
                 teaching.PerformClick();
                 string json = Receive(browser, "SK_INFOID");
                 Assert.Contains("SK_INFOID", json);
+            }
+        }
+
+        /// <summary>The receiver matches a reply with its request under the list's lock: while the
+        /// lock is held, a request that has gone out is already pending, so a quick reply finds it.</summary>
+        [Fact]
+        public void AQuickReplyReachesItsRequest()
+        {
+            DsUdpCustomObject request = new DsUdpCustomObject();
+            ManualResetEventSlim replied = new ManualResetEventSlim();
+            request.UDPRequestHandler += m => replied.Set();
+            using (UdpClient peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                DsUdpData.DSMSG msg = new DsUdpData.DSMSG { COMMAND = "ping", GUID = Guid.NewGuid().ToString(), CUSTOM = "", TARGETPORT = ((IPEndPoint)peer.Client.LocalEndPoint).Port, EVENTSENDER = request };
+                Thread send = new Thread(() => new DsUdpSend().SendMessage(msg));
+                lock (DsUdpData.m_already_send_msgs)
+                {
+                    send.Start();
+                    if (peer.Client.Poll(500000, SelectMode.SelectRead))
+                        Assert.Contains(DsUdpData.m_already_send_msgs, m => m.GUID == msg.GUID);
+                }
+                send.Join();
+                IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
+                peer.Client.ReceiveTimeout = 5000;
+                Assert.StartsWith("ping$" + msg.GUID, Encoding.UTF8.GetString(peer.Receive(ref from)));
+                byte[] reply = Encoding.UTF8.GetBytes("pong$" + msg.GUID + "$");
+                peer.Send(reply, reply.Length, new IPEndPoint(IPAddress.Loopback, 38321));
+                Assert.True(replied.Wait(5000));
             }
         }
     }

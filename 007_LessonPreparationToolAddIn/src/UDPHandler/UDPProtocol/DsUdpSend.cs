@@ -95,12 +95,10 @@ namespace LessonPreparationToolAddIn.UDPHandler.UDPProtocol
                             // message.
                             m_target_IP = new IPEndPoint(IPAddress.Parse("127.0.0.1"), dsmsg.TARGETPORT);
                             byte[] bytes = Encoding.UTF8.GetBytes(dsmsg.COMMAND + "$" + dsmsg.GUID + "$" + dsmsg.CUSTOM);
-                            m_udpClient.Send(bytes, bytes.Length, m_target_IP);
-                            InfoLog.write("UDP发送数据   " + dsmsg.COMMAND + "$" + dsmsg.GUID + "$" + dsmsg.CUSTOM + "$" + dsmsg.TARGETPORT,true);
 
                             // Only messages that carry an EVENTSENDER are kept for reply matching.
-                            // They are added after the send, so a very fast reply can arrive
-                            // before its entry exists.
+                            // They are added before the send, so even a very fast reply finds
+                            // its entry.
                             if (dsmsg.EVENTSENDER != null)
                             {
                                 lock (DsUdpData.m_already_send_msgs)
@@ -108,6 +106,8 @@ namespace LessonPreparationToolAddIn.UDPHandler.UDPProtocol
                                     DsUdpData.m_already_send_msgs.Add(dsmsg);
                                 }
                             }
+                            m_udpClient.Send(bytes, bytes.Length, m_target_IP);
+                            InfoLog.write("UDP发送数据   " + dsmsg.COMMAND + "$" + dsmsg.GUID + "$" + dsmsg.CUSTOM + "$" + dsmsg.TARGETPORT,true);
                         }
 
                         Thread.Sleep(1);

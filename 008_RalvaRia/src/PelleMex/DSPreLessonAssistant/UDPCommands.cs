@@ -343,9 +343,8 @@ namespace RalvaRia.PelleMex.DSPreLessonAssistant
                         // Same '$'-joined layout that AnalysisData splits, so the three fields
                         // must not contain '$'.
                         byte[] b1 = Encoding.UTF8.GetBytes(dequeue.COMMAND + "$" + dequeue.GUID + "$" + dequeue.CUSTOM);
-                        this.m_udpClient.Send(b1, b1.Length, m_target_IP);
-                        InfoLog.write("[DsUdpSend][StartSendMessage]UDP send " + dequeue.COMMAND + "$" + dequeue.GUID + "$" + dequeue.CUSTOM + "$" + dequeue.TARGETPORT, true);
-                        // Only messages with an EVENTSENDER are kept for reply matching. They stay
+                        // Only messages with an EVENTSENDER are kept for reply matching. They are
+                        // added before the send, so even a very fast reply finds them, and stay
                         // in the list until a reply with their GUID arrives.
                         if (dequeue.EVENTSENDER != null)
                         {
@@ -354,6 +353,8 @@ namespace RalvaRia.PelleMex.DSPreLessonAssistant
                                 DsUdpData.m_already_send_msgs.Add(dequeue);
                             }
                         }
+                        this.m_udpClient.Send(b1, b1.Length, m_target_IP);
+                        InfoLog.write("[DsUdpSend][StartSendMessage]UDP send " + dequeue.COMMAND + "$" + dequeue.GUID + "$" + dequeue.CUSTOM + "$" + dequeue.TARGETPORT, true);
                     }
                     Thread.Sleep(1);
                 }

@@ -315,18 +315,18 @@ namespace ToolBrowser.UDPHandler.UDPProtocol
                                                            msg.TARGETPORT);
                             byte[] sendbytes = System.Text.Encoding.UTF8.GetBytes(
                                                msg.COMMAND + "$" + msg.GUID + "$" + msg.CUSTOM);
-                            m_udpClient.Send(sendbytes, sendbytes.Length, m_target_IP);
 
                             //带回传的需要记录下来
                             if (msg.EVENTSENDER != null)
                             {
-                                // Recorded after sending, so a very fast reply could be read
-                                // before the message is added and be treated as unsolicited.
+                                // Recorded before sending, so even a very fast reply finds the
+                                // message.
                                 lock (DsUdpData.m_already_send_msgs)
                                 {
                                     DsUdpData.m_already_send_msgs.Add(msg);
                                 }
                             }
+                            m_udpClient.Send(sendbytes, sendbytes.Length, m_target_IP);
                         }
                         Thread.Sleep(1);
                     }
