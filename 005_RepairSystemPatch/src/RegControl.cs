@@ -217,9 +217,9 @@ namespace RepairSystemPatch
                                     foreach (string _sub in sub)
                                     {
                                         string _sub_lower= _sub.ToLower();
-                                        // The subkey name is lowercased before the StartsWith
-                                        // test, but _app_val_version keeps its mixed case.
-                                        if (_sub_lower.StartsWith(_app_val_version) && _sub_lower.Contains("productreleaseid"))
+                                        // The subkey name and _app_val_version are both
+                                        // lowercased for the StartsWith test.
+                                        if (_sub_lower.StartsWith(_app_val_version.ToLower()) && _sub_lower.Contains("productreleaseid"))
                                         {
                                             
                                            // Split() with no arguments splits on whitespace, so
@@ -281,7 +281,7 @@ namespace RepairSystemPatch
                                     foreach (string _sub in sub)
                                     {
                                         string _sub_lower = _sub.ToLower();
-                                        if (_sub_lower.StartsWith(_app_val_version) && _sub_lower.Contains("productreleaseid"))
+                                        if (_sub_lower.StartsWith(_app_val_version.ToLower()) && _sub_lower.Contains("productreleaseid"))
                                         {
                                             string[] val = _sub_lower.Split();
                                             if (val[3].Equals("x86"))
@@ -361,7 +361,7 @@ namespace RepairSystemPatch
                                     foreach (string _sub in sub)
                                     {
                                         string _sub_lower = _sub.ToLower();
-                                        if (_sub_lower.StartsWith(_app_val_version) && _sub_lower.Contains("productreleaseid"))
+                                        if (_sub_lower.StartsWith(_app_val_version.ToLower()) && _sub_lower.Contains("productreleaseid"))
                                         {
 
                                             string[] val = _sub_lower.Split();
@@ -414,7 +414,7 @@ namespace RepairSystemPatch
                                     foreach (string _sub in sub)
                                     {
                                         string _sub_lower = _sub.ToLower();
-                                        if (_sub_lower.StartsWith(_app_val_version) && _sub_lower.Contains("productreleaseid"))
+                                        if (_sub_lower.StartsWith(_app_val_version.ToLower()) && _sub_lower.Contains("productreleaseid"))
                                         {
                                             string[] val = _sub_lower.Split();
                                             if (val[3].Equals("x86"))
