@@ -110,7 +110,8 @@ namespace RepairSystemPatch
                 }
 
                 // This fallback runs only when the CurVer search found nothing. The loop has no
-                // break, so each later match in the list overwrites an earlier one.
+                // break, so each later match in the list overwrites an earlier one; the install
+                // root is taken only with the version whose exe exists.
                 if (s_office_version.Equals(""))
                 {
                     string[] versions = { "12.0", "11.0", "10.0", "9.0" };
@@ -124,9 +125,9 @@ namespace RepairSystemPatch
                             object installroot = ReadRegeditKey("Path", subkey);
                             if (installroot != null)
                             {
-                                StaticParam.S_installroot = installroot.ToString();
                                 if (File.Exists(installroot.ToString() + "Winword.exe"))
                                 {
+                                    StaticParam.S_installroot = installroot.ToString();
                                     s_office_version = versions[i];
                                     StaticParam.s_office_version = versions[i];
                                 }
@@ -144,9 +145,9 @@ namespace RepairSystemPatch
                             object installroot = ReadRegeditKey("Path", subkey);
                             if (installroot != null)
                             {
-                                StaticParam.S_installroot = installroot.ToString();
                                 if (File.Exists(installroot.ToString() + "Winword.exe"))
                                 {
+                                    StaticParam.S_installroot = installroot.ToString();
                                     s_office_version = versions[i];
                                     StaticParam.s_office_version = versions[i];
                                 }

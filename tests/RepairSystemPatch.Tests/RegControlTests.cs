@@ -31,6 +31,7 @@ namespace RepairSystemPatch.Tests
             Registry.ClassesRoot.DeleteSubKeyTree("Word.Application", false);
             Registry.LocalMachine.DeleteSubKeyTree(@"Software\Microsoft\Office\16.0", false);
             Registry.LocalMachine.DeleteSubKeyTree(@"Software\Wow6432Node\Microsoft\Office\12.0", false);
+            Registry.LocalMachine.DeleteSubKeyTree(@"Software\Microsoft\Office\11.0", false);
             Registry.CurrentUser.DeleteSubKeyTree(Wps, false);
             Directory.Delete(installRoot, true);
         }
@@ -62,10 +63,13 @@ namespace RepairSystemPatch.Tests
         {
             Set(Registry.LocalMachine, @"Software\Wow6432Node\Microsoft\Office\12.0\Word\InstallRoot", "Path", installRoot);
             Set(Registry.LocalMachine, @"Software\Wow6432Node\Microsoft\Office\12.0\Common\FilesPaths", "PROGRAMFILESDIR", "Program Files");
+            // An older version checked later whose folder holds no Winword.exe keeps neither version nor root.
+            Set(Registry.LocalMachine, @"Software\Microsoft\Office\11.0\Word\InstallRoot", "Path", Path.GetTempPath());
 
             new RegControl();
 
             Assert.Equal("12.0", StaticParam.s_office_version);
+            Assert.Equal(installRoot, StaticParam.S_installroot);
             Assert.Equal(OfficeBits.BITX64, StaticParam.s_office_bits);
             Assert.False(StaticParam.s_wps_version);
         }
