@@ -205,6 +205,9 @@ namespace RalvaRia.Tests
             Assert.Equal(50.0, ClassAnswerInfo.ScoreRight_AcodQues(answers, "C", 2));
             Assert.Equal(50.0, ClassAnswerInfo.ScoreRight_AcodPerson(answers, key, "李四", 2));
             Assert.Single(ClassAnswerInfo.CountWrong_AcodQues(answers, "C", 2));
+            // A right answer with Dtys 0 counts in neither the right answers nor the divisor.
+            answers.Add(new StuAnswerInfos { Student_Name = "王五", Question_ID = 2, Stu_Ans = "C", Dtys = 0 });
+            Assert.Equal(50.0, ClassAnswerInfo.ScoreRight_AcodQues(answers, "C", 2));
         }
 
         // A teacher-app sync sets a student's medals to the ones it names, in place of the earlier ones.

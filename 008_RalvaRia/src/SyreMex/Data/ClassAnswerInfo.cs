@@ -106,9 +106,8 @@ namespace RalvaRia.SyreMex.Data
 
         public static double ScoreRight_AcodQues(List<StuAnswerInfos> Stu_List, string Correctans, int ID)
         {
-            var chosen = Stu_List.Where(t => t.Stu_Ans.Equals(Correctans) && t.Question_ID.Equals(ID) && !String.IsNullOrEmpty(Correctans)).Count();
-            // Rows with Dtys of 0 are left out of the divisor but not out of the count of right
-            // answers.
+            var chosen = Stu_List.Where(t => t.Stu_Ans.Equals(Correctans) && t.Question_ID.Equals(ID) && !String.IsNullOrEmpty(Correctans) && !t.Dtys.Equals(0)).Count();
+            // Rows with Dtys of 0 are left out of both the count of right answers and the divisor.
             var chosenall = Stu_List.Where(t => t.Question_ID.Equals(ID) && !t.Dtys.Equals(0)).Count();
             return chosenall == 0 ? 0 : Math.Round(((chosen) * 100.0) / (chosenall), 3);
         }
