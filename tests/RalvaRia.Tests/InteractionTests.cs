@@ -171,7 +171,8 @@ namespace RalvaRia.Tests
         // The class test's uploader gives up on an answer area it cannot send: a subjective area
         // narrower than 6 pixels, and an objective one whose points the recognition server keeps
         // rejecting ("desc"), are tried a few times, and then the queue is free again for the
-        // answers to be submitted.
+        // answers to be submitted. A submission the server cannot take is tried a few times and
+        // then reported as failed.
         [Fact]
         public void ClassTestUploaderFreesTheQueueAfterAnAreaKeepsFailing()
         {
@@ -211,6 +212,9 @@ namespace RalvaRia.Tests
                     WaitFor(() => tool.m_canuploadresult, 15000);
                     Assert.True(tool.m_canuploadresult);
                 }
+                Assert.True(tool.SendAnsToServer(new List<TopUploadInfo>()));
+                server.Close();
+                Assert.False(tool.SendAnsToServer(new List<TopUploadInfo>()));
             }
             finally
             {

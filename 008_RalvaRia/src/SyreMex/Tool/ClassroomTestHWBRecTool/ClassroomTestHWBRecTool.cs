@@ -1216,7 +1216,9 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
         /// 提交学生答案到服务器
         /// </summary>
         /// <param name="infolist"></param>
-        public void SendAnsToServer(List<TopUploadInfo> infolist)
+        /// <param name="tryNum">Attempts left. A failure sends the answers again only while more than one is left.</param>
+        /// <returns>Whether the server took the answers.</returns>
+        public bool SendAnsToServer(List<TopUploadInfo> infolist, int tryNum = 3)
         {
             try
             {
@@ -1343,13 +1345,14 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                         if (temp["status"].ToString().ToUpper().Equals("TRUE"))
                         {
                             Console.WriteLine("提交学生学生答案成功");
+                            return true;
                         }
                         else
                         {
                             InfoLog.write("提交学生答案返回结果失败：" + temp + ",url:" + url + ",请求内容:" + strContent, true);
                             Console.WriteLine("提交学生答案返回结果失败");
                             Thread.Sleep(1000);
-                            SendAnsToServer(infolist);
+                            return tryNum > 1 && SendAnsToServer(infolist, tryNum - 1);
                         }
                     }
                     else
@@ -1358,7 +1361,7 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                         Console.WriteLine("提交学生学生答案连接失败，url:" + url + ",错误信息:" + error);
                         InfoLog.write("提交学生学生答案连接失败，url:" + url + ",错误信息:" + error, true);
                         Thread.Sleep(1000);
-                        SendAnsToServer(infolist);
+                        return tryNum > 1 && SendAnsToServer(infolist, tryNum - 1);
                     }
                 }
                 catch (Exception ext)
@@ -1366,7 +1369,7 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                     InfoLog.write("提交学生学生答案出现异常，url:" + url + ",异常信息:" + ext.Message, true);
                     Console.WriteLine("提交学生学生答案出现异常，url:" + url + ",异常信息:" + ext.Message);
                     Thread.Sleep(1000);
-                    SendAnsToServer(infolist);
+                    return tryNum > 1 && SendAnsToServer(infolist, tryNum - 1);
                 }
             }
             catch (Exception ex)
@@ -1374,7 +1377,7 @@ namespace RalvaRia.SyreMex.Tool.ClassroomTestHWBRecTool
                 Thread.Sleep(1000);
                 InfoLog.write("提交学生学生答案获取锁异常" + ex.Message, true);
                 Console.WriteLine("提交学生学生答案获取锁异常" + ex.Message);
-                SendAnsToServer(infolist);
+                return tryNum > 1 && SendAnsToServer(infolist, tryNum - 1);
             }
         }
     }

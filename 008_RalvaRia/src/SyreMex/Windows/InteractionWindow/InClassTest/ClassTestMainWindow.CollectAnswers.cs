@@ -379,7 +379,8 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest
                     }
                     Console.WriteLine("正在等待壁报数据传送到服务器...");
                 }
-                ClassroomTestHWBRecTool.m_CTHWBRTool.SendAnsToServer(this.TopUploadsList);
+                if (!ClassroomTestHWBRecTool.m_CTHWBRTool.SendAnsToServer(this.TopUploadsList))
+                    this.ShowSaveFailedAlert();
                 base.Dispatcher.Invoke(new Action(this.OnAnswersSentToServer));
                 // m_delayTimer is started from this worker thread rather than through the
                 // Dispatcher.
