@@ -435,7 +435,8 @@ namespace RalvaRia.SyreMex.Windows
                             string Person_ID = classinfo["person_id"].ToString();
                             string Sex = classinfo["sex"].ToString();
                             string Mac = classinfo["mac"].ToString();
-
+                            jb["login_name"] = classinfo["login_name"];
+                            jb["name"] = classinfo["name"];
                             StudentInfo stuinfo0 = new StudentInfo { Class_ID = Class_ID, Person_ID = Person_ID, Student_Name = Name, Login_Name = Login_Name, Sex = Sex, Mac = Mac, Online = false };
                             if (!currentstulist.Contains(stuinfo0))
                             {
