@@ -101,7 +101,7 @@ namespace RalvaRia.VSTOEditer
                 //获取主界面句柄，然后将子窗体设置为父窗口的子窗体（重要）
                 SetParent(subjectToolEdit.Handle_Ptr, ((HwndSource)PresentationSource.FromVisual(this.vstoparams.Dspl)).Handle);
                 //适应子窗体的分辨率大小
-                MoveWindow(subjectToolEdit.Handle_Ptr, 0, 0, (int)((double)this.vstoparams.DsplWidth * StaticVariableEnum.s_scale), (int)((double)this.vstoparams.DsplWidth * StaticVariableEnum.s_scale), true);
+                MoveWindow(subjectToolEdit.Handle_Ptr, 0, 0, (int)((double)this.vstoparams.DsplWidth * StaticVariableEnum.s_scale), (int)((double)this.vstoparams.DsplHeight * StaticVariableEnum.s_scale), true);
                 //设置子窗体为显示状态
                 subjectToolEdit.Visibility = Visibility.Visible;
             }
@@ -145,7 +145,7 @@ namespace RalvaRia.VSTOEditer
                 //获取主界面句柄，然后将子窗体设置为父窗口的子窗体（重要）
                 SetParent(subjectToolEdit.Handle_Ptr, ((HwndSource)PresentationSource.FromVisual(this.vstoparams.Dspl)).Handle);
                 //适应子窗体的分辨率大小
-                MoveWindow(subjectToolEdit.Handle_Ptr, 0, 0, (int)((double)this.vstoparams.DsplWidth * StaticVariableEnum.s_scale), (int)((double)this.vstoparams.DsplWidth * StaticVariableEnum.s_scale), true);
+                MoveWindow(subjectToolEdit.Handle_Ptr, 0, 0, (int)((double)this.vstoparams.DsplWidth * StaticVariableEnum.s_scale), (int)((double)this.vstoparams.DsplHeight * StaticVariableEnum.s_scale), true);
                 //设置子窗体为显示状态
                 subjectToolEdit.Visibility = Visibility.Visible;
             }
@@ -191,7 +191,7 @@ namespace RalvaRia.VSTOEditer
                 //获取主界面句柄，然后将子窗体设置为父窗口的子窗体（重要）
                 SetParent(subjectToolEdit.Handle_Ptr, ((HwndSource)PresentationSource.FromVisual(this.vstoparams.Dspl)).Handle);
                 //适应子窗体的分辨率大小
-                MoveWindow(subjectToolEdit.Handle_Ptr, 0, 0, (int)((double)this.vstoparams.DsplWidth * StaticVariableEnum.s_scale), (int)((double)this.vstoparams.DsplWidth * StaticVariableEnum.s_scale), true);
+                MoveWindow(subjectToolEdit.Handle_Ptr, 0, 0, (int)((double)this.vstoparams.DsplWidth * StaticVariableEnum.s_scale), (int)((double)this.vstoparams.DsplHeight * StaticVariableEnum.s_scale), true);
                 //设置子窗体为显示状态
                 subjectToolEdit.Visibility = Visibility.Visible;
             }
