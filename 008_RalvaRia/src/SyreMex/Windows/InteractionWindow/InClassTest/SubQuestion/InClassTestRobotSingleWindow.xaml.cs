@@ -1159,10 +1159,6 @@ namespace RalvaRia.SyreMex.Windows.InteractionWindow.InClassTest.SubQuestion
                             }
                         }
 
-                        // Separators are added twice, once through n++ and again through m, so the
-                        // resume index moves back further than the number of drawn points.
-                        n += m;
-
                         m_AlreadyPaintPoint = 0;
                         m_backoffstructs -= n;
 
