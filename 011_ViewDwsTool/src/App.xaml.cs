@@ -35,8 +35,8 @@ namespace ViewDwsTool
         /// <returns></returns>
         public static string DecompressFile2String(string fileName)
         {
-            // A missing file or data that is not gzip throws here. Main calls this before its try
-            // block, so that exception is not caught.
+            // A missing file or data that is not gzip throws here. Main calls this inside its try
+            // block, so that exception is caught and Main exits without a window.
             using (FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
                 using (MemoryStream output = new MemoryStream())
@@ -58,11 +58,13 @@ namespace ViewDwsTool
             string resource_title="";
             string resource_serial="";
             string serial_filename = "";
+            try
+            {
             string source_data=DecompressFile2String(args[0]);
             char[] charArray = { (char)0x7A, (char)0 };
 
             // Field 0 is the movie path, field 1 the title, and field 2, if present, the serial
-            // file. Fewer than two fields throws before any window is created.
+            // file. Fewer than two fields throws, and Main exits before any window is created.
             String[] strArraypath = source_data.Split(new string[] { new string(charArray) }, StringSplitOptions.None);
 
             resource_path = strArraypath[0];
@@ -82,8 +84,6 @@ namespace ViewDwsTool
 
 
             if (app_platform == null) app_platform = new System.Windows.Application();
-            try
-            {
 
 
                 System.Net.ServicePointManager.DefaultConnectionLimit = int.MaxValue;

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.IO.Compression;
+using System.Reflection;
 using System.Text;
 using System.Xml;
 using AxShockwaveFlashObjects;
@@ -107,6 +109,22 @@ namespace ViewDwsTool.Tests
                 Assert.Equal("95", head.SelectSingleNode("duration").InnerText);
                 Assert.Equal("iVBORw0KGgo=", head.SelectSingleNode("cover").InnerText);
             }
+        }
+
+        [Fact]
+        public void Main_BadLaunchFile_ReturnsWithoutWindow()
+        {
+            string plain = Path.Combine(dir, "plain.dsp"), oneField = Path.Combine(dir, "one.dsp");
+            File.WriteAllText(plain, "movie.swf");
+            using (var gz = new GZipStream(File.Create(oneField), CompressionMode.Compress))
+                gz.Write(Encoding.UTF8.GetBytes("movie.swf"), 0, 9);
+            // Mono has no PresentationFramework or WindowsFormsIntegration: App and ShockWaveWindow
+            // load with the look-alikes in WpfLookAlikes.cs.
+            AppDomain.CurrentDomain.AssemblyResolve += (s, e) => e.Name.StartsWith("PresentationFramework,")
+                || e.Name.StartsWith("WindowsFormsIntegration,") ? typeof(ViewDwsToolTests).Assembly : null;
+            MethodInfo main = typeof(SourceType).Assembly.GetType("ViewDwsTool.App").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+            foreach (string launch in new[] { Path.Combine(dir, "missing.dsp"), plain, oneField })
+                main.Invoke(null, new object[] { new[] { launch } });
         }
 
         [Fact]
